@@ -1,0 +1,14 @@
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Common;
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.Constraints;
+
+namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Management.Recorder.Triggers.Condition
+{
+    /// <summary>
+    /// Low threshold parameter with its default.
+    /// </summary>
+    public interface ITriggerConditionLow
+    {
+        IDataElementReference ParameterReference { get; }
+        IDefaultValue DefaultValue { get;  }
+    }
+}

@@ -1,0 +1,14 @@
+using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+
+namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes
+{
+    /// <summary>
+    /// Type of a parameter together with its size.
+    /// </summary>
+    public interface IDataType
+    {
+        ISize Size { get; }
+
+        ParameterType Type { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace CommonNetLib.ConfigurationFile.XddFile.Parser
+{
+    /// <summary>
+    /// Holds no state and does nothing at construction.
+    /// </summary>
+    public class XddParser
+    {
+        public XddParser()
+        {
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System.Windows;
+using System.Windows.Controls;
+using CommonNetLib.Controls.TreeGridCtrl.Classes;
+
+namespace CommonNetLib.Controls.TreeGridCtrl
+{
+    /// <summary>
+    /// Interaction logic for TreeGridView.xaml
+    /// </summary>
+    public partial class TreeGridView : UserControl
+    {
+        public TreeGridView()
+        {
+            // InitializeComponent runs first so the control's own markup is loaded before the
+            // resource lookup below.
+            InitializeComponent();
+
+            // Host XAML attributes are applied only after the constructor returns, so this check
+            // finds null here and the default style is set first. A style the host assigns then
+            // replaces it as a new local value.
+            if (TreeGridStyle == null)
+            {
+                // FindResource throws if no resource with this key is found, so constructing the
+                // control fails when the default style is unavailable.
+                TreeGridStyle = (Style)this.FindResource("DefaultTreeGridStyle");
+            }
+        }
+
+        public DataTemplateSelector CellTemplateSelector
+        {
+            get { return (DataTemplateSelector)GetValue(CellTemplateSelectorProperty); }
+            set { SetValue(CellTemplateSelectorProperty, value); }
+        }
+
+        public DataTemplateSelector CellEditingTemplateSelector
+        {
+            get { return (DataTemplateSelector)GetValue(CellEditingTemplateSelectorProperty); }
+            set { SetValue(CellEditingTemplateSelectorProperty, value); }
+        }
+
+        public Style TreeGridStyle
+        {
+            get { return (Style)GetValue(StyleTreeGridProperty); }
+            set { SetValue(StyleTreeGridProperty, value); }
+        }
+
+        public bool CanUserResizeColumns
+        {
+            get { return (bool)GetValue(CanUserResizeColumnsProperty); }
+            set { SetValue(CanUserResizeColumnsProperty, value); }
+        }
+
+        /// <summary>
+        /// A null default means no cell template selector until the host supplies one.
+        /// </summary>
+        public static readonly DependencyProperty CellTemplateSelectorProperty =
+            DependencyProperty.Register("CellTemplateSelector",
+                                         typeof(DataTemplateSelector),
+                                         typeof(TreeGridView),
+                                         new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty CellEditingTemplateSelectorProperty =
+            DependencyProperty.Register("CellEditingTemplateSelector",
+                                         typeof(DataTemplateSelector),
+                                         typeof(TreeGridView),
+                                         new FrameworkPropertyMetadata(null));
+        /// <summary>
+        /// The field name differs from the registered name; XAML and bindings must use
+        /// "TreeGridStyle".
+        /// </summary>
+        public static readonly DependencyProperty StyleTreeGridProperty =
+            DependencyProperty.Register("TreeGridStyle",
+                                         typeof(Style),
+                                         typeof(TreeGridView),
+                                         new FrameworkPropertyMetadata(null));
+        /// <summary>
+        /// Defaults to true, so columns stay resizable unless the host sets false.
+        /// </summary>
+        public static readonly DependencyProperty CanUserResizeColumnsProperty =
+            DependencyProperty.Register("CanUserResizeColumns",
+                                         typeof(bool),
+                                         typeof(TreeGridView),
+                                         new FrameworkPropertyMetadata(true));
+    }
+}

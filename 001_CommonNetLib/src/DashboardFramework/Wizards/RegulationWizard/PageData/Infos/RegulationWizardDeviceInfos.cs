@@ -1,0 +1,18 @@
+using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageData.Infos;
+using CommonNetLib.ManagedProxy.Axis;
+using CommonNetLib.ManagedProxy.Manager.Events;
+
+namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.PageData.Infos
+{
+    /// <summary>
+    /// Device information for the regulation wizard; it adds nothing to the base built from the
+    /// axis.
+    /// </summary>
+    public class RegulationWizardDeviceInfos : WizardDeviceInfos
+    {
+        public RegulationWizardDeviceInfos(AxisProxy axis) 
+            : base(axis)
+        {
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Effects;
+using System.Windows.Media.Animation;
+namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocity.Configuration
+{
+    /// <summary>
+    /// Interaction logic for ControllerDesignView.xaml
+    /// </summary>
+    public partial class ControllerDesignView : UserControl 
+    {
+        /// <summary>
+        /// Holds no logic of its own; the page's layout comes entirely from
+        /// ControllerDesignView.xaml.
+        /// </summary>
+        public ControllerDesignView()
+        {
+            // Must run first so the XAML layout exists before anything touches this control.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInputs
+{
+    public partial class AnalogInputsPageView : UserControl
+    {
+        public AnalogInputsPageView()
+        {
+            // InitializeComponent builds the XAML-defined layout; anything touching named elements
+            // must follow this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogOutputs
+{
+    public partial class AnalogOutputsPageView : UserControl
+    {
+        public AnalogOutputsPageView()
+        {
+            // InitializeComponent loads this page's XAML layout; named elements stay null until it
+            // runs, so it must come first.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.BaseClasses;
+
+namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes
+{
+    /// <summary>
+    /// Fixes Available to true when the item is created.
+    /// </summary>
+    public class AnalogIncrementalEncoderMappingDefinitionItem : MappingDefinitionItem 
+    {
+        public AnalogIncrementalEncoderMappingDefinitionItem(AnalogIncrementalEncoderType type, string uniqueId)
+        {
+            Type = type;
+            UniqueId = uniqueId;
+            Available = true;
+        }
+    }
+}

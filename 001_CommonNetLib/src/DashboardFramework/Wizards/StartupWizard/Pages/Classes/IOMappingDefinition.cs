@@ -1,0 +1,46 @@
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.BaseClasses;
+using System;
+
+namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes
+{
+   public enum IOFunctionalityType
+   {
+      DigitalInput1,
+      DigitalInput2,
+      DigitalInput3,
+      DigitalInput4,
+      DigitalInput5,
+      DigitalInput6,
+      DigitalInput7,
+      DigitalInput8,
+      DigitalInput9,
+
+      TouchProbe,
+   };
+
+   public class IOMappingDefinition : MappingDefinition
+   {
+      /// <summary>
+      /// Returns -1 when there is no definition, no matching available item, or only items of
+      /// another kind. The first match wins.
+      /// </summary>
+      public long GetTypeValue(Enum type)
+      {
+         long functionalityValue = -1;
+         if (Definition != null)
+         {
+            foreach (MappingDefinitionItem definitionItem in Definition)
+            {
+               IOFunctionalityMappingDefinitionItem functionalityDefinitionItem
+                  = definitionItem as IOFunctionalityMappingDefinitionItem;
+               if ((functionalityDefinitionItem != null) && Object.Equals(definitionItem.Type, type) && definitionItem.Available)
+               {
+                  functionalityValue = functionalityDefinitionItem.FunctionalityValue;
+                  break;
+               }
+            }
+         }
+         return functionalityValue;
+      }
+   }
+}

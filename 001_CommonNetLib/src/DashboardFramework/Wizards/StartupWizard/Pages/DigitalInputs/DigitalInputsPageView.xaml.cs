@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using CommonNetLib.BaseInterfaces;
+
+namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInputs
+{
+	/// <summary>
+	/// Interaction logic for DigitalInputsPageView.xaml
+	/// </summary>
+	public partial class DigitalInputsPageView : UserControl
+	{
+		public DigitalInputsPageView()
+		{
+			// Builds the XAML-defined visual tree; named elements stay null until this runs.
+			InitializeComponent();
+		}
+	}
+}

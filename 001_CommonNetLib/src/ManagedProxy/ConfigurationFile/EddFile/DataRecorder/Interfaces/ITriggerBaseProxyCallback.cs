@@ -1,0 +1,7 @@
+namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.DataRecorder.Interfaces
+{
+    public interface ITriggerBaseProxyCallback
+    {
+        string GetName();
+    }
+}

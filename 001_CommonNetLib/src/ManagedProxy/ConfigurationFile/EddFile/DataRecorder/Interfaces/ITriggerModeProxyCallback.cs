@@ -1,0 +1,8 @@
+namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.DataRecorder.Interfaces
+{
+    public interface ITriggerModeProxyCallback
+    {
+        string GetUniqueId();
+        string GetName();
+    }
+}

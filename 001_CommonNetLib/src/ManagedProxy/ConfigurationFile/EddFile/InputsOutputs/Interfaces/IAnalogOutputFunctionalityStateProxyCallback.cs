@@ -1,0 +1,7 @@
+namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs.Interfaces
+{
+    public interface IAnalogOutputFunctionalityStateProxyCallback
+    {
+        int GetSelectionValue();
+    }
+}

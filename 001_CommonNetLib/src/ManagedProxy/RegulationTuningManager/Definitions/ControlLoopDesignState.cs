@@ -1,0 +1,13 @@
+namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions
+{
+    public enum ControlLoopDesignState
+    {
+        /// <summary>
+        /// -1 marks an unset state; the real states count up from 0.
+        /// </summary>
+        Undefined = -1,
+        Started,
+        Finished,
+        Error,
+    }
+}

@@ -1,0 +1,14 @@
+namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions
+{
+    public enum RegulationTuningManagerState
+    {
+        /// <summary>
+        /// -1 marks an unset state; the real states count up from 0.
+        /// </summary>
+        Undefined = -1,
+        Started,
+        Stopped,
+        Finished,
+        Error,
+    }
+}

@@ -1,0 +1,11 @@
+namespace CommonNetLib.ManagedProxy.StatusManager.Definitions
+{
+    /// <summary>
+    /// Bit masks for the control word; each value sets a single bit.
+    /// </summary>
+    public enum ControlwordBits
+    {
+        Relative = (int)0x0040,
+        ChangeSetImmediately = (int)0x0020,
+    }
+}

@@ -1,0 +1,17 @@
+using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
+using CommonNetLib.ApplicationFramework.BaseClasses.Session;
+
+namespace CommonNetLib.Views.DataRecorder.Builder
+{
+    /// <summary>
+    /// Adds nothing to the single-panel builder; it only gives the recorder screen its own builder
+    /// type.
+    /// </summary>
+    public class DataRecorderViewModelBuilder : SinglePanelViewModelBuilder
+    {
+        public DataRecorderViewModelBuilder()
+            : base()
+        {   
+        }      
+    }
+}

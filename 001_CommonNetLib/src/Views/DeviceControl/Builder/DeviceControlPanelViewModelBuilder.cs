@@ -1,0 +1,19 @@
+using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
+using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
+using CommonNetLib.ApplicationFramework.BaseClasses.Session;
+using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel;
+using CommonNetLib.Communication.TCP;
+
+namespace CommonNetLib.Views.DeviceControl.Builder
+{
+    /// <summary>
+    /// Adds nothing to the single-panel builder; it gives this screen its own builder type.
+    /// </summary>
+    public class DeviceControlPanelViewModelBuilder : SinglePanelViewModelBuilder
+    {
+        public DeviceControlPanelViewModelBuilder()
+            : base()
+        {   
+        }      
+    }
+}

@@ -1,0 +1,19 @@
+using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
+using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
+using CommonNetLib.ApplicationFramework.BaseClasses.Session;
+using CommonNetLib.DashboardFramework.Panels.HomingModePanel;
+using CommonNetLib.Communication.TCP;
+
+namespace CommonNetLib.Views.HomingMode.Builder
+{
+    /// <summary>
+    /// Adds nothing to the single-panel builder; it gives this screen its own builder type.
+    /// </summary>
+    public class HomingModePanelViewModelBuilder : SinglePanelViewModelBuilder
+    {
+        public HomingModePanelViewModelBuilder()
+            : base()
+        {   
+        }      
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using System.Text;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+using ErrorEventArgs = Microsoft.Tools.WindowsInstallerXml.Bootstrapper.ErrorEventArgs;
+
+namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.LowLevelErrors.Errors
+{
+    /// <summary>
+    /// Error raised while the engine elevates; it is always reported as an error.
+    /// </summary>
+    public class ElevateResultLowLevelError : ResultLowLevelError
+    {
+        public ElevateResultLowLevelError(ErrorEventArgs eventArgs) : base(eventArgs)
+        {
+        }
+
+        /// <summary>
+        /// Always true: an elevation failure is never treated as a success status.
+        /// </summary>
+        public override bool IsAnError()
+        {
+            return true;
+        }
+
+        public override string ToString()
+        {
+            StringBuilder sb = new StringBuilder();
+            // The error code is formatted as eight hex digits, so 5 is logged as 00000005.
+            if (EventArgs is ErrorEventArgs args)
+            {
+                sb.Append(
+                    $"[{GetType().Name}] PackageId: {args?.PackageId??"null"} ErrorCode={args?.ErrorCode:X8} Message: {args?.ErrorMessage??"null"} UIHint: {args?.UIHint} Recommendation={args?.Result}");
+                if (args?.Data != null)
+                {
+                    foreach (string s in args.Data?.ToList())
+                    {
+                        sb.Append($" '{s}'");
+                    }
+                }
+            }
+            else
+            {
+                sb.Append($"[{GetType().Name}] EventArgs is of type " + EventArgs.GetType().Name);
+            }
+
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+
+namespace UavEscNetLib.Annotations
+{
+    [Flags]
+    public enum ImplicitUseKindFlags
+    {
+        /// <summary>
+        /// Combines the first three flags, 1 | 2 | 4, giving 7.
+        /// InstantiatedNoFixedConstructorSignature is left out.
+        /// </summary>
+        Default = Access | Assign | InstantiatedWithFixedConstructorSignature,
+
+        /// <summary>
+        /// Only entity marked with attribute considered used.
+        /// </summary>
+        Access = 1,
+
+        /// <summary>
+        /// Indicates implicit assignment to a member.
+        /// </summary>
+        Assign = 2,
+
+        /// <summary>
+        /// Indicates implicit instantiation of a type with fixed constructor signature.
+        /// That means any unused constructor parameters won't be reported as such.
+        /// </summary>
+        InstantiatedWithFixedConstructorSignature = 4,
+
+        /// <summary>
+        /// Indicates implicit instantiation of a type.
+        /// </summary>
+        InstantiatedNoFixedConstructorSignature = 8
+    }
+}

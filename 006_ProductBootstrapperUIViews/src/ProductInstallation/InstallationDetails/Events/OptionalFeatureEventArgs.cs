@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using InstallerNetLib.Helpers;
+using InstallerBL.Application.Metadata.Catalogs.BaseClasses;
+using InstallerBL.Application.Metadata.Catalogs.Product.UseCases;
+using InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements;
+using InstallerNetLib.Logging;
+
+using AProjectElement = InstallerBL.Application.Metadata.Catalogs.BaseClasses.BaseViewModel;
+using AUseCase = InstallerBL.Application.Metadata.Catalogs.Product.UseCases.UseCase;
+using AFeature = InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements.Feature;
+
+namespace ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails.Events
+{
+    /// <summary>
+    /// Carries a requested IsActive change of a feature; handlers of the begin-change events fill
+    /// in the use cases and features that the change would affect.
+    /// </summary>
+    public class OptionalFeatureEventArgs : EventArgs
+    {
+        #region Members
+
+        private List<AUseCase> _relatedUseCases;
+        private List<AFeature> _relatedFeatures;
+
+        #endregion
+
+        #region Accessors
+
+        public AProjectElement Source { get; set; }
+        public bool IsActiveRequest { get; set; }
+        /// <summary>
+        /// Created on first read, so handlers can add to it without a null check.
+        /// </summary>
+        public List<AUseCase> RelatedUseCases => _relatedUseCases ??= new List<AUseCase>();
+
+        public List<AFeature> RelatedFeatures => _relatedFeatures ??= new List<AFeature>();
+
+        #endregion
+
+        #region Methodes
+
+        /// <summary>
+        /// Merges into the existing list rather than replacing it, so several handlers can add to
+        /// the same event args.
+        /// </summary>
+        public void AddRelatedUseCases(List<AUseCase> useCases)
+        {
+            ListHelper.MergeLists(RelatedUseCases, useCases);
+        }
+
+        public void AddRelatedFeatures(List<AFeature> features)
+        {
+            ListHelper.MergeLists(RelatedFeatures, features);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows.Controls;
+using System.Windows;
+
+namespace ProductBootstrapperUI.Views.ProductInstallation
+{
+    public partial class ProductInstallationView : UserControl
+    {
+        #region CONSTRUCTOR
+
+        /// <summary>
+        /// Layout and bindings come from the XAML; the DataContext is set from outside.
+        /// </summary>
+        public ProductInstallationView()
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}
