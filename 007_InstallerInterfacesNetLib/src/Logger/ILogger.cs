@@ -1,0 +1,12 @@
+namespace InstallerInterfacesNetLib.Logger
+{
+    /// <summary>
+    /// The log that the installer's error handling writes to.
+    /// </summary>
+    public interface ILogger
+    {
+        void Print(string msg);
+        void Print(string source, string msg);
+        void Error(string msg);
+    }
+}

@@ -1,0 +1,12 @@
+namespace InstallerInterfacesNetLib.WindowsInstaller
+{
+    /// <summary>
+    /// The bundle's command line, read one argument after the other.
+    /// </summary>
+    public interface ICommandLine
+    {
+        string[] Arguments { get; }
+        bool EndOfArguments { get; }
+        string GetNext();
+    }
+}
