@@ -16,7 +16,6 @@ using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using ProductBootstrapperUI.Views.BaseClasses;
 using ProductBootstrapperUI.Views.Products;
 using ProductBootstrapperUI.Views.Products.Events;
-using ProductBootstrapperUI.Views.Products.Helpers;
 
 namespace ProductBootstrapperUI.Views
 {

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using CommonNetLib.ChartCtrl.Primitives;
 using CommonNetLib.ChartCtrl.Series;
 using CommonNetLib.Themes;
 

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using CommonNetLib.ChartCtrl.Primitives;
 using CommonNetLib.ChartCtrl.Series;
 
 namespace CommonNetLib.ChartCtrl

@@ -51,7 +51,7 @@ namespace InstallerNetLib.PostProcessor
         {
                 // Logging must be enabled; an uninstall keeps its archive only when logs are kept
                 // or it failed with a nonzero exit code.
-                return WixLogger.LogLevel != LogLevel.None
+                return WixLogger.LogLevel != ELogLevel.None
                    && (logIndex.Action != LaunchAction.Uninstall
                     || ((KeepLogAfterUninstall
                          || logIndex.ExitCode != 0) && logIndex.Action == LaunchAction.Uninstall));
@@ -313,8 +313,8 @@ namespace InstallerNetLib.PostProcessor
 
         #region External PostProcessing
         /// <summary>
-        /// Runs as a separate process and reads the log level and compact name from the index,
-        /// since later path and log decisions depend on them.
+        /// Runs as a separate process and reads the log level, paths and compact name from the
+        /// index, since later path and log decisions depend on them.
         /// </summary>
         public void StartExternalProcessing()
         {
@@ -326,6 +326,8 @@ namespace InstallerNetLib.PostProcessor
                     if (LogHeader.LoadLogIndex(logIndexFilePath, out var logIndex) && logIndex != null)
                     {
                         WixLogger.LogLevel = logIndex.LogLevel;
+                        WixLogger.LogArchivePath = logIndex.LogArchivePath;
+                        DownloadCachePath = logIndex.DownloadCachePath;
 
                         LogMessage(GetClassMethodInfo(MethodBase.GetCurrentMethod()?.Name), $"Read LogIndex. {logIndex}");
                         InstallerVariables.InstallerCompactName = logIndex.InstallerCompactName;
@@ -400,7 +402,7 @@ namespace InstallerNetLib.PostProcessor
             LogMessage(GetClassMethodInfo(MethodBase.GetCurrentMethod()?.Name), "Finished deleting PostProcessor from folder " + temporaryFolder);
 
             // The post-processor log is deleted only when logging is off; otherwise it is kept.
-            if (WixLogger.LogLevel == LogLevel.None)
+            if (WixLogger.LogLevel == ELogLevel.None)
             {
                 DeleteExternalPostProcessorLog();
             }

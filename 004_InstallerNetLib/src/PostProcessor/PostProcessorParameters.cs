@@ -17,8 +17,7 @@ namespace InstallerNetLib.PostProcessor
         public override string ToString()
         {
             var str = new StringBuilder();
-            // The two entries are appended with no separator between them.
-            str.Append($"KeepLogAfterUninstall = {KeepLogAfterUninstall}");
+            str.Append($"KeepLogAfterUninstall = {KeepLogAfterUninstall}, ");
             str.Append($"KeepDownloadCacheAfterInstallation = {KeepDownloadCacheAfterInstallation}");
             return str.ToString();
         }

@@ -18,10 +18,9 @@ namespace CommonNetLib.Common.Converters
       {
         switch ((Cia402Status) value)
         {
-          // The enabled and start states share one icon, fault has its own, and every other state
-          // uses the default icon.
-          case Cia402Status.OperationEnablerd:
-          case Cia402Status.Start:
+          // The enabled state has one icon, fault has its own, and every other state uses the
+          // default icon.
+          case Cia402Status.Enabled:
             source = "pack://application:,,,/ResourcesNetLib;component/Resources/ico/state2.png";
             break;
 

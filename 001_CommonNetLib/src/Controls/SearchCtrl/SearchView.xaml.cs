@@ -1,4 +1,3 @@
-using CommonNetLib.Controls.SearchCtrl.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;

@@ -4,7 +4,6 @@ using CommonNetLib.DialogViews.BaseClasses.Wizard;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses;
 using CommonNetLib.DialogViews.BaseClasses.Wizard.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.RegulationWizard;
-using CommonNetLib.DialogViews.RegulationWizard.Graphics;
 using CommonNetLib.DialogViews.RegulationWizard.Interfaces;
 using CommonNetLib.InteropFramework.Interfaces;
 

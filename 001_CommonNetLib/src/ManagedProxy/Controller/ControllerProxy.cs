@@ -391,17 +391,12 @@ namespace CommonNetLib.ManagedProxy.Controller
 
       // This is null when the callback does not implement IControllerProxyCallback.
       var proxyCallback = callback as IControllerProxyCallback;
-      // The test is on the original argument, not on the cast result. A callback of another
-      // interface type is therefore stored as null but still reported as initialized.
-      if (callback != null)
+      if (proxyCallback != null)
       {
-        // Stores the cast result, which may be null.
         _proxyCallback = proxyCallback;
-        // Reports success because a non-null argument was passed.
         initialized = true;
       }
 
-      // False only when the argument itself was null.
       return initialized;
     }
 

@@ -183,13 +183,10 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager
         /// <returns>Returns true if initialization succeeds.</returns>
         public bool InitCallbackInterface(IInteropCallback callback)
         {
-            // The null check tests the incoming callback, not the result of the cast. A non-null
-            // callback of the wrong type therefore still returns true and leaves the field null,
-            // so later calls quietly do nothing.
             var result = false;
 
             var proxyCallback = callback as IDataRecorderManagerProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -36,7 +36,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager
 
             IDiagnosticsManagerProxyCallback proxyCallback = callback as IDiagnosticsManagerProxyCallback;
 
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
 

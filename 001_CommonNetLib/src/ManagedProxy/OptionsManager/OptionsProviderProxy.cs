@@ -17,10 +17,8 @@ namespace CommonNetLib.ManagedProxy.OptionsManager
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             bool result = false;
-            // As in the filter manager, the null check is on callback, not on the cast result. A
-            // callback of the wrong type gives true but no usable proxy.
             IOptionsProviderProxyCallback proxyCallback = callback as IOptionsProviderProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 this._proxyCallback = proxyCallback;
                 result = true;

@@ -19,10 +19,8 @@ namespace CommonNetLib.ManagedProxy.ParameterFilterManager
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             bool result = false;
-            // The cast can give null, but the check below looks at callback. So a callback of the
-            // wrong type still returns true, and it leaves the proxy with no callback.
             IParameterFilterManagerProxyCallback proxyCallback = callback as IParameterFilterManagerProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 this._proxyCallback = proxyCallback;
                 result = true;

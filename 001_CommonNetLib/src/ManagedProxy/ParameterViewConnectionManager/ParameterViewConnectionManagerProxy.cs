@@ -28,15 +28,11 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager
 
         #region InteropCallback
 
-        /// <summary>
-        /// Returns true for any non-null callback, even one of the wrong type, which leaves the
-        /// stored callback null.
-        /// </summary>
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             var result = false;
             var proxyCallback = callback as IParameterViewConnectionManagerProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

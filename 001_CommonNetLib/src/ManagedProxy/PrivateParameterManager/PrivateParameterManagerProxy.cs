@@ -15,16 +15,11 @@ namespace CommonNetLib.ManagedProxy.PrivateParameterManager
 
         private IPrivateParameterManagerProxyCallback _proxyCallback;
 
-        /// <summary>
-        /// Returns true whenever callback is non-null, even if it does not implement the private
-        /// parameter interface. In that case the stored callback is null and later calls act as
-        /// unconnected.
-        /// </summary>
         public bool InitCallbackInterface(InteropFramework.Interfaces.IInteropCallback callback)
         {
             var result = false;
             var proxyCallback = callback as IPrivateParameterManagerProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -85,7 +85,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager
 			bool success = false;
 
 			IRegulationTuningManagerProxyCallback managerProxyCallback = callback as IRegulationTuningManagerProxyCallback;
-			if (callback != null)
+			if (managerProxyCallback != null)
 			{
 				this._proxyCallback = managerProxyCallback;
 				success = true;

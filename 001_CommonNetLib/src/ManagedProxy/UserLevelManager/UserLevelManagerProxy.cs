@@ -19,7 +19,7 @@ namespace CommonNetLib.ManagedProxy.UserLevelManager
         {
             bool result = false;
             IUserLevelManagerProxyCallback proxyCallback = callback as IUserLevelManagerProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -1,12 +1,10 @@
 using System.Windows;
 
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
 using CommonNetLib.Views.DataRecorder.Builder;
 using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.Views.DataRecorder.Interfaces;
 using CommonNetLib.Views.BaseClasses.SinglePanel;
 using CommonNetLib.DashboardFramework.Panels.RecorderPanel;
-using CommonNetLib.DashboardFramework.BaseClasses.ViewModel.Mediator;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 
 namespace CommonNetLib.Views.DataRecorder
@@ -31,7 +29,7 @@ namespace CommonNetLib.Views.DataRecorder
         /// Keeps the callback only when it implements IDataRecorderViewModelCallback; otherwise it
         /// returns false and changes nothing.
         /// </summary>
-        public bool InitCallbackInterface(IInteropCallback callback)
+        public override bool InitCallbackInterface(IInteropCallback callback)
         {
             bool res = false;
 
@@ -44,12 +42,12 @@ namespace CommonNetLib.Views.DataRecorder
             return res;
         }
 
-        public void ResetCallbackInterface()
+        public override void ResetCallbackInterface()
         {
             _dataRecorderViewModelCallback = null;
         }
 
-        public IInteropCallback GetCallbackInterface()
+        public override IInteropCallback GetCallbackInterface()
         {
             return _dataRecorderViewModelCallback as IInteropCallback;
         }

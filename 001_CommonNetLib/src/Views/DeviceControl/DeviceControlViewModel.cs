@@ -1,12 +1,10 @@
 using System.Windows;
 
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
 using CommonNetLib.Views.DeviceControl.Builder;
 using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.Views.DeviceControl.Interfaces;
 using CommonNetLib.Views.BaseClasses.SinglePanel;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel;
-using CommonNetLib.DashboardFramework.BaseClasses.ViewModel.Mediator;
 
 namespace CommonNetLib.Views.DeviceControl
 {
@@ -29,7 +27,7 @@ namespace CommonNetLib.Views.DeviceControl
         /// Keeps the callback only when it implements IDeviceControlViewModelCallback; otherwise it
         /// returns false and the stored value stays.
         /// </summary>
-        public bool InitCallbackInterface(IInteropCallback callback)
+        public override bool InitCallbackInterface(IInteropCallback callback)
         {
             bool res = false;
 
@@ -42,12 +40,12 @@ namespace CommonNetLib.Views.DeviceControl
             return res;
         }
 
-        public void ResetCallbackInterface()
+        public override void ResetCallbackInterface()
         {
             _deviceControlViewModelCallback = null;
         }
 
-        public IInteropCallback GetCallbackInterface()
+        public override IInteropCallback GetCallbackInterface()
         {
             return _deviceControlViewModelCallback as IInteropCallback;
         }

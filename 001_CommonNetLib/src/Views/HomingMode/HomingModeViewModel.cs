@@ -1,14 +1,11 @@
 using System.Windows;
 
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
 using CommonNetLib.Views.HomingMode.Builder;
 using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.Views.HomingMode.Interfaces;
 using CommonNetLib.Views.BaseClasses.SinglePanel;
 using CommonNetLib.DashboardFramework.Panels.HomingModePanel;
-using CommonNetLib.DashboardFramework.BaseClasses.ViewModel.Mediator;
 
-using CommonNetLib.Communication.TCP;
 
 namespace CommonNetLib.Views.HomingMode
 {
@@ -31,7 +28,7 @@ namespace CommonNetLib.Views.HomingMode
         /// Keeps the callback only when it implements IHomingModeViewModelCallback; a mismatch or
         /// null returns false with no change.
         /// </summary>
-        public bool InitCallbackInterface(IInteropCallback callback)
+        public override bool InitCallbackInterface(IInteropCallback callback)
         {
             bool res = false;
 
@@ -44,12 +41,12 @@ namespace CommonNetLib.Views.HomingMode
             return res;
         }
 
-        public void ResetCallbackInterface()
+        public override void ResetCallbackInterface()
         {
             _homingModeViewModelCallback = null;
         }
 
-        public IInteropCallback GetCallbackInterface()
+        public override IInteropCallback GetCallbackInterface()
         {
             return _homingModeViewModelCallback as IInteropCallback;
         }

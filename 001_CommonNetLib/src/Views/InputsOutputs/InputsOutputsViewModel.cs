@@ -1,12 +1,10 @@
 using System.Windows;
 
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
 using CommonNetLib.Views.InputsOutputs.Builder;
 using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.Views.InputsOutputs.Interfaces;
 using CommonNetLib.Views.BaseClasses.SinglePanel;
 using CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel;
-using CommonNetLib.DashboardFramework.BaseClasses.ViewModel.Mediator;
 
 namespace CommonNetLib.Views.InputsOutputs
 {
@@ -29,7 +27,7 @@ namespace CommonNetLib.Views.InputsOutputs
         /// Keeps the callback only when it implements IInputsOutputsViewModelCallback; otherwise it
         /// returns false and changes nothing.
         /// </summary>
-        public bool InitCallbackInterface(IInteropCallback callback)
+        public override bool InitCallbackInterface(IInteropCallback callback)
         {
             bool res = false;
 
@@ -42,12 +40,12 @@ namespace CommonNetLib.Views.InputsOutputs
             return res;
         }
 
-        public void ResetCallbackInterface()
+        public override void ResetCallbackInterface()
         {
             _inputsOutputsViewModelCallback = null;
         }
 
-        public IInteropCallback GetCallbackInterface()
+        public override IInteropCallback GetCallbackInterface()
         {
             return _inputsOutputsViewModelCallback as IInteropCallback;
         }

@@ -1,6 +1,5 @@
 using System.Windows;
 
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
 using CommonNetLib.Views.Parameters.Builder;
 using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.Views.Parameters.Interfaces;
@@ -32,7 +31,7 @@ namespace CommonNetLib.Views.Parameters
         /// Only an IParametersViewModelCallback is kept; a mismatched or null callback returns
         /// false and leaves the stored one in place.
         /// </summary>
-        public bool InitCallbackInterface(IInteropCallback callback)
+        public override bool InitCallbackInterface(IInteropCallback callback)
         {
             bool res = false;
 
@@ -45,12 +44,12 @@ namespace CommonNetLib.Views.Parameters
             return res;
         }
 
-        public void ResetCallbackInterface()
+        public override void ResetCallbackInterface()
         {
             _parametersViewModelCallback = null;
         }
 
-        public IInteropCallback GetCallbackInterface()
+        public override IInteropCallback GetCallbackInterface()
         {
             return _parametersViewModelCallback as IInteropCallback;
         }

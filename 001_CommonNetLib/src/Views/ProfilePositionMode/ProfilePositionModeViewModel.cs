@@ -1,12 +1,10 @@
 using System.Windows;
 
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
 using CommonNetLib.Views.ProfilePositionMode.Builder;
 using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.Views.ProfilePositionMode.Interfaces;
 using CommonNetLib.Views.BaseClasses.SinglePanel;
 using CommonNetLib.DashboardFramework.Panels.ProfilePositionModePanel;
-using CommonNetLib.DashboardFramework.BaseClasses.ViewModel.Mediator;
 
 namespace CommonNetLib.Views.ProfilePositionMode
 {
@@ -31,7 +29,7 @@ namespace CommonNetLib.Views.ProfilePositionMode
         /// Stores the callback only if it implements IProfilePositionModeViewModelCallback;
         /// otherwise the stored one stays as it was and false is returned.
         /// </summary>
-        public bool InitCallbackInterface(IInteropCallback callback)
+        public override bool InitCallbackInterface(IInteropCallback callback)
         {
             bool res = false;
 
@@ -44,12 +42,12 @@ namespace CommonNetLib.Views.ProfilePositionMode
             return res;
         }
 
-        public void ResetCallbackInterface()
+        public override void ResetCallbackInterface()
         {
             _profilePositionModeViewModelCallback = null;
         }
 
-        public IInteropCallback GetCallbackInterface()
+        public override IInteropCallback GetCallbackInterface()
         {
             return _profilePositionModeViewModelCallback as IInteropCallback;
         }

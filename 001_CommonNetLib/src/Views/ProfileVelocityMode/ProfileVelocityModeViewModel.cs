@@ -1,12 +1,10 @@
 using System.Windows;
 
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
 using CommonNetLib.Views.ProfileVelocityMode.Builder;
 using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.Views.ProfileVelocityMode.Interfaces;
 using CommonNetLib.Views.BaseClasses.SinglePanel;
 using CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel;
-using CommonNetLib.DashboardFramework.BaseClasses.ViewModel.Mediator;
 
 namespace CommonNetLib.Views.ProfileVelocityMode
 {
@@ -31,7 +29,7 @@ namespace CommonNetLib.Views.ProfileVelocityMode
         /// Accepts only a callback that implements IProfileVelocityModeViewModelCallback; any other
         /// callback, or null, leaves the stored one unchanged and returns false.
         /// </summary>
-        public bool InitCallbackInterface(IInteropCallback callback)
+        public override bool InitCallbackInterface(IInteropCallback callback)
         {
             bool res = false;
 
@@ -44,12 +42,12 @@ namespace CommonNetLib.Views.ProfileVelocityMode
             return res;
         }
 
-        public void ResetCallbackInterface()
+        public override void ResetCallbackInterface()
         {
             _profileVelocityModeViewModelCallback = null;
         }
 
-        public IInteropCallback GetCallbackInterface()
+        public override IInteropCallback GetCallbackInterface()
         {
             return _profileVelocityModeViewModelCallback as IInteropCallback;
         }

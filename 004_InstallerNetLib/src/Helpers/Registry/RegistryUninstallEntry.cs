@@ -941,6 +941,7 @@ namespace InstallerNetLib.Helpers.Registry
                 string guid = data.Product?.Uuid ?? "[null]";
                 string productKeyName = RegistryHelper.GetRegistryProductKeyName(data.InstallerCompactName, guid);
                 this.DeleteSubKeyIfExistent(productKeyName, InstallerConstants.InstalledUseCases);
+                this.DeleteSubKeyIfExistent(RegistryHelper.GetUninstallRegPath(), productKeyName.Substring(productKeyName.LastIndexOf('\\') + 1));
             }
         }
 

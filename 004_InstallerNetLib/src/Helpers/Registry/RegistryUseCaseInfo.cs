@@ -133,9 +133,7 @@ namespace InstallerNetLib.Helpers.Registry
     {
       if(productUninstallEntry != null && uniqueUseCaseId != null)
       {
-        // The subkey is only opened, never created; if it is missing, RegisterBoolean gets null
-        // and writes nothing.
-        using (var installedUseCaseKey = productUninstallEntry.OpenSubKey(InstallerConstants.InstalledUseCases ?? "", true))
+        using (var installedUseCaseKey = productUninstallEntry.CreateSubKey(InstallerConstants.InstalledUseCases ?? ""))
         {
           RegisterBoolean(installedUseCaseKey, uniqueUseCaseId, true /*installed*/);
         }

@@ -14,7 +14,7 @@ namespace InstallerNetLib.Logging.LogModel
 
         /// <summary>
         /// filePath is not stored. Each portion begins where the previous one ended, and
-        /// EndPosition stays 0 until the caller sets it.
+        /// EndPosition stays 0 until the caller sets it (WixLogger sets it to the file's end).
         /// </summary>
         public LogFileIndex(string filePath, LogFileIndex lastLogFileIndex, LogIndex index)
         {
@@ -59,8 +59,8 @@ namespace InstallerNetLib.Logging.LogModel
         }
 
         /// <summary>
-        /// Copies the source file starting at offset 0. Returns true when the source is missing or
-        /// empty, and no destination file is created in that case. Returns false only when an
+        /// Copies the portion from StartPosition to EndPosition of the source file. Returns true when
+        /// the source is missing or the portion empty, and no destination file is created in that case. Returns false only when an
         /// exception was caught.
         /// </summary>
         public bool CopyIndexContent(string sourceFilePath, string destinationFilePath)
@@ -75,8 +75,8 @@ namespace InstallerNetLib.Logging.LogModel
                     {
                         if (sourceFileStream.CanRead)
                         {
-                            long bytesToRead = sourceFileStream.Length;
-                            long startPosition = 0;
+                            long bytesToRead = Math.Min(EndPosition, sourceFileStream.Length) - StartPosition;
+                            long startPosition = StartPosition;
                             if (bytesToRead > 0)
                             {
                                 using (FileStream destinationStream = File.Open(destinationFilePath, FileMode.Create,
@@ -123,7 +123,7 @@ namespace InstallerNetLib.Logging.LogModel
         private int ReadChunkOfBytes(long bytesToRead, long bufferSize, Stream sourceFileStream, byte[] buffer, ref int totalBytesRead)
         {
             long bytes2Read = bytesToRead - totalBytesRead;
-            if (bytesToRead > bufferSize)
+            if (bytes2Read > bufferSize)
             {
                 bytes2Read = bufferSize;
             }

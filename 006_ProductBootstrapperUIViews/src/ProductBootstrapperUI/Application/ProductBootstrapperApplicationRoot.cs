@@ -7,7 +7,6 @@ using InstallerBL.Application;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Persistence;
 using InstallerBL.Application.Language;
 using InstallerBL.Application.Language.Events;
-using InstallerBL.Application.Language.Helpers;
 using InstallerBL.Interfaces;
 using InstallerBL.Interfaces.Common;
 using InstallerBL.Interfaces.Events;

@@ -6,7 +6,6 @@ using InstallerBL.Application.Common.Helpers;
 using InstallerBL.Application.Metadata.Catalogs.BaseClasses;
 using InstallerBL.Application.Metadata.Catalogs.Product.UseCases;
 using InstallerBL.Interfaces;
-using InstallerNetLib.Extensions;
 using InstallerNetLib.Logging;
 using ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails.Events;
 using ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails.Classes;

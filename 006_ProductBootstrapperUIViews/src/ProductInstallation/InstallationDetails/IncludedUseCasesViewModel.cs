@@ -8,7 +8,6 @@ using InstallerBL.Application.Metadata.Catalogs.BaseClasses;
 using InstallerBL.Application.Metadata.Catalogs.Product.UseCases;
 using InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements;
 using InstallerBL.Interfaces;
-using InstallerNetLib.Extensions;
 using InstallerNetLib.Helpers;
 using InstallerNetLib.Logging;
 

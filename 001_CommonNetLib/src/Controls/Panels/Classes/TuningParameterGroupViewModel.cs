@@ -4,7 +4,6 @@ namespace CommonNetLib.Controls.Panels.Classes
    using System.Collections.Generic;
    using System.Linq;
    using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
-   using CommonNetLib.ConfigurationFile.RegulationTuning.Interfaces;
    using CommonNetLib.Controls.Parameters;
    using CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters;
 

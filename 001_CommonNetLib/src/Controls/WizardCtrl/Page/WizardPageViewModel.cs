@@ -1,4 +1,3 @@
-using CommonNetLib.DashboardFramework.BaseClasses.Definitions;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using System.Collections.Generic;

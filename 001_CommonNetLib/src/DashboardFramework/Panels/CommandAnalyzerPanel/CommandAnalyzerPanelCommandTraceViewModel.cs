@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using CommonNetLib.Common;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
-using CommonNetLib.DashboardFramework.Dialogs;
 using CommonNetLib.DashboardFramework.Panels.BaseClasses;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Controls;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data;

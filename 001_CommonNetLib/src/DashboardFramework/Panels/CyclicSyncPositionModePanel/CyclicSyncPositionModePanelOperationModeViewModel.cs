@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using CommonNetLib.Common;
-using CommonNetLib.Common.Tools;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
@@ -11,14 +10,12 @@ using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Definitions;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
-using CommonNetLib.ManagedProxy.Axis.Messages.ReplyMessageArgs;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Definitions;
 using CommonNetLib.ManagedProxy.StatusManager;
 using CommonNetLib.ManagedProxy.StatusManager.Definitions;
 using CommonNetLib.ManagedProxy.StatusManager.Events;
-using CommonNetLib.Models.DashboardFramework.Section;
 using CommonNetLib.MvvmFramework.Commands;
 using CommonNetLib.Themes;
 

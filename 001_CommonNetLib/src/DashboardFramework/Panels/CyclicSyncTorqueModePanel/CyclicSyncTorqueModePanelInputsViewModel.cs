@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using CommonNetLib.Common;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.Controls.Parameters;
-using CommonNetLib.Controls.RangedSlider;
-using CommonNetLib.Controls.Spinner;
 using CommonNetLib.DashboardFramework.BaseClasses;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;

@@ -5,7 +5,6 @@ using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Parameters;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.QuickControl;
 using CommonNetLib.ManagedProxy.Axis;
-using CommonNetLib.ManagedProxy.HardwareAreaManager;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
 using CommonNetLib.ManagedProxy.StatusManager;
 

@@ -1,5 +1,4 @@
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-using CommonNetLib.DashboardFramework.Dynamicity.Classes;
 using CommonNetLib.DashboardFramework.Panels.BaseClasses;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;

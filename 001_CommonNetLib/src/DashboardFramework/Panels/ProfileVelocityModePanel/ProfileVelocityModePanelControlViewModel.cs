@@ -7,7 +7,6 @@ using CommonNetLib.ManagedProxy.StatusManager.Events;
 using CommonNetLib.ManagedProxy.StatusManager.Definitions;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Definitions;
-using CommonNetLib.ManagedProxy.Constants;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
 using CommonNetLib.ManagedProxy.StatusManager;

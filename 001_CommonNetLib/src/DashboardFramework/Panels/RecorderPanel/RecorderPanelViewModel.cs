@@ -14,12 +14,8 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
     using CommonNetLib.ChartCtrl;
     using CommonNetLib.ChartCtrl.Axes;
     using CommonNetLib.ChartCtrl.Series;
-    using CommonNetLib.ChartCtrl.Utils;
-    using CommonNetLib.ChartCtrl.Windows;
     using CommonNetLib.Common;
-    using CommonNetLib.Common.Resources;
     using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
-    using CommonNetLib.ConfigurationFile.OdxFile.Definitions.Enums;
     using CommonNetLib.Controls.ChartCtrl.FixDivPlot.Axes;
     using CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend;
     using CommonNetLib.Controls.ChartCtrl.FixDivPlot.PlotModel;
@@ -36,7 +32,6 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
     using CommonNetLib.ManagedProxy.DataRecorderManager;
     using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration;
     using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Channels;
-    using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Pretriggers;
     using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Triggers;
     using CommonNetLib.ManagedProxy.DataRecorderManager.Events;
     using CommonNetLib.ManagedProxy.DataRecorderManager.Recorder.ChannelSamples;

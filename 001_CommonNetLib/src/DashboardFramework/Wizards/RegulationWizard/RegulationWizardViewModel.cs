@@ -19,18 +19,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard
     using CommonNetLib.ManagedProxy.Controller;
     using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
     using CommonNetLib.ManagedProxy.DataRecorderManager;
-    using CommonNetLib.ManagedProxy.DataRecorderManager.Classes;
     using CommonNetLib.ManagedProxy.DataRecorderManager.Events;
-    using CommonNetLib.ManagedProxy.DataRecorderManager.Parameters;
-    using CommonNetLib.ManagedProxy.ElectronicDataSheet.Classes;
-    using CommonNetLib.ManagedProxy.ElectronicDataSheet.Parameters;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
     using CommonNetLib.ManagedProxy.RegulationTuningManager;
-    using CommonNetLib.ManagedProxy.RegulationTuningManager.Actions;
-    using CommonNetLib.ManagedProxy.RegulationTuningManager.Automation;
     using CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions;
-    using CommonNetLib.ManagedProxy.RegulationTuningManager.Devices;
     using CommonNetLib.ManagedProxy.RegulationTuningManager.Events;
     using CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters;
     using CommonNetLib.ManagedProxy.StatusManager;

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Globalization;
 using System.Threading;
 using CommonNetLib.MvvmFramework.Services;
-using System.Windows.Interactivity;
 using CommonNetLib.MvvmFramework.Services.Dialogs;
 using CommonNetLib.MvvmFramework.Services.ViewModelMapping;
 using CommonNetLib.Views.BaseClasses.ViewModelMapping;

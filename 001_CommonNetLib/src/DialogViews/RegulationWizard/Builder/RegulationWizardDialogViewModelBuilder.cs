@@ -1,7 +1,6 @@
 using CommonNetLib.DialogViews.BaseClasses.Wizard.Builder;
 using CommonNetLib.DashboardFramework.Wizards.RegulationWizard;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-using CommonNetLib.DashboardFramework.DashboardContainers;
 using CommonNetLib.DashboardFramework;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.DashboardContainers.SingleDashboardContainer;

@@ -138,16 +138,11 @@ namespace CommonNetLib.ManagedProxy.CommandAnalyzerManager.Data
 
 
 
-        /// <summary>
-        /// Returns true whenever callback is non-null, even if it does not implement
-        /// IAnalyzerParameterProxyCallback; in that case the stored callback is null and the
-        /// getters fall back to defaults.
-        /// </summary>
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             var result = false;
             var proxyCallback = callback as IAnalyzerParameterProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

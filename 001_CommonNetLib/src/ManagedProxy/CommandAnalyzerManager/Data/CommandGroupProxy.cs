@@ -56,15 +56,11 @@ namespace CommonNetLib.ManagedProxy.CommandAnalyzerManager.Data
             }
         }
 
-        /// <summary>
-        /// Returns true for any non-null callback; a callback of another type leaves the stored
-        /// callback null, so Name then returns an empty string.
-        /// </summary>
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             var result = false;
             var proxyCallback = callback as ICommandGroupProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -99,15 +99,11 @@ namespace CommonNetLib.ManagedProxy.CommandAnalyzerManager.Data
             }
         }
 
-        /// <summary>
-        /// Returns true for any non-null callback, even one that is not an
-        /// ICommandTraceItemProxyCallback; then every getter returns its zero default.
-        /// </summary>
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             var result = false;
             var proxyCallback = callback as ICommandTraceItemProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

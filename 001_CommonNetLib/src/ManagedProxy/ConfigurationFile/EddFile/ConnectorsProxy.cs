@@ -26,11 +26,8 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             var rtn = false;
-            // If the callback does not implement IConnectorsProxyCallback, the cast yields null.
-            // The null check below tests the argument, not the cast, so this still returns true
-            // and leaves _proxyCallback null.
             var connectorsProxyCallback = callback as IConnectorsProxyCallback;
-            if (callback != null)
+            if (connectorsProxyCallback != null)
             {
                 _proxyCallback = connectorsProxyCallback;
                 rtn = true;
@@ -99,7 +96,7 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
             var idFunctionality = string.Empty;
             foreach (var connectorProxy in ConnectorItems)
             {
-                if (connectorProxy.Type == Definitions.ConnectorType.Sensor)
+                if (connectorProxy.Type == Hardware.Definitions.ConnectorType.Sensor)
                     if (connectorProxy.Index == sensorIndex)
                     {
                         // When includeNone is false, a sensor whose functionality selection reads
@@ -132,7 +129,7 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
             var id = string.Empty;
             foreach (var connectorProxy in ConnectorItems)
             {
-                if (connectorProxy.Type == Definitions.ConnectorType.Sensor)
+                if (connectorProxy.Type == Hardware.Definitions.ConnectorType.Sensor)
                     if (connectorProxy.Index == sensorIndex)
                     {
                         id = connectorProxy.Id;
@@ -148,7 +145,7 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
             var idLabel = string.Empty;
             foreach (var connectorProxy in ConnectorItems)
             {
-                if (connectorProxy.Type == Definitions.ConnectorType.Sensor)
+                if (connectorProxy.Type == Hardware.Definitions.ConnectorType.Sensor)
                     if (connectorProxy.Index == sensorIndex)
                     {
                         idLabel = connectorProxy.IdLabel;
@@ -172,7 +169,7 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
             var rtn = false;
             foreach (var connectorProxy in ConnectorItems)
             {
-                if (connectorProxy.Type == Definitions.ConnectorType.Sensor)
+                if (connectorProxy.Type == Hardware.Definitions.ConnectorType.Sensor)
                     if (connectorProxy.Index == sensorIndex)
                     {
                         var functionalitySelectionValue = 0L;

@@ -26,11 +26,8 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             var rtn = false;
-            // If the callback does not implement IDataRecorderProxyCallback, the cast yields null.
-            // The null check tests the argument, so this returns true anyway and the forwarding
-            // methods then return their defaults.
             var dataRecorderProxyCallback = callback as IDataRecorderProxyCallback;
-            if (callback != null)
+            if (dataRecorderProxyCallback != null)
             {
                 _proxyCallback = dataRecorderProxyCallback;
                 rtn = true;

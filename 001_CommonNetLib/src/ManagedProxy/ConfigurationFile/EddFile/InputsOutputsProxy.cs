@@ -48,11 +48,8 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             var rtn = false;
-            // If the callback does not implement IInputsOutputsProxyCallback, the cast yields
-            // null. Because the check tests the argument, this still returns true and no callback
-            // is stored.
             var inputsOutputsProxyCallback = callback as IInputsOutputsProxyCallback;
-            if (callback != null)
+            if (inputsOutputsProxyCallback != null)
             {
                 _proxyCallback = inputsOutputsProxyCallback;
                 rtn = true;
@@ -67,8 +64,7 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
         }
 
         /// <summary>
-        /// Returns null when no callback is registered, or when a callback of the wrong type was
-        /// passed to InitCallbackInterface.
+        /// Returns null when no callback is registered.
         /// </summary>
         public IInteropCallback GetCallbackInterface()
         {

@@ -20,12 +20,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
         {
             bool result = false;
 
-            // The cast result may be null when the callback is of another interface; the null
-            // check below tests the argument, so such a call still returns true and leaves no
-            // callback set.
             var proxyCallback = callback as IParameterDictionaryProxyCallback;
            
-            if (null != callback)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

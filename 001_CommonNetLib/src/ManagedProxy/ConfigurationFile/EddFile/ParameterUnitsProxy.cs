@@ -18,11 +18,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile
         {
             bool result = false;
 
-            // The null check tests the argument, not this cast, so an unrelated callback type
-            // yields true with no usable callback.
             var proxyCallback = callback as IParameterUnitsProxyCallback;
             
-            if (null != callback)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -30,7 +30,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.Failure
 
             IDiagnosticsFailureProxyCallback proxyCallback = callback as IDiagnosticsFailureProxyCallback;
 
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
 

@@ -30,7 +30,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.Failure
 
             IDiagnosticsFailureSetProxyCallback proxyCallback = callback as IDiagnosticsFailureSetProxyCallback;
 
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
 

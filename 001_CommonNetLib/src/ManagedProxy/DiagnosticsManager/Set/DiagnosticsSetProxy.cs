@@ -52,7 +52,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.Set
 
             IDiagnosticsSetProxyCallback proxyCallback = callback as IDiagnosticsSetProxyCallback;
 
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
 

@@ -31,7 +31,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.SystemConfiguration
 
             IDiagnosticsSystemConfigurationProxyCallback proxyCallback = callback as IDiagnosticsSystemConfigurationProxyCallback;
 
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
 

@@ -30,7 +30,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.SystemConfiguration
 
             IDiagnosticsSystemUnitProxyCallback proxyCallback = callback as IDiagnosticsSystemUnitProxyCallback;
 
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
 

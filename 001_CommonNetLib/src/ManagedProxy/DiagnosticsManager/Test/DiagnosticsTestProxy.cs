@@ -50,7 +50,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.Test
 
             IDiagnosticsTestProxyCallback proxyCallback = callback as IDiagnosticsTestProxyCallback;
 
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
 

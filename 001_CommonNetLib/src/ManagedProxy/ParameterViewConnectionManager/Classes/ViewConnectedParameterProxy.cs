@@ -115,7 +115,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
         {
             bool retVal = false;
             var proxyCallback = callback as IViewConnectedParameterProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 retVal = true;
@@ -367,9 +367,9 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 //
                 if (typeof (T) == typeof (double))
                 {
-                    double minValueDouble;
-                    double maxValueDouble;
-                    if (_proxyCallback.GetRange(out minValueDouble, out maxValueDouble, ReadAccessMode, out nmtState))
+                    double minValueDouble = 0;
+                    double maxValueDouble = 0;
+                    if (_proxyCallback.GetRange(ref minValueDouble, ref maxValueDouble, ReadAccessMode, ref nmtState))
                     {
                         // Boxing and unboxing through object is exact here, because T has just
                         // been checked to be the same type.
@@ -383,9 +383,9 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 //
                 else if (typeof (T) == typeof (long))
                 {
-                    long minValueLong;
-                    long maxValueLong;
-                    if (_proxyCallback.GetRange(out minValueLong, out maxValueLong, ReadAccessMode, out nmtState))
+                    long minValueLong = 0;
+                    long maxValueLong = 0;
+                    if (_proxyCallback.GetRange(ref minValueLong, ref maxValueLong, ReadAccessMode, ref nmtState))
                     {
                         minValue = (T)(object)minValueLong;
                         maxValue = (T)(object)maxValueLong;
@@ -397,9 +397,9 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 //
                 else if (typeof (T) == typeof (ulong))
                 {
-                    ulong minValueUlong;
-                    ulong maxValueUlong;
-                    if (_proxyCallback.GetRange(out minValueUlong, out maxValueUlong, ReadAccessMode, out nmtState))
+                    ulong minValueUlong = 0;
+                    ulong maxValueUlong = 0;
+                    if (_proxyCallback.GetRange(ref minValueUlong, ref maxValueUlong, ReadAccessMode, ref nmtState))
                     {
                         minValue = (T)(object)minValueUlong;
                         maxValue = (T)(object)maxValueUlong;
@@ -426,9 +426,9 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 //
                 if (typeof (T) == typeof (double))
                 {
-                    double minValueDouble;
-                    double maxValueDouble;
-                    if (_proxyCallback.GetRange(out minValueDouble, out maxValueDouble, ref minMessage, ref maxMessage, ReadAccessMode, out nmtState))
+                    double minValueDouble = 0;
+                    double maxValueDouble = 0;
+                    if (_proxyCallback.GetRange(ref minValueDouble, ref maxValueDouble, ref minMessage, ref maxMessage, ReadAccessMode, ref nmtState))
                     {
                         minValue = (T)(object)minValueDouble;
                         maxValue = (T)(object)maxValueDouble;
@@ -440,9 +440,9 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 //
                 else if (typeof (T) == typeof (long))
                 {
-                    long minValueLong;
-                    long maxValueLong;
-                    if (_proxyCallback.GetRange(out minValueLong, out maxValueLong, ref minMessage, ref maxMessage, ReadAccessMode, out nmtState))
+                    long minValueLong = 0;
+                    long maxValueLong = 0;
+                    if (_proxyCallback.GetRange(ref minValueLong, ref maxValueLong, ref minMessage, ref maxMessage, ReadAccessMode, ref nmtState))
                     {
                         minValue = (T)(object)minValueLong;
                         maxValue = (T)(object)maxValueLong;
@@ -454,9 +454,9 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 //
                 else if (typeof (T) == typeof (ulong))
                 {
-                    ulong minValueUlong;
-                    ulong maxValueUlong;
-                    if (_proxyCallback.GetRange(out minValueUlong, out maxValueUlong, ref minMessage, ref maxMessage, ReadAccessMode, out nmtState))
+                    ulong minValueUlong = 0;
+                    ulong maxValueUlong = 0;
+                    if (_proxyCallback.GetRange(ref minValueUlong, ref maxValueUlong, ref minMessage, ref maxMessage, ReadAccessMode, ref nmtState))
                     {
                         minValue = (T)(object)minValueUlong;
                         maxValue = (T)(object)maxValueUlong;
@@ -484,7 +484,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 if (typeof (T) == typeof (string))
                 {
                     var enumRangeList = new List<string>();
-                    if (_proxyCallback.GetEnumRange(out enumRangeList, ReadAccessMode, out nmtState))
+                    if (_proxyCallback.GetEnumRange(ref enumRangeList, ReadAccessMode, ref nmtState))
                     {
                         // Each element is cast from string to T through object. This cannot fail,
                         // because T is string in this branch.
@@ -498,7 +498,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 else if (typeof(T) == typeof(double))
                 {
                     var enumRangeList = new List<double>();
-                    if (_proxyCallback.GetEnumRange(out enumRangeList, ReadAccessMode, out nmtState))
+                    if (_proxyCallback.GetEnumRange(ref enumRangeList, ReadAccessMode, ref nmtState))
                     {
                         enumRange.AddRange(enumRangeList.Select(x => (T)(object)x));
                         retVal = true;
@@ -510,7 +510,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 else if (typeof (T) == typeof (long))
                 {
                     var enumRangeList = new List<long>();
-                    if (_proxyCallback.GetEnumRange(out enumRangeList, ReadAccessMode, out nmtState))
+                    if (_proxyCallback.GetEnumRange(ref enumRangeList, ReadAccessMode, ref nmtState))
                     {
                         enumRange.AddRange(enumRangeList.Select(x => (T)(object)x));
                         retVal = true;
@@ -522,7 +522,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 else if (typeof (T) == typeof (ulong))
                 {
                     var enumRangeList = new List<ulong>();
-                    if (_proxyCallback.GetEnumRange(out enumRangeList, ReadAccessMode, out nmtState))
+                    if (_proxyCallback.GetEnumRange(ref enumRangeList, ReadAccessMode, ref nmtState))
                     {
                         enumRange.AddRange(enumRangeList.Select(x => (T)(object)x));
                         retVal = true;
@@ -561,7 +561,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                     // The callback is asked to refresh the unit before the decimal places are read
                     // from the entry. The getter returns the entry's value whether or not that
                     // refresh succeeds.
-                    var retVal = _proxyCallback.UpdateUnit(_readAccessMode, out nmtState);
+                    var retVal = _proxyCallback.UpdateUnit(_readAccessMode, ref nmtState);
                     decimalPlaces = _parameterEntry.DecimalPlaces;
                 }
                 return decimalPlaces;
@@ -573,7 +573,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
             bool retVal = false;
             uint nmtState = 0;
             // The buffer is passed by reference, so the callback can replace it with a new array.
-            if (_proxyCallback != null && _proxyCallback.ReadValue(ref value, _readAccessMode, out nmtState))
+            if (_proxyCallback != null && _proxyCallback.ReadValue(ref value, _readAccessMode, ref nmtState))
             {
                 retVal = true;
             }
@@ -588,7 +588,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
             {
                 // The string is formatted by the device side according to the format given. Unit
                 // is passed by reference so the device can fill it in.
-                retVal = _proxyCallback.ReadValue(ref value, ref unit, format, _readAccessMode, out nmtState);
+                retVal = _proxyCallback.ReadValue(ref value, ref unit, format, _readAccessMode, ref nmtState);
                 LoggingGetValue("GetValue", _readAccessMode);
             }
             return retVal;
@@ -610,7 +610,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 if (typeof (T) == typeof (double))
                 {
                     double doubleValue = 0;
-                    if (_proxyCallback.ReadValue(ref doubleValue, ref unit, _readAccessMode, out nmtState))
+                    if (_proxyCallback.ReadValue(ref doubleValue, ref unit, _readAccessMode, ref nmtState))
                     {
                         value = (T)(object)doubleValue;
                         retVal = true;
@@ -622,7 +622,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 else if (typeof (T) == typeof (long))
                 {
                     long longValue = 0;
-                    if (_proxyCallback.ReadValue(ref longValue, ref unit, _readAccessMode, out nmtState))
+                    if (_proxyCallback.ReadValue(ref longValue, ref unit, _readAccessMode, ref nmtState))
                     {
                         value = (T)(object)longValue;
                         retVal = true;
@@ -634,7 +634,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 else if (typeof (T) == typeof (ulong))
                 {
                     ulong ulongValue = 0;
-                    if (_proxyCallback.ReadValue(ref ulongValue, ref unit, _readAccessMode, out nmtState))
+                    if (_proxyCallback.ReadValue(ref ulongValue, ref unit, _readAccessMode, ref nmtState))
                     {
                         value = (T)(object)ulongValue;
                         retVal = true;
@@ -659,7 +659,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                     // The unboxing cast matches exactly because of the typeof check. A T outside
                     // the three handled types returns false without writing.
                     var doubleValue = (double)(object)value;
-                    if (_proxyCallback.WriteValue(doubleValue, WriteAccessMode, out nmtState))
+                    if (_proxyCallback.WriteValue(doubleValue, WriteAccessMode, ref nmtState))
                     {
                         retVal = true;
                     }
@@ -670,7 +670,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 else if (typeof (T) == typeof (long))
                 {
                     var longValue = (long)(object)value;
-                    if (_proxyCallback.WriteValue(longValue, WriteAccessMode, out nmtState))
+                    if (_proxyCallback.WriteValue(longValue, WriteAccessMode, ref nmtState))
                     {
                         retVal = true;
                     }
@@ -681,7 +681,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 else if (typeof (T) == typeof (ulong))
                 {
                     var ulongValue = (ulong)(object)value;
-                    if (_proxyCallback.WriteValue(ulongValue, WriteAccessMode, out nmtState))
+                    if (_proxyCallback.WriteValue(ulongValue, WriteAccessMode, ref nmtState))
                     {
                         retVal = true;
                     }
@@ -707,7 +707,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
             if (_proxyCallback != null)
             {
                 // The text is passed unchanged to the device, which parses and checks it.
-                retVal = _proxyCallback.WriteValue(value, WriteAccessMode, out nmtState);
+                retVal = _proxyCallback.WriteValue(value, WriteAccessMode, ref nmtState);
             }
             return retVal;
         }
@@ -747,7 +747,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
 
             if (_parameterEntry != null && _proxyCallback != null && _parameterEntry.GetDefaultValue(ref doubleValue, ref unit))
             {
-                retVal = _proxyCallback.WriteValue(doubleValue, WriteAccessMode, out nmtState);
+                retVal = _proxyCallback.WriteValue(doubleValue, WriteAccessMode, ref nmtState);
             }
             return retVal;
         }
@@ -767,7 +767,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 if (typeof (T) == typeof (long))
                 {
                     long longValue = 0;
-                    if (_proxyCallback.ReadRawValue(ref longValue, _readAccessMode, out nmtState))
+                    if (_proxyCallback.ReadRawValue(ref longValue, _readAccessMode, ref nmtState))
                     {
                         value = (T)(object)longValue;
                         retVal = true;
@@ -779,7 +779,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
                 else if (typeof (T) == typeof (ulong))
                 {
                     ulong ulongValue = 0;
-                    if (_proxyCallback.ReadRawValue(ref ulongValue, _readAccessMode, out nmtState))
+                    if (_proxyCallback.ReadRawValue(ref ulongValue, _readAccessMode, ref nmtState))
                     {
                         value = (T)(object)ulongValue;
                         retVal = true;
@@ -917,7 +917,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
             uint nmtState = 0;
             if (_proxyCallback != null)
             {
-                retVal = _proxyCallback.UpdateUnit(_readAccessMode, out nmtState);
+                retVal = _proxyCallback.UpdateUnit(_readAccessMode, ref nmtState);
             }
             return retVal;
         }

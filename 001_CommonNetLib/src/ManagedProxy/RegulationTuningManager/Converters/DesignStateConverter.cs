@@ -5,7 +5,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
     public class DesignStateConverter
     {
         /// <summary>
-        /// Maps a native integer to a design state. Any value outside Undefined, Running and Done
+        /// Maps a native integer to a design state. Any value outside the enum's members
         /// yields Undefined, so an unknown code never gets cast into the enum.
         /// </summary>
         public static ControlLoopDesignState FromIntValue(int value)
@@ -14,8 +14,9 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
             switch ((ControlLoopDesignState) value)
             {
                 case ControlLoopDesignState.Undefined:
-                case ControlLoopDesignState.Running:
-                case ControlLoopDesignState.Done:
+                case ControlLoopDesignState.Started:
+                case ControlLoopDesignState.Finished:
+                case ControlLoopDesignState.Error:
                     design = (ControlLoopDesignState) value;
                     break;
             }

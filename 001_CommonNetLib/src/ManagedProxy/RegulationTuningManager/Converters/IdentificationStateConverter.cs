@@ -5,7 +5,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
     public class IdentificationStateConverter
     {
         /// <summary>
-        /// Maps a native integer to an identification state. Only the five listed states pass
+        /// Maps a native integer to an identification state. Only the listed states pass
         /// through; every other integer becomes Undefined.
         /// </summary>
         public static SystemIdentificationState FromIntValue(int value)
@@ -14,10 +14,11 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
             switch ((SystemIdentificationState) value)
             {
                 case SystemIdentificationState.Undefined:
-                case SystemIdentificationState.BoardTestPassed:
-                case SystemIdentificationState.BoardTestNotPassed:
-                case SystemIdentificationState.ParameterTestPassed:
-                case SystemIdentificationState.ParameterTestNotPassed:
+                case SystemIdentificationState.Starting:
+                case SystemIdentificationState.Started:
+                case SystemIdentificationState.Stopped:
+                case SystemIdentificationState.Finished:
+                case SystemIdentificationState.Error:
                     state = (SystemIdentificationState) value;
                     break;
             }

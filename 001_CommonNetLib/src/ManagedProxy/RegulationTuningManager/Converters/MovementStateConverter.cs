@@ -5,8 +5,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
     public class MovementStateConverter
     {
         /// <summary>
-        /// Maps a native integer to a movement state. Unknown values become Undefined, which
-        /// callers must not treat as Allowed.
+        /// Maps a native integer to a movement state. Unknown values become Undefined.
         /// </summary>
         public static TuningMovementState FromIntValue(int value)
         {
@@ -14,8 +13,9 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
             switch ((TuningMovementState) value)
             {
                 case TuningMovementState.Undefined:
-                case TuningMovementState.NotAllowed:
-                case TuningMovementState.Allowed:
+                case TuningMovementState.Stopped:
+                case TuningMovementState.WillMove:
+                case TuningMovementState.Moving:
                     state = (TuningMovementState) value;
                     break;
             }

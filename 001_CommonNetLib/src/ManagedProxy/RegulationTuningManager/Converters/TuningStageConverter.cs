@@ -13,8 +13,9 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
             var stage = TuningStage.Undefined;
             switch ((TuningStage) value)
             {
-                case TuningStage.FirmwareCode:
-                case TuningStage.Controller:
+                case TuningStage.Auto:
+                case TuningStage.Identification:
+                case TuningStage.Design:
                 case TuningStage.Verification:
                 case TuningStage.Undefined:
                     stage = (TuningStage) value;

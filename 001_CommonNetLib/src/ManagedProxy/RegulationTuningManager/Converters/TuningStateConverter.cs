@@ -5,8 +5,8 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
     public class TuningStateConverter
     {
         /// <summary>
-        /// Maps a native integer to the tuning manager phase. Any value outside Identification,
-        /// Design and Verification gives Undefined.
+        /// Maps a native integer to the tuning manager phase. Any value outside the enum's members
+        /// gives Undefined.
         /// </summary>
         public static RegulationTuningManagerState FromIntValue(int value)
         {
@@ -14,9 +14,10 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
             switch ((RegulationTuningManagerState) value)
             {
                 case RegulationTuningManagerState.Undefined:
-                case RegulationTuningManagerState.Identification:
-                case RegulationTuningManagerState.Design:
-                case RegulationTuningManagerState.Verification:
+                case RegulationTuningManagerState.Started:
+                case RegulationTuningManagerState.Stopped:
+                case RegulationTuningManagerState.Finished:
+                case RegulationTuningManagerState.Error:
                     state = (RegulationTuningManagerState) value;
                     break;
             }

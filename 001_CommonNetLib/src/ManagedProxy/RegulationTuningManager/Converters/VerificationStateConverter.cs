@@ -5,7 +5,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
     public class VerificationStateConverter
     {
         /// <summary>
-        /// Maps a native integer to a verification state. The commissioning steps and Verified pass
+        /// Maps a native integer to a verification state. The enum's members pass
         /// through; any other integer becomes Undefined.
         /// </summary>
         public static ControlLoopVerificationState FromIntValue(int value)
@@ -14,11 +14,12 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Converters
             switch ((ControlLoopVerificationState) value)
             {
                 case ControlLoopVerificationState.Undefined:
-                case ControlLoopVerificationState.CommissioningReference:
-                case ControlLoopVerificationState.CommissioningBandwidth:
-                case ControlLoopVerificationState.CommissioningStiffness:
-                case ControlLoopVerificationState.CommissioningFinalCheck:
-                case ControlLoopVerificationState.Verified:
+                case ControlLoopVerificationState.Starting:
+                case ControlLoopVerificationState.Started:
+                case ControlLoopVerificationState.Stopping:
+                case ControlLoopVerificationState.Stopped:
+                case ControlLoopVerificationState.Finished:
+                case ControlLoopVerificationState.Error:
                     verification = (ControlLoopVerificationState) value;
                     break;
             }

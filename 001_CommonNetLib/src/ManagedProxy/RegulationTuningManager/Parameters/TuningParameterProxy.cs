@@ -29,9 +29,8 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters
 		{
 			bool success = false;
 
-			// The callback is stored whenever the argument is non-null, and true is returned.
 			ITuningParameterProxyCallback parameterProxyCallback = callback as ITuningParameterProxyCallback;
-			if (callback != null)
+			if (parameterProxyCallback != null)
 			{
 				this._proxyCallback = parameterProxyCallback;
 				success = true;

@@ -1,5 +1,4 @@
 using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
-using CommonNetLib.ApplicationFramework.BaseClasses.Session;
 
 namespace CommonNetLib.Views.DataRecorder.Builder
 {

@@ -1,8 +1,5 @@
 using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
-using CommonNetLib.ApplicationFramework.BaseClasses.Session;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel;
-using CommonNetLib.Communication.TCP;
 
 namespace CommonNetLib.Views.DeviceControl.Builder
 {

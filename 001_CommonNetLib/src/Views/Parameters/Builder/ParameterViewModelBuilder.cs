@@ -1,8 +1,4 @@
 using CommonNetLib.Views.BaseClasses.MultiPanel.Builder;
-using CommonNetLib.ApplicationFramework.BaseClasses.Session;
-using CommonNetLib.DashboardFramework.BaseClasses.DashboardContainers;
-using CommonNetLib.DashboardFramework.Panels.StatusPanel;
-using CommonNetLib.DashboardFramework.Panels.StatusPanel.Builder;
 
 namespace CommonNetLib.Views.Parameters.Builder
 {

@@ -42,8 +42,8 @@ namespace CommonNetLib.Common.Files.Ini.Content
 
       if (!string.IsNullOrEmpty(content))
       {
-        // Splits only on Environment.NewLine, so text using other line endings stays as one line.
-        result = content.Split(new[] {System.Environment.NewLine}, System.StringSplitOptions.None).ToList();
+        // Splits on CRLF, LF and CR alike, whatever the platform's Environment.NewLine is.
+        result = content.Split(new[] {"\r\n", "\n", "\r"}, System.StringSplitOptions.None).ToList();
       }
       
       return result;

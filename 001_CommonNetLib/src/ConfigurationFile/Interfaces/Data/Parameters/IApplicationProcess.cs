@@ -1,3 +1,6 @@
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes;
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.Units;
+
 namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters
 {
     /// <summary>
@@ -6,5 +9,8 @@ namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters
     public interface IApplicationProcess
     {
         IParameterDictionary ParameterDictionary { get; }
+        IDataTypeList DataTypeList { get; }
+        IUnitsList UnitsList { get; }
+        IParameterGroupList ParameterGroupList { get; }
     }
 }

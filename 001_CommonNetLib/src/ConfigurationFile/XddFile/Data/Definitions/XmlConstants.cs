@@ -581,6 +581,27 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Definitions
         public static string ElementDeviceDiagnosisHistory { get { return "deviceDiagnosisHistory"; } }
 
         public static string ElementEsiDevice { get { return "esiDevice"; } }
+
+        /// <summary>
+        /// Root and section elements of the file, read by XddParser and ApplicationProcessParser.
+        /// </summary>
+        public static string ElementDeviceProfile { get { return "deviceProfile"; } }
+
+        public static string ElementDeviceIdentity { get { return "deviceIdentity"; } }
+
+        public static string ElementDeviceManager { get { return "deviceManager"; } }
+
+        public static string ElementDeviceHardware { get { return "deviceHardware"; } }
+
+        public static string ElementApplicationProcess { get { return "applicationProcess"; } }
+
+        public static string ElementDataTypeList { get { return "dataTypeList"; } }
+
+        public static string ElementParameterList { get { return "parameterList"; } }
+
+        public static string ElementParameterGroupList { get { return "parameterGroupList"; } }
+
+        public static string ElementParameterGroup { get { return "parameterGroup"; } }
         #endregion
     }
 }

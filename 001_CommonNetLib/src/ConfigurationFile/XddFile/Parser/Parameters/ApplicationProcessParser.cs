@@ -1,9 +1,50 @@
+using System.Collections.Generic;
+using System.Xml;
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters;
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes;
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.Units;
+using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+using CommonNetLib.ConfigurationFile.XddFile.Data.Parameters;
+using CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters.DataTypes;
+using CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters.Units;
+
 namespace CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters
 {
     /// <summary>
-    /// Holds no members.
+    /// Reads the data types, units, parameters and parameter groups of the application process.
+    /// A missing list stays null; without a parameter list the dictionary is empty.
     /// </summary>
     public class ApplicationProcessParser
     {
+        public IApplicationProcess Parse(XmlNode applicationProcessNode)
+        {
+            IDataTypeList dataTypeList = null;
+            IUnitsList unitsList = null;
+            IParameterList parameterList = null;
+            IParameterGroupList parameterGroupList = null;
+
+            foreach (XmlNode childNode in applicationProcessNode)
+            {
+                if (childNode.Name == XmlConstants.ElementDataTypeList)
+                {
+                    dataTypeList = new DataTypeListParser().Parse(childNode);
+                }
+                else if (childNode.Name == XmlConstants.ElementUnitsList)
+                {
+                    unitsList = new UnitsListParser().Parse(childNode);
+                }
+                else if (childNode.Name == XmlConstants.ElementParameterList)
+                {
+                    parameterList = new ParameterListParser().Parse(childNode);
+                }
+                else if (childNode.Name == XmlConstants.ElementParameterGroupList)
+                {
+                    parameterGroupList = new ParameterGroupListParser().Parse(childNode);
+                }
+            }
+
+            var parameterDictionary = new ParameterDictionary(parameterList?.Parameters ?? new List<IParameterEntryBase>());
+            return new ApplicationProcess(parameterDictionary, dataTypeList, unitsList, parameterGroupList);
+        }
     }
 }

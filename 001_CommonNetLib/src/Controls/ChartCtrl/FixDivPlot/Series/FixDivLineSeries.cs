@@ -21,7 +21,6 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Series
     using global::CommonNetLib.Controls.ChartCtrl.FixDivPlot.PlotModel;
     using global::CommonNetLib.Controls.ChartCtrl.OxyPlot;
     using global::CommonNetLib.Controls.ChartCtrl.OxyPlot.Foundation;
-    using global::CommonNetLib.Controls.ChartCtrl.OxyPlot.Render;
 
     using HorizontalAlignment = global::CommonNetLib.Controls.ChartCtrl.OxyPlot.Foundation.HorizontalAlignment;
     using VerticalAlignment = global::CommonNetLib.Controls.ChartCtrl.OxyPlot.Foundation.VerticalAlignment;

@@ -11,7 +11,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Series
     /// </summary>
     public class FixDivLineSeriesSnapping
     {
-        public PlotModel PlotModel { get; set; }
+        public CommonNetLib.ChartCtrl.PlotModel PlotModel { get; set; }
         public FixDivLinearAxis YAxis { get; set; }
         public FixDivLineSeries Series { get; set; }
         

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using CommonNetLib.TracingFramework;
 
 namespace CommonNetLib.DashboardFramework.PanelContainers.MultiPanelContainer.Converter
 {

@@ -5,7 +5,6 @@ using CommonNetLib.DashboardFramework.Dashboards.Interfaces;
 using CommonNetLib.DashboardFramework.PanelContainers.BaseClasses;
 using CommonNetLib.DashboardFramework.PanelContainers.BaseClasses.Header;
 using CommonNetLib.MvvmFramework.Commands;
-using CommonNetLib.TracingFramework;
 
 namespace CommonNetLib.DashboardFramework.PanelContainers.MultiPanelContainer.Header
 {

@@ -8,8 +8,6 @@ using CommonNetLib.DashboardFramework.PanelContainers.BaseClasses;
 using CommonNetLib.DashboardFramework.PanelContainers.BaseClasses.Header;
 using CommonNetLib.DashboardFramework.Panels.BaseClasses;
 using CommonNetLib.MvvmFramework.ViewModels;
-using CommonNetLib.TracingFramework;
-using CommonNetLib.DashboardFramework.Dashboards.BaseClasses;
 using System.Windows.Markup;
 using System.Windows.Controls;
 using System.Windows;

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using CommonNetLib.Common;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
-using CommonNetLib.DashboardFramework.Dialogs;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Classes;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Controls;

@@ -4,8 +4,6 @@ using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Cia402StateMachine;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Definitions;
-using CommonNetLib.ManagedProxy.HardwareAreaManager;
-using CommonNetLib.ManagedProxy.ParameterDatabaseManager;
 using CommonNetLib.ManagedProxy.StatusManager;
 using CommonNetLib.ManagedProxy.StatusManager.Definitions;
 using CommonNetLib.ManagedProxy.StatusManager.Events;

@@ -1,5 +1,4 @@
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Attributes;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;

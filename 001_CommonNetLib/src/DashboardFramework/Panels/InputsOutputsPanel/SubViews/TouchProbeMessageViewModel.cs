@@ -1,6 +1,4 @@
 using System;
-using CommonNetLib.CommunicationModel.CANopen;
-using CommonNetLib.CommunicationModel.CiA402Plus;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.Common;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
@@ -12,7 +10,6 @@ using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Definitions;
 using CommonNetLib.Themes;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Attributes;
 
 namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.SubViews
 {

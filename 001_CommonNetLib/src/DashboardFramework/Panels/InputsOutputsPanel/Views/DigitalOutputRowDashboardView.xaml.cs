@@ -16,7 +16,6 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
     using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
     using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
-    using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Data;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
     using CommonNetLib.DashboardFramework.Controls;
     using CommonNetLib.DashboardFramework.Controls.Infos;
@@ -26,7 +25,6 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
     using CommonNetLib.ManagedProxy.Axis.Interfaces;
     using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs;
     using CommonNetLib.ManagedProxy.Controller;
-    using CommonNetLib.ManagedProxy.LanguageResource;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Definitions;

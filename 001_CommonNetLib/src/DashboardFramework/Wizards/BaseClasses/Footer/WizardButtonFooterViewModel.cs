@@ -6,7 +6,6 @@ using CommonNetLib.Common;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageData;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageGroups;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Pages;
-using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageNavigation;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Interfaces;
 using CommonNetLib.MvvmFramework.Commands;
 using CommonNetLib.Themes;

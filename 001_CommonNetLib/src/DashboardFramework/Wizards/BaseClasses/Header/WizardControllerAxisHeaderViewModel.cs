@@ -4,7 +4,6 @@ using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Controller;
 using CommonNetLib.ManagedProxy.StatusManager.Definitions;
 using CommonNetLib.ManagedProxy.StatusManager.Events;
-using CommonNetLib.PresentationHelper.Controls.StatusBar;
 using CommonNetLib.Views.Definitions;
 
 namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Header

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.EventArgs;
-using CommonNetLib.DashboardFramework.ViewModeSwitcher.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Interfaces;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageData.Events;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageData.Infos;

@@ -2,22 +2,12 @@ using System;
 using System.ComponentModel;
 
 using CommonNetLib.CommunicationModel.Definitions;
-using CommonNetLib.CommunicationModel.Items.Classes;
-using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Categories;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Interfaces;
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.UiData;
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.UiData.Interfaces;
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.ViewModels;
-using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Model;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Pages;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.PageData.Infos;
-using CommonNetLib.DashboardFramework.Wizards.StartupWizard.PageData.Interfaces;
-using CommonNetLib.ManagedProxy.CanOpen.Device.DcsDriveMain.DriveFunctionSelectionMode;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
-using CommonNetLib.ManagedProxy.ConfigurationFile.ProjectFile.Highlighting;
 using CommonNetLib.HelpFramework;
 
 

@@ -1,4 +1,3 @@
-using CommonNetLib.DashboardFramework.DashboardContainers.BaseClasses.ContainerViewModel;
 using CommonNetLib.DashboardFramework.DashboardContainers.SingleDashboardContainer;
 using CommonNetLib.DashboardFramework.Dashboards.WizardDashboard;
 using CommonNetLib.DashboardFramework.Dashboards.WizardDashboard.Content;

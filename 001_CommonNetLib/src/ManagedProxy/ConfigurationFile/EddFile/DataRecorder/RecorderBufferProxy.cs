@@ -284,13 +284,11 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.DataRecorder
         /// <returns>True if successful, false if failed.</returns>
         public virtual bool InitCallbackInterface(IInteropCallback callback)
         {
-            // The cast result is stored even when it is null, and a null value then makes every
-            // method return its default.
             bool success = false;
 
             IRecorderBufferProxyCallback proxyCallback =
                 callback as IRecorderBufferProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 success = true;

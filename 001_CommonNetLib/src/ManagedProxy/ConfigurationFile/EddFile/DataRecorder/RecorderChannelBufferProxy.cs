@@ -64,10 +64,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.DataRecorder
         {
             bool success = false;
 
-            // Success depends only on callback being non-null, not on the type matching.
             IRecorderChannelBufferProxyCallback proxyCallback =
                 callback as IRecorderChannelBufferProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 success = true;

@@ -247,7 +247,7 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.DataRecorder
 
             IRecorderChannelProxyCallback proxyCallback =
                 callback as IRecorderChannelProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 success = true;

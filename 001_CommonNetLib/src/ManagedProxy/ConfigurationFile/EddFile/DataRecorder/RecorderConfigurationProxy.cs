@@ -27,11 +27,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.DataRecorder
         {
             bool success = false;
 
-            // Unlike the other proxies, this method is not virtual. Success depends only on
-            // callback being non-null.
             IRecorderConfigurationProxyCallback proxyCallback =
                 callback as IRecorderConfigurationProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 success = true;

@@ -330,11 +330,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.Hardware
         {
             bool success = false;
 
-            // As in the other proxies, success depends only on callback being non-null, not on the
-            // cast succeeding.
             IConnectorProxyCallback proxyCallback =
                 callback as IConnectorProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 success = true;

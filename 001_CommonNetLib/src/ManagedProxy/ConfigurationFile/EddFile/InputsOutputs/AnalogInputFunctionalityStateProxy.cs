@@ -84,10 +84,8 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs
         public virtual bool InitCallbackInterface(IInteropCallback callback)
         {
             var result = false;
-            // A callback of another type leaves the field null but still returns true, so later
-            // reads give defaults.
             var proxyCallback = callback as IAnalogInputFunctionalityStateProxyCallback;
-            if (null != callback)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

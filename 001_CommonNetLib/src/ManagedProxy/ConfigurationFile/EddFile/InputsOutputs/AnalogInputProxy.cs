@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using System.Windows.Interactivity;
 using System.Windows.Threading;
 using System.Windows;
 
@@ -329,11 +328,9 @@ namespace  CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs
         /// </summary>
         public virtual bool InitCallbackInterface(IInteropCallback callback)
         {
-            // Returns true for any non-null callback. The stored field can still end up null if
-            // the object does not implement IAnalogInputProxyCallback.
             bool isResult = false;
             IAnalogInputProxyCallback item = callback as IAnalogInputProxyCallback;
-            if (callback != null)
+            if (item != null)
             {
                 _proxyCallback = item;
                 isResult = true;

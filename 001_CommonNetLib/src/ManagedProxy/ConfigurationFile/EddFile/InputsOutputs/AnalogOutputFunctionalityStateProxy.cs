@@ -1,6 +1,5 @@
 using System.Linq;
 
-using System.Windows.Interactivity;
 using System.Windows.Threading;
 using System.Windows;
 
@@ -75,11 +74,9 @@ namespace  CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs
         /// </summary>
         public virtual bool InitCallbackInterface(IInteropCallback callback)
         {
-            // Success depends only on callback being non-null. A callback of another type leaves
-            // the field null but still returns true.
             bool isResult = false;
             IAnalogOutputFunctionalityStateProxyCallback item = callback as IAnalogOutputFunctionalityStateProxyCallback;
-            if (callback != null)
+            if (item != null)
             {
                 _proxyCallback = item;
                 isResult = true;

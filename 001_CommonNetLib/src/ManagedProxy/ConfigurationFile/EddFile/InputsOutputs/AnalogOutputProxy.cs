@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using System.Windows.Interactivity;
 using System.Windows.Threading;
 using System.Windows;
 
@@ -229,11 +228,9 @@ namespace  CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs
         /// </summary>
         public virtual bool InitCallbackInterface(IInteropCallback callback)
         {
-            // Only the null check decides the result; the cast result is stored even when it is
-            // null.
             bool isResult = false;
             IAnalogOutputProxyCallback item = callback as IAnalogOutputProxyCallback;
-            if (callback != null)
+            if (item != null)
             {
                 _proxyCallback = item;
                 isResult = true;

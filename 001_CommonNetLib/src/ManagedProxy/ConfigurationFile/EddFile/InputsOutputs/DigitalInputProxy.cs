@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using System.Windows.Interactivity;
 using System.Windows.Threading;
 using System.Windows;
 
@@ -296,9 +295,8 @@ namespace  CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs
         public virtual bool InitCallbackInterface(IInteropCallback callback)
         {
             bool isResult = false;
-            // The result is true for any non-null callback, even if the cast gives null.
             IDigitalInputProxyCallback item = callback as IDigitalInputProxyCallback;
-            if (callback != null)
+            if (item != null)
             {
                 _proxyCallback = item;
                 isResult = true;

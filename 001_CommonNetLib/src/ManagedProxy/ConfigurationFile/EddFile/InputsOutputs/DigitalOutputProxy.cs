@@ -419,11 +419,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs
         {
             bool success = false;
 
-            // The cast result may be null when the callback is of another type, but success
-            // depends only on callback being non-null.
             IDigitalOutputProxyCallback proxyCallback =
                 callback as IDigitalOutputProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 success = true;

@@ -101,10 +101,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionar
         {
             bool result = false;
 
-            // The return value follows the argument's null check, not whether this cast succeeded.
             var proxyCallback = callback as IParameterEntryBaseProxyCallback;
 
-            if (null != callback)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -49,17 +49,12 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionar
 
         #region IInteropCallbackInit members
 
-        /// <summary>
-        /// Returns true for any non-null callback, even one that is not an
-        /// IParameterEntryProxyCallback. In that case the base class is bound, _proxyCallback ends
-        /// up null, and the entry-level members return their fallback values.
-        /// </summary>
         public override bool InitCallbackInterface(IInteropCallback callback)
         {
             bool result = false;
             IParameterEntryProxyCallback paramCallback = callback as IParameterEntryProxyCallback;
 
-            if (callback != null)
+            if (paramCallback != null)
             {
                 base.InitCallbackInterface(callback);
                 _proxyCallback = paramCallback;

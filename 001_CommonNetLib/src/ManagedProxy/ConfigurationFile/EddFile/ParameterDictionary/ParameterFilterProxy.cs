@@ -23,10 +23,7 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionar
             bool result = false;
             IParameterFilterProxyCallback paramFilterCallback = callback as IParameterFilterProxyCallback;
 
-            // Returns true for any non-null callback. If the callback is not an
-            // IParameterFilterProxyCallback, _proxyCallback is null and the filter behaves as
-            // empty.
-            if (callback != null)
+            if (paramFilterCallback != null)
             {
                 _proxyCallback = paramFilterCallback;
                 result = true;

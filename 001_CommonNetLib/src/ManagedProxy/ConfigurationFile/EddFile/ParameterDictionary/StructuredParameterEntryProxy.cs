@@ -66,13 +66,10 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionar
         {
             var result = false;
 
-            // The cast may give null when the callback is some other IInteropCallback; the base
-            // still gets it and true is still returned, but the struct-specific calls here then
-            // fall back to their defaults.
             var proxyCallback = callback as IStructuredParameterEntryProxyCallback;
 
             // Pass callback object to base class
-            if (null != callback)
+            if (proxyCallback != null)
             {
                 base.InitCallbackInterface(callback);
                 _proxyCallback = proxyCallback;

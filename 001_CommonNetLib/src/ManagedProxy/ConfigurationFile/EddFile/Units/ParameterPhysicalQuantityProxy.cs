@@ -18,11 +18,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.Units
         {
             bool result = false;
 
-            // The success result depends on the argument being non-null, not on this cast
-            // succeeding.
             var proxyCallback = callback as IParameterPhysicalQuantityProxyCallback;
             
-            if (null != callback)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

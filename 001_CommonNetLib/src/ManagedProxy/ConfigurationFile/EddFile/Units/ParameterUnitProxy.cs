@@ -16,11 +16,9 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.Units
         {
             bool result = false;
 
-            // A callback of another interface still makes InitCallbackInterface return true,
-            // leaving the getters at their defaults.
             var proxyCallback = callback as IParameterUnitProxyCallback;
             
-            if (null != callback)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -12,17 +12,13 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Sampling
     {
         private IDataRecorderSamplingProxyCallback _proxyCallback;
 
-        /// <summary>
-        /// Returns true for any non-null callback; the stored field is the result of the cast, so a
-        /// callback of another type leaves the proxy without a usable callback.
-        /// </summary>
         public bool InitCallbackInterface(IInteropCallback callback)
         {
             bool result = false;
 
             IDataRecorderSamplingProxyCallback proxyCallback = (callback as IDataRecorderSamplingProxyCallback);
 
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Triggers.Interfaces;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
-using CommonNetLib.ConfigurationFile.Common;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
-using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary.Editorlist;
 using CommonNetLib.InteropFramework.Interfaces;
 
 namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Triggers
@@ -23,7 +21,7 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Triggers
         {
             bool bRetVal = false;
             IDataRecorderTriggerAttributeProxyCallback proxyCallback = callback as IDataRecorderTriggerAttributeProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 bRetVal = true;

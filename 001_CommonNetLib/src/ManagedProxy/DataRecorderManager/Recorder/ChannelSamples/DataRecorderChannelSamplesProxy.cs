@@ -30,10 +30,8 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Recorder.ChannelSamples
         {
             var result = false;
 
-            // The check is on the incoming callback, not on the cast. A callback of the wrong type
-            // returns true and leaves the field null.
             var proxyCallback = callback as IDataRecorderChannelSamplesProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

@@ -25,10 +25,8 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Recorder.ChannelSamples
         {
             var result = false;
 
-            // Tests the incoming callback, not the cast result. A mismatched type still returns
-            // true and leaves the field null.
             var proxyCallback = callback as IDataRecorderSampleProxyCallback;
-            if (callback != null)
+            if (proxyCallback != null)
             {
                 _proxyCallback = proxyCallback;
                 result = true;

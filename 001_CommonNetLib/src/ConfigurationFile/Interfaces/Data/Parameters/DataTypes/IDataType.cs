@@ -1,4 +1,4 @@
-using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+using ParameterType = CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes.DataType;
 
 namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes
 {

@@ -2,8 +2,10 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes
 {
     using System;
 
+    using CommonNetLib.ConfigurationFile.Interfaces.Data.Common;
     using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes;
     using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+    using ParameterType = CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes.DataType;
 
     #region Type: DataType
 
@@ -11,7 +13,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes
     /// Simple data types as defined in 2.6.27.4.2 of the CANopen XML Schema
     /// </summary>
     [Serializable]
-    public class DataType : IDataType
+    public class DataType : IDataType, IDataElement
     {
         #region Global Public Methods
         /// <summary>
@@ -56,6 +58,14 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes
         #endregion
 
         #region Other Public Methods
+        /// <summary>
+        /// A shallow copy; the parsed parts are not changed after parsing.
+        /// </summary>
+        public IDataElement Clone()
+        {
+            return (IDataElement)this.MemberwiseClone();
+        }
+
         /// <summary>
         /// Equals Method
         /// </summary>

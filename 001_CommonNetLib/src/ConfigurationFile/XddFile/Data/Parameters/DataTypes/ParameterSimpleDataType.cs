@@ -4,6 +4,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes
 
     using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes;
     using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+    using ParameterType = CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes.DataType;
 
     #region Type: ParameterSimpleDataType
 

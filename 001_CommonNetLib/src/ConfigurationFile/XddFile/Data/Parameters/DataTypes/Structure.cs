@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+using ParameterType = CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes.DataType;
 
 namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes
 {

@@ -7,7 +7,6 @@ using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.Constraints;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes;
 using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Parameters.Constraints;
-using ValueRange = CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes.ValueRange;
 
 
 namespace CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters.Constraints

@@ -1,4 +1,5 @@
 using CommonNetLib.ConfigurationFile.Interfaces.Data.Common;
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters;
 using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.Constraints;
 using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.Constraints;

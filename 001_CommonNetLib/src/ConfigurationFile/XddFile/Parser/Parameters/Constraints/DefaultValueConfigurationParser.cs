@@ -2,7 +2,6 @@ using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.Constraints;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.Constraints;
 using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Parameters.Constraints;
-using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Parameters.SubIndexes;
 using System.Collections.Generic;
 using System.Xml;
 

@@ -72,7 +72,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters.Constraints
         {
             var value = ReadNodeContent(defaultValueNode, XmlConstants.ElementDefaultValue);
 
-            return new ParameterValue(value);
+            return new ParameterValue(value, null);
         }
         #endregion Private Methods
     }

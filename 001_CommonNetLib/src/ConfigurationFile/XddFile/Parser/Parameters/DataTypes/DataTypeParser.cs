@@ -1,6 +1,7 @@
 using System;
 using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.DataTypes;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+using ParameterType = CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes.DataType;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes;
 using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Parameters.DataTypes;
 using DataType = CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes.DataType;

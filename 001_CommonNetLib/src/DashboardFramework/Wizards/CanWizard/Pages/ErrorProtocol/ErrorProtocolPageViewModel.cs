@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using CommonNetLib.ComponentFramework.StateMachines;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.Common;
@@ -10,7 +9,6 @@ using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.ErrorProtocol.Controls;
 using CommonNetLib.Controls.Parameters;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.Dialogs;
-using CommonNetLib.ManagedProxy.Wizard;
 using CommonNetLib.CommunicationModel.Definitions;
 
 namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.ErrorProtocol

@@ -1,6 +1,4 @@
-using CommonNetLib.Communication.AbstractIO;
 using CommonNetLib.Controls.Parameters;
-using CommonNetLib.Controls.Grid.Helper;
 using CommonNetLib.Controls.TreeGridCtrl;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.MappableParameter;

@@ -1,6 +1,6 @@
 namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.ReceivePdos
 {
-    using CommonNetLib.Common.ResourceDictionaries;
+    using static CommonNetLib.Common.ResourceDictionaries;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
     using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.MappableParameters;
     using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping;

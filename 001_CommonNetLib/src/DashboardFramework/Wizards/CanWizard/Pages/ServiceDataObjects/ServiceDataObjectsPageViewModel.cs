@@ -1,11 +1,9 @@
 namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.ServiceDataObjects
 {
-    using CommonNetLib.Common.Logging;
-    using CommonNetLib.Common.ResourceDictionaries;
+    using static CommonNetLib.Common.ResourceDictionaries;
     using CommonNetLib.CommunicationModel.Definitions;
     using CommonNetLib.Controls.Parameters;
     using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
-    using CommonNetLib.Service.Common.Helper;
     using CommonNetLib.Themes;
     using System;
     using System.Windows;

@@ -1,6 +1,5 @@
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageData.Infos;
 using CommonNetLib.ManagedProxy.Axis;
-using CommonNetLib.ManagedProxy.Manager.Events;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.PageData.Infos
 {

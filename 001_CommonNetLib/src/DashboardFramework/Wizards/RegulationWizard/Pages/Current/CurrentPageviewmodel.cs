@@ -10,7 +10,6 @@ using CommonNetLib.ManagedProxy.DataRecorderManager;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions;
 using static CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions.TuningSystemTypes;
 using CommonNetLib.ManagedProxy.RegulationTuningManager;
-using CommonNetLib.Proxy;
 using ResourceKeys = CommonNetLib.Themes.ResourceKeys;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current

@@ -1,4 +1,3 @@
-using CommonNetLib.DashboardFramework.BaseClasses.Wizard;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogOutputs.Classes;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 

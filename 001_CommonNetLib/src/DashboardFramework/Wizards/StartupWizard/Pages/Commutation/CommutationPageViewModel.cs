@@ -4,17 +4,14 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Commutatio
     using System.ComponentModel;
 
     using CommonNetLib.Common;
-    using CommonNetLib.Common.ComponentModel;
-    using CommonNetLib.Common.ResourceDictionaries;
+    using static CommonNetLib.Common.ResourceDictionaries;
     using CommonNetLib.CommunicationModel.Definitions;
     using CommonNetLib.Controls.Parameters;
     using CommonNetLib.Controls.Parameters.Classes;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-    using CommonNetLib.DashboardFramework.Interfaces;
     using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.BaseClasses;
     using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
     using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Commutation.Classes;
-    using CommonNetLib.DeviceModel.Definitions;
     using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.Hardware;
     using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
     using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;

@@ -2,13 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using CommonNetLib.Common;
-using CommonNetLib.Common.Help;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.Controls.Parameters;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-using CommonNetLib.Gui;
-using CommonNetLib.ManagedProxy.Communication;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
 using CommonNetLib.Themes;
 

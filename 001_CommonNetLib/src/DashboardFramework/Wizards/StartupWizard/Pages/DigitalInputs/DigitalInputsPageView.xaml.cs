@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using CommonNetLib.BaseInterfaces;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInputs
 {

@@ -6,8 +6,6 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Controls.Infos;
-using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Axis.Commands;
-using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Device.Commands;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.BaseClasses;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInputs.Classes;
@@ -19,7 +17,7 @@ using CommonNetLib.MvvmFramework.Commands;
 using CommonNetLib.CommunicationModel;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.Common;
-using CommonNetLib.Common.ResourceDictionaries;
+using static CommonNetLib.Common.ResourceDictionaries;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.Themes;
 
@@ -281,8 +279,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
 
         private void InitLabelDescription()
         {
-            Label = ResourceDictionary.ResourceDictionary[ResourceKeys.LabelDigitalInputsKey] as string;
-            Description = ResourceDictionary.ResourceDictionary[ResourceKeys.DescriptionDigitalInputsPage] as string;
+            Label = ResourceDictionary[ResourceKeys.LabelDigitalInputsKey] as string;
+            Description = ResourceDictionary[ResourceKeys.DescriptionDigitalInputsPage] as string;
         }
 
         //---------------------------------------------------------------------

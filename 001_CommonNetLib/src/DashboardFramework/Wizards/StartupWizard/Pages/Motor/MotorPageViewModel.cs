@@ -1,5 +1,5 @@
 using CommonNetLib.Common;
-using CommonNetLib.Common.ResourceDictionaries;
+using static CommonNetLib.Common.ResourceDictionaries;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.Controls.Parameters;
@@ -307,8 +307,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Motor
 
         private void InitLabelDescription()
         {
-            Label = (string)ResourceDictionary.ResourceDictionary[ResourceKeys.LabelMotorKey];
-            Description = (string)ResourceDictionary.ResourceDictionary[ResourceKeys.DescriptionMotorPage];
+            Label = (string)ResourceDictionary[ResourceKeys.LabelMotorKey];
+            Description = (string)ResourceDictionary[ResourceKeys.DescriptionMotorPage];
         }
 
         private void InitResources()

@@ -4,7 +4,6 @@ using System.Linq;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.Common;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
-using CommonNetLib.Connectors.Interfaces.Legacy;
 using CommonNetLib.Controls.Parameters;
 using CommonNetLib.Controls.Parameters.Classes;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;

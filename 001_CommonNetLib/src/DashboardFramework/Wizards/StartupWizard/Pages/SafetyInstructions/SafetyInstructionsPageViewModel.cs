@@ -1,12 +1,6 @@
 using System;
-using CommonNetLib.Common.BaseClasses.UiElement.Definitions;
 using CommonNetLib.Common;
-using CommonNetLib.Common.BaseClasses.UiElement;
-using CommonNetLib.Dalimotion.DataClasses;
-using CommonNetLib.DashboardFramework.BaseClasses.HelpSystem;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-using CommonNetLib.DashboardFramework.HelpSystem;
-using CommonNetLib.DashboardFramework.HelpSystem.Definitions;
 using CommonNetLib.Themes;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.SafetyInstructions

@@ -3,7 +3,6 @@ using CommonNetLib.ConfigurationFile;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.Controls.Parameters;
 using CommonNetLib.CommunicationModel.Definitions;
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Converters;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Controls;

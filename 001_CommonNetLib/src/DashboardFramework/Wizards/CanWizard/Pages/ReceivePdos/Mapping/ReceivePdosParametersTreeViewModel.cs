@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.PdoConfiguration;
+using static CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.PdoConfiguration;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping;
 

@@ -5,7 +5,6 @@ using CommonNetLib.Controls.Parameters;
 using CommonNetLib.Controls.TreeGridCtrl.Classes;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.Events;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.Pdo;
-using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.PdoConfiguration;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Controls;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping;

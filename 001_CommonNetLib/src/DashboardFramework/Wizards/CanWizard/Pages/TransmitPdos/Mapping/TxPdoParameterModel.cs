@@ -1,15 +1,12 @@
 namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.TransmitPdos.Mapping
 {
-    using CommonNetLib.Common.Helper;
     using CommonNetLib.Common;
-    using CommonNetLib.Communication.EDD.ParameterDictionary.Interfaces;
     using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
     using CommonNetLib.Controls.Parameters.Classes;
     using CommonNetLib.Controls.Parameters;
     using CommonNetLib.Controls.TreeGridCtrl.Classes;
     using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.MappableParameter;
     using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.Pdo;
-    using CommonNetLib.DashboardFramework.Wizards.CanWizard.Constants;
     using CommonNetLib.DashboardFramework.Wizards.CanWizard.Controls;
     using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Classes;
     using CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping;

@@ -7,7 +7,6 @@ using CommonNetLib.ManagedProxy.RegulationTuningManager.Converters;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Events;
 using CommonNetLib.MvvmFramework.Commands;
-using CommonNetLib.Resources.Help;
 using CommonNetLib.Themes;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf.Configuration

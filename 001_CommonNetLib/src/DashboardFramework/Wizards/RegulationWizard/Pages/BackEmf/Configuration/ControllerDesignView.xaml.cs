@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using CommonNetLib.Plot.Bindings.Events;
-using CommonNetLib.DashboardFramework.Wizards.StandardDesigns;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf.Configuration
 {

@@ -4,21 +4,16 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CommonNetLib.Common;
-using CommonNetLib.Common.Errorhandling;
-using CommonNetLib.Controls.Converters;
 using CommonNetLib.Controls.Panels.Classes;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DialogViews.RegulationWizard;
 using CommonNetLib.ManagedProxy.RegulationTuningManager;
-using CommonNetLib.ManagedProxy.RegulationTuningManager.ActionParameters;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Converters;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Events;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters;
 using CommonNetLib.MvvmFramework.Commands;
-using CommonNetLib.Resources;
-using CommonNetLib.Resources.ResourceLocator.ResourceTypeLocator;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf.Configuration
 {

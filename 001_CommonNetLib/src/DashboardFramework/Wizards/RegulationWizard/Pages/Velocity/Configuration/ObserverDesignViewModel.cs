@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CommonNetLib.Common.ResourceDictionaries;
+using static CommonNetLib.Common.ResourceDictionaries;
 using CommonNetLib.Controls.Panels.Classes;
 using CommonNetLib.MvvmFramework.Commands;
 using CommonNetLib.Controls.Parameters;

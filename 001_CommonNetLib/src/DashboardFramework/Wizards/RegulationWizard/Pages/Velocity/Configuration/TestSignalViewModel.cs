@@ -1,11 +1,9 @@
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocity.Configuration
 {
     using CommonNetLib.Controls.Panels.Classes;
-    using CommonNetLib.Controls.Panels.Classes.Definitions;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Events;
-    using CommonNetLib.DashboardFramework.Utils;
     using CommonNetLib.DialogViews.RegulationWizard;
     using CommonNetLib.ManagedProxy.Axis;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;

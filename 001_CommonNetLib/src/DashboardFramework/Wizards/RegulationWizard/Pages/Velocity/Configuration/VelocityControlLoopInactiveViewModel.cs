@@ -1,31 +1,20 @@
 using CommonNetLib.Themes;
-using CommonNetLib.Controls.Common;
-using CommonNetLib.Controls.InfoAnchor;
 using CommonNetLib.MvvmFramework.ViewModels;
 using CommonNetLib.MvvmFramework.Commands;
-using CommonNetLib.Controls.TileView;
 using CommonNetLib.Common;
-using CommonNetLib.Common.XmlPresentation;
-using CommonNetLib.Controls.DashboardLib;
-using CommonNetLib.Controls.EventLog;
-using CommonNetLib.DashboardFramework.BaseClasses.Page;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Definitions;
-using CommonNetLib.ManagedProxy.CyclicDataManager;
 using CommonNetLib.CommunicationModel;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Definitions;
-using CommonNetLib.Controls.Spinner.ViewModels;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Events;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Converters;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
-using CommonNetLib.Controls.TileViewLayoutManager.Attachments;
-using CommonNetLib.Controls.DataGridImageInsertComboBoxColumn;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocity.Configuration
 {

@@ -4,7 +4,6 @@ using System.Linq;
 
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs;
-using CommonNetLib.DashboardFramework.BaseClasses.Wizard;
 
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogOutputs;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogOutputs.Classes;

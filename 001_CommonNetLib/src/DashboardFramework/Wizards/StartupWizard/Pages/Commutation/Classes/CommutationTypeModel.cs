@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.Themes;
-using CommonNetLib.Common.ResourceDictionaries;
+using static CommonNetLib.Common.ResourceDictionaries;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Converters;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 

@@ -5,7 +5,7 @@ using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.TouchProbe.Cla
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.TouchProbe.Handlers;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
-using CommonNetLib.Common.ResourceDictionaries;
+using static CommonNetLib.Common.ResourceDictionaries;
 using CommonNetLib.Themes;
 
 
@@ -203,7 +203,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
                 {
                     IsInformationMessage = true;
                     IsWarningMessage = false;
-                    MessageLabel = ResourceDictionary.ResourceDictionary[ResourceKeys.MsgTouchProbeCanBeConfigured] as string;
+                    MessageLabel = ResourceDictionary[ResourceKeys.MsgTouchProbeCanBeConfigured] as string;
                 }
                 else // can not be configured
                 {
@@ -212,7 +212,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
                     IsInformationMessage = !isStateSwitchedOn;
                     IsWarningMessage = isStateSwitchedOn;
                     // The message resource is formatted with a line break as argument {0}.
-                    MessageLabel = string.Format(ResourceDictionary.ResourceDictionary[ResourceKeys.MsgTouchProbeNotConfigured] as string, "\r\n");
+                    MessageLabel = string.Format(ResourceDictionary[ResourceKeys.MsgTouchProbeNotConfigured] as string, "\r\n");
                 }
 
                 result = true;

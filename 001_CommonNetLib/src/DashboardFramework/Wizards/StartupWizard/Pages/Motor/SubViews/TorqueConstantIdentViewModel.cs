@@ -1,5 +1,5 @@
 using CommonNetLib.Common;
-using CommonNetLib.Common.ResourceDictionaries;
+using static CommonNetLib.Common.ResourceDictionaries;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.Controls.Parameters;
@@ -75,7 +75,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Motor.SubV
         private void InitControls()
         {
             IdentifyTorqueConstantViewModel.Label =
-                    (string)ResourceDictionary.ResourceDictionary[ResourceKeys.LabelIdentifyDuringMechanicalSystemIdentification];
+                    (string)ResourceDictionary[ResourceKeys.LabelIdentifyDuringMechanicalSystemIdentification];
         }
 
         private bool InitModelsData()

@@ -1,10 +1,8 @@
 using System;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.Common;
-using CommonNetLib.Common.Classes;
 using CommonNetLib.Controls.Parameters;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
-using CommonNetLib.DashboardFramework.UiElementViewModels.MvvmFoundation.ViewModel.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.BaseClasses;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.BaseClasses;

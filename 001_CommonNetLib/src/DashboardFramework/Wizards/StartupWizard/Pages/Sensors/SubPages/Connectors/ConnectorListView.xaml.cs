@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Infos;
-using CommonNetLib.SharedResources;
 
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.SubPages.Connectors

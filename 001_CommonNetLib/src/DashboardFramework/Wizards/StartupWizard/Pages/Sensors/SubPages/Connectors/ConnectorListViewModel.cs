@@ -17,7 +17,6 @@ using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.BaseCl
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
-using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.Enum;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.Hardware;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
 using CommonNetLib.MvvmFramework.Commands;

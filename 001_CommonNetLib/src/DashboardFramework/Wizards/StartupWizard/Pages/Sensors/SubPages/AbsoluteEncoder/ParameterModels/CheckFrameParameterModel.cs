@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
-using CommonNetLib.Common.Log;
-using CommonNetLib.ConfigurationFile.EddFile.MotionFunction;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Converters;
-using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Elements.Common;
-using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Elements.Groups.Parameters;
-using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Elements.Groups.Parameters.Types;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
-using CommonNetLib.ControlComponents.Converter;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.SubPages.AbsoluteEncoder.ParameterModels
 {

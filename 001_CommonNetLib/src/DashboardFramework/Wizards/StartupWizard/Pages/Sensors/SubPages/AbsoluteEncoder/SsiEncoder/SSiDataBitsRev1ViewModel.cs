@@ -3,7 +3,6 @@
 using System;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.Controls.Parameters;
-using CommonNetLib.DashboardFramework.BaseClasses.ParameterGroups;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.BaseClasses;
@@ -11,7 +10,6 @@ using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.BaseClasses;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.SubPages.AbsoluteEncoder.Helpers;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
-using CommonNetLib.ManagedProxy.DeviceDatabase.ProductsElement.TypesElement.Interfaces;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.Common;
 using CommonNetLib.Controls.Parameters;
-using CommonNetLib.DashboardFramework.BaseClasses.ParameterGroups;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.BaseClasses;
@@ -14,7 +13,6 @@ using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.SubPag
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.SubPages.AbsoluteEncoder.ParameterModels;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
-using CommonNetLib.ManagedProxy.DeviceDatabase.ProductsElement.TypesElement.Interfaces;
 
 #endregion
 

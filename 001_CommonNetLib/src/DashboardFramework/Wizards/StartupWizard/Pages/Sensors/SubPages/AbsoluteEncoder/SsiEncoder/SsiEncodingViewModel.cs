@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows;
 using CommonNetLib.CommunicationModel.Definitions;
 using CommonNetLib.Common;
-using CommonNetLib.Common.Extensions.EnumExtensions;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.Controls.Parameters;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;

@@ -1,12 +1,12 @@
 using System;
 
-namespace CommonNetLib.ConfigurationFile.XddFile.Data.Definitions
+namespace CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes
 {
     /// <summary>
     /// Unknown is the default; Array, Enum and Struct need further type information.
     /// </summary>
     [Serializable]
-    public enum ParameterType
+    public enum DataType
     {
         Unknown,
 

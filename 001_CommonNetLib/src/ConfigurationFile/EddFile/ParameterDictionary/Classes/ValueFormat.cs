@@ -1,6 +1,6 @@
 using System;
 
-namespace CommonNetLib.ConfigurationFile.XddFile.Data.Definitions
+namespace CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes
 {
     /// <summary>
     /// Unknown marks a format not recognised.

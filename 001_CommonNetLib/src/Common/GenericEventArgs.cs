@@ -1,0 +1,14 @@
+using System;
+
+namespace CommonNetLib.Common
+{
+    public class GenericEventArgs<T> : EventArgs
+    {
+        public GenericEventArgs(T parameter)
+        {
+            Parameter = parameter;
+        }
+
+        public T Parameter { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Common
+{
+    public interface IDataElement
+    {
+        IDataElement Clone();
+    }
+}

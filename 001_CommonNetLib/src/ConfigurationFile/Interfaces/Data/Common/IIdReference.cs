@@ -1,0 +1,7 @@
+namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Common
+{
+    public interface IIdReference
+    {
+        string Id { get; }
+    }
+}

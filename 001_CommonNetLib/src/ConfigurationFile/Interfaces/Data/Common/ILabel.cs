@@ -1,0 +1,8 @@
+namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Common
+{
+    public interface ILabel
+    {
+        string Content { get; }
+        string Language { get; }
+    }
+}

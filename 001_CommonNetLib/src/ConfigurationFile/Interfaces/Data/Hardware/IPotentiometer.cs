@@ -1,0 +1,8 @@
+namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Hardware
+{
+    public interface IPotentiometer
+    {
+        string UniqueId { get; }
+        string Id { get; }
+    }
+}

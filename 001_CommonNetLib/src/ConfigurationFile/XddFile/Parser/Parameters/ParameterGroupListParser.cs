@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.Xml;
+using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters;
+using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+using CommonNetLib.ConfigurationFile.XddFile.Data.Parameters;
+
+namespace CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters
+{
+    /// <summary>
+    /// Reads the parameter groups in file order; other children are ignored.
+    /// </summary>
+    public class ParameterGroupListParser
+    {
+        public IParameterGroupList Parse(XmlNode parameterGroupListNode)
+        {
+            var groups = new List<IParameterGroup>();
+            foreach (XmlNode childNode in parameterGroupListNode)
+            {
+                if (childNode.Name == XmlConstants.ElementParameterGroup)
+                {
+                    groups.Add(new ParameterGroupParser().Parse(childNode));
+                }
+            }
+            return new ParameterGroupList(groups);
+        }
+    }
+}

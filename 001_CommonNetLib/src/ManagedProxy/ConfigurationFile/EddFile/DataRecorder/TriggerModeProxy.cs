@@ -1,0 +1,34 @@
+namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.DataRecorder
+{
+    using CommonNetLib.InteropFramework.Interfaces;
+    using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.DataRecorder.Interfaces;
+
+    public class TriggerModeProxy : IInteropCallbackInit
+    {
+        private ITriggerModeProxyCallback _proxyCallback;
+
+        public bool InitCallbackInterface(IInteropCallback callback)
+        {
+            bool success = false;
+
+            ITriggerModeProxyCallback proxyCallback = callback as ITriggerModeProxyCallback;
+            if (proxyCallback != null)
+            {
+                _proxyCallback = proxyCallback;
+                success = true;
+            }
+
+            return success;
+        }
+
+        public void ResetCallbackInterface()
+        {
+            _proxyCallback = null;
+        }
+
+        public IInteropCallback GetCallbackInterface()
+        {
+            return _proxyCallback as IInteropCallback;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.IO;
+using InstallerNetLib.CustomActions;
+using InstallerNetLib.Helpers.Registry;
+using InstallerNetLib.Interfaces;
+using InstallerNetLib.Registry;
+using Xunit;
+
+namespace InstallerNetLib.Tests.Registry
+{
+    public class RegistryUninstallEntryTests
+    {
+        private const string TestKey = @"Software\InstallerNetLibTests";
+
+        /// <summary>
+        /// The machine's registry under a test key of the current user.
+        /// </summary>
+        private class TestKeyRegistry : ISystemRegistry
+        {
+            private readonly WindowsRegistry _registry = new WindowsRegistry();
+            public ISystemRegistryKey OpenSubKey(SystemRegistryRootKey rootKey, string path) => _registry.OpenSubKey(SystemRegistryRootKey.CurrentUser, TestKey + "\\" + path);
+            public ISystemRegistryKey OpenSubKey(SystemRegistryRootKey rootKey, string path, bool writable) => _registry.OpenSubKey(SystemRegistryRootKey.CurrentUser, TestKey + "\\" + path, writable);
+            public ISystemRegistryKey CreateSubKey(SystemRegistryRootKey rootKey, string path) => _registry.CreateSubKey(SystemRegistryRootKey.CurrentUser, TestKey + "\\" + path);
+        }
+
+        private class TestUninstallEntry : RegistryUninstallEntry
+        {
+            public static string UninstallPath => GetUninstallRegPath();
+            protected override ISystemRegistry CreateRegistry() => new TestKeyRegistry();
+        }
+
+        private class TestUseCaseInfo : RegistryUseCaseInfo
+        {
+            protected override ISystemRegistry CreateRegistry() => new TestKeyRegistry();
+        }
+
+        [Fact]
+        public void UninstallEntryIsCreatedReadAndRemoved()
+        {
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(TestKey, false);
+            var registry = new TestKeyRegistry();
+            var uninstallPath = TestUninstallEntry.UninstallPath;
+            var bundleCachePath = Path.Combine(EngineDouble.NewFolder(), "ProductBundle.exe");
+            File.WriteAllText(bundleCachePath, "");
+            using (var bundle = registry.CreateSubKey(SystemRegistryRootKey.LocalMachine, uninstallPath + @"\{bundle}"))
+            {
+                bundle.SetValue("BundleProviderKey", "TestProvider");
+                bundle.SetValue("BundleCachePath", bundleCachePath);
+            }
+            var data = new WixInstallCustomActionData { InstallerCompactName = "Tests", InstallerVersion = "1.0" };
+            data.Product.ProviderKey = "TestProvider";
+            data.Product.Publisher = "Publisher";
+            data.Product.Uuid = "P1";
+            data.Product.ProductName = "Test Product";
+            data.Product.InstalledUseCases = "UseCaseA";
+
+            Assert.True(new TestUninstallEntry().CreateUninstallEntry(data));
+            Assert.True(new TestUseCaseInfo().ActualizeUseCaseInfo(data));
+            using (var product = registry.OpenSubKey(SystemRegistryRootKey.LocalMachine, uninstallPath + @"\Tests_P1"))
+            {
+                Assert.Equal("Test Product", product.GetValue("DisplayName"));
+                Assert.Equal($"{bundleCachePath} /remove P1 /uninstall", product.GetValue("UninstallString"));
+                Assert.Equal(1, product.OpenSubKey("InstalledUseCases").GetValue("UseCaseA"));
+            }
+
+            Assert.True(new TestUninstallEntry().RemoveUninstallEntry(data));
+            Assert.Null(registry.OpenSubKey(SystemRegistryRootKey.LocalMachine, uninstallPath + @"\Tests_P1"));
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(TestKey, false);
+        }
+    }
+}
