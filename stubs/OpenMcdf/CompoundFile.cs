@@ -7,6 +7,7 @@ namespace OpenMcdf
     public class CompoundFile
     {
         private readonly global::OpenMcdf.RootStorage _root;
+        private readonly Stream _stream;
 
         public CompoundFile(Stream stream) : this(stream, CFSUpdateMode.ReadOnly, CFSConfiguration.Default)
         {
@@ -15,15 +16,23 @@ namespace OpenMcdf
         public CompoundFile(Stream stream, CFSUpdateMode updateMode, CFSConfiguration configParameters)
         {
             var flags = (configParameters & CFSConfiguration.LeaveOpen) != 0 ? StorageModeFlags.LeaveOpen : StorageModeFlags.None;
+            _stream = stream;
             _root = global::OpenMcdf.RootStorage.Open(stream, flags);
             RootStorage = new CFStorage(_root, _root.EntryInfo.Name, true);
         }
 
         public CFStorage RootStorage { get; }
 
+        /// <summary>
+        /// OpenMcdfParser closes the stream before the compound file; then nothing is left to
+        /// release, and 3.x would flush into the closed stream and throw.
+        /// </summary>
         public void Close()
         {
-            _root.Dispose();
+            if (_stream.CanRead)
+            {
+                _root.Dispose();
+            }
         }
     }
 }

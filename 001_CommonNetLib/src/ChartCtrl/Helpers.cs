@@ -1,3 +1,5 @@
+// Stands in for the chart library (an OxyPlot of about 2013 with the company's extensions) that the chart code
+// is written against and that is not available: only the types and members that code calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;

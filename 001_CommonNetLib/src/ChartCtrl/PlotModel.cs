@@ -1,3 +1,5 @@
+// Stands in for the chart library (an OxyPlot of about 2013 with the company's extensions) that the chart code
+// is written against and that is not available: only the types and members that code calls.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -574,18 +576,19 @@ namespace CommonNetLib.ChartCtrl
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        /// <summary>The first horizontal and vertical axes are the defaults; missing ones are added as linear axes.</summary>
         private void EnsureDefaultAxes()
         {
             DefaultXAxis = Axes.FirstOrDefault(a => a.IsHorizontal() && a.IsXyAxis());
             DefaultYAxis = Axes.FirstOrDefault(a => a.IsVertical() && a.IsXyAxis());
             if (DefaultXAxis == null && Series.Count > 0)
             {
-                DefaultXAxis = new LinearAxis(AxisPosition.Bottom) { PlotModel = this };
+                Axes.Add(DefaultXAxis = new LinearAxis(AxisPosition.Bottom) { PlotModel = this });
             }
 
             if (DefaultYAxis == null && Series.Count > 0)
             {
-                DefaultYAxis = new LinearAxis(AxisPosition.Left) { PlotModel = this };
+                Axes.Add(DefaultYAxis = new LinearAxis(AxisPosition.Left) { PlotModel = this });
             }
         }
 
@@ -608,16 +611,6 @@ namespace CommonNetLib.ChartCtrl
             foreach (var a in Axes)
             {
                 a.UpdateActualMaxMin();
-            }
-
-            if (DefaultXAxis != null && !Axes.Contains(DefaultXAxis))
-            {
-                DefaultXAxis.UpdateActualMaxMin();
-            }
-
-            if (DefaultYAxis != null && !Axes.Contains(DefaultYAxis))
-            {
-                DefaultYAxis.UpdateActualMaxMin();
             }
         }
     }

@@ -209,8 +209,8 @@ namespace InstallerBL.Application
       /// </summary>
       protected override void Run()
       {
-         // Any exception from the root's Run is logged and swallowed, so Run returns normally to
-         // the engine instead of propagating the failure.
+         // Any exception from the root's Run is logged and the engine is told to quit with the
+         // fatal error code, so Burn does not wait for a Quit that never comes.
          try
          {
             // debug session?
@@ -230,6 +230,7 @@ namespace InstallerBL.Application
          catch (Exception ex)
          {
             LogException((MethodBase.GetCurrentMethod())?.Name, ex);
+            Engine.Quit((int)Bootstrapper.ProductBootstrapper.ErrorHandling.HighLevelErrors.EHighLevelError.FatalHighLevelError);
          }
       }
 

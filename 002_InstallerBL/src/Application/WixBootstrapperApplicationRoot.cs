@@ -474,7 +474,7 @@ namespace InstallerBL.Application
             }
         }
 
-        private void OnUpgradeManagerDownloadProgressChanged(object sender, DownloadProgressEventArgs args)
+        private void OnUpgradeManagerDownloadProgressChanged(object sender, Upgrade.Events.DownloadProgressEventArgs args)
         {
             string classMethod = GetType().Name + "::" + MethodBase.GetCurrentMethod()?.Name;
             try
@@ -1223,7 +1223,7 @@ namespace InstallerBL.Application
 
                 _resourceDictionary = new ResourceDictionary
                 {
-                    Source = new Uri($"pack://application:,,,/{assembly.GetName()};component/Views/Themes/ResourceDictionary.xaml",
+                    Source = new Uri($"pack://application:,,,/{assembly.GetName().Name};component/Views/Themes/ResourceDictionary.xaml",
                         UriKind.RelativeOrAbsolute)
                 };
             }

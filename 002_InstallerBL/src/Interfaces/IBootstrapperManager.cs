@@ -21,7 +21,7 @@ namespace InstallerBL.Interfaces
     /// Main contract for the bootstrapper: the engine, persistence, command line and dispatcher
     /// together.
     /// </summary>
-    public interface IBootstrapperManager
+    public interface IBootstrapperManager : IDispatcherHelper
     {
         IBootstrapperInstaller BootstrapperInstaller { get; }
         IPersistenceManager PersistenceManager { get; }

@@ -1,5 +1,6 @@
+// Stands in for the chart library (an OxyPlot of about 2013 with the company's extensions) that the chart code
+// is written against and that is not available: only the types and members that code calls.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace CommonNetLib.ChartCtrl.Series
 {
@@ -68,20 +69,27 @@ namespace CommonNetLib.ChartCtrl.Series
 
             VerifyAxes();
             var clippingRect = GetClippingRect();
-            var run = new List<ScreenPoint>();
-            foreach (var point in Points.ToList())
+            var runs = new List<List<ScreenPoint>> { new List<ScreenPoint>() };
+            lock (_pointsLock)
             {
-                if (!IsValidPoint(point, XAxis, YAxis))
+                // An invalid point breaks the line.
+                foreach (var point in Points)
                 {
-                    RenderLine(rc, clippingRect, run);
-                    run = new List<ScreenPoint>();
-                    continue;
+                    if (IsValidPoint(point, XAxis, YAxis))
+                    {
+                        runs[runs.Count - 1].Add(XAxis.Transform(point.X, point.Y, YAxis));
+                    }
+                    else
+                    {
+                        runs.Add(new List<ScreenPoint>());
+                    }
                 }
-
-                run.Add(XAxis.Transform(point.X, point.Y, YAxis));
             }
 
-            RenderLine(rc, clippingRect, run);
+            foreach (var run in runs)
+            {
+                RenderLine(rc, clippingRect, run);
+            }
         }
 
         protected virtual void RenderLine(IRenderContext rc, OxyRect clippingRect, IList<ScreenPoint> points)

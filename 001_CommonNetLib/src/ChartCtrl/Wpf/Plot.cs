@@ -1,8 +1,11 @@
+// Stands in for the chart library (an OxyPlot of about 2013 with the company's extensions) that the chart code
+// is written against and that is not available: only the types and members that code calls.
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -50,7 +53,9 @@ namespace CommonNetLib.ChartCtrl.Wpf
                 Visibility = Visibility.Collapsed
             };
             overlays.Children.Add(_zoomRectangle);
+            // The grid shows the control's background (and so takes the mouse over the whole plot).
             grid = new Grid();
+            grid.SetBinding(Panel.BackgroundProperty, new Binding(nameof(Background)) { Source = this });
             grid.Children.Add(_canvas);
             grid.Children.Add(overlays);
             AddVisualChild(grid);

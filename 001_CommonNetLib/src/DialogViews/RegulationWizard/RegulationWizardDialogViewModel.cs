@@ -1,3 +1,4 @@
+using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using System;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DialogViews.BaseClasses.Wizard;
@@ -131,6 +132,22 @@ namespace CommonNetLib.DialogViews.RegulationWizard
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The wizard is built, initialized and attached before the base Show, as in the CAN
+        /// wizard dialog; its finish and cancel close the dialog.
+        /// </summary>
+        public override bool Show()
+        {
+            RegulationWizardViewModel wizardViewModel = new RegulationWizardViewModel(this);
+            wizardViewModel.WizardFinished += OnWizardFinishClicked;
+            wizardViewModel.WizardCanceled += OnWizardCancelClicked;
+            wizardViewModel.Initialize(this, UiElementInitializeMode.Minimized);
+            AttachWizardContentViewModel(wizardViewModel);
+            wizardViewModel.Show();
+
+            return base.Show();
         }
 
         #endregion

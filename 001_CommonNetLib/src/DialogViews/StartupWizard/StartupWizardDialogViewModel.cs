@@ -1,3 +1,4 @@
+using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Dashboards.BaseClasses.Content;
 using CommonNetLib.DashboardFramework.Dashboards.WizardDashboard;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses;
@@ -83,6 +84,22 @@ namespace CommonNetLib.DialogViews.StartupWizard
             }
 
             return retVal;
+        }
+
+        /// <summary>
+        /// The wizard is built, initialized and attached before the base Show, as in the CAN
+        /// wizard dialog; its finish and cancel close the dialog.
+        /// </summary>
+        public override bool Show()
+        {
+            StartupWizardViewModel wizardViewModel = new StartupWizardViewModel(this);
+            wizardViewModel.WizardFinished += OnWizardFinishClicked;
+            wizardViewModel.WizardCanceled += OnWizardCancelClicked;
+            wizardViewModel.Initialize(this, UiElementInitializeMode.Minimized);
+            AttachWizardContentViewModel(wizardViewModel);
+            wizardViewModel.Show();
+
+            return base.Show();
         }
 
         #endregion override WizardDialogViewModel methods

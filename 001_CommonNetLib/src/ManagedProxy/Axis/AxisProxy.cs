@@ -87,6 +87,12 @@ namespace CommonNetLib.ManagedProxy.Axis
         public CommunicationStatus CommunicationStatus =>
             _statusManager != null ? _statusManager.CommunicationStatus : CommunicationStatus.Disconnected;
 
+        /// <summary>
+        /// Unknown until a status manager has been set.
+        /// </summary>
+        public Cia402Status Cia402Status =>
+            _statusManager != null ? _statusManager.Cia402Status : Cia402Status.Unknown;
+
         public AxisStatusManagerProxy StatusManager => _statusManager;
 
         public RegulationTuningManagerProxy RegulationTuningManager => _regulationTuningManager;
@@ -152,6 +158,11 @@ namespace CommonNetLib.ManagedProxy.Axis
         public event EventHandler<CommunicationStatusChangedEventArgs> CommunicationStateChanged;
 
         /// <summary>
+        /// Relays the status manager's Cia402StatusChanged with this axis as sender.
+        /// </summary>
+        public event EventHandler<Cia402StatusChangedEventArgs> Cia402StateChanged;
+
+        /// <summary>
         /// Relays the user level manager's ParameterFilterChanged with this axis as sender.
         /// </summary>
         public event EventHandler<ParameterFilterChangedEventArgs> ParameterFilterChanged;
@@ -177,6 +188,11 @@ namespace CommonNetLib.ManagedProxy.Axis
         private void HandleCommunicationStatusEvent(object sender, CommunicationStatusChangedEventArgs e)
         {
             CommunicationStateChanged?.Invoke(this, e);
+        }
+
+        private void HandleCia402StatusEvent(object sender, Cia402StatusChangedEventArgs e)
+        {
+            Cia402StateChanged?.Invoke(this, e);
         }
 
         private void HandleParameterFilterChanged(object sender, ParameterFilterChangedEventArgs e)
@@ -249,6 +265,7 @@ namespace CommonNetLib.ManagedProxy.Axis
             {
                 _statusManager = statusManager;
                 _statusManager.CommunicationStatusChanged += HandleCommunicationStatusEvent;
+                _statusManager.Cia402StatusChanged += HandleCia402StatusEvent;
                 retVal = true;
             }
             return retVal;

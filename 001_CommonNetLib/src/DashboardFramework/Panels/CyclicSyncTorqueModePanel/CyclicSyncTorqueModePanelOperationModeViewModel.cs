@@ -283,9 +283,9 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncTorqueModePanel
         /// <param name="communicationStatus">Communication status of the axis</param>
         private void InitControlsState(CommunicationStatus communicationStatus)
         {
-            // No communication, offline and paused all disable the controls. Every other status
+            // Unknown, offline and paused all disable the controls. Every other status
             // enables them.
-            if (CommunicationStatus.NoCommunication == communicationStatus || CommunicationStatus.Offline == communicationStatus || CommunicationStatus.Paused == communicationStatus)
+            if (CommunicationStatus.Unknown == communicationStatus || CommunicationStatus.Offline == communicationStatus || CommunicationStatus.Paused == communicationStatus)
             {
                 ControlsEnabled = false;
             }

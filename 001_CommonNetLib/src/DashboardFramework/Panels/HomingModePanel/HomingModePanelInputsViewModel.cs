@@ -494,13 +494,13 @@ namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel {
 
             if(Cia402OperationMode.Unknown == operationMode) { operationMode = _statusManager.Cia402OperationMode; }
             // Inputs are enabled only in homing mode and only while the link is not disconnected,
-            // disconnecting or in an init error. Any other status, including one still Unknown
+            // paused or offline. Any other status, including one still Unknown
             // after the lookup, enables them.
             if(Cia402OperationMode.HomingMode == operationMode) {
                 switch(communicationStatus) {
                     case CommunicationStatus.Disconnected:
-                    case CommunicationStatus.Disconnecting:
-                    case CommunicationStatus.InitError: { IsEnabledControl = false; break; }
+                    case CommunicationStatus.Paused:
+                    case CommunicationStatus.Offline: { IsEnabledControl = false; break; }
                     default: IsEnabledControl = true; break;
                 }
             } else { IsEnabledControl = false; }

@@ -210,9 +210,9 @@ namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel
 
         private void InitControlsState(CommunicationStatus communicationStatus)
         {
-            // Initialize, Offline and Paused disable the controls. Every other status enables
+            // Unknown, Offline and Paused disable the controls. Every other status enables
             // them.
-            if (CommunicationStatus.Initialize == communicationStatus ||
+            if (CommunicationStatus.Unknown == communicationStatus ||
                 CommunicationStatus.Offline == communicationStatus ||
                 CommunicationStatus.Paused == communicationStatus)
             {

@@ -433,14 +433,14 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel
             UpdateControl(args.NewStatus);
         }
         /// <summary>
-        /// Undefined, Paused and Offline disable the panel. Every other status enables it. Until
+        /// Unknown, Paused and Offline disable the panel. Every other status enables it. Until
         /// the first event arrives, IsEnabled stays false.
         /// </summary>
         private void UpdateControl(CommunicationStatus communicationStatus)
         {
             switch (communicationStatus)
             {
-                case CommunicationStatus.Undefined:
+                case CommunicationStatus.Unknown:
                 case CommunicationStatus.Paused:
                 case CommunicationStatus.Offline:
                     IsEnabled = false;

@@ -327,14 +327,14 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel
             UpdateControl(args.NewStatus);
         }
         /// <summary>
-        /// Undefined, Paused and Offline disable the panel. Every other status enables it.
+        /// Unknown, Paused and Offline disable the panel. Every other status enables it.
         /// IsEnabled starts false until the first state-change event.
         /// </summary>
         private void UpdateControl(CommunicationStatus communicationStatus)
         {
             switch (communicationStatus)
             {
-                case CommunicationStatus.Undefined:
+                case CommunicationStatus.Unknown:
                 case CommunicationStatus.Paused:
                 case CommunicationStatus.Offline:
                     IsEnabled = false;

@@ -602,8 +602,8 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfilePositionModePanel
         /// Works out whether the inputs are editable. An argument of Unknown means the caller has
         /// no fresh value for it, so the current value is read from the proxy instead. This lets
         /// each event handler pass only the value that changed. Controls are enabled only in
-        /// profile position mode. Even then they stay disabled while the drive is not connected,
-        /// connecting or disconnecting. Any other communication status, including one the proxy
+        /// profile position mode. Even then they stay disabled while the drive is disconnected,
+        /// offline or paused. Any other communication status, including one the proxy
         /// itself reports as Unknown, counts as connected.
         /// </summary>
         private void UpdateControls(CommunicationStatus communicationStatus, Cia402OperationMode operationMode)
@@ -619,9 +619,9 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfilePositionModePanel
             // Enable control when the operation mode is profile position mode & working.
             if (Cia402OperationMode.ProfilePositionMode == operationMode)
             {
-                if ((CommunicationStatus.NotConnected == communicationStatus) ||
-                    (CommunicationStatus.Connecting == communicationStatus) ||
-                    (CommunicationStatus.Disconnecting == communicationStatus))
+                if ((CommunicationStatus.Disconnected == communicationStatus) ||
+                    (CommunicationStatus.Offline == communicationStatus) ||
+                    (CommunicationStatus.Paused == communicationStatus))
                     IsEnabledControl = false;
                 else
                     IsEnabledControl = true;

@@ -630,7 +630,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
 		/// Either argument may be Unknown, meaning "not known from the event"; it is then read from
 		/// the proxies, so each event handler passes only the value it carries. Inputs are enabled
 		/// only when the mode is profile velocity mode and the communication status is not Unknown,
-		/// Unavailable or Unconnected.
+		/// Offline or Disconnected.
 		/// </summary>
 		private void UpdateControls( CommunicationStatus communicationStatus, Cia402OperationMode operationMode )
 		{
@@ -651,8 +651,8 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
 				// The status is still Unknown here only when the axis proxy itself reports
 				// Unknown, and that keeps the inputs disabled.
 				if( ((CommunicationStatus.Unknown == communicationStatus) ||
-					 (CommunicationStatus.Unavailable == communicationStatus) ||
-					 (CommunicationStatus.Unconnected == communicationStatus)) )
+					 (CommunicationStatus.Offline == communicationStatus) ||
+					 (CommunicationStatus.Disconnected == communicationStatus)) )
 				{
 					IsEnabledControl = false;
 				}

@@ -216,7 +216,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
         private void InitControlsState(CommunicationStatus communicationStatus)
         {
             // Any status other than these three counts as a usable link and enables the controls.
-            if ((CommunicationStatus.Undefined == communicationStatus) ||
+            if ((CommunicationStatus.Unknown == communicationStatus) ||
                 (CommunicationStatus.Offline == communicationStatus) ||
                 (CommunicationStatus.Paused == communicationStatus))
             {

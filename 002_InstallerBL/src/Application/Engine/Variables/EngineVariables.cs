@@ -1,6 +1,5 @@
 using InstallerInterfacesNetLib.WindowsInstaller;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
-using Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Engine;
 
 #nullable enable
 
@@ -8,9 +7,9 @@ namespace InstallerBL.Application.Engine.Variables
 {
     public class EngineVariables<T> : IEngineVariables<T>
     {
-        private Variables<T> _variables;
+        private Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Engine.Variables<T> _variables;
 
-        public EngineVariables(Variables<T> engineVariables) => _variables = engineVariables;
+        public EngineVariables(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Engine.Variables<T> engineVariables) => _variables = engineVariables;
 
         public T this[string name]
         {

@@ -1,4 +1,3 @@
-using InstallerBL.Application.Bootstrapper.BootstrapperHelper;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.HighLevelErrors;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.Message;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces;

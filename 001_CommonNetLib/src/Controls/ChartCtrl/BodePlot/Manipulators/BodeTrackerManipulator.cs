@@ -41,8 +41,6 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Manipulators
 
         public bool InterpolateXPosition { get; set; }
 
-        public BodeTrackerHitResult CurrentHitResult { get; private set; }
-
         public override void Started(ManipulationEventArgs e)
         {
             base.Started(e);
@@ -68,21 +66,20 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Manipulators
                 }
             }
 
-            CurrentHitResult = hits.FirstOrDefault() as BodeTrackerHitResult;
-            if (CurrentHitResult == null)
+            var hitResult = hits.FirstOrDefault() as BodeTrackerHitResult;
+            if (hitResult == null)
             {
                 return;
             }
 
-            CurrentHitResult.Dependencies = hits.Skip(1).ToList();
+            hitResult.Dependencies = hits.Skip(1).ToList();
             Position = e.CurrentPosition;
-            PlotControl.ShowTracker(CurrentHitResult);
+            PlotControl.ShowTracker(hitResult);
         }
 
         public override void Completed(ManipulationEventArgs e)
         {
             base.Completed(e);
-            CurrentHitResult = null;
             PlotControl.HideTracker();
         }
     }

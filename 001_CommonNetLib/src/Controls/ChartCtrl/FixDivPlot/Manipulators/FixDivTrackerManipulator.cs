@@ -47,8 +47,6 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Manipulators
             get { return (PlotControl.ActualModel as FixDivPlotModel)?.UseSampleHold ?? false; }
         }
 
-        public FixDivTrackerHitResult CurrentHitResult { get; private set; }
-
         public override void Started(ManipulationEventArgs e)
         {
             base.Started(e);
@@ -74,21 +72,20 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Manipulators
                 }
             }
 
-            CurrentHitResult = hits.FirstOrDefault() as FixDivTrackerHitResult;
-            if (CurrentHitResult == null)
+            var hitResult = hits.FirstOrDefault() as FixDivTrackerHitResult;
+            if (hitResult == null)
             {
                 return;
             }
 
-            CurrentHitResult.Dependencies = hits.Skip(1).ToList();
+            hitResult.Dependencies = hits.Skip(1).ToList();
             Position = e.CurrentPosition;
-            PlotControl.ShowTracker(CurrentHitResult);
+            PlotControl.ShowTracker(hitResult);
         }
 
         public override void Completed(ManipulationEventArgs e)
         {
             base.Completed(e);
-            CurrentHitResult = null;
             PlotControl.HideTracker();
         }
     }

@@ -40,7 +40,7 @@ namespace CommonNetLib.DashboardFramework.BaseClasses.UiElement.Startup
 
             if (_dispatcher != null)
             {
-                _dispatcher.BeginInvoke(new Action(() => ShowElement(element)));
+                _dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => ShowElement(element)));
             }
             else
             {

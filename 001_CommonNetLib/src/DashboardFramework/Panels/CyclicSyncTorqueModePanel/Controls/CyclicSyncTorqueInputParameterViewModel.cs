@@ -252,14 +252,14 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncTorqueModePanel.Contr
             var tmpOperationMode = Cia402OperationMode.Unknown != operationMode ? operationMode : StatusManager.Cia402OperationMode;
 
             // Input is enabled only in cyclic synchronous torque mode with communication that is
-            // not unknown, offline or suspended; any other status enables it.
+            // not unknown, offline or paused; any other status enables it.
             if (Cia402OperationMode.CyclicSyncTorqueMode == tmpOperationMode)
             {
                 switch (tmpStatus)
                 {
                     case CommunicationStatus.Unknown:
                     case CommunicationStatus.Offline:
-                    case CommunicationStatus.Suspended:
+                    case CommunicationStatus.Paused:
                         IsEnabledControl = false;
                         break;
                     default:

@@ -141,7 +141,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel.Con
             }
 
             // Input is allowed only in cyclic synchronous velocity mode while communication is
-            // past Connecting. Every other mode, and the Unknown, Disconnected and Connecting
+            // past Offline. Every other mode, and the Unknown, Disconnected and Offline
             // states, disable it.
             if (Cia402OperationMode.CyclicSyncVelocityMode == operationMode)
             {
@@ -149,7 +149,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel.Con
                 {
                     case CommunicationStatus.Unknown:
                     case CommunicationStatus.Disconnected:
-                    case CommunicationStatus.Connecting:
+                    case CommunicationStatus.Offline:
                         this.IsEnabledControl = false;
                         break;
 

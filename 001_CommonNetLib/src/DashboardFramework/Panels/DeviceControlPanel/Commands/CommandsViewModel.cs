@@ -367,13 +367,13 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands
       }
 
       /// <summary>
-      /// Any status other than UndefinedCommunication, Paused or Offline counts as live, and the
+      /// Any status other than Unknown, Paused or Offline counts as live, and the
       /// buttons then follow the drive state. Those three always disable every button, whatever the
       /// drive reports.
       /// </summary>
       private void UpdateButtonEnableState(CommunicationStatus communicationStatus)
       {
-         if ((CommunicationStatus.UndefinedCommunication == communicationStatus) ||
+         if ((CommunicationStatus.Unknown == communicationStatus) ||
              (CommunicationStatus.Paused == communicationStatus) ||
              (CommunicationStatus.Offline == communicationStatus))
          {

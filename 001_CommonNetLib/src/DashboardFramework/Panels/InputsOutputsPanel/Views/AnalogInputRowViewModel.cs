@@ -411,7 +411,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         /// </summary>
         private void UpdateControl(CommunicationStatus communicationStatus)
         {
-            if ((CommunicationStatus.Initializing == communicationStatus) || (CommunicationStatus.Paused == communicationStatus)
+            if ((CommunicationStatus.Unknown == communicationStatus) || (CommunicationStatus.Paused == communicationStatus)
                  || (CommunicationStatus.Offline == communicationStatus))
             {
                 IsEnabled = false;

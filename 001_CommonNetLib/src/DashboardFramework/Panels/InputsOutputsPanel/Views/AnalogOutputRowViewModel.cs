@@ -295,8 +295,8 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         private void UpdateControl(
             CommunicationStatus communicationStatus)
         {
-            // Off, Paused and Offline disable the row; every other status enables it.
-            if (CommunicationStatus.Off == communicationStatus
+            // Unknown, Paused and Offline disable the row; every other status enables it.
+            if (CommunicationStatus.Unknown == communicationStatus
                 || CommunicationStatus.Paused == communicationStatus
                 || CommunicationStatus.Offline == communicationStatus)
             {

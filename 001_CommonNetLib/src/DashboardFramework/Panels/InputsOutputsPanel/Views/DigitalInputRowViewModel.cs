@@ -322,7 +322,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
     private void UpdateControl(CommunicationStatus communicationStatus)
     {
       // Initial, Paused and Offline disable the row. Every other status enables it.
-      if (CommunicationStatus.Initial == communicationStatus || CommunicationStatus.Paused == communicationStatus || CommunicationStatus.Offline == communicationStatus)
+      if (CommunicationStatus.Unknown == communicationStatus || CommunicationStatus.Paused == communicationStatus || CommunicationStatus.Offline == communicationStatus)
       {
         IsEnabled = false;
       }

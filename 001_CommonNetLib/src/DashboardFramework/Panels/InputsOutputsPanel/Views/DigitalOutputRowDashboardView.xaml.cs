@@ -606,10 +606,10 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         /// <param name="communicationStatus">The communication status of the device.</param>
         private void UpdateControl(CommunicationStatus communicationStatus)
         {
-            // Undefined, paused and offline disable the row. Every other status enables it.
+            // Unknown, paused and offline disable the row. Every other status enables it.
             switch (communicationStatus)
             {
-                case CommunicationStatus.Undefined:
+                case CommunicationStatus.Unknown:
                 case CommunicationStatus.Paused:
                 case CommunicationStatus.Offline:
                     IsEnabled = false;

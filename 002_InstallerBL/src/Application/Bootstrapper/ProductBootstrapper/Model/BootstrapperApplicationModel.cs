@@ -249,7 +249,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Model
                     {
                         result = false;
 
-                        var translatedMessage = _installerMediaController?.GetLocalizedString(condition.Message, Application.Common.Culture.CurrentUiCulture.CurrentThreadUiCulture);
+                        var translatedMessage = _installerMediaController?.GetLocalizedString(condition.Message, InstallerBL.Application.Common.Culture.CurrentUiCulture.CurrentThreadUiCulture);
                         if (!string.IsNullOrEmpty(message))
                         {
                             message = message + "\n" + translatedMessage;

@@ -14,7 +14,6 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product
     using InstallerBL.Application.Metadata.Interfaces;
     using InstallerNetLib.Definitions;
     using InstallerNetLib.Helpers;
-    using InstallerNetLib.Helpers.WixTools.PackageDependency;
     using InstallerNetLib.Logging;
 
     /// <summary>
@@ -498,7 +497,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product
         /// Resolves the component refs. (Searches compositions and assigns them.)
         /// </summary>
         /// <param name="useCases">The use cases.</param>
-        public void ResolveComponentRefs(UseCases useCases)
+        public void ResolveComponentRefs(UseCases.UseCases useCases)
         {
             // Must run after ReadContent so that the refs can be bound to the use case
             // definitions.

@@ -4,7 +4,6 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
 
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
-    using CommonNetLib.Helper;
 
     using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.Events;
     using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.LowLevelErrors;

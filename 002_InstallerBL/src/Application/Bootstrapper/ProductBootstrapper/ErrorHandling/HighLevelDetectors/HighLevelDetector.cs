@@ -15,7 +15,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
     /// Shared lookups for detectors: earlier user answers, Windows Installer error data and status
     /// codes, and writing the result back to the engine.
     /// </summary>
-    public class HighLevelDetector : EventDetector
+    public abstract class HighLevelDetector : EventDetector
     {
         /// <summary>
         /// Matches on both the high-level and low-level error types; the first match in list order

@@ -1,4 +1,3 @@
-using Application.Bootstrapper.BundleBootstrapper.Base.Core.Error;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.Events;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.HighLevelErrors;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.LowLevelErrors;

@@ -6,7 +6,6 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
 
     using InstallerBL.Properties;
 
-    using CommonNetLib.Helper;
 
     using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.Events;
     using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.LowLevelErrors;

@@ -1,4 +1,3 @@
-using Application.Bootstrapper.BundleBootstrapper.Base.Core.Error;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.HighLevelErrors;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using System.Collections.Generic;

@@ -282,7 +282,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Pro
                 {
                     var myiUse = comp as UseCaseRef;
                     UseCaseRef useCaseRef = myiUse;
-                    if (myiUse != null && !useCaseRef.Visible)
+                    if (myiUse != null && useCaseRef.Visible == false)
                     {
                         var useCase = useCaseRef.ComponentEntity as InstallerBL.Application.Metadata.Catalogs.Product.UseCases.UseCase;
                         if (useCase != null)

@@ -14,6 +14,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.Setups
         Undefined = 0x0,//setup will always complete with a default value
         Preselected = 0x1,
         Visible = 0x2,
+        LastInstalled = 0x4,
     }
 
     /// <summary>

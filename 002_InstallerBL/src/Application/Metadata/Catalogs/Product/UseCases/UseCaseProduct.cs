@@ -141,7 +141,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
 
         public ILanguageSelection LanguageSelection { get; }
 
-        public bool IsActive
+        public override bool IsActive
         {
             get { return _isActive; }
             set
@@ -841,7 +841,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
             if (descriptionNode != null)
             {
                 _descriptionNode.Read(descriptionNode);
-                Description = _descriptionNode.FindLabel(UiCulture);
+                Description = _descriptionNode.FindLabel(CurrentUiCulture.CurrentThreadUiCulture);
             }
         }
 
@@ -1192,7 +1192,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
             // empty label for the new culture keeps the old description.
             CurrentUiCulture.ThreadCultureChanged += delegate (object sender, CultureInfo info)
             {
-                string label = _descriptionNode.FindLabel(UiCulture);
+                string label = _descriptionNode.FindLabel(CurrentUiCulture.CurrentThreadUiCulture);
                 if (!string.IsNullOrEmpty(label))
                 {
                     Description = label;

@@ -16,7 +16,6 @@ using InstallerBL.Application.Metadata.Interfaces;
 using InstallerNetLib.Definitions;
 using InstallerNetLib.Helpers;
 using InstallerNetLib.Logging;
-using InstallerNetLib.Orm;
 
 namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
 {
@@ -290,6 +289,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
         }
         public void ResolveParents(ProductRelease productRelease, Elements.Packages packages)
         {
+            Parent = productRelease;
             foreach (UseCase useCase in Items)
             {
                 useCase.ResolveEntities(packages);

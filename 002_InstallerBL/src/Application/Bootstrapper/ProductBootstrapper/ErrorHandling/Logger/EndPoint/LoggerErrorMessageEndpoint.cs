@@ -42,7 +42,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
                         {
                             // Only the Error level goes to Logger.Error; every other level is
                             // printed as information.
-                            if (error.ErrorLevel == Application.Bootstrapper.ProductBootstrapper.ErrorHandling.HighLevelErrors.EErrorLevel.Error)
+                            if (error.ErrorLevel == InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.HighLevelErrors.EErrorLevel.Error)
                                 LogError(MethodBase.GetCurrentMethod()?.Name, error);
                             else
                                 LogMessage(MethodBase.GetCurrentMethod()?.Name, error);

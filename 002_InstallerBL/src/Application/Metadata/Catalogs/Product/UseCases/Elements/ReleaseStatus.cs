@@ -28,6 +28,10 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
         /// <summary>
         /// End of life.
         /// </summary>
-        EoL
+        EoL,
+        // Long names read by the views for the same values.
+        ReleaseCandidate = RC,
+        GeneralAvailability = GA,
+        EndOfLife = EoL
     }
 }

@@ -16,7 +16,11 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
             AddCommandName(InstallerConstants.SpawnCommand);
         }
 
-        public int ProcessId { get; private set; }
+        /// <summary>
+        /// Read from the argument, so it is known without Execute. A non-numeric or out of range
+        /// id gives 0. For example, "abc" gives 0 and "1234" gives 1234. With no argument it is 0.
+        /// </summary>
+        public int ProcessId => Arguments.Count >= 1 && int.TryParse(Arguments[0], out var id) ? id : 0;
 
         #region ICommand
         public override CommandBase CreateCommand()
@@ -32,13 +36,6 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
             CommandCompleted = false;
             LogMessageArguments(MethodBase.GetCurrentMethod()?.Name);
 
-            if (Arguments.Count >= 1)
-            {
-                var idAsString = Arguments[0];
-                // A non-numeric or out of range id gives 0. For example, "abc" gives 0 and "1234"
-                // gives 1234. With no argument, ProcessId keeps its default of 0.
-                ProcessId = int.TryParse(idAsString, out var id) ? id : 0;
-            }
             CommandCompleted = true;
         }
         #endregion ICommand

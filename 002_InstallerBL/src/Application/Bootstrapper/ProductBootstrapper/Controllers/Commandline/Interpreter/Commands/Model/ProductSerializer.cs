@@ -60,7 +60,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
             {
                 Upgrade = product.LatestRelease.Version;
             }
-            Status = product.Installed ? EProductStatus.installed : EProductStatus.available;
+            Status = product.Installed ? EProductStatus.Installed : EProductStatus.Available;
             AddReleases(product);
         }
 

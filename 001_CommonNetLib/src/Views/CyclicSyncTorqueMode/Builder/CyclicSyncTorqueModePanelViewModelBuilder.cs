@@ -1,0 +1,11 @@
+using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
+
+namespace CommonNetLib.Views.CyclicSyncTorqueMode.Builder
+{
+    /// <summary>
+    /// Adds nothing to the single-panel builder; it gives this screen its own builder type.
+    /// </summary>
+    public class CyclicSyncTorqueModePanelViewModelBuilder : SinglePanelViewModelBuilder
+    {
+    }
+}

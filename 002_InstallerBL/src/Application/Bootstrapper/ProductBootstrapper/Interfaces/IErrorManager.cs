@@ -1,0 +1,14 @@
+namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces
+{
+    /// <summary>
+    /// Collects engine and application errors and hands them to the subscribed end point.
+    /// </summary>
+    public interface IErrorManager
+    {
+        IErrorManagerEvents ErrorManagerEvents { get; }
+
+        IErrorSubscription ErrorSubscription { get; }
+
+        void Reset();
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace InstallerBL.Application.Metadata.Catalogs.BaseClasses
+{
+    public class AcceptPendingChangeEventArgs : EventArgs
+    {
+    }
+}

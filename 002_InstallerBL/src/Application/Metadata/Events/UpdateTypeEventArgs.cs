@@ -1,0 +1,8 @@
+using System;
+
+namespace InstallerBL.Application.Metadata.Events
+{
+    public class UpdateTypeEventArgs : EventArgs
+    {
+    }
+}
