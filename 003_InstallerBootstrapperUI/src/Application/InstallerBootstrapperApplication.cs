@@ -3,6 +3,8 @@ using InstallerBL.Application.Common.Helpers;
 using InstallerBL.Interfaces;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
+[assembly: BootstrapperApplication(typeof(InstallerBootstrapperUI.Application.InstallerBootstrapperApplication))]
+
 namespace InstallerBootstrapperUI.Application
 {
     /// <summary>

@@ -250,7 +250,7 @@ namespace InstallerBootstrapperUI.Application
             WixLogger.Info(GetClassMethodInfo(MethodBase.GetCurrentMethod()?.Name), $"UniqueInstance:{this.UniqueInstance} DetectRelatedBundle += OnRelatedBundleDetected");
 
             //The online state will need to be retrieved for determining the actions to be performed.
-            if (this.MediaReader.UpcomingOnlineState != EOnlineState.None)
+            if (this.MediaReader.UpcomingOnlineState != EOnlineState.Unknown)
             {
                 this.MediaReader.Initialize();
             }
@@ -332,7 +332,7 @@ namespace InstallerBootstrapperUI.Application
         private Boolean IsOfflineMode()
         {
             EOnlineState state = this.MediaReader.FindOnlineStatus();
-            return state == EOnlineState.Installed;
+            return state == EOnlineState.OfflineMode;
         }
 
 
@@ -464,6 +464,8 @@ namespace InstallerBootstrapperUI.Application
                 else
                 {
                     LogMessageDowngradeDetectedWaitForUserAction(methodName);
+                    ApplicationDispatcher.SafeExecutionSync(() => DialogManager.ShowUserDialog());
+                    Quit(this.ExitCode);
                 }
             }
         }
@@ -791,7 +793,7 @@ namespace InstallerBootstrapperUI.Application
                 // We're a spawned process; wait for the parent process to exit first.
                 try
                 {
-                    Process parentProcess = Process.GetProcessById(parentProcessId);
+                    Process parentProcess = System.Diagnostics.Process.GetProcessById(parentProcessId);
                     if (!parentProcess.HasExited)
                     {
                         WixLogger.Info(methodName, $"parent process id = {parentProcessId}, running, wait for exit");
@@ -832,7 +834,7 @@ namespace InstallerBootstrapperUI.Application
                 // Admin mode or an upgrade forces uninstall without asking; then no splash screen
                 // is shown either.
                 bool forceUpgrade = this.IsAdminMode() || this.Upgrading;
-                UserDialogResponse userResponse = UserDialogResponse.Continue;
+                UserDialogResponse userResponse = UserDialogResponse.Uninstall;
                 if (!forceUpgrade)
                 {
                     userResponse = DialogManager.ShowUserDialog();
@@ -862,7 +864,7 @@ namespace InstallerBootstrapperUI.Application
 
         private Boolean IsUninstallToBeExecuted(UserDialogResponse userResponse, Boolean forceUpgrade)
         {
-            Boolean result = forceUpgrade || userResponse == UserDialogResponse.Continue;
+            Boolean result = forceUpgrade || userResponse == UserDialogResponse.Uninstall;
             return result;
         }
         #endregion

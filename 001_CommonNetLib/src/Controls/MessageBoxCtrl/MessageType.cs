@@ -14,5 +14,6 @@ namespace CommonNetLib.Controls.MessageBoxCtrl
         Info,
         Question,
         ActionIndependentQuestion,
+        UserInfo,
     }
 }

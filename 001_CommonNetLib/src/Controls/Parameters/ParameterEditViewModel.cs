@@ -345,8 +345,8 @@ namespace CommonNetLib.Controls.Parameters
       {
          if (ParameterModel != null)
          {
-            // HEX and UINT32 both go through the long IntValue.
-            if (Format == DaltelixTextBox.EDataFormat.DF_HEX || Format == DaltelixTextBox.EDataFormat.DF_UINT32)
+            // HEX and INT both go through the long IntValue.
+            if (Format == DaltelixTextBox.EDataFormat.DF_HEX || Format == DaltelixTextBox.EDataFormat.DF_INT)
             {
                long value = 0;
                string unit = string.Empty;
@@ -404,9 +404,9 @@ namespace CommonNetLib.Controls.Parameters
       {
          base.OnIsValidChanged();
 
-         // In automatic mode every change that makes the value valid is written immediately,
+         // In OnAnyChange mode every change that makes the value valid is written immediately,
          // without waiting for focus loss or Return.
-         if (ValidateMode == Classes.ValidateMode.Automatically && IsValid)
+         if (ValidateMode == DaltelixTextBox.EValidateMode.OnAnyChange && IsValid)
          {
             WriteModelData();
          }
@@ -452,7 +452,7 @@ namespace CommonNetLib.Controls.Parameters
       {
          if (e != null && !IsReadOnly)
          {
-            if (Format == DaltelixTextBox.EDataFormat.DF_HEX || Format == DaltelixTextBox.EDataFormat.DF_UINT32)
+            if (Format == DaltelixTextBox.EDataFormat.DF_HEX || Format == DaltelixTextBox.EDataFormat.DF_INT)
             {
                IntValue = e.GetNewValue(IntValue, IntValueMin, IntValueMax);
             }

@@ -4,7 +4,7 @@ using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.Mes
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces;
 using InstallerBL.Application.Common.Helpers;
 using InstallerBL.Application.Upgrade.Definitions;
-using InstallerBL.Application.Upgrade.Events;
+using DownloadProgressEventArgs = InstallerBL.Application.Upgrade.Events.DownloadProgressEventArgs;
 using InstallerBL.Interfaces;
 using InstallerBL.Properties;
 using InstallerBL.Views.Dialogs.Common.Messages;

@@ -1,4 +1,7 @@
 using InstallerBL.Application;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+
+[assembly: BootstrapperApplication(typeof(ProductBootstrapperUI.Application.ProductBootstrapperApplication))]
 
 namespace ProductBootstrapperUI.Application
 {

@@ -115,7 +115,7 @@ namespace CommonNetLib.Controls.Panels.Classes
          Format = ConvertFormat(ParameterModel.DefaultValueFormat, ParameterModel.DecimalPlaces, ParameterModel.SizeInBytes,
                                 ParameterModel.DataType, ParameterModel.AccessType);
 
-         if (Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_HEX || Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DEFAULT)
+         if (Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_HEX || Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT)
          {
             long minValue = 0;
             long maxValue = 0;
@@ -366,7 +366,7 @@ namespace CommonNetLib.Controls.Panels.Classes
 
          if (DiscreteValue == false)
          {
-            if (Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_HEX || Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DEFAULT)
+            if (Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_HEX || Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT)
             {
                if (IntValueMax > IntValueMin)
                {
@@ -392,7 +392,7 @@ namespace CommonNetLib.Controls.Panels.Classes
       {
          double result = 0;
 
-         if (Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_HEX || Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DEFAULT)
+         if (Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_HEX || Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT)
          {
             if (IntValueMax > IntValueMin)
             {
@@ -431,7 +431,7 @@ namespace CommonNetLib.Controls.Panels.Classes
          // Clamps to the range 0..Maximum before mapping back.
          permilleValue = LimitPermilleValue(permilleValue);
 
-         if (Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_HEX || Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DEFAULT)
+         if (Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_HEX || Format == TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT)
          {
             // Same as min + (max - min) * p / Maximum, e.g. 0..200 at 250 gives 50.
             var min = IntValueMin / (double)Maximum;

@@ -27,6 +27,8 @@ namespace CommonNetLib.DashboardFramework.BaseClasses.UiElement
         private bool _isLocalValid = true;
         private bool _isMaximized;
         private bool _isScrollBarEnabled = true;
+        private string _tooltipImage;
+        private bool _isTooltipVisible;
 
         public UiElementViewModel()
             : this(string.Empty)
@@ -95,6 +97,29 @@ namespace CommonNetLib.DashboardFramework.BaseClasses.UiElement
             {
                 _isVisible = value;
                 OnPropertyChanged("IsVisible");
+            }
+        }
+
+        /// <summary>
+        /// Pack URI of the picture the element's tool tip shows.
+        /// </summary>
+        public string TooltipImage
+        {
+            get { return _tooltipImage; }
+            set
+            {
+                _tooltipImage = value;
+                OnPropertyChanged("TooltipImage");
+            }
+        }
+
+        public bool IsTooltipVisible
+        {
+            get { return _isTooltipVisible; }
+            set
+            {
+                _isTooltipVisible = value;
+                OnPropertyChanged("IsTooltipVisible");
             }
         }
 
@@ -266,7 +291,7 @@ namespace CommonNetLib.DashboardFramework.BaseClasses.UiElement
                    (mode == UiElementInitializeMode.Maximized && IsVisibleMaximized);
         }
 
-        public void SetAfterInitVisibility(UiElementInitializeMode mode, bool visible)
+        public void SetAfterInitVisibility(UiElementInitializeMode mode, bool visible = true)
         {
             if (mode == UiElementInitializeMode.Minimized)
             {

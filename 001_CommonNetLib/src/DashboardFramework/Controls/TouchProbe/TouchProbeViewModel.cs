@@ -749,7 +749,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long edge = 0;
                 string errorMessage = string.Empty;
 
-                if (_positiveEdgeState.GetValue(out edge, out errorMessage))
+                if (_positiveEdgeState.GetValue(ref edge, ref errorMessage))
                 {
                     // Only a stored value of exactly 1 counts as enabled; 0, any other number, a
                     // failed read or a missing variable all read as false.
@@ -769,7 +769,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long edge = 0;
                 string errorMessage = string.Empty;
 
-                if (_negativeEdgeState.GetValue(out edge, out errorMessage))
+                if (_negativeEdgeState.GetValue(ref edge, ref errorMessage))
                 {
                     negativeEdge = (edge == 1);
                 }
@@ -791,14 +791,14 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long source = 0;
                 string errorMesage = string.Empty;
 
-                if (StateViewModel.Model.GetValue(out state, out errorMesage))
+                if (StateViewModel.Model.GetValue(ref state, ref errorMesage))
                 {
                     // A non-zero state is treated as the probe being switched on, so any message
                     // shown below is styled as a warning; with state 0 the same text appears as
                     // plain information.
                     IsWarning = state != 0;
 
-                    if (SourceViewModel.Model.GetValue(out source, out errorMesage))
+                    if (SourceViewModel.Model.GetValue(ref source, ref errorMesage))
                     {
                         // The raw source value is cast without range checking; any number outside
                         // the enum members falls to the default branch and clears the message
@@ -946,7 +946,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long theMainSensor = 0;
                 string errorMessage = string.Empty;
 
-                if (_mainSensor.GetValue(out theMainSensor, out errorMessage))
+                if (_mainSensor.GetValue(ref theMainSensor, ref errorMessage))
                 {
                     // The raw value is compared with the enum number, so main sensor 1 matches
                     // Sensor1 and 2 matches Sensor2; 0 or any other value matches neither.
@@ -969,7 +969,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long theSensor1Functionality = 0;
                 string errorMessage = string.Empty;
 
-                if (_sensor1.GetValue(out theSensor1Functionality, out errorMessage))
+                if (_sensor1.GetValue(ref theSensor1Functionality, ref errorMessage))
                 {
                     if (theSensor1Functionality == (long)sensor1Functionality)
                     {
@@ -990,7 +990,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long theSensor2Functionality = 0;
                 string errorMessage = string.Empty;
 
-                if (_sensor2.GetValue(out theSensor2Functionality, out errorMessage))
+                if (_sensor2.GetValue(ref theSensor2Functionality, ref errorMessage))
                 {
                     if (theSensor2Functionality == (long)sensor2Functionality)
                     {
@@ -1011,7 +1011,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long indexNumber = 0;
                 string errorMessage = string.Empty;
 
-                if (_digitalIncrementalEncoder1Index.GetValue(out indexNumber, out errorMessage))
+                if (_digitalIncrementalEncoder1Index.GetValue(ref indexNumber, ref errorMessage))
                 {
                     // Any non-zero index setting counts as an index signal being present; 0 means
                     // none. The same rule applies to all three encoder checks.
@@ -1034,7 +1034,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long indexNumber = 0;
                 string errorMessage = string.Empty;
 
-                if (_digitalIncrementalEncoder2Index.GetValue(out indexNumber, out errorMessage))
+                if (_digitalIncrementalEncoder2Index.GetValue(ref indexNumber, ref errorMessage))
                 {
                     if (indexNumber != 0)
                     {
@@ -1055,7 +1055,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                 long indexNumber = 0;
                 string errorMessage = string.Empty;
 
-                if (_analogIncrementalEncoderIndex.GetValue(out indexNumber, out errorMessage))
+                if (_analogIncrementalEncoderIndex.GetValue(ref indexNumber, ref errorMessage))
                 {
                     if (indexNumber != 0)
                     {
@@ -1087,7 +1087,7 @@ namespace CommonNetLib.DashboardFramework.Controls.TouchProbe
                         long functionalityValue = 0;
                         string errorMessage = string.Empty;
 
-                        if (iopFunctionalitySelectionParameter.GetValue(out functionalityValue, out errorMessage))
+                        if (iopFunctionalitySelectionParameter.GetValue(ref functionalityValue, ref errorMessage))
                         {
                             // An input counts only when its functionality selection reads exactly
                             // 26; inputs whose parameter is missing or cannot be read are skipped,

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Forms;
 using CommonNetLib.DashboardFramework.PanelContainers.BaseClasses;
 
 namespace CommonNetLib.DashboardFramework.PanelContainers.SinglePanelContainer

@@ -20,7 +20,7 @@ namespace CommonNetLib.DashboardFramework.Panels.BaseClasses
 
         #region Constructors
 
-        public PanelViewModel(IDashboardPanelManager dashboardPanelManager, string uniqueId, int priority)
+        public PanelViewModel(IDashboardPanelManager dashboardPanelManager, string uniqueId, int priority = 0)
             : base(uniqueId, priority)
         {
             _dashboardPanelManager = dashboardPanelManager;

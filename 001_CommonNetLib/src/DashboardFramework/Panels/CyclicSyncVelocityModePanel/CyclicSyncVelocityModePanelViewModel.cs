@@ -90,7 +90,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel
             // The panel is visible after initialization only in maximized mode.
             SetAfterInitVisibility(UiElementInitializeMode.Maximized, true);
 
-            SetHelpId(HelpIdTopic.Dashboard, HelpIdScreen.CyclicSyncVelocityModePanel);
+            SetHelpId(32, 18);
         }
 
         #endregion

@@ -149,7 +149,7 @@ namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel
             TemperaturePowerStageViewModel.IsSpinnerVisible = false;
             TemperaturePowerStageViewModel.IsReadOnly = true;
             TemperaturePowerStageViewModel.Unit = "°C";
-            TemperaturePowerStageViewModel.Format = Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DOUBLE;
+            TemperaturePowerStageViewModel.Format = CommonNetLib.Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DOUBLE;
             TemperaturePowerStageViewModel.DecimalPlaces = 1;
             TemperaturePowerStageViewModel.DoubleValueMin = double.MinValue;
             TemperaturePowerStageViewModel.DoubleValueMax = double.MaxValue;
@@ -160,19 +160,19 @@ namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel
         /// Each view model is created on first access and then reused, so the same instance is
         /// configured, connected and released.
         /// </summary>
-        public ParameterEditViewModel CurrentActualValueViewModel => _currentActualValueViewModel ?? (_currentActualValueViewModel = new ParameterEditViewModel(Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT));
+        public ParameterEditViewModel CurrentActualValueViewModel => _currentActualValueViewModel ?? (_currentActualValueViewModel = new ParameterEditViewModel(CommonNetLib.Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT));
 
-        public ParameterEditViewModel PositionDemandValueViewModel => _positionDemandValueViewModel ?? (_positionDemandValueViewModel = new ParameterEditViewModel(Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT));
+        public ParameterEditViewModel PositionDemandValueViewModel => _positionDemandValueViewModel ?? (_positionDemandValueViewModel = new ParameterEditViewModel(CommonNetLib.Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT));
 
-        public ParameterEditViewModel PositionActualValueViewModel => _positionActualValueViewModel ?? (_positionActualValueViewModel = new ParameterEditViewModel(Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT));
+        public ParameterEditViewModel PositionActualValueViewModel => _positionActualValueViewModel ?? (_positionActualValueViewModel = new ParameterEditViewModel(CommonNetLib.Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT));
 
-        public ParameterEditViewModel VelocityActualValueViewModel => _velocityActualValueViewModel ?? (_velocityActualValueViewModel = new ParameterEditViewModel(Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT));
+        public ParameterEditViewModel VelocityActualValueViewModel => _velocityActualValueViewModel ?? (_velocityActualValueViewModel = new ParameterEditViewModel(CommonNetLib.Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT));
 
         /// <summary>
         /// This is created with DF_DOUBLE to match the double settings applied in
         /// InitTemperaturePowerStageControl.
         /// </summary>
-        public ParameterEditViewModel TemperaturePowerStageViewModel => _temperaturePowerStageViewModel ?? (_temperaturePowerStageViewModel = new ParameterEditViewModel(Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DOUBLE));
+        public ParameterEditViewModel TemperaturePowerStageViewModel => _temperaturePowerStageViewModel ?? (_temperaturePowerStageViewModel = new ParameterEditViewModel(CommonNetLib.Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DOUBLE));
         
         #region ParameterConnection
 

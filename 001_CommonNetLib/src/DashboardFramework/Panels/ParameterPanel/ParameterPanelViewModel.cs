@@ -37,7 +37,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel
         }
 
         public ParameterPanelViewModel(ControllerProxy controllerProxy, ParameterFilterProxy parameterFilterProxy, string label, CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions.UiElementInitializeMode initializeMode)
-            : base(null, "ParameterPanel", WorkareaActionId.OpenParameterPanel)
+            : base(null, "ParameterPanel", 0)
         {
             // The dictionary must exist before Prefix is assigned, because LabelParameters reads
             // from it.
@@ -60,7 +60,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel
         }
 
         public ParameterPanelViewModel(AxisProxy axisProxy, ParameterFilterProxy parameterFilterProxy, string label, CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions.UiElementInitializeMode initializeMode)
-            : base(null, "ParameterPanel", WorkareaActionId.OpenParameterPanel)
+            : base(null, "ParameterPanel", 0)
         {
             // Same order as the controller constructor: the resource dictionary is created before
             // any label lookup.

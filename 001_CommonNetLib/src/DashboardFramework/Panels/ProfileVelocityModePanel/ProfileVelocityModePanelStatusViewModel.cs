@@ -6,11 +6,11 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
     using System.Windows;
     using CommonNetLib.CommunicationModel.Definitions;
     using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
-    using CommonNetLib.DashboardFramework.BaseClasses.PanelElement;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
     using CommonNetLib.DashboardFramework.Panels.BaseClasses;
     using CommonNetLib.ManagedProxy.Axis;
+    using CommonNetLib.ManagedProxy.Axis.Definitions;
     using CommonNetLib.ManagedProxy.Axis.Interfaces;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
@@ -467,7 +467,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
 
             if (_statuswordConnection != null)
             {
-                result = _statuswordConnection.GetValue(out value, out symbolicValue);
+                result = _statuswordConnection.GetValue(ref value, ref symbolicValue);
                 if (result)
                 {
                     UpdateStatusword(value);
@@ -525,7 +525,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
             // keeps its last value and false is returned.
             if (_operationModeDisplayConnection != null)
             {
-                result = _operationModeDisplayConnection.GetValue(out value, out symbolicValue);
+                result = _operationModeDisplayConnection.GetValue(ref value, ref symbolicValue);
                 if (result)
                 {
                     // Check, Profile Velocity Mode (= 3)
@@ -557,11 +557,11 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
             {
                 // The return value of GetEnumRange is ignored; whatever list it yields is scanned
                 // as is.
-                _modesOfOperationConnection.GetEnumRange(out enumValues);
+                _modesOfOperationConnection.GetEnumRange(ref enumValues);
 
                 foreach (var item in enumValues)
                 {
-                    if (item == (Int64)OperationMode.Homing)
+                    if (item == (Int64)Cia402OperationMode.HomingMode)
                     {
                         this.IsPositionReferencedToHomePositionVisible = true;
                         break;
@@ -696,7 +696,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
 
             if (args.Parameter != null)
             {
-                var result = args.Parameter.GetValue(out value, out symStr);
+                var result = args.Parameter.GetValue(ref value, ref symStr);
 
                 if (result)
                 {

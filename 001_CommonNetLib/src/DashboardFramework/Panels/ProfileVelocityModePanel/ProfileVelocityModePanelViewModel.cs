@@ -1,9 +1,7 @@
 namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
 {
-    using CommonNetLib.DashboardFramework.BaseClasses.PanelElement;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
     using CommonNetLib.DashboardFramework.Panels.BaseClasses;
-    using CommonNetLib.Help.Definitions;
     using CommonNetLib.ManagedProxy.Axis;
     using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
     using CommonNetLib.ManagedProxy.StatusManager;
@@ -50,7 +48,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
         /// <param name="connectionManager">Connection manager proxy object</param>
         /// <param name="statusManager">Status manager proxy object</param>
         public ProfileVelocityModePanelViewModel(AxisProxy axisProxy, ParameterViewConnectionManagerProxy connectionManager, AxisStatusManagerProxy statusManager)
-            : base(null, "ProfileVelocityModePanelViewModel", UiElementsId.NotYetAssigned)
+            : base(null, "ProfileVelocityModePanelViewModel", 0)
         {
             _axisProxy         = axisProxy;
             _connectionManager = connectionManager;
@@ -58,7 +56,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
             // The panel becomes visible after a Maximized initialization; the child view models
             // are created lazily and not by this constructor.
             SetAfterInitVisibility(UiElementInitializeMode.Maximized, true);
-            SetHelpId(HelpHub.GuiMain, HelpHub.SubPageMain, HelpHub.AnchorNotUsed, HelpHub.AnchorNotUsed);
+            SetHelpId(32, 5);
         }
 
         //--------------------------------------------------------------------------------------------
@@ -119,9 +117,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
         private ProfileVelocityModePanelOperationModeViewModel CreateProfileVelocityModePanelOperationModeViewModel()
         {
             var retVal = new ProfileVelocityModePanelOperationModeViewModel(_axisProxy, _connectionManager);
-            // Children are attached with isInitializable false; whether and how the parent then
-            // initializes them is decided by the base class and is not set here.
-            retVal.InitParent(this, isInitializable: false);
+            retVal.InitParent(this, false);
             return retVal;
         }
 
@@ -130,7 +126,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
         private ProfileVelocityModePanelInputsViewModel CreateProfileVelocityModePanelInputsViewModel()
         {
             var retVal = new ProfileVelocityModePanelInputsViewModel(_axisProxy, _statusManager, _connectionManager);
-            retVal.InitParent(this, isInitializable: false);
+            retVal.InitParent(this, false);
             return retVal;
         }
 
@@ -139,7 +135,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
         private ProfileVelocityModePanelOutputsViewModel CreateProfileVelocityModePanelOutputsViewModel()
         {
             var retVal = new ProfileVelocityModePanelOutputsViewModel(_axisProxy, _connectionManager);
-            retVal.InitParent(this, isInitializable: false);
+            retVal.InitParent(this, false);
             return retVal;
         }
 
@@ -148,7 +144,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
         private ProfileVelocityModePanelControlViewModel CreateProfileVelocityModePanelControlViewModel()
         {
             var retVal = new ProfileVelocityModePanelControlViewModel(_axisProxy, _statusManager, _connectionManager);
-            retVal.InitParent(this, isInitializable: false);
+            retVal.InitParent(this, false);
             return retVal;
         }
 
@@ -159,7 +155,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
             // The status section receives no status manager; it reads its state only through
             // parameter connections and communication events.
             var retVal = new ProfileVelocityModePanelStatusViewModel(_axisProxy, _connectionManager);
-            retVal.InitParent(this, isInitializable: false);
+            retVal.InitParent(this, false);
             return retVal;
         }
     }

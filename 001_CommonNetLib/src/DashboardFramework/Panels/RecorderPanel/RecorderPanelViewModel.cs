@@ -20,7 +20,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
     using CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend;
     using CommonNetLib.Controls.ChartCtrl.FixDivPlot.PlotModel;
     using CommonNetLib.Controls.ChartCtrl.FixDivPlot.Series;
-    using CommonNetLib.Controls.ChartCtrl.FixDivPlot.Tools;
+    using CommonNetLib.ManagedProxy.DataRecorderManager.Definitions;
     using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
     using CommonNetLib.DashboardFramework.Dashboards.Interfaces;
     using CommonNetLib.DashboardFramework.PanelContainers.BaseClasses;
@@ -430,7 +430,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
                 SetTriggerVisiblity(false);
                 EnablePanelNavigation(false);
             }
-            else if (e.NewState == DataRecorderManagerProxy.DataRecorderControlState.NotTriggered)
+            else if (e.NewState == DataRecorderManagerProxy.DataRecorderControlState.Stopped)
             {
                 NavigationLocked = false;
                 EnablePanelNavigation(true);
@@ -1877,14 +1877,14 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
         }
 
         /// <summary>
-        /// Trigger markers apply only in Normal acquisition. The color is reset to black first, so
+        /// Trigger markers apply only in single-trigger acquisition. The color is reset to black first, so
         /// it stays black when no trigger channel is active. The tracker is then placed at the
         /// preceding time within 0..total time.
         /// </summary>
         private void UpdateTriggerInfo()
         {
             if (DataRecorderConfiguration != null
-                && DataRecorderConfiguration.AcquisitionMode == AcquisitionMode.Normal)
+                && DataRecorderConfiguration.AcquisitionMode == DataRecorderAcquisitionMode.SingleTrigger)
             {
                 double horizontalAxisMinValue = 0;
                 double horizontalAxisMaxValue = 0;
@@ -2327,7 +2327,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
             {
                 DataRecorderImportErrorEventArgs error = e.Parameter;
                 if (error != null
-                    && error.ErrorCode == DataRecorderManagerProxy.DataRecorderImportError.OK)
+                    && error.ErrorCode == DataRecorderManagerProxy.DataRecorderImportError.Succeeded)
                 {
                     _activeConfigurationUniqueId = error.ConfigurationId;
                     SetActiveConfiguration(error.FileName);

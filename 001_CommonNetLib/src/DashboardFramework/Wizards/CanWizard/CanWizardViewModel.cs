@@ -196,10 +196,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard
                             }
                         }
                         break;
-                    case CommunicationStatus.Started:
-                    case CommunicationStatus.Operational:
-                    case CommunicationStatus.PreOperational:
-                    case CommunicationStatus.Stopped:
+                    case CommunicationStatus.Online:
+                    case CommunicationStatus.Info:
+                    case CommunicationStatus.Warning:
+                    case CommunicationStatus.Error:
                         success = true;
                         break;
                 }

@@ -384,10 +384,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard
             {
                 CommunicationStatus status = Axis.StatusManager.CommunicationStatus;
                 if (status == CommunicationStatus.Paused
-                    || status == CommunicationStatus.OnlineNormalOperation
-                    || status == CommunicationStatus.OnlineCommandExecuting
-                    || status == CommunicationStatus.OnlineError
-                    || status == CommunicationStatus.OnlineCommandWarning
+                    || status == CommunicationStatus.Online
+                    || status == CommunicationStatus.Info
+                    || status == CommunicationStatus.Error
+                    || status == CommunicationStatus.Warning
                 )
                 {
                     result = true;
@@ -745,8 +745,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard
 
                 // Encoderless systems and the back-EMF observer controller get the more specific
                 // sensorless warning.
-                if (args.SystemId == (int)DefinedControllerSystem.EncoderlessSystem
-                    || args.ControllerId == (int)DefinedControllerIndex.BemfObserver)
+                if (args.SystemId == (int)TuningSystemTypes.Sensorless
+                    || args.ControllerId == (int)TuningControllerTypes.BackEmfObserver)
                 {
                     result = ShowSensorlessBemfObserverWarning(args);
                 }

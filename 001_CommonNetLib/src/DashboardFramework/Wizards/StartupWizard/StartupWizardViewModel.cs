@@ -229,10 +229,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard
             }
             break;
 
-          case CommunicationStatus.OnlineProductive:
-          case CommunicationStatus.OnlineCyclic:
-          case CommunicationStatus.OnlineAcyclic:
-          case CommunicationStatus.OnlineZero:
+          case CommunicationStatus.Online:
+          case CommunicationStatus.Info:
+          case CommunicationStatus.Warning:
+          case CommunicationStatus.Error:
             isOnline = true;
             break;
 

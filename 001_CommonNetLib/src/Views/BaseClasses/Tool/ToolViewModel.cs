@@ -4,6 +4,7 @@ using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.ManagedProxy.Axis;
+using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
 using CommonNetLib.ManagedProxy.Controller;
 using CommonNetLib.Views.BaseClasses.Tool.Interfaces;
 using CommonNetLib.Views.Definitions;
@@ -17,6 +18,7 @@ namespace CommonNetLib.Views.BaseClasses.Tool
     public class ToolViewModel : UiElementViewModel, IInteropCallbackInit
     {
         private IToolViewModelCallback _toolViewModelCallback;
+        private ParameterDictionaryProxy _recorderParameterDictionary;
 
         public ToolViewModel()
             : base("ToolViewModel")
@@ -88,7 +90,7 @@ namespace CommonNetLib.Views.BaseClasses.Tool
 
         /// <summary>
         /// Loads the controller's dictionary; tools that ask for it also get the axis's recorder
-        /// manager joined to the axis's connection manager.
+        /// manager joined to the axis's connection manager and to a dictionary of its own.
         /// </summary>
         public virtual bool LoadParameterDictionary()
         {
@@ -96,10 +98,21 @@ namespace CommonNetLib.Views.BaseClasses.Tool
 
             if (result && IsInitDataRecorderManagerProxy() && Axis?.DataRecorderManager != null)
             {
-                result = Axis.DataRecorderManager.InitConnectionManager(Axis.ConnectionManager);
+                ReleaseRecorderParameterDictionary();
+                _recorderParameterDictionary = Axis.CreateParameterDictionary();
+                result = Axis.DataRecorderManager.InitConnectionManager(Axis.ConnectionManager) &&
+                         Axis.DataRecorderManager.InitParameterDictionary(_recorderParameterDictionary);
             }
 
             return result;
+        }
+
+        private void ReleaseRecorderParameterDictionary()
+        {
+            if (_recorderParameterDictionary != null && Axis.ReleaseParameterDictionary(_recorderParameterDictionary))
+            {
+                _recorderParameterDictionary = null;
+            }
         }
 
         public virtual bool IsInitDataRecorderManagerProxy()
@@ -120,6 +133,8 @@ namespace CommonNetLib.Views.BaseClasses.Tool
         /// </summary>
         public virtual bool Release()
         {
+            ReleaseRecorderParameterDictionary();
+
             bool result = false;
             if (IsInitialized(UiElementInitializeMode.Maximized))
             {

@@ -215,7 +215,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data
                 // Integers are taken as little endian and reversed so the most significant byte
                 // comes first: bytes 34 12 give "0x1234". All value bytes are used, whatever the
                 // data type width.
-                string cc = BitConverter.ToString(parameter.Value.Reverse().ToArray());
+                string cc = BitConverter.ToString(Enumerable.Reverse(parameter.Value).ToArray());
 
                 if (cc != string.Empty)
                 {

@@ -200,10 +200,10 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Footer
         {
             switch (e.NewState)
             {
-                // Faulted is treated like Stopped, so after a fault Start is offered again if the
+                // Undefined is treated like Stopped, so Start is offered again if the
                 // settings allow it, and Stop and Force Trigger are turned off.
                 case DataRecorderManagerProxy.DataRecorderControlState.Stopped:
-                case DataRecorderManagerProxy.DataRecorderControlState.Faulted:
+                case DataRecorderManagerProxy.DataRecorderControlState.Undefined:
                     StartSupported = CanSamplingBeStarted();
                     ForceTriggerSupported = false;
                     StopSupported = false;

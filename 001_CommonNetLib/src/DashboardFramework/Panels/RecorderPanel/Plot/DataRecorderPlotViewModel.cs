@@ -161,7 +161,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Plot
                                 LegendViewModel.RecorderPanelMinimized = true;
                             break;
                         }
-                    case RecorderPanelFunctionalityLevel.Data:
+                    case RecorderPanelFunctionalityLevel.Normal:
                     case RecorderPanelFunctionalityLevel.Maximal:
                         {
                             //show everything in legend, color + title + scale + offset

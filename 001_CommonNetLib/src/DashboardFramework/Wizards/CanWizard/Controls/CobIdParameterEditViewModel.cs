@@ -138,7 +138,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Controls
                 string errorStr = string.Empty;
                 long val = 0;
 
-                if (ParameterModel.GetValue(out val, out errorStr))
+                if (ParameterModel.GetValue(ref val, ref errorStr))
                 {
                     // Masking keeps only the low 16 bits, for example 0x80000281 restores 0x281.
                     HighIntValue = val & 0xFFFF;
@@ -159,7 +159,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Controls
             {
                 // Spinning changes only the low word, bounded by HighIntValueMin and
                 // HighIntValueMax; the upper word is kept.
-                if (Format == DaltelixTextBox.EDataFormat.DF_HEX || Format == DaltelixTextBox.EDataFormat.DF_DEFAULT)
+                if (Format == DaltelixTextBox.EDataFormat.DF_HEX || Format == DaltelixTextBox.EDataFormat.DF_INT)
                 {
                     var val = e.GetNewValue(HighIntValue, HighIntValueMin, HighIntValueMax);
                     this.IntValue = DoubleInt2Long((ushort)val, (ushort)LowIntValue);

@@ -134,9 +134,9 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels
 
                 VariableViewModel.AddChannel(channelViewModel);
 
-                // Only the channel whose series marks it as selected loads its scaling values into
+                // Only the currently selected channel loads its scaling values into
                 // the scaling view.
-                if (serie != null && serie.SelectedIndex == channelProxy.ChannelIndex)
+                if (serie != null && SelectedChannelIndex == channelProxy.ChannelIndex)
                 {
                     SelectedChannelIndex = channelProxy.ChannelIndex;
                     SelectedChannelLabel = serie.Title;

@@ -240,7 +240,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Sampling
         {
             switch (state)
             {
-                case DataRecorderManagerProxy.DataRecorderControlState.Ready:
+                case DataRecorderManagerProxy.DataRecorderControlState.Undefined:
                 case DataRecorderManagerProxy.DataRecorderControlState.Stopped:
                     RecorderStopped = true;
                     break;

@@ -11,7 +11,6 @@ using CommonNetLib.Controls.FilterCtrl;
 using CommonNetLib.MvvmFramework.Commands;
 using CommonNetLib.MvvmFramework.Models;
 using CommonNetLib.Common;
-using CommonNetLib.DashboardFramework.FileManagement;
 using CommonNetLib.Themes;
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -533,7 +534,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping
         private void AddChildRowsUnderParentRow(TreeGridRowModel parentRowModel, MappedParameterEventArgs args)
         {
             // Rows are added only when the parent is still part of the raw row list.
-            if(RawDataRows.IndexOf(parentRowModel) >= 0)
+            if(((IList)RawDataRows).IndexOf(parentRowModel) >= 0)
             {
                 foreach (var pdoMappableParameter in args.Pdo.MappedObjects)
                 {
@@ -550,7 +551,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping
         {
             // Rows are gathered first because RawDataRows cannot be changed while it is being
             // enumerated.
-            List<TreeGridRowModel> rowsToRemove = new List<TreeGridRowModel>(RawDataRows.Count);
+            List<TreeGridRowModel> rowsToRemove = new List<TreeGridRowModel>(((IList)RawDataRows).Count);
             foreach (var dataRow in RawDataRows)
             {
                 MappedParameterModel rowModel = dataRow as MappedParameterModel;
@@ -562,7 +563,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping
 
             foreach (var treeGridRowModel in rowsToRemove)
             {
-                RawDataRows.Remove(treeGridRowModel);
+                ((IList)RawDataRows).Remove(treeGridRowModel);
                 // Each row is removed both from the flat list and from its parent, so the two
                 // views stay in step.
                 treeGridRowModel.ParentRowModel.RemoveRow(treeGridRowModel);

@@ -7,6 +7,7 @@ using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Definitions;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs;
+using ParameterDictionary = CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
 using CommonNetLib.MvvmFramework.Commands;
 using CommonNetLib.MvvmFramework.ViewModels;
 using CommonNetLib.Themes;

@@ -3,21 +3,6 @@ using System;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes
 {
-   public enum IOFunctionalityType
-   {
-      DigitalInput1,
-      DigitalInput2,
-      DigitalInput3,
-      DigitalInput4,
-      DigitalInput5,
-      DigitalInput6,
-      DigitalInput7,
-      DigitalInput8,
-      DigitalInput9,
-
-      TouchProbe,
-   };
-
    public class IOMappingDefinition : MappingDefinition
    {
       /// <summary>

@@ -1,42 +1,5 @@
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes
 {
-    public enum CommutationSensorType
-    {
-        ConfigIdx1, // Commutation sensors 1
-        ConfigIdx2, // Commutation sensors 2
-        ConfigIdx3, // Commutation sensors 3
-        ConfigIdxN, // Commutation sensors N
-    }
-
-    public enum GearMiscConfigurationType
-    {
-        Gearing_ScaleCorrection,
-        NotationAxis_Counting_Direction,
-        NotationAxis_Range_Base,
-        NotationAxis_Range_Enabled,
-        NotationAxis_Range_Source
-    }
-
-    public enum SensorMappingType
-    {
-        Sensor1Type,
-        Sensor2Type,
-        Sensor3Type,
-        MainSensor,
-        AnalogIncrementalEncoderIndex,
-        IncrementalEncoderIndex,
-    }
-
-    public enum TouchProbeFunctionalityType
-    {
-        Mode,
-        State,
-        Source,
-        Trigger,
-        PositiveEdge,
-        NegativeEdge
-    }
-
     public static class TouchProbeMappingConfigurator
     {
         /// <summary>

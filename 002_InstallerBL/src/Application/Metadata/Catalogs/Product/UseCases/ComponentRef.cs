@@ -1,6 +1,7 @@
 using System.Xml;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces;
 using InstallerBL.Application.Metadata.Catalogs.BaseClasses;
+using InstallerBL.Application.Metadata.Catalogs.Common;
 using InstallerBL.Application.Metadata.Interfaces;
 
 namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
@@ -9,7 +10,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
     /// Reference to a catalog component by its uniqueIDRef; ComponentEntity is the component once
     /// the references are resolved.
     /// </summary>
-    public class ComponentRef : UseCaseCatalogElement
+    public class ComponentRef : PayloadElement
     {
         public ComponentRef(IErrorManagerEvents errorManagerEvents, BaseViewModel parent, IMediaReader mediaReader)
             : base(errorManagerEvents, parent, mediaReader)
@@ -20,6 +21,11 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
 
         public StdCatalogElement ComponentEntity { get; set; }
 
+        /// <summary>
+        /// False when the component is shown nowhere (it stays active without the user's choice).
+        /// </summary>
+        public bool Visible { get; set; } = true;
+
         public override void Read(XmlNode node)
         {
             ReadContent(node);
@@ -28,11 +34,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
         protected override void ReadContent(XmlNode node)
         {
             UniqueIDRef = FindRequiredXmlNodeAttributeInnerXmlStringValue(GetType().Name, node, "uniqueIDRef");
-            UniqueId = UniqueIDRef;
-            if (FindXmlNodeAttributeInnerXmlStringValue(node, nameof(Visible), out _))
-            {
-                Visible = FindXmlNodeAttributeBoolValue(UniqueIDRef, node, nameof(Visible), true);
-            }
+            Visible = FindXmlNodeAttributeBoolValue(UniqueIDRef, node, nameof(Visible), true);
         }
 
         public override string ToString()

@@ -145,7 +145,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels
             ChannelCheckBoxViewModels.Add(new RecorderChannelCheckBoxViewModel(this, recorderChannelsViewModel));
             // Each channel gets one checkbox item and one column item, keeping the three
             // collections index aligned.
-            if (Mode == ChannelSelectionMode.ComboBoxMode)
+            if (Mode == ChannelSelectionMode.ComboMode)
             {
                 ChannelColumnViewModels.Add(new RecorderChannelComboViewModel(this, recorderChannelsViewModel));
             }

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using CommonNetLib.Annotations;
 using CommonNetLib.Controls.Parameters;
+using CommonNetLib.Controls.TreeGridCtrl;
 using CommonNetLib.Controls.TreeGridCtrl.Classes;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.Events;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration.Pdo;

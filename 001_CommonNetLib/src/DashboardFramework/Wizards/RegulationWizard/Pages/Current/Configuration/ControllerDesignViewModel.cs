@@ -179,7 +179,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
             get 
             { 
                 return _stiffnessViewModel ?? (_stiffnessViewModel = 
-                                new TuningParameterSliderViewModel(Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT)); 
+                                new TuningParameterSliderViewModel(CommonNetLib.Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_INT)); 
             }
         }
 

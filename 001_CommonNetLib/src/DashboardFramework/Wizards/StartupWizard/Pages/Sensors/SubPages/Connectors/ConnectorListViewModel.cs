@@ -14,6 +14,7 @@ using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.PageData.Infos;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.BaseClasses;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.BaseClasses;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Definitions;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
@@ -521,7 +522,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
             {
                 foreach (var item in SensorSelectionItems)
                 {
-                    if (item.PredefinedFunctionality != PredefinedFunctionality.None)
+                    if (item.PredefinedFunctionality != SensorPredefinedFunctionality.None)
                     {
                         noneAll = false;
                         break;

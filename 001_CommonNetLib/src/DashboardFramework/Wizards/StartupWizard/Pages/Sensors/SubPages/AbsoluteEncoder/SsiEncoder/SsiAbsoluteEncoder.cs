@@ -8,7 +8,7 @@ using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.SubPages.AbsoluteEncoder.SsiEncoder
 {
-    public class SsiAbsoluteEncoder : AbsoluteEncoder
+    public class SsiAbsoluteEncoder : BaseClasses.AbsoluteEncoder
     {
         /// <summary>
         /// Timing constants appear to share one time unit, with 400 equal to 10 × 40, which matches

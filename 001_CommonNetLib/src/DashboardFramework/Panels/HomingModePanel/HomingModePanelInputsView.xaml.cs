@@ -1,0 +1,13 @@
+namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel
+{
+    /// <summary>
+    /// Section of the homing mode panel; binds to the panel's InputsViewModel.
+    /// </summary>
+    public partial class HomingModePanelInputsView
+    {
+        public HomingModePanelInputsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
