@@ -138,7 +138,7 @@ namespace ProductBootstrapperUI.Views.Dialogs
         {
             string template;
 
-            if (this.DialogOpenReason == UpdateConfirmationEnum.Start)
+            if (this.DialogOpenReason == UpdateConfirmationEnum.InitialStart)
             {
                 template = Resources.SaveYourWorkBeforeContinuingTheFollowingApplicationHaveToBeClosed;
             }
@@ -309,13 +309,13 @@ namespace ProductBootstrapperUI.Views.Dialogs
         }
 
         /// <summary>
-        /// Start leads to Continue; every other reason, including Continue, leads to InitialStart.
+        /// InitialStart leads to Continue, and Continue back to InitialStart.
         /// </summary>
         private UpdateConfirmationEnum FindFollowingUpdateConfirmation(UpdateConfirmationEnum actualUpdateConfirmationEnum)
         {
             UpdateConfirmationEnum updateConfirmationEnum;
 
-            if (actualUpdateConfirmationEnum == UpdateConfirmationEnum.Start)
+            if (actualUpdateConfirmationEnum == UpdateConfirmationEnum.InitialStart)
             {
                 updateConfirmationEnum = UpdateConfirmationEnum.Continue;
             }

@@ -16,5 +16,13 @@ namespace ProductBootstrapperUI.Views.ProductInstallation
         }
 
         #endregion
+
+        /// <summary>
+        /// Hands the tab change to the view model, which saves the tab that is left.
+        /// </summary>
+        private void OnTabControlSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ((ProductInstallationViewModel)DataContext).TabControlSelectionChanged.Execute(e);
+        }
     }
 }

@@ -213,10 +213,10 @@ public class ProductProgressViewModel : InstallerPageViewModel
         switch (this.InstallAction)
         {
           case InstallActions.Install:
-          case InstallActions.Update:
+          case InstallActions.Modify:
             this.DownloadText = Resources.Downloading;
             break;
-          case InstallActions.Uninstall:
+          case InstallActions.Remove:
             this.DownloadText = string.Empty;
             break;
         }
@@ -325,10 +325,10 @@ public class ProductProgressViewModel : InstallerPageViewModel
         case InstallActions.Install:
           this.InstallText = Resources.Installing;
           break;
-        case InstallActions.Uninstall:
+        case InstallActions.Remove:
           this.InstallText = Resources.Removing;
           break;
-        case InstallActions.Update:
+        case InstallActions.Modify:
           this.InstallText = Resources.Modifing;
           break;
       }

@@ -158,7 +158,7 @@ namespace ProductBootstrapperUI.Application
             BootstrapperManager.InitializeInstallerEngineController(InstallEngineWrapper.CommandAction);
 
             // Media is initialized only once an online state is known.
-            if (MediaReader.UpcomingOnlineState != EOnlineState.UNKNOWN)
+            if (MediaReader.UpcomingOnlineState != EOnlineState.Unknown)
             {
                 MediaReader.Initialize();
             }

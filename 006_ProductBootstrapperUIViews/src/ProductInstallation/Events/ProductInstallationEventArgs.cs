@@ -1,7 +1,5 @@
 using System;
 
-using ALogger = InstallerNetLib.Logging.WixLogger;
-
 namespace ProductBootstrapperUI.Views.ProductInstallation.Events
 {
     /// <summary>

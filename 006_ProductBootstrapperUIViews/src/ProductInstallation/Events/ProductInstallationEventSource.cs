@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using ALogger = InstallerNetLib.Logging.WixLogger;
 
 namespace ProductBootstrapperUI.Views.ProductInstallation.Events
 {

@@ -15,12 +15,10 @@ namespace InstallerBL.Application.Common.Helpers
     {
         public BundleHelper(IErrorManagerEvents errorManagerEvents, IMediaReader mediaReader, Action resetErrorManager)
         {
-            ErrorManagerEvents = errorManagerEvents;
             MediaReader = mediaReader;
             ResetErrorManager = resetErrorManager;
         }
 
-        private IErrorManagerEvents ErrorManagerEvents { get; }
         private IMediaReader MediaReader { get; }
         private Action ResetErrorManager { get; }
 

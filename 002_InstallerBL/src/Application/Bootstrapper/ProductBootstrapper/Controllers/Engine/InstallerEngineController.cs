@@ -41,21 +41,17 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.E
             IInstallerMediaController installerMediaController, IPersistenceManager persistenceManager,
             IBootstrapperMetaReader bootstrapperMetaReader, IMediaReader mediaReader)
         {
-            BootstrapperApplicationRoot = bootstrapperApplicationRoot;
             ErrorManager = errorManager;
             InstallEngineWrapper = installEngineWrapper;
             PersistenceManager = persistenceManager;
-            BootstrapperMetaReader = bootstrapperMetaReader;
             MediaReader = mediaReader;
             Model = CreateBootstrapperApplicationModel(applicationDispatcher, installerMediaController);
             Model.DetectComplete += OnModelDetectComplete;
         }
 
-        private IBootstrapperApplicationRoot BootstrapperApplicationRoot { get; }
         private IErrorManager ErrorManager { get; }
         private IInstallEngineWrapper InstallEngineWrapper { get; }
         private IPersistenceManager PersistenceManager { get; }
-        private IBootstrapperMetaReader BootstrapperMetaReader { get; }
         private IMediaReader MediaReader { get; }
         protected IBootstrapperApplicationModel Model { get; }
 

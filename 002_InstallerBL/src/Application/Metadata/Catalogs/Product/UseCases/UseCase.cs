@@ -129,14 +129,16 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
         }
 
         /// <summary>
-        /// Deselects the use case and the features no other active use case uses.
+        /// Deselects the use case and the features neither chosen on their own nor used by
+        /// another active use case.
         /// </summary>
         public void Uninstall()
         {
             IsActive = false;
             foreach (Feature feature in FindAllUseCaseFeatures())
             {
-                if (feature.UseCases == null || feature.UseCases.FindActiveUseCasesUsingFeature(feature.UniqueId).Count == 0)
+                if (!feature.IndividualComponent
+                    && (feature.UseCases == null || feature.UseCases.FindActiveUseCasesUsingFeature(feature.UniqueId).Count == 0))
                 {
                     feature.Uninstall();
                 }

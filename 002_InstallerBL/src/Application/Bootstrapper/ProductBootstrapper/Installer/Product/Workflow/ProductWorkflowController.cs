@@ -23,11 +23,8 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Pro
         public ProductWorkflowController(IErrorManagerEvents errorManagerEvents, ProductInstaller productInstaller,
             IInstallerEngineController engine) : base(engine)
         {
-            ErrorManagerEvents = errorManagerEvents;
             _productInstaller = productInstaller;
         }
-
-        private IErrorManagerEvents ErrorManagerEvents { get; }
 
         public event EventHandler<UseCaseProduct> UninstallProductRequest;
 

@@ -72,12 +72,6 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
             return Features.Exists(feature => feature.IsActive || feature.IsAnyChildActive());
         }
 
-        public override void Uninstall()
-        {
-            base.Uninstall();
-            IndividualComponent = false;
-        }
-
         /// <summary>
         /// The active use cases that need this feature and go when it is deselected.
         /// </summary>

@@ -1,7 +1,7 @@
 namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Controls
 {
     /// <summary>
-    ///     Interaction logic for CobIdParameterReadOnlyViewModel.xaml
+    ///     Interaction logic for CobIdParameterReadOnlyView.xaml
     /// </summary>
     public partial class CobIdParameterReadOnlyViewModel
     {

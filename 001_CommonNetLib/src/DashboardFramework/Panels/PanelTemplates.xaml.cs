@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace CommonNetLib.DashboardFramework.Panels
+{
+    /// <summary>
+    /// DataTemplates of the panel views; the selection commands of the view models take the
+    /// SelectionChangedEventArgs, which this hands on to the command held in the control's Tag.
+    /// </summary>
+    public partial class PanelTemplates
+    {
+        public PanelTemplates()
+        {
+            InitializeComponent();
+        }
+
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
+using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.TouchProbe.Classes;
+using CommonNetLib.ManagedProxy.Axis;
+using CommonNetLib.ManagedProxy.Axis.Interfaces;
+using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
+using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
+using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
+using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
+using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Interfaces;
+using CommonNetLib.Tests.ManagedProxy;
+using Xunit;
+
+namespace CommonNetLib.Tests.Wizards
+{
+    // The wizards' page and dialog view models derive from UiElementViewModel and cannot load under
+    // Mono, so the jobs are tested through the classes the pages drive.
+    public class WizardTests
+    {
+        // A dictionary entry whose values (the entry's own under "", struct members under their id)
+        // the host keeps in the given map; writes are logged there as "index/sub id=value".
+        private static ParameterEntryProxy Entry(ushort index, byte subIndex, Dictionary<string, long> values, List<string> log,
+            uint bits = 32, PdoMapping mapping = PdoMapping.Unknown)
+        {
+            object As(object template, long v) => template is string ? v.ToString() : template is ulong ? (ulong)v : template is double ? (double)v : (object)v;
+            var host = new HostDouble()
+                .On("GetIndex", a => index).On("GetSubIndex", a => subIndex).On("GetSizeInBits", a => bits)
+                .On("GetPdoMappingType", a => { a[0] = mapping; return true; })
+                .On("GetNbOfStructVariables", a => (uint)values.Count)
+                .On("GetStructVariableUniqueId", a => values.Keys.ElementAt((int)(uint)a[0]))
+                .On("GetValue", a => { a[0] = As(a[0], values[""]); return true; })
+                .On("SetValue", a => { values[""] = Convert.ToInt64(a[0]); log.Add($"{index:X4}/{subIndex}={values[""]:X}"); return true; })
+                .On("GetStructValue", a => { a[1] = As(a[1], values[(string)a[0]]); return true; })
+                .On("SetStructValue", a => { values[(string)a[0]] = Convert.ToInt64(a[1]); log.Add($"{a[0]}={a[1]}"); return true; });
+            var entry = new ParameterEntryProxy();
+            entry.InitCallbackInterface(host.Of<IParameterEntryProxyCallback>());
+            return entry;
+        }
+
+        private static (AxisProxy, ParameterDictionaryProxy, HostDouble) Axis(params ParameterEntryProxy[] entries)
+        {
+            var dictionary = new ParameterDictionaryProxy();
+            foreach (var entry in entries)
+            {
+                dictionary.AddParameter(entry);
+            }
+            var connections = new HostDouble().On("CreateParameterDictionary", a => dictionary);
+            var manager = new ParameterViewConnectionManagerProxy();
+            manager.InitCallbackInterface(connections.Of<IParameterViewConnectionManagerProxyCallback>());
+            var axis = new AxisProxy();
+            axis.InitCallbackInterface(new HostDouble().Of<IAxisProxyCallback>());
+            axis.InitParameterViewConnectionManager(manager);
+            axis.LoadParameterDictionary();
+            return (axis, dictionary, connections);
+        }
+
+        [Fact]
+        public void TouchProbePageFindsTheFunctionMembersAndWritesTheTriggerAsTwoEdges()
+        {
+            var log = new List<string>();
+            var members = new Dictionary<string, long>
+            {
+                ["STouchProbeFunctionType_State"] = 1, ["STouchProbeFunctionType_Mode"] = 0, ["STouchProbeFunctionType_Source"] = 1,
+                ["STouchProbeFunctionType_Sampling"] = 0, ["STouchProbeFunctionType_SamplingAtPositiveEdge"] = 0,
+                ["STouchProbeFunctionType_SamplingAtNegativeEdge"] = 1,
+            };
+            var (axis, dictionary, _) = Axis(Entry(0x60B8, 0, members, log));
+            var mapping = new IOMappingDefinition();
+            TouchProbeMappingConfigurator.Configure(mapping);
+            var trigger = new EnumerationDefinition();
+            trigger.EnumerationDefinitionItems.AddRange(new[] { "none", "positive", "negative", "both" }
+                .Select((label, value) => new EnumerationDefinitionItem((TouchProbeTriggerType)value, value, label)));
+            trigger.ProxyDefinitionItems.Add(new ProxyDefinitionItem(TouchProbeHandler.TouchProbePositiveEdgeTrigger, 0));
+            trigger.ProxyDefinitionItems.Add(new ProxyDefinitionItem(TouchProbeHandler.TouchProbeNegativeEdgeTrigger, 1));
+            var handler = new TouchProbeHandler { MappingDefinition = mapping };
+
+            Assert.True(handler.ConnectTouchProbeFunction(axis, dictionary, () => trigger));
+            Assert.True(handler.IsStateSwitchedOn());
+            Assert.False(handler.IsSourceConfiguredForDigitalInput());
+            Assert.Equal(26, mapping.GetTypeValue(IOFunctionalityType.TouchProbe));
+            Assert.Equal("both", trigger.GetBothEdgesString());
+            string value = "", unit = "";
+            Assert.True(handler.TouchProbeTrigger.GetValue(ref value, ref unit, ValueFormat.Enum));
+            Assert.Equal("negative", value);
+
+            Assert.True(handler.TouchProbeTrigger.SetValue("both"));
+            Assert.False(handler.TouchProbeTrigger.SetValue("unknown"));
+            Assert.Equal(new[] { "STouchProbeFunctionType_SamplingAtPositiveEdge=1", "STouchProbeFunctionType_SamplingAtNegativeEdge=1" }, log);
+        }
+
+        [Fact]
+        public void CanWizardWritesAnEnabledReceivePdoAsCobIdAndMappingEntries()
+        {
+            var log = new List<string>();
+            Dictionary<string, long> Value(long v) => new Dictionary<string, long> { [""] = v };
+            var controlword = Entry(0x6040, 0, Value(0), log, 16, PdoMapping.Receive);
+            var (axis, dictionary, connections) = Axis(
+                Entry(0x1400, 1, Value(0x201), log), Entry(0x1400, 2, Value(0xFF), log),
+                Entry(0x1600, 0, Value(0), log), Entry(0x1600, 1, Value(0), log), Entry(0x1600, 2, Value(0), log), controlword);
+            var configuration = new PdoConfiguration(axis, dictionary);
+            configuration.Read();
+            var pdo = configuration.PdoList.Single();
+
+            Assert.True(configuration.AssignParameter(pdo, configuration.MappableParameters.Single()));
+            pdo.IsValid = true;
+            Assert.True(configuration.WriteAllParameters());
+            Assert.Equal(new[] { "1400/1=80000201", "1600/0=0", "1600/1=0", "1600/2=0", "1600/1=60400010", "1600/0=1" }, log);
+            Assert.Equal(7, connections.Calls.Count(c => c.StartsWith("WriteParameter(")));
+        }
+    }
+}
