@@ -222,7 +222,7 @@ namespace ProductBootstrapperUI.Views.Products
         /// </summary>
         private void OnApplyComplete(object sender, ApplyCompleteEventArgs e)
         {
-            BootstrapperManager.SafeExecutionSync(() =>
+            BootstrapperManager.ApplicationDispatcher?.SafeExecutionSync(() =>
             {
                 BootstrapperManager.UpdateProductLists();
                 UpdateProductViewModels();
