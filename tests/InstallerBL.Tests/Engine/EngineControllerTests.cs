@@ -30,11 +30,14 @@ namespace InstallerBL.Tests.Engine
             }
         }
 
-        [Fact]
-        public void SilentCommandLineInstallsTheNamedProduct()
+        [Theory]
+        [InlineData(0, true)]
+        [InlineData(1603, false)]
+        public void SilentCommandLineInstallsTheNamedProductAndQuitsWithTheResult(int applyStatus, bool installed)
         {
             using (var bundle = new TestBundle(LaunchAction.Install, WixBundleUILevel.Full, "/install", "-quiet", "/ADD", "Studio"))
             {
+                bundle.Burn.ApplyStatus = applyStatus;
                 bundle.Start();
                 bundle.Manager.ParseCommandLine();
                 Assert.True(bundle.Manager.Process());
@@ -43,9 +46,27 @@ namespace InstallerBL.Tests.Engine
 
                 Assert.Equal("Studio", bundle.Manager.SelectedProductUid);
                 Assert.Equal(RequestState.Present, bundle.Burn.Requests["PKG_Core"]);
-                Assert.True(bundle.Product.Installed);
-                Assert.Equal(0, bundle.Burn.ExitCode);
+                Assert.Equal(installed, bundle.Product.Installed);
+                Assert.Equal(applyStatus, bundle.Burn.ExitCode);
                 Assert.DoesNotContain(DaltelixErrors.OneOrMoreInvalidArguments, bundle.Raised);
+            }
+        }
+
+        [Fact]
+        public void SilentInstallWithoutProductsPlansAndAppliesTheBundleOnce()
+        {
+            using (var bundle = new TestBundle(LaunchAction.Install, WixBundleUILevel.Full, "/install", "-quiet"))
+            {
+                var applies = 0;
+                bundle.Burn.ApplyBegin += (sender, e) => applies++;
+                bundle.Start();
+                bundle.Manager.ParseCommandLine();
+                bundle.Manager.Process();
+
+                bundle.Manager.ExecuteCommandLine();
+
+                Assert.Equal(LaunchAction.Install, Assert.Single(bundle.Burn.Plans));
+                Assert.Equal(1, applies);
             }
         }
 

@@ -1,3 +1,5 @@
+using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.Message;
+
 namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces
 {
     /// <summary>
@@ -10,5 +12,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces
         IErrorSubscription ErrorSubscription { get; }
 
         void Reset();
+
+        bool IsActionToBeCanceled(ErrorMessageEventArgs eventArgs, bool isAdminMode);
     }
 }

@@ -182,8 +182,8 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
         }
 
         /// <summary>
-        /// Shutdown with exit code 0 is requested only in admin mode or for Layout. Otherwise the
-        /// process stays running after the commands finish.
+        /// Shutdown with the engine's final result as exit code is requested only in admin mode or
+        /// for Layout. Otherwise the process stays running after the commands finish.
         /// </summary>
         public void ExecuteCommandLine()
         {
@@ -193,7 +193,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
                 _engineController.CommandAction == LaunchAction.Layout)
             {
                 LogMessageReadyToQuit(MethodBase.GetCurrentMethod()?.Name);
-                OnShutdownRequested(0);
+                OnShutdownRequested(_engineController.FinalResult);
             }
             else
             {

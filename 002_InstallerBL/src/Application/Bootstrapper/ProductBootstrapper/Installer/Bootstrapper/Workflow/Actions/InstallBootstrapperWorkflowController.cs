@@ -25,8 +25,8 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Boo
         }
 
         /// <summary>
-        /// Plan complete starts apply straight from the plan callback, and the apply callback
-        /// records the status and removes itself.
+        /// Plan complete sets the flag, and the apply callback records the status and removes
+        /// itself.
         /// </summary>
         void StartInstalling()
         {
@@ -36,7 +36,6 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Boo
             _engine.PlanComplete += (sender, args) =>
             {
                 PlanComplete = true;
-                Engine.ApplyAction();
             };
             _engine.ApplyComplete += (sender, args) =>
             {
@@ -46,7 +45,6 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Boo
             };
 
             Plan(LaunchAction.Install);
-            // Returns once planning is done; apply may still be running at that point.
             WaitUntilPlanCompleted();
         }
 
@@ -83,13 +81,10 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Boo
 
                 StartInstalling();
 
-                // Cleared again because the apply started in StartInstalling may already have set
-                // it.
                 ApplyComplete = false;
                 RegisterApplyEvents();
 
-                // A second apply follows the one started from the plan callback, and the wait
-                // below is on this apply.
+                // Applies once planning is done; the wait below is on this apply.
                 Engine.ApplyAction();
 
                 WaitUntilApplyCompleted(InstallerConstants.MaxBootstrapperApplyWaitTimeInMs);
