@@ -1068,10 +1068,10 @@ namespace InstallerBL.Application
             // on the calling thread and no dispatcher loop is started.
             if (IsGuiNeeded())
             {
-                // The business thread is started before the splash screen and dispatcher. It spins
-                // in WaitUntilUiIsReady until DispatcherStarted becomes true.
+                // The business thread is started before the splash screen (shown by
+                // StartUiProcessing) and dispatcher. It spins in WaitUntilUiIsReady until
+                // DispatcherStarted becomes true.
                 RunBusinessLogicInNewThread();
-                DialogManager.ShowSplashScreen(Upgrading, IsEngineStartingInformationToBeShown());
                 StartUiProcessing();
                 WaitUntilProcessFinished();
             }

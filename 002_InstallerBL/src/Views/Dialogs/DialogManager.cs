@@ -173,6 +173,7 @@ namespace InstallerBL.Views.Dialogs
         private void OnErrorMessageArrived(object sender, ErrorMessageEventArgs args)
         {
             ApplicationDispatcher.SafeExecutionSync(() => ShowErrorMessage(args.ErrorMessage));
+            BootstrapperManager.CancelAction(ErrorManager.IsActionToBeCanceled(args, BootstrapperManager.IsAdminMode), args.ErrorMessage.HighLevelErrorCode);
         }
 
         private void ShowErrorMessage(ErrorMessage errorMessage)
