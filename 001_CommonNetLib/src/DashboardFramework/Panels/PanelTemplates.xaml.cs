@@ -5,8 +5,8 @@ using System.Windows.Input;
 namespace CommonNetLib.DashboardFramework.Panels
 {
     /// <summary>
-    /// DataTemplates of the panel views; the selection commands of the view models take the
-    /// SelectionChangedEventArgs, which this hands on to the command held in the control's Tag.
+    /// DataTemplates of the panel views; the selection and slider commands of the view models take
+    /// the event args, which this hands on to the command held in the control's Tag.
     /// </summary>
     public partial class PanelTemplates
     {
@@ -16,6 +16,14 @@ namespace CommonNetLib.DashboardFramework.Panels
         }
 
         private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
+        }
+
+        private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
             {

@@ -20,6 +20,15 @@ namespace CommonNetLib.DialogViews.BaseClasses.Dialog
     public class DialogView : UserControl, IHelpSinkProviderView
     {
         /// <summary>
+        /// The host's window has no application resources, so the view merges the library's
+        /// Generic.xaml for the templates, styles and strings its pages name.
+        /// </summary>
+        public DialogView()
+        {
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("/CommonNetLib;component/Themes/Generic.xaml", UriKind.Relative) });
+        }
+
+        /// <summary>
         /// Gets or sets the parent window handle. Used for pveselements level wizards.
         /// </summary>
         public IntPtr ParentWindowHandle { get; set; }

@@ -21,6 +21,14 @@ namespace CommonNetLib.DashboardFramework.PanelContainers.MultiPanelContainer.He
         {
         }
 
+        /// <summary>
+        /// Hands the selection to the header's command, which takes the SelectionChangedEventArgs.
+        /// </summary>
+        private void OnComboSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as PanelContainerComboHeaderViewModel)?.ComboSelectionChangedCommand.Execute(e);
+        }
+
 
     }
 }

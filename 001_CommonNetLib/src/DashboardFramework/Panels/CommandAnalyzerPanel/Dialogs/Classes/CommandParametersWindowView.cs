@@ -13,6 +13,8 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Cl
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
             SizeToContent = SizeToContent.WidthAndHeight;
             DataContextChanged += OnDataContextChanged;
+            // The dialog's own window has no application resources: it takes the library's strings.
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("/CommonNetLib;component/Themes/Generic.xaml", System.UriKind.Relative) });
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
