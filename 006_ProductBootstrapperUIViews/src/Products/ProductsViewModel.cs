@@ -76,9 +76,8 @@ namespace ProductBootstrapperUI.Views.Products
         }
 
         /// <summary>
-        /// The GUI carries out the action the command line leaves to it: an uninstall asks to
-        /// remove the installed products, an install installs the product named on the command
-        /// line, any other action opens that product's installation.
+        /// An uninstall started from the system asks to remove the installed products; a product
+        /// named on the command line opens its installation.
         /// </summary>
         public void ExecutePostGuiStartActions()
         {
@@ -90,12 +89,7 @@ namespace ProductBootstrapperUI.Views.Products
             {
                 UiProduct selected = ProductStateViewModel.InstalledProducts.Concat(ProductStateViewModel.AvailableProducts)
                     .FirstOrDefault(product => product.Product.UniqueId == SelectedUid);
-                if (selected != null && LaunchAction == LaunchAction.Install)
-                {
-                    BootstrapperManager.MarkAllComponentsAsToInstall(selected.Product, LaunchAction);
-                    Execute(selected.Product, GetInstallAction(selected.Product));
-                }
-                else if (selected != null)
+                if (selected != null)
                 {
                     OpenInstallation(selected.Product);
                 }
@@ -119,7 +113,7 @@ namespace ProductBootstrapperUI.Views.Products
 
         private void OpenInstallation(UseCaseProduct product)
         {
-            InstallActions installAction = GetInstallAction(product);
+            InstallActions installAction = product.Installed ? InstallActions.Modify : InstallActions.Install;
             var installation = new ProductInstallationViewModel(ErrorManagerEvents, BootstrapperManager, product, installAction, LanguageManager);
             installation.InstallationStarting += (sender, e) =>
             {
@@ -129,11 +123,6 @@ namespace ProductBootstrapperUI.Views.Products
             };
             installation.OpenCommand.Execute(null);
             ProductStateViewModel.ProductInstallationViewModel = installation;
-        }
-
-        private static InstallActions GetInstallAction(UseCaseProduct product)
-        {
-            return product.Installed ? InstallActions.Modify : InstallActions.Install;
         }
 
         private void ConfirmUninstall(UseCaseProduct product)

@@ -11,6 +11,7 @@ namespace InstallerBootstrapperUI.Tests.Application
     {
         [Theory]
         [InlineData("InstallerBootstrapperUI", "InstallerBootstrapperUI.Application.InstallerBootstrapperApplication")]
+        [InlineData("ProductBootstrapperUI", "ProductBootstrapperUI.Application.ProductBootstrapperApplication")]
         public void AssemblyNamesItsApplicationClass(string assembly, string application)
         {
             var attribute = Assembly.Load(assembly).GetCustomAttribute<BootstrapperApplicationAttribute>();
