@@ -53,6 +53,7 @@ namespace InstallerBL.Interfaces
         IInstallerCommandlineController CommandlineController { get; }
         bool DetectOngoing { get; }
         EngineState ActualEngineState { get; }
+        InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces.IBootstrapperApplicationModel Model { get; }
 
         /// <summary>
         /// Events passed on from the engine; the Register methods below turn them on and off.

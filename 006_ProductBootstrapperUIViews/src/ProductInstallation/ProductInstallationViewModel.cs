@@ -67,6 +67,8 @@ namespace ProductBootstrapperUI.Views.ProductInstallation
             _bootstrapperManager = bootstrapperManager;
             _installAction = installAction;
             LanguageManager = languageManager;
+            _bootstrapperModel = bootstrapperManager.Model as BootstrapperApplicationModel;
+            RegisterModelEvents();
 
             // The event source has to exist before any child view model is built, since each one
             // is given it.
@@ -332,8 +334,6 @@ namespace ProductBootstrapperUI.Views.ProductInstallation
                 {
                     if (useCase.IsAvailable())
                     {
-                        // _bootstrapperModel is still null until the first catalog update, so the
-                        // first build gets null here.
                         var useCaseViewModel = new UseCaseViewModel(ErrorManagerEvents, _bootstrapperModel, useCase,
                             UseCaseProduct?.ActiveRelease,
                             useCaseRef.Visible);

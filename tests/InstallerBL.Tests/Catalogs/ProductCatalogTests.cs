@@ -81,6 +81,13 @@ namespace InstallerBL.Tests.Catalogs
         }
 
         [Fact]
+        public void FeatureRefs_OfAFeature_ReferToItsChildFeaturesOnly()
+        {
+            var main = (Feature)_catalog.Products[0].ActiveRelease.Find("F_Main");
+            Assert.Same(main.Features[0], Assert.Single(main.FeatureRefs).ComponentEntity);
+        }
+
+        [Fact]
         public void ConnectToBundlePackages_ThrowsForAPackageTheBundleLacks()
         {
             Assert.Throws<MetaDataInconsistencyException>(() => _catalog.ConnectToBundlePackages(new List<MsiPackage>()));

@@ -455,6 +455,7 @@ namespace InstallerBL.Application.Bootstrapper
         /// Engine State
         /// </summary>
         public EngineState ActualEngineState => EngineController.ActualEngineState;
+        public IBootstrapperApplicationModel Model => EngineController.Model;
 
         /// <summary>
         /// Handler for products detected event

@@ -59,6 +59,7 @@ namespace InstallerBL.Application.Interfaces.Bootstrapper
         bool IsAnyProductInstalled { get; }
         bool DetectOngoing { get; }
         LaunchAction CommandAction { get; }
+        IBootstrapperApplicationModel Model { get; }
 
         /// <summary>
         /// Events from the engine are passed on through these; handlers must be registered before

@@ -53,7 +53,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.E
         private IInstallEngineWrapper InstallEngineWrapper { get; }
         private IPersistenceManager PersistenceManager { get; }
         private IMediaReader MediaReader { get; }
-        protected IBootstrapperApplicationModel Model { get; }
+        public IBootstrapperApplicationModel Model { get; }
 
         public bool ActionCanceled { get; set; }
         public EngineState ActualEngineState { get; private set; }

@@ -298,10 +298,6 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
             {
                 featureRef.ComponentEntity = packages.FindUniqueId(featureRef.UniqueIDRef)
                     ?? throw new MetaDataInconsistencyException($"ID: '{UniqueId}' FeatureRef '{featureRef.UniqueIDRef}' names no feature of the release.");
-                if (featureRef.ComponentEntity is Feature feature && !feature.FeatureRefs.Contains(featureRef))
-                {
-                    feature.FeatureRefs.Add(featureRef);
-                }
             }
 
             Packages = packages.FindPackagesNeededForFeatures(FeatureRefs);

@@ -46,7 +46,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
         public List<Feature> Features { get; } = new List<Feature>();
 
         /// <summary>
-        /// The use case references that point to this feature.
+        /// References to the child features (<see cref="Features"/>).
         /// </summary>
         public List<FeatureRef> FeatureRefs { get; } = new List<FeatureRef>();
 
@@ -161,6 +161,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
                     var feature = new Feature(ErrorManagerEvents, this, MediaReader);
                     feature.Read(childNode);
                     Features.Add(feature);
+                    FeatureRefs.Add(new FeatureRef(ErrorManagerEvents, this, MediaReader) { UniqueIDRef = feature.UniqueId, ComponentEntity = feature });
                 }
             }
         }

@@ -28,7 +28,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
 
         private static bool IsAnyVital(Feature feature)
         {
-            return feature.Features.Exists(child => child.FeatureRefs.Exists(featureRef => featureRef.Vital) || IsAnyVital(child));
+            return feature.Features.Exists(child => child.UseCases?.FindAllFeatureRefsToFeature(child.UniqueId).Exists(featureRef => featureRef.Vital) == true || IsAnyVital(child));
         }
 
         protected override void ReadContent(XmlNode node)
