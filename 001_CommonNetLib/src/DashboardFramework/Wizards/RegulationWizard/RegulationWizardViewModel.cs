@@ -64,6 +64,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard
         public RegulationWizardViewModel(RegulationWizardDialogViewModel parent)
         {
             InitRegulationTuningDialogViewModel(parent);
+            CreatePageData();
         }
         #endregion Constructors
 
@@ -185,6 +186,17 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard
 
             InitControllerAxis();
             InitLabel();
+        }
+
+        /// <summary>
+        /// The page data gets the wizard as parent before its groups are created, so that the
+        /// pages find the wizard dialog through their parents.
+        /// </summary>
+        private void CreatePageData()
+        {
+            var pageData = new RegulationWizardPageDataModel { Parent = this };
+            pageData.CreatePageGroups();
+            PageData = pageData;
         }
 
         private void InitLabel()

@@ -16,6 +16,7 @@ using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Dialogs;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.PageData;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages;
 using CommonNetLib.DialogViews.StartupWizard;
+using CommonNetLib.HelpFramework;
 using CommonNetLib.ManagedProxy.ConfigurationFile;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.InputsOutputs;
@@ -54,6 +55,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard
     public StartupWizardViewModel(StartupWizardDialogViewModel wizardDialogViewModel)
     {
       InitStartupDialogViewModel(wizardDialogViewModel);
+      CreatePageData();
     }
     #endregion
 
@@ -147,6 +149,19 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard
         parameterEntry = null;
       }
       return status;
+    }
+
+    /// <summary>
+    /// Drive and help data go to the page data before its groups and pages are created, because
+    /// they are handed on only when a group or page is added.
+    /// </summary>
+    private void CreatePageData()
+    {
+      var pageData = new StartupWizardPageDataModel();
+      pageData.InitDcsDeviceDrive(AxisInfo?.DcsDeviceDrive);
+      pageData.InitHelpIdDefinitionsDevice(new HelpIdDefinitionsDevice());
+      pageData.CreatePageGroups();
+      PageData = pageData;
     }
 
     private void InitStartupDialogViewModel(StartupWizardDialogViewModel wizardDialogViewModel)

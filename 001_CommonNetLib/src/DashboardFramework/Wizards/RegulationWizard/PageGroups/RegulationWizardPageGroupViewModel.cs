@@ -1,5 +1,8 @@
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageGroups;
 using CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages;
+using CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf;
+using CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current;
+using CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocity;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.PageGroups
@@ -12,10 +15,27 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.PageGroups
 	{
 		public RegulationWizardPageGroupViewModel() : base("RegulationWizardPageGroupViewModel")
 		{
+			CreatePages();
 		}
 
 		public RegulationWizardPageGroupViewModel(string uniqueId) : base(uniqueId)
 		{
+		}
+
+		/// <summary>
+		/// Page order follows the calls below: current, velocity, then back-EMF.
+		/// </summary>
+		private void CreatePages()
+		{
+			AddRegulationPage(new CurrentPageViewModel(true));
+			AddRegulationPage(new VelocityPageViewModel());
+			AddRegulationPage(new BackEmfPageViewModel());
+		}
+
+		private void AddRegulationPage(RegulationWizardPageViewModel page)
+		{
+			page.InitParent(this, false);
+			AddPage(page);
 		}
 
         /// <summary>

@@ -64,6 +64,17 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.PageData
             _helpIdDefinitionsDevice = helpIdDefinitionsDevice;
         }
 
+        /// <summary>
+        /// Drive and help data must be set first: a group gets them when it is added, and its pages
+        /// get the help data when they are created.
+        /// </summary>
+        public void CreatePageGroups()
+        {
+            var pageGroup = new StartupWizardPageGroupViewModel();
+            AddPageGroup(pageGroup);
+            pageGroup.CreatePages();
+        }
+
         public override bool Initialize(object source, UiElementInitializeMode mode)
         {
             if (mode == UiElementInitializeMode.Minimized)

@@ -3,6 +3,9 @@ using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageGroups;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Pages;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DeviceControl;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.SafetyInstructions;
 using CommonNetLib.HelpFramework;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
 
@@ -86,6 +89,26 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.PageGroups
             }
 
             base.AddPage(page);
+        }
+
+        /// <summary>
+        /// Page order follows the calls below; the navigation entries create their sub pages when
+        /// they are initialized. Called once the group has its help data, which AddPage hands on.
+        /// </summary>
+        public void CreatePages()
+        {
+            AddPage(new SafetyInstructionsPageViewModel());
+            AddPage(new DeviceControlPageViewModel());
+            AddNavigationPage(new DriveSystemNavigationViewModel());
+            AddNavigationPage(new ControllerNavigationViewModel());
+            AddNavigationPage(new InputsOutputsNavigationViewModel());
+        }
+
+        private void AddNavigationPage(StartupWizardNavigationViewModel navigationViewModel)
+        {
+            // A navigation entry only groups its sub pages and cannot be selected itself.
+            navigationViewModel.IsSelectable = false;
+            AddPage(navigationViewModel);
         }
 
         public void InitDcsDeviceDrive(DcsDeviceDrive dcsDeviceDrive)

@@ -1,5 +1,9 @@
 using CommonNetLib.Common;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Limits;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Regulation;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.TouchProbe;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Windows;
 using CommonNetLib.Themes;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation
@@ -32,7 +36,6 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation
             // the base can include them when it initializes.
             if (mode == UiElementInitializeMode.Minimized)
             {
-                // Overridden by derived pages; this base page has none.
                 CreateSubPages();
             }
             
@@ -44,6 +47,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation
         /// </summary>
         protected virtual void CreateSubPages()
         {
+            AddSubPage(new RegulationPageViewModel());
+            AddSubPage(new LimitsPageViewModel());
+            AddSubPage(new WindowsPageViewModel());
+            AddSubPage(new TouchProbePageViewModel());
         }
     }
 }

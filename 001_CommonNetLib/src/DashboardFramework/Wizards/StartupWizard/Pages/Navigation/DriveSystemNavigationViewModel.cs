@@ -1,5 +1,9 @@
 using CommonNetLib.Common;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Commutation;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Gear;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Motor;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors;
 using CommonNetLib.Themes;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation
@@ -32,7 +36,6 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation
             // Sub pages are created only in Minimized mode, before the base initialization runs.
             if (mode == UiElementInitializeMode.Minimized)
             {
-                // Empty here; derived pages add the drive system sub pages.
                 CreateSubPages();
             }
             
@@ -44,6 +47,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation
         /// </summary>
         protected virtual void CreateSubPages()
         {
+            AddSubPage(new MotorPageViewModel());
+            AddSubPage(new GearPageViewModel());
+            AddSubPage(new SensorsPageViewModel());
+            AddSubPage(new CommutationPageViewModel());
         }
     }
 }

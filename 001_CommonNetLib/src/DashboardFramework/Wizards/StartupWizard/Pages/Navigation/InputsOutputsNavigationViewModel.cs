@@ -1,5 +1,9 @@
 using CommonNetLib.Common;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInputs;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogOutputs;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInputs;
+using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOutputs;
 using CommonNetLib.Themes;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation
@@ -51,6 +55,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Navigation
         /// </summary>
         protected virtual void CreateSubPages()
         {
+            AddSubPage(new DigitalInputsPageViewModel());
+            AddSubPage(new DigitalOutputsPageViewModel());
+            AddSubPage(new AnalogInputsPageViewModel());
+            AddSubPage(new AnalogOutputsPageViewModel());
         }
     }
 }
