@@ -52,12 +52,15 @@ namespace InstallerBL.Tests.Engine
             }
         }
 
-        [Fact]
-        public void SilentInstallWithoutProductsPlansAndAppliesTheBundleOnce()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1603)]
+        public void SilentInstallWithoutProductsPlansAndAppliesTheBundleOnce(int applyStatus)
         {
             using (var bundle = new TestBundle(LaunchAction.Install, WixBundleUILevel.Full, "/install", "-quiet"))
             {
                 var applies = 0;
+                bundle.Burn.ApplyStatus = applyStatus;
                 bundle.Burn.ApplyBegin += (sender, e) => applies++;
                 bundle.Start();
                 bundle.Manager.ParseCommandLine();
@@ -67,6 +70,7 @@ namespace InstallerBL.Tests.Engine
 
                 Assert.Equal(LaunchAction.Install, Assert.Single(bundle.Burn.Plans));
                 Assert.Equal(1, applies);
+                Assert.Equal(applyStatus, bundle.Burn.ExitCode);
             }
         }
 

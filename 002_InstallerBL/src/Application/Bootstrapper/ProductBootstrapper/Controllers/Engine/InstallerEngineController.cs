@@ -380,6 +380,10 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.E
 
         private void OnPlanComplete(object sender, PlanCompleteEventArgs e) => PlanComplete?.Invoke(sender, e);
 
-        private void OnApplyComplete(object sender, ApplyCompleteEventArgs e) => ApplyComplete?.Invoke(sender, e);
+        private void OnApplyComplete(object sender, ApplyCompleteEventArgs e)
+        {
+            FinalResult = e.Status;
+            ApplyComplete?.Invoke(sender, e);
+        }
     }
 }

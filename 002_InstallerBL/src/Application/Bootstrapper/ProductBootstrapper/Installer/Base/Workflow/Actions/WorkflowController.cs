@@ -120,6 +120,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Bas
             // apply registers fresh handlers rather than getting a second completion callback.
             LogMessageMethodCalledWithResultStatus(MethodBase.GetCurrentMethod()?.Name, e);
             UnregisterApplyEvents();
+            FinalResult = e.Status;
             ApplyComplete = true;
             InvokeApplyComplete(sender, e);
         }
