@@ -55,7 +55,7 @@ namespace Example
             return 0;
         }
 
-        // J1: identity and parameters by unique id and by index/subindex
+        // identity and parameters by unique id and by index/subindex
         private static void ShowDeviceDescription(string path, IDeviceProfile profile)
         {
             var identity = profile.DeviceIdentity;
@@ -75,7 +75,7 @@ namespace Example
             Console.WriteLine($"{how}: {entry.UniqueId} 0x{entry.Index:X4}/{entry.SubIndex} \"{entry.Labels[0].Content}\" = {value}{enumRange}");
         }
 
-        // J2: the versions in each firmware storage's Summary.txt
+        // the versions in each firmware storage's Summary.txt
         private static void ShowFirmware(string path)
         {
             Console.WriteLine($"== Firmware package {path}");
@@ -106,7 +106,7 @@ namespace Example
             }
         }
 
-        // J3-J4: controller and axis proxies on a host that keeps the device's values in memory
+        // controller and axis proxies on a host that keeps the device's values in memory
         private static void DriveController(IDeviceProfile profile)
         {
             Console.WriteLine("== Controller and axis (host calls indented)");
@@ -203,7 +203,7 @@ namespace Example
             }
         }
 
-        // J12: the UavEsc sample calls back into the host
+        // the UavEsc sample calls back into the host
         private static void CallUavEscSample()
         {
             Console.WriteLine("== UavEsc sample");
