@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using CommonNetLib.Controls.TreeGridCtrl.Classes;
 
 namespace CommonNetLib.Controls.TreeGridCtrl
@@ -25,6 +26,27 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                 TreeGridStyle = (Style)this.FindResource("DefaultTreeGridStyle");
             }
         }
+
+        // The grid's events go to the commands of the view model, which take the event args.
+        private void Execute(ICommand command, object e)
+        {
+            if (command != null && command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
+        }
+
+        private TreeGridViewModel ViewModel => DataContext as TreeGridViewModel;
+
+        private void OnSorting(object sender, DataGridSortingEventArgs e) => Execute(ViewModel?.SortingCommand, e);
+        private void OnSelectionChanged(object sender, SelectionChangedEventArgs e) => Execute(ViewModel?.SelectionChangedCommand, e);
+        private void OnMouseDoubleClick(object sender, MouseButtonEventArgs e) => Execute(ViewModel?.MouseDoubleClickCommand, e);
+        private void OnPreviewMouseDoubleClick(object sender, MouseButtonEventArgs e) => Execute(ViewModel?.PreviewMouseDoubleClickCommand, e);
+        private void OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e) => Execute(ViewModel?.PreviewMouseLeftButtonDownCommand, e);
+        private void OnPreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e) => Execute(ViewModel?.PreviewMouseRightButtonDownCommand, e);
+        private void OnLoadingRow(object sender, DataGridRowEventArgs e) => Execute(ViewModel?.LoadingRowCommand, e);
+        private void OnUnloadingRow(object sender, DataGridRowEventArgs e) => Execute(ViewModel?.UnloadingRowCommand, e);
+        private void OnPreviewKeyDown(object sender, KeyEventArgs e) => Execute(ViewModel?.PreviewKeyDownCommand, e);
 
         public DataTemplateSelector CellTemplateSelector
         {

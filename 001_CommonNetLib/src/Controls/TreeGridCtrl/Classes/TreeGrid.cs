@@ -34,12 +34,12 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
         public static readonly DependencyProperty DefaultCellEditingTemplateSelectorProperty = DependencyProperty.Register("DefaultCellEditingTemplateSelector", typeof(TreeGridDefaultCellEditingTemplateSelector), typeof(TreeGrid), new FrameworkPropertyMetadata(null));
         public static readonly DependencyProperty CellTemplateSelectorProperty = DependencyProperty.Register("CellTemplateSelector", typeof(DataTemplateSelector), typeof(TreeGrid), new FrameworkPropertyMetadata(null));
         public static readonly DependencyProperty CellEditingTemplateSelectorProperty = DependencyProperty.Register("CellEditingTemplateSelector", typeof(DataTemplateSelector), typeof(TreeGrid), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty AvoidInitialSortTreeColumnProperty = DependencyProperty.Register("AvoidInitialSortTreeColumn", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(null));        
-        public static readonly DependencyProperty TreeColumnIndexProperty = DependencyProperty.Register("TreeColumnIndex", typeof(uint), typeof(TreeGrid), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty AvoidInitialSortTreeColumnProperty = DependencyProperty.Register("AvoidInitialSortTreeColumn", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(false));        
+        public static readonly DependencyProperty TreeColumnIndexProperty = DependencyProperty.Register("TreeColumnIndex", typeof(uint), typeof(TreeGrid), new FrameworkPropertyMetadata(0u));
         public static readonly DependencyProperty MouseButtonHitTestRowProperty = DependencyProperty.Register("MouseButtonHitTestRow", typeof(TreeGridRowModel), typeof(TreeGrid), new FrameworkPropertyMetadata(null));
         public static readonly DependencyProperty ColumnVisibilityInfoProperty = DependencyProperty.Register("ColumnVisibilityInfo", typeof(ColumnVisibilityInfo), typeof(TreeGrid), new FrameworkPropertyMetadata(null, OnColumnVisiblityInfoChanged));
-        public static readonly DependencyProperty AutoScrollProperty = DependencyProperty.Register("AutoScroll", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty ColumnResizeCalculationProperty = DependencyProperty.Register("ColumnResizeCalculation", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty AutoScrollProperty = DependencyProperty.Register("AutoScroll", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty ColumnResizeCalculationProperty = DependencyProperty.Register("ColumnResizeCalculation", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(false));
         #endregion
 
         private bool _isEditing;

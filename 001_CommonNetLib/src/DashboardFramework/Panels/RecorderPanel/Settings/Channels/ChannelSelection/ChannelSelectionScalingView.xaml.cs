@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels.ChannelSelection
 {
@@ -13,5 +15,14 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels
       }
 
       #endregion
+
+      // Hands the click on to the command in the sender's Tag (the autoscale command reads the check box from e.Source).
+      private void OnCommandClick(object sender, RoutedEventArgs e)
+      {
+         if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+         {
+            command.Execute(e);
+         }
+      }
    }
 }

@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf.Configuration
 {
@@ -15,6 +17,17 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
         {
             // Must run first: it loads the markup and creates the named elements declared there.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The manual dimensioning command takes the click event args; the command sits in the Tag.
+        /// </summary>
+        private void OnCommandClick(object sender, RoutedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
         }
     }
 }

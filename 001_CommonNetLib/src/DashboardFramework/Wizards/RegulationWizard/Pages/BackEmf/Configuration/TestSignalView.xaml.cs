@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf.Configuration
 {
@@ -19,5 +20,16 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
             this.InitializeComponent();
         }
         #endregion
+
+        /// <summary>
+        /// The signal type command takes the selection event args; the command sits in the Tag.
+        /// </summary>
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current.Configuration
 {
@@ -42,6 +43,33 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
                         true,
                         true);
                 }
+            }
+        }
+
+        /// <summary>
+        /// The manual dimensioning, signal type and stiffness commands take the event args; each
+        /// command sits in the Tag of its control.
+        /// </summary>
+        private void OnCommandClick(object sender, RoutedEventArgs e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        private static void ExecuteTagCommand(object sender, RoutedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            {
+                command.Execute(e);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocity.Configuration
@@ -17,6 +18,28 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
         {
             // Must run first so the XAML layout exists before anything touches this control.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The manual dimensioning and slider commands take the event args; each command sits in the
+        /// Tag of its control.
+        /// </summary>
+        private void OnCommandClick(object sender, RoutedEventArgs e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        private static void ExecuteTagCommand(object sender, RoutedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
         }
     }
 }

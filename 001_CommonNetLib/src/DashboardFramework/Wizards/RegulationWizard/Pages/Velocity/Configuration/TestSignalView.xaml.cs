@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocity.Configuration
 {
@@ -12,6 +13,22 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
         {
             // Loads the XAML layout; named elements are null before this call.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The signal type command takes the selection event args; the command sits in the Tag.
+        /// </summary>
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        private static void ExecuteTagCommand(object sender, RoutedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 
 
@@ -15,6 +16,28 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
             // This builds the observer layout from XAML. Bindings and named elements exist only
             // after this call, so any later setup in the constructor belongs below it.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The observer's manual dimensioning and slider commands take the event args; each command
+        /// sits in the Tag of its control.
+        /// </summary>
+        private void OnCommandClick(object sender, RoutedEventArgs e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        private static void ExecuteTagCommand(object sender, RoutedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
         }
     }
 }
