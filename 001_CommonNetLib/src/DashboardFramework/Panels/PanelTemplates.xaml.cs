@@ -17,13 +17,19 @@ namespace CommonNetLib.DashboardFramework.Panels
 
         private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
-            {
-                command.Execute(e);
-            }
+            ExecuteTagCommand(sender, e);
         }
 
         private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        /// <summary>
+        /// Hands the event args on to the command held in the sender's Tag; the views whose view models'
+        /// commands take the event args call this from their handlers.
+        /// </summary>
+        internal static void ExecuteTagCommand(object sender, RoutedEventArgs e)
         {
             if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
             {
