@@ -1,4 +1,5 @@
 using System.Windows;
 
-// Themes/Generic.xaml is the assembly's theme dictionary: the styles and strings the views name.
+// Themes/Generic.xaml is the assembly's theme dictionary: the default styles of the controls that set
+// DefaultStyleKey.
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]

@@ -21,8 +21,8 @@ namespace CommonNetLib.Controls.TreeGridCtrl
             // replaces it as a new local value.
             if (TreeGridStyle == null)
             {
-                // FindResource throws if no resource with this key is found, so constructing the
-                // control fails when the default style is unavailable.
+                // The default style comes from the dictionary this control's own resources merge,
+                // since the control has no parent yet.
                 TreeGridStyle = (Style)this.FindResource("DefaultTreeGridStyle");
             }
         }
