@@ -9,6 +9,10 @@ using CommonNetLib.ManagedProxy.CommandAnalyzerManager.Data;
 using CommonNetLib.ManagedProxy.CommandAnalyzerManager.Data.Interfaces;
 using CommonNetLib.ManagedProxy.CommandAnalyzerManager.Events;
 using CommonNetLib.ManagedProxy.CommandAnalyzerManager.Interfaces;
+using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
+using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.Interfaces;
+using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
+using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
 using CommonNetLib.ManagedProxy.Controller;
 using CommonNetLib.ManagedProxy.Controller.Interfaces;
 using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration;
@@ -21,6 +25,8 @@ using CommonNetLib.ManagedProxy.DiagnosticsManager;
 using CommonNetLib.ManagedProxy.DiagnosticsManager.Interfaces;
 using CommonNetLib.ManagedProxy.DiagnosticsManager.Set;
 using CommonNetLib.ManagedProxy.DiagnosticsManager.Set.Interfaces;
+using CommonNetLib.ManagedProxy.ParameterFilterManager;
+using CommonNetLib.ManagedProxy.ParameterFilterManager.Interfaces;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes.Interfaces;
@@ -29,6 +35,9 @@ using CommonNetLib.ManagedProxy.RegulationTuningManager;
 using CommonNetLib.ManagedProxy.RegulationTuningManager.Definitions;
 using CommonNetLib.ManagedProxy.StatusManager;
 using CommonNetLib.ManagedProxy.StatusManager.Definitions;
+using CommonNetLib.ManagedProxy.UserLevelManager;
+using CommonNetLib.ManagedProxy.UserLevelManager.Events;
+using CommonNetLib.ManagedProxy.UserLevelManager.Interfaces;
 using Xunit;
 
 namespace CommonNetLib.Tests.ManagedProxy
@@ -93,11 +102,70 @@ namespace CommonNetLib.Tests.ManagedProxy
         }
 
         [Fact]
-        public void RecorderConfigurationForwardsTriggerAndChannelSelections()
+        public void AxisLoadsItsDictionaryFindsAParameterAndAppliesUserLevelAndNamedFilters()
+        {
+            var entry = new ParameterEntryProxy();
+            entry.InitCallbackInterface(new HostDouble().On("GetIndex", a => (ushort)0x607A).On("GetSubIndex", a => (byte)0).Of<IParameterEntryProxyCallback>());
+            var defaultFilter = new ParameterFilterProxy();
+            var userLevelFilter = new ParameterFilterProxy();
+            var applied = new List<ParameterFilterProxy>();
+            var dictionaryHost = new HostDouble()
+                .On("GetParameterFilter", a => { a[1] = defaultFilter; return true; })
+                .On("SetParameterFilter", a => { applied.Add((ParameterFilterProxy)a[a.Length - 1]); return true; });
+            var dictionary = new ParameterDictionaryProxy();
+            dictionary.InitCallbackInterface(dictionaryHost.Of<IParameterDictionaryProxyCallback>());
+            dictionary.AddParameter(entry);
+            var host = new HostDouble()
+                .On("CreateParameterDictionary", a => dictionary)
+                .On("CreateParameterFilter", a => { a[2] = userLevelFilter; return true; })
+                .On("GetParameterFilterNames", a => { ((List<string>)a[0]).AddRange(new[] { "Motor", "Sensor" }); return true; })
+                .On("GetParameterFilter", a => (string)a[0] == "Motor");
+            var manager = new ParameterViewConnectionManagerProxy();
+            manager.InitCallbackInterface(host.Of<IParameterViewConnectionManagerProxyCallback>());
+            var userLevels = new UserLevelManagerProxy();
+            userLevels.InitCallbackInterface(host.Of<IUserLevelManagerProxyCallback>());
+            var filters = new ParameterFilterManagerProxy();
+            filters.InitCallbackInterface(host.Of<IParameterFilterManagerProxyCallback>());
+            var axis = new AxisProxy();
+            axis.InitParameterViewConnectionManager(manager);
+            axis.InitParameterFilter(defaultFilter);
+            axis.InitUserLevelManager(userLevels);
+            axis.InitParameterFilterManager(filters);
+            object sender = null;
+            ParameterFilterChangedEventArgs filterChanged = null;
+            axis.ParameterFilterChanged += (s, e) => { sender = s; filterChanged = e; };
+
+            Assert.Null(axis.SearchParameter(0x607A, 0));
+            Assert.True(axis.LoadParameterDictionary());
+            Assert.Same(entry, axis.SearchParameter(0x607A, 0));
+            Assert.Null(axis.SearchParameter(0x607A, 1));
+            Assert.True(axis.SetUserLevelFilter(axis.CreateParameterFilter(3, "Expert")));
+            Assert.False(axis.GetParameterFilters(out var named));
+            userLevels.OnParameterFilterChanged(3, "Expert");
+
+            Assert.Equal(new[] { defaultFilter, userLevelFilter }, applied);
+            Assert.Contains("ResetParameterFilter(0)", dictionaryHost.Calls);
+            Assert.Single(named);
+            Assert.Same(axis, sender);
+            Assert.Equal("Expert", filterChanged.FunctionData);
+        }
+
+        [Fact]
+        public void RecorderConfigurationForwardsTriggerAndChannelSelectionsAndTheAttributesFollowTheTrigger()
         {
             var host = new HostDouble();
-            host.On("GetTriggerGroupSelection", a => { ((List<string>)a[0]).AddRange(new[] { "Level", "Edge" }); return true; })
-                .On("GetPrecedingTime", a => { a[0] = 2.5; a[1] = "ms"; a[2] = 1u; return true; })
+            var activeTrigger = "Level";
+            host.On("GetTriggerSelection", a => { ((List<string>)a[0]).AddRange(new[] { "Level", "Edge" }); return true; })
+                .On("GetActiveTrigger", a => { a[0] = activeTrigger; return true; })
+                .On("SetActiveTrigger", a => { activeTrigger = (string)a[0]; return true; })
+                .On("GetAttributeList", a =>
+                {
+                    var attributes = (List<DataRecorderTriggerAttributeProxy>)a[0];
+                    attributes.Add(new DataRecorderTriggerAttributeProxy());
+                    if (activeTrigger == "Edge")
+                        attributes.Add(new DataRecorderTriggerAttributeProxy());
+                    return true;
+                })
                 .On("GetActiveVariable", a => { a[0] = new DataRecorderChannelVariableProxy(); return true; });
             var trigger = new DataRecorderTriggerProxy();
             trigger.InitCallbackInterface(host.Of<IDataRecorderTriggerProxyCallback>());
@@ -108,13 +176,15 @@ namespace CommonNetLib.Tests.ManagedProxy
             var changed = new List<string>();
             configuration.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
-            trigger.ActiveTriggerGroup = "Edge";
+            Assert.Single(trigger.Attributes);
+            trigger.ActiveTrigger = "Edge";
             channel.ActiveVariable = null;
             channel.Active = true;
 
-            Assert.Equal(new[] { "Level", "Edge" }, trigger.TriggerGroups);
-            Assert.Equal(2.5, trigger.PrecedingTime);
-            Assert.Contains("SetActiveTriggerGroup(Edge)", host.Calls);
+            Assert.Equal(new[] { "Level", "Edge" }, trigger.Triggers);
+            Assert.True(trigger.UpdateAttributes());
+            Assert.Equal(2, trigger.Attributes.Count);
+            Assert.Contains("SetActiveTrigger(Edge)", host.Calls);
             Assert.Contains("ResetActiveVariable()", host.Calls);
             Assert.Contains("SetActive(True)", host.Calls);
             Assert.Equal(new[] { "Trigger", "Channels", "Channels" }, changed);

@@ -17,7 +17,6 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Channels
     public class DataRecorderChannelProxy : IInteropCallbackInit, INotifyPropertyChanged
     {
         private IDataRecorderChannelProxyCallback _proxyCallback;
-        private ParameterViewConnectionManagerProxy _connectionManager;
         private ParameterDictionaryProxy _parameterDictionary;
 
         public bool InitCallbackInterface(IInteropCallback callback)
@@ -148,17 +147,12 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Channels
         }
 
         /// <summary>
-        /// A null argument leaves the previous connection manager in place and returns false.
+        /// The channel keeps no connection manager: its variables look their parameters up in the
+        /// dictionary. False for a null argument.
         /// </summary>
         public bool InitConnectionManager(ParameterViewConnectionManagerProxy connectionManager)
         {
-            var result = false;
-            if (connectionManager != null)
-            {
-                _connectionManager = connectionManager;
-                result = true;
-            }
-            return result;
+            return connectionManager != null;
         }
 
         /// <summary>

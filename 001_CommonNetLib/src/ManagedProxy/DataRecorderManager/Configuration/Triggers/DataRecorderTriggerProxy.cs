@@ -20,8 +20,8 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Triggers
         private ParameterViewConnectionManagerProxy _connectionManager;
         private ParameterDictionaryProxy _parameterDictionary;
         /// <summary>
-        /// Read from the host on first access; ResetAttributes drops it so the next read fetches
-        /// the attributes of the trigger now active.
+        /// Read from the host on first access; UpdateAttributes and ResetAttributes drop it so the
+        /// next read fetches the attributes of the trigger now active.
         /// </summary>
         private List<DataRecorderTriggerAttributeProxy> _attributes;
 
@@ -239,10 +239,12 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Triggers
         }
 
         /// <summary>
-        /// Lets the host re-read the attributes, e.g. after the active trigger or mode changed.
+        /// Lets the host re-read the attributes, e.g. after the active trigger or mode changed; the
+        /// next read of Attributes fetches them.
         /// </summary>
         public bool UpdateAttributes()
         {
+            ResetAttributes();
             return _proxyCallback != null && _proxyCallback.UpdateAttributes();
         }
 
