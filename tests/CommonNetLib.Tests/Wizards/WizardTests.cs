@@ -2,14 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
+using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.TouchProbe.Classes;
+using CommonNetLib.DialogViews.BaseClasses.Wizard.Builder;
+using CommonNetLib.DialogViews.BaseClasses.Wizard.Definitions;
+using CommonNetLib.DialogViews.BaseClasses.Wizard.Interfaces;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionary.Interfaces;
+using CommonNetLib.ManagedProxy.Controller;
+using CommonNetLib.ManagedProxy.Controller.Interfaces;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Interfaces;
 using CommonNetLib.Tests.ManagedProxy;
@@ -17,8 +23,8 @@ using Xunit;
 
 namespace CommonNetLib.Tests.Wizards
 {
-    // The wizards' page and dialog view models derive from UiElementViewModel and cannot load under
-    // Mono, so the jobs are tested through the classes the pages drive.
+    // The wizards' page view models read WPF resources and cannot run under Mono, so the pages' jobs
+    // are tested through the classes they drive; the wizard dialog runs as the host drives it.
     public class WizardTests
     {
         // A dictionary entry whose values (the entry's own under "", struct members under their id)
@@ -56,6 +62,26 @@ namespace CommonNetLib.Tests.Wizards
             axis.InitParameterViewConnectionManager(manager);
             axis.LoadParameterDictionary();
             return (axis, dictionary, connections);
+        }
+
+        [Fact]
+        public void WizardDialogTellsTheHostThatTheWizardFinishedWhenItCloses()
+        {
+            var host = new HostDouble();
+            var axis = new AxisProxy();
+            axis.InitCallbackInterface(host.Of<IAxisProxyCallback>());
+            host.On("GetAxisCount", a => 1).On("GetAxis", a => axis);
+            var controller = new ControllerProxy();
+            controller.InitCallbackInterface(host.Of<IControllerProxyCallback>());
+            Assert.True(controller.LoadControllerTopology());
+            var dialog = new WizardDialogViewModelBuilder().CreateWizardDialogViewModel();
+
+            Assert.True(dialog.InitCallbackInterface(host.Of<IWizardDialogViewModelCallback>()));
+            Assert.True(dialog.InitController(controller));
+            Assert.True(dialog.Show());
+            Assert.True(dialog.CloseWizardDialog(WizardDialogResult.Finish));
+            Assert.Equal("WizardFinished()", host.Calls.Last());
+            Assert.False(dialog.IsInitialized(UiElementInitializeMode.Minimized));
         }
 
         [Fact]

@@ -102,10 +102,19 @@ namespace CommonNetLib.DialogViews.BaseClasses.Wizard
         {
             // The dashboard is only initialized after a new startup thread initializes; a second
             // InitController skips both because the thread already exists.
-            if (InitializeStartupThread() && InitializeDashboardContainerViewModel())
+            if (InitializeStartupThread() && InitializeDialogViewModel() && InitializeDashboardContainerViewModel())
             {
                 RunStartupThread();
             }
+        }
+
+        /// <summary>
+        /// Initializes the dialog's own minimized stage, which Release releases; the startup thread
+        /// initializes only the elements below the dialog.
+        /// </summary>
+        private bool InitializeDialogViewModel()
+        {
+            return IsInitialized(UiElementInitializeMode.Minimized) || Initialize(this, UiElementInitializeMode.Minimized);
         }
 
         private bool InitializeDashboardContainerViewModel()
