@@ -27,7 +27,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
             InitLabelDescription();
             // The page is made visible after a minimized initialization, which is also the only
             // mode that builds its children.
-            SetAfterInitVisibility(UiElementInitializeMode.Minimized, true);
+            SetAfterInitVisibility(UiElementInitializeMode.Minimized);
             SetHelpId(HelpIdDefinitionsDevice.HelpTargetWizardRegulationTuning,
                 HelpIdDefinitionsDevice.HelpSubTargetWizardRegulationTuningBackEmfObserver);
         }

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
+using CommonNetLib.DashboardFramework.Panels;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf.Configuration
 {
@@ -26,10 +26,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
         /// </summary>
         private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
-            {
-                command.Execute(e);
-            }
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
+using CommonNetLib.DashboardFramework.Panels;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current.Configuration
 {
@@ -52,25 +52,17 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
         /// </summary>
         private void OnCommandClick(object sender, RoutedEventArgs e)
         {
-            ExecuteTagCommand(sender, e);
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
 
         private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ExecuteTagCommand(sender, e);
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
 
         private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            ExecuteTagCommand(sender, e);
-        }
-
-        private static void ExecuteTagCommand(object sender, RoutedEventArgs e)
-        {
-            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
-            {
-                command.Execute(e);
-            }
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
+using CommonNetLib.DashboardFramework.Panels;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocity.Configuration
@@ -26,20 +26,12 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
         /// </summary>
         private void OnCommandClick(object sender, RoutedEventArgs e)
         {
-            ExecuteTagCommand(sender, e);
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
 
         private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            ExecuteTagCommand(sender, e);
-        }
-
-        private static void ExecuteTagCommand(object sender, RoutedEventArgs e)
-        {
-            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
-            {
-                command.Execute(e);
-            }
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
     }
 }

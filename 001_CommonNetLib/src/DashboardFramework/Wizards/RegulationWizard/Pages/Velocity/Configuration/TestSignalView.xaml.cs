@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
+using CommonNetLib.DashboardFramework.Panels;
 
 namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocity.Configuration
 {
@@ -20,15 +20,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
         /// </summary>
         private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ExecuteTagCommand(sender, e);
-        }
-
-        private static void ExecuteTagCommand(object sender, RoutedEventArgs e)
-        {
-            if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
-            {
-                command.Execute(e);
-            }
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
+using CommonNetLib.DashboardFramework.Panels;
 
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.SubPages.Connectors
@@ -24,9 +24,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Selection events of the combo boxes bubble up to the list; each selector hands on only its own.
-            if (e.Source == sender && (sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
+            if (e.Source == sender)
             {
-                command.Execute(e);
+                PanelTemplates.ExecuteTagCommand(sender, e);
             }
         }
     }
