@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using CommonNetLib.DashboardFramework.Panels;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInputs
 {
@@ -9,6 +10,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInpu
             // InitializeComponent builds the XAML-defined layout; anything touching named elements
             // must follow this call.
             InitializeComponent();
+        }
+
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
     }
 }

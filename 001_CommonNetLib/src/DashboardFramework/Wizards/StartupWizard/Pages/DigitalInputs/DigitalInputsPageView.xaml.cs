@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using CommonNetLib.DashboardFramework.Panels;
 
 namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInputs
 {
@@ -11,6 +12,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
 		{
 			// Builds the XAML-defined visual tree; named elements stay null until this runs.
 			InitializeComponent();
+		}
+
+		private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			PanelTemplates.ExecuteTagCommand(sender, e);
 		}
 	}
 }

@@ -2,6 +2,7 @@
 
 using System.Windows;
 using System.Windows.Controls;
+using CommonNetLib.DashboardFramework.Panels;
 
 #endregion
 
@@ -23,6 +24,14 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
             // shows nothing.
             InitializeComponent();
             
+        }
+
+        /// <summary>
+        /// The encoding type is written by its selection command, which takes the event args.
+        /// </summary>
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
 
         #endregion
