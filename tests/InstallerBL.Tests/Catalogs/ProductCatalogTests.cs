@@ -7,6 +7,7 @@ using InstallerBL.Application.Metadata.Catalogs.Product.UseCases;
 using InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements;
 using InstallerBL.Application.Metadata.Exceptions;
 using InstallerBL.Application.Metadata.Packages;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
 
 namespace InstallerBL.Tests.Catalogs
@@ -42,7 +43,7 @@ namespace InstallerBL.Tests.Catalogs
 
         private static List<MsiPackage> BundlePackages()
         {
-            var package = new MsiPackage(null, XElement.Parse(@"<WixPackageProperties Package=""PKG_Core"" Version=""2.0""/>"));
+            var package = new MsiPackage(null, XElement.Parse(@"<WixPackageProperties Package=""PKG_Core"" ProductCode=""{11111111-1111-1111-1111-111111111111}"" Version=""2.0""/>"));
             var main = new MsiFeature(null, XElement.Parse(@"<WixPackageFeatureInfo Package=""PKG_Core"" Feature=""Main""/>"));
             package.AddFeature(main);
             main.AddFeature(new MsiFeature(null, XElement.Parse(@"<WixPackageFeatureInfo Package=""PKG_Core"" Feature=""Drivers""/>")));
@@ -52,7 +53,8 @@ namespace InstallerBL.Tests.Catalogs
         [Fact]
         public void Read_BuildsReleasesPackagesAndUseCaseTree_AndProductSetupChangesStates()
         {
-            _catalog.ConnectToBundlePackages(BundlePackages());
+            List<MsiPackage> packages = BundlePackages();
+            _catalog.ConnectToBundlePackages(packages);
             Assert.True(_catalog.RestoreActivity());
 
             UseCaseProduct product = Assert.Single(_catalog.Products);
@@ -67,15 +69,22 @@ namespace InstallerBL.Tests.Catalogs
             Assert.Equal("Main", Assert.Single(main.MsiComponents).Id);
 
             string path = CatalogFiles.Write("Setup.xml", @"<ProductSetup><ComponentStates>
-  <ComponentState uniqueID=""UC_Drv"" Preselected=""true""/><ComponentState uniqueID=""F_Main"" Visible=""false""/>
+  <ComponentState uniqueID=""UC_Base"" Preselected=""false""/><ComponentState uniqueID=""UC_Drv"" Preselected=""true""/>
+  <ComponentState uniqueID=""F_Main"" Visible=""false""/>
 </ComponentStates></ProductSetup>");
             var setup = new ProductSetup(null, null);
             setup.Read(path);
             Assert.True(setup.Verify(_catalog));
             Assert.True(_catalog.SetComponentStates(setup, ComponentStateMode.Preselection));
             Assert.True(_catalog.SetComponentStates(setup, ComponentStateMode.Activity));
+            product.SyncStateWithMsiComponents();
 
+            Assert.False(useCaseBase.IsActive);
+            Assert.False(main.IsActive);
             Assert.True(useCaseDrv.IsActive);
+            Assert.True(((Feature)product.ActiveRelease.Find("F_Drv")).IsActive);
+            Assert.Equal(FeatureState.Local, packages[0].Features[0].Features[0].State);
+            Assert.Equal(PackageState.Present, packages[0].State);
             Assert.False(main.IsAvailable());
             Assert.Empty(_raised);
         }

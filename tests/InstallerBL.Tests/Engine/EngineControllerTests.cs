@@ -1,6 +1,9 @@
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.Commandline.Interpreter.Commands;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.LowLevelErrors;
 using InstallerInterfacesNetLib.WindowsInstaller;
+using InstallerNetLib.CustomActions;
+using InstallerNetLib.Definitions;
+using InstallerNetLib.Helpers;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
 
@@ -25,8 +28,30 @@ namespace InstallerBL.Tests.Engine
 
                 Assert.Equal(LaunchAction.Install, Assert.Single(bundle.Burn.Plans));
                 Assert.Equal(RequestState.Present, bundle.Burn.Requests["PKG_Core"]);
+                Assert.Equal(FeatureState.Local, bundle.Burn.FeatureRequests["PKG_Core/Main"]);
                 Assert.Equal(installed, bundle.Product.Installed);
                 Assert.Equal(applyStatus, bundle.Burn.ExitCode);
+                var requestFile = new CustomActionsHelper().GetProductRequestFileName(InstallerVariables.InstallerCompactName, "Studio", EnumCustomAction.InstallProducts);
+                Assert.True(new RequestFileSerializer().RestoreInstallRequestFile(requestFile, out var request));
+                Assert.Equal("UC_Base", request.Product.InstalledUseCases);
+            }
+        }
+
+        [Fact]
+        public void RemoveFromTheProductManagerPlansTheProductAbsent()
+        {
+            using (var bundle = new TestBundle(LaunchAction.Install, WixBundleUILevel.None))
+            {
+                bundle.Start();
+                bundle.Manager.MarkAllComponentsAsToInstall(bundle.Product, LaunchAction.Install);
+                bundle.Manager.InstallProduct(bundle.Product, true);
+
+                bundle.Manager.UninstallProduct(bundle.Product, true);
+
+                Assert.Equal(LaunchAction.Uninstall, bundle.Burn.Plans[1]);
+                Assert.Equal(RequestState.Absent, bundle.Burn.Requests["PKG_Core"]);
+                Assert.Equal(FeatureState.Absent, bundle.Burn.FeatureRequests["PKG_Core/Main"]);
+                Assert.False(bundle.Product.Installed);
             }
         }
 
@@ -55,7 +80,7 @@ namespace InstallerBL.Tests.Engine
         [Theory]
         [InlineData(0)]
         [InlineData(1603)]
-        public void SilentInstallWithoutProductsPlansAndAppliesTheBundleOnce(int applyStatus)
+        public void SilentInstallWithoutProductsPlansTheActiveProductsAndAppliesTheBundleOnce(int applyStatus)
         {
             using (var bundle = new TestBundle(LaunchAction.Install, WixBundleUILevel.Full, "/install", "-quiet"))
             {
@@ -69,8 +94,26 @@ namespace InstallerBL.Tests.Engine
                 bundle.Manager.ExecuteCommandLine();
 
                 Assert.Equal(LaunchAction.Install, Assert.Single(bundle.Burn.Plans));
+                Assert.Equal(RequestState.Present, bundle.Burn.Requests["PKG_Core"]);
+                Assert.Equal(FeatureState.Local, bundle.Burn.FeatureRequests["PKG_Core/Main"]);
                 Assert.Equal(1, applies);
                 Assert.Equal(applyStatus, bundle.Burn.ExitCode);
+            }
+        }
+
+        [Fact]
+        public void SilentRemoveOfAUseCasePlansItsFeaturesAbsent()
+        {
+            using (var bundle = new TestBundle(LaunchAction.Uninstall, WixBundleUILevel.Full, "/uninstall", "-quiet", "/REMOVE", "Studio", "/REMOVE", "UC_Base"))
+            {
+                bundle.Start();
+                bundle.Manager.ParseCommandLine();
+                bundle.Manager.Process();
+
+                bundle.Manager.ExecuteCommandLine();
+
+                Assert.Equal(RequestState.Absent, bundle.Burn.Requests["PKG_Core"]);
+                Assert.Equal(FeatureState.Absent, bundle.Burn.FeatureRequests["PKG_Core/Main"]);
             }
         }
 

@@ -19,6 +19,12 @@ namespace InstallerBL.Tests.Engine
         public Dictionary<string, string> Variables { get; } = new Dictionary<string, string>();
         public Dictionary<string, PackageState> Packages { get; } = new Dictionary<string, PackageState>();
         public Dictionary<string, RequestState> Requests { get; } = new Dictionary<string, RequestState>();
+
+        /// <summary>The MSI features of each package, planned after the package.</summary>
+        public Dictionary<string, string[]> Features { get; } = new Dictionary<string, string[]>();
+
+        /// <summary>The requested feature states, by "package/feature".</summary>
+        public Dictionary<string, FeatureState> FeatureRequests { get; } = new Dictionary<string, FeatureState>();
         public List<LaunchAction> Plans { get; } = new List<LaunchAction>();
         public string[] Arguments { get; set; } = new string[0];
         public int ApplyStatus { get; set; }
@@ -97,6 +103,12 @@ namespace InstallerBL.Tests.Engine
                 var e = new PlanPackageBeginEventArgs(package, RequestState.None);
                 PlanPackageBegin?.Invoke(this, e);
                 Requests[package] = e.State;
+                foreach (var feature in Features.TryGetValue(package, out var features) ? features : new string[0])
+                {
+                    var f = new PlanMsiFeatureEventArgs(package, feature, FeatureState.Unknown);
+                    PlanMsiFeature?.Invoke(this, f);
+                    FeatureRequests[package + "/" + feature] = f.State;
+                }
             }
 
             _planComplete?.Invoke(this, new PlanCompleteEventArgs(0));

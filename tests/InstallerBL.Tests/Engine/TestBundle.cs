@@ -39,6 +39,7 @@ namespace InstallerBL.Tests.Engine
             Burn.Variables["WixBundleVersion"] = "1.0";
             Burn.Variables[InstallerVariables.WixInstallerCompactName] = _compactName;
             Burn.Packages["PKG_Core"] = PackageState.Absent;
+            Burn.Features["PKG_Core"] = new[] { "Main" };
             InstallerVariables.InstallerCompactName = _compactName;
 
             ErrorManager = new ErrorManager(Burn);

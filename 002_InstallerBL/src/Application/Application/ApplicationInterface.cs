@@ -95,11 +95,6 @@ namespace InstallerBL.Application.Application
                 if (productInstaller != null)
                 {
                     productInstaller.CatalogItemUniqueIds = new List<string>(product.CatalogItemUniqueIds ?? new string[0]);
-                    if (productInstaller.CatalogItemUniqueIds.Count == 0)
-                    {
-                        productInstaller.MarkAllComponentsAsToUninstall();
-                    }
-
                     _bootstrapperManager?.UninstallProduct(productInstaller.UseCaseProduct, true);
                 }
             }

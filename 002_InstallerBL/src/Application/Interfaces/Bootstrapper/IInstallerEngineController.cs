@@ -144,7 +144,10 @@ namespace InstallerBL.Application.Interfaces.Bootstrapper
         IProductInstaller FindProductInstaller(UseCaseProduct product);
         IProductInstaller FindProductInstaller(string productUniqueId);
         IProductInstaller SearchProduct(string productUniqueId);
-        string CreateInstalledUseCasesString();
+        /// <summary>
+        /// The ids of the active use cases of the given products, separated by ';'.
+        /// </summary>
+        string CreateInstalledUseCasesString(List<UseCaseProduct> products);
         void SetLocationPath(string productUniqueId, string locationPath);
         /// <summary>
         /// The flag chooses whether the downloaded files stay in the cache after installation.

@@ -88,6 +88,16 @@ namespace InstallerBL.Application.Metadata.Catalogs.Common
             return stringValue;
         }
 
+        /// <summary>
+        /// Throws when the attribute is missing; returns its text with escaped characters resolved.
+        /// </summary>
+        protected string FindRequiredXmlNodeAttributeInnerTextStringValue(string identity, XmlNode node, string attributeName)
+        {
+            FindRequiredXmlNodeAttributeInnerXmlStringValue(identity, node, attributeName);
+            FindXmlNodeAttributeInnerTextStringValue(node, attributeName, out var value);
+            return value;
+        }
+
         protected bool FindXmlNodeAttributeInnerXmlStringValue(XmlNode node, string attributeName, out string stringValue)
         {
             var foundValue = false;

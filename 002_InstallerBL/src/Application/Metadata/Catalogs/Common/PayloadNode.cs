@@ -27,15 +27,8 @@ namespace InstallerBL.Application.Metadata.Catalogs.Common
 
         protected override void ReadContent(XmlNode node)
         {
-            DownloadUrl = ResolveDownloadUrl(FindRequiredXmlNodeAttributeInnerTextStringValue(node, nameof(DownloadUrl)));
+            DownloadUrl = ResolveDownloadUrl(FindRequiredXmlNodeAttributeInnerTextStringValue(nameof(PayloadNode), node, nameof(DownloadUrl)));
             DownloadSize = FindXmlNodeAttributeIntValue(nameof(PayloadNode), node, nameof(DownloadSize));
-        }
-
-        private string FindRequiredXmlNodeAttributeInnerTextStringValue(XmlNode node, string attributeName)
-        {
-            FindRequiredXmlNodeAttributeInnerXmlStringValue(nameof(PayloadNode), node, attributeName);
-            FindXmlNodeAttributeInnerTextStringValue(node, attributeName, out var value);
-            return value;
         }
 
         public override string ToString()

@@ -284,7 +284,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.E
             var fileName = new CustomActionsHelper().GetBootstrapperRequestFileName(InstallerCompactName);
             new RequestFileSerializer().CreateInstallRequestFile(fileName, BundleProviderKey, BundleProviderKey, BundleManufacturer,
                 BundleAboutUrl, BundleDisplayName, BundleDisplayName, InstallerSubFolder, BundleVersion, string.Empty, EstimatedSize,
-                CreateInstalledUseCasesString(), InstallerCompactName, BundleVersion);
+                CreateInstalledUseCasesString(GetActiveUseCaseProducts()), InstallerCompactName, BundleVersion);
         }
 
         public List<UseCaseProduct> GetActiveUseCaseProducts() => Products.Where(p => p.IsActive).ToList();
@@ -316,7 +316,8 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.E
 
         public IProductInstaller SearchProduct(string productUniqueId) => FindProductInstaller(productUniqueId);
 
-        public string CreateInstalledUseCasesString() => string.Join(";", Products.Where(p => p.Installed).Select(p => p.UniqueId));
+        public string CreateInstalledUseCasesString(List<UseCaseProduct> products) =>
+            string.Join(";", products.SelectMany(p => p.UseCases ?? new List<UseCase>()).Where(u => u.IsActive).Select(u => u.UniqueId));
 
         public void SetLocationPath(string productUniqueId, string locationPath) => Model.SetLocationPath(productUniqueId, locationPath);
 

@@ -59,6 +59,9 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
         /// </summary>
         public List<UseCase> UseCases { get; } = new List<UseCase>();
 
+        /// <summary>
+        /// Switching the use case on or off installs or uninstalls its features.
+        /// </summary>
         public override bool IsActive
         {
             get { return _isActive; }
@@ -66,9 +69,14 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
             {
                 if (_isActive != value)
                 {
-                    _isActive = value;
-                    OnPropertyChanged();
-                    OnPropertyChanged("TotalInstalledSize");
+                    if (value)
+                    {
+                        Install();
+                    }
+                    else
+                    {
+                        Uninstall();
+                    }
                 }
             }
         }
@@ -124,7 +132,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
         /// </summary>
         public void Install()
         {
-            IsActive = true;
+            SetActive(true);
             FindAllUseCaseFeatures().ForEach(feature => feature.Install());
         }
 
@@ -134,7 +142,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
         /// </summary>
         public void Uninstall()
         {
-            IsActive = false;
+            SetActive(false);
             foreach (Feature feature in FindAllUseCaseFeatures())
             {
                 if (!feature.IndividualComponent
@@ -142,6 +150,16 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases
                 {
                     feature.Uninstall();
                 }
+            }
+        }
+
+        private void SetActive(bool isActive)
+        {
+            if (_isActive != isActive)
+            {
+                _isActive = isActive;
+                OnPropertyChanged(nameof(IsActive));
+                OnPropertyChanged("TotalInstalledSize");
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Base.Workflow.Actions;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Product.Interfaces;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces;
@@ -8,7 +9,6 @@ using InstallerBL.Application.Metadata.Catalogs.Product.UseCases;
 using InstallerNetLib.CustomActions;
 using InstallerNetLib.Definitions;
 using InstallerNetLib.Logging;
-using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
 namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Product.Workflow
 {
@@ -44,12 +44,19 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Pro
         public bool Uninstall(UseCaseProduct product)
         {
             UninstallProductRequest?.Invoke(this, product);
+            // A removal of single catalog items leaves the product installed; a removal of the
+            // whole product switches all its components off before the plan.
+            var wholeProduct = _productInstaller.CatalogItemUniqueIds == null || _productInstaller.CatalogItemUniqueIds.Count == 0;
+            if (wholeProduct)
+            {
+                _productInstaller.MarkAllComponentsAsToUninstall();
+            }
+
             var result = Execute(product, InstallActions.Remove,
                 () => CreateUninstallRequestFile(product), InstallerConstants.MaxProductApplyUninstallWaitTimeInMs);
             if (result)
             {
-                // A removal of single catalog items leaves the product installed.
-                if (_productInstaller.CatalogItemUniqueIds == null || _productInstaller.CatalogItemUniqueIds.Count == 0)
+                if (wholeProduct)
                 {
                     product.Uninstall();
                 }
@@ -101,12 +108,6 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Pro
             return result;
         }
 
-        protected override void OnApplyCompleteEvent(object sender, ApplyCompleteEventArgs e)
-        {
-            FinalResult = e.Status;
-            base.OnApplyCompleteEvent(sender, e);
-        }
-
         private bool CreateInstallRequestFile(UseCaseProduct product)
         {
             var fileName = CustomActionsHelper.GetProductRequestFileName(Engine.InstallerCompactName, product.UniqueId,
@@ -114,7 +115,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Pro
             return RequestFileSerializer.CreateInstallRequestFile(fileName, Engine.BundleProviderKey, product.UniqueId,
                 Engine.BundleManufacturer, Engine.BundleAboutUrl, product.DisplayName, Engine.BundleDisplayName,
                 Engine.InstallerSubFolder, product.Version, product.AbsoluteProductDisplayIconPath, product.TotalInstalledSize(),
-                Engine.CreateInstalledUseCasesString(), Engine.InstallerCompactName, Engine.BundleVersion);
+                Engine.CreateInstalledUseCasesString(new List<UseCaseProduct> { product }), Engine.InstallerCompactName, Engine.BundleVersion);
         }
 
         public bool CreateUninstallRequestFile(UseCaseProduct product)

@@ -35,19 +35,12 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
 
         protected override void ReadContent(XmlNode node)
         {
-            Name = FindRequiredXmlNodeAttributeInnerTextStringValue(node);
+            Name = FindRequiredXmlNodeAttributeInnerTextStringValue(nameof(DependentProcess), node, nameof(Name));
             CloseMode = ProcessCloseMode.Kill;
             if (FindXmlNodeAttributeInnerXmlStringValue(node, nameof(CloseMode), out var closeMode))
             {
                 CloseMode = (ProcessCloseMode)Enum.Parse(typeof(ProcessCloseMode), closeMode, true);
             }
-        }
-
-        private string FindRequiredXmlNodeAttributeInnerTextStringValue(XmlNode node)
-        {
-            FindRequiredXmlNodeAttributeInnerXmlStringValue(nameof(DependentProcess), node, nameof(Name));
-            FindXmlNodeAttributeInnerTextStringValue(node, nameof(Name), out var name);
-            return name;
         }
 
         public override string ToString()

@@ -44,6 +44,8 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Installer.Boo
                 ApplyComplete = true;
             };
 
+            // The plan copies the package and feature states of the active products.
+            _engine.GetActiveUseCaseProducts().ForEach(product => product.SyncStateWithMsiComponents());
             Plan(LaunchAction.Install);
             WaitUntilPlanCompleted();
         }
