@@ -107,13 +107,17 @@ namespace InstallerBL.Tests.Engine
             using (var bundle = new TestBundle(LaunchAction.Uninstall, WixBundleUILevel.Full, "/uninstall", "-quiet", "/REMOVE", "Studio", "/REMOVE", "UC_Base"))
             {
                 bundle.Start();
+                bundle.Manager.MarkAllComponentsAsToInstall(bundle.Product, LaunchAction.Install);
+                bundle.Manager.InstallProduct(bundle.Product, true);
                 bundle.Manager.ParseCommandLine();
                 bundle.Manager.Process();
 
                 bundle.Manager.ExecuteCommandLine();
 
+                Assert.Equal(LaunchAction.Uninstall, bundle.Burn.Plans[1]);
                 Assert.Equal(RequestState.Absent, bundle.Burn.Requests["PKG_Core"]);
                 Assert.Equal(FeatureState.Absent, bundle.Burn.FeatureRequests["PKG_Core/Main"]);
+                Assert.True(bundle.Product.Installed);
             }
         }
 
