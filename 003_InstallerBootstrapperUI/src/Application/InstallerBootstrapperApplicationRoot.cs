@@ -464,8 +464,6 @@ namespace InstallerBootstrapperUI.Application
                 else
                 {
                     LogMessageDowngradeDetectedWaitForUserAction(methodName);
-                    ApplicationDispatcher.SafeExecutionSync(() => DialogManager.ShowUserDialog());
-                    Quit(this.ExitCode);
                 }
             }
         }

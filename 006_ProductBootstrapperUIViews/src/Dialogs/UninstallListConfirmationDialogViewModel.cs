@@ -71,6 +71,11 @@ namespace ProductBootstrapperUI.Views.Dialogs
             }
         }
 
+        /// <summary>
+        /// Gets the name of the bundle whose products are removed; the question names it.
+        /// </summary>
+        public string BundleName => _bootstrapperManager?.BundleName;
+
         #endregion Public Properties
 
         #region Commands

@@ -181,8 +181,12 @@ namespace ProductBootstrapperUI.Views.Products
             }
         }
 
+        /// <summary>
+        /// The product is made active first, so the progress page shows it.
+        /// </summary>
         private void Execute(UseCaseProduct product, InstallActions installAction)
         {
+            BootstrapperManager.SetActiveProduct(product);
             ShowProgress(installAction);
             if (installAction == InstallActions.Remove)
             {

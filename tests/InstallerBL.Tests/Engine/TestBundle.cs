@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using InstallerBL.Application.Application;
 using InstallerBL.Application.Bootstrapper;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.Commandline.Interpreter;
@@ -12,9 +11,7 @@ using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.Low
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Persistence;
 using InstallerBL.Application.Language.Selection;
 using InstallerBL.Application.Metadata;
-using InstallerBL.Application.Metadata.Catalogs;
 using InstallerBL.Application.Metadata.Catalogs.Product.UseCases;
-using InstallerBL.Application.Metadata.Packages;
 using InstallerBL.Interfaces;
 using InstallerBL.Tests.Catalogs;
 using InstallerInterfacesNetLib.WindowsInstaller;
@@ -25,7 +22,8 @@ namespace InstallerBL.Tests.Engine
 {
     /// <summary>
     /// The product bootstrapper's object graph as its application root builds it, on the Burn test
-    /// double, with the catalog "Studio" (package PKG_Core) written for the test.
+    /// double, with the bundle data (package PKG_Core) and the catalog "Studio" written for the
+    /// test and read as the root reads them.
     /// </summary>
     internal sealed class TestBundle : IDisposable
     {
@@ -58,22 +56,15 @@ namespace InstallerBL.Tests.Engine
   </ProductRelease>
  </Product>
 </ProductCatalog>");
-            var catalog = new ProductCatalogDocument(events, media, languages, persistence);
-            catalog.Read(CatalogFiles.Url("ProductCatalog.xml"), "test");
-            catalog.ResolveReferences();
-            var package = new MsiPackage(events, XElement.Parse(@"<WixPackageProperties Package=""PKG_Core"" ProductCode=""{11111111-1111-1111-1111-111111111111}"" Version=""1.0""/>"));
-            package.AddFeature(new MsiFeature(events, XElement.Parse(@"<WixPackageFeatureInfo Package=""PKG_Core"" Feature=""Main""/>")));
-            var packages = new List<MsiPackage> { package };
-            catalog.ConnectToBundlePackages(packages);
-            var installerCatalog = new InstallerCatalogDocument(events, media);
-            installerCatalog.Read();
-            var reader = new BootstrapperMetaReader(events, Burn, media, null, languages, persistence)
-            {
-                ProductCatalog = catalog,
-                InstallerCatalog = installerCatalog,
-                BundlePackages = packages,
-                InitialBundlePackages = packages.Select(p => p.Clone()).ToList()
-            };
+            CatalogFiles.Write("BootstrapperApplicationData.xml", @"<BootstrapperApplicationData xmlns=""http://schemas.microsoft.com/wix/2010/BootstrapperApplicationData"">
+  <WixPackageProperties Package=""PKG_Core"" ProductCode=""{11111111-1111-1111-1111-111111111111}"" Version=""1.0"" />
+  <WixPackageFeatureInfo Package=""PKG_Core"" Feature=""Main"" />
+</BootstrapperApplicationData>");
+            CatalogFiles.Write("Bundle_en-us.wxl", @"<WixLocalization Culture=""en-us"" Language=""1033"" xmlns=""http://schemas.microsoft.com/wix/2006/localization"" />");
+            var reader = new BootstrapperMetaReader(events, Burn, media, null, languages, persistence);
+            reader.Read("1.0", "test");
+            reader.ReadProductCatalog("1.0", "test");
+            reader.ConnectToPackages(null, "1.0");
 
             Interpreter = CommandLineInterpreter.CreateCommandLineInterpreter(events,
                 ApplicationInterfaceFactory.CreateApplicationInterface(events, null, null), Burn, null);
@@ -81,7 +72,7 @@ namespace InstallerBL.Tests.Engine
             // calls; the model reports the missing dispatcher and goes on.
             Manager = new BootstrapperManager(new Root(), ErrorManager, Burn, null, reader, Interpreter, persistence, media);
             ApplicationInterfaceFactory.SetBootstrapperManager(Manager);
-            Product = catalog.Products.Single();
+            Product = reader.ProductCatalog.Products.Single();
         }
 
         public FakeBurn Burn { get; } = new FakeBurn();

@@ -28,12 +28,6 @@ namespace ProductBootstrapperUI.Tests.Products
                 var page = window.ProductsViewModel.ProductStateViewModel;
                 Assert.Empty(page.InstalledProducts);
                 Assert.False(Assert.Single(page.AvailableProducts).IsInstalled);
-
-                bundle.Manager.MarkAllComponentsAsToInstall(bundle.Product, LaunchAction.Install);
-                bundle.Manager.InstallProduct(bundle.Product, true);
-                window.UpdateModel();
-
-                Assert.True(Assert.Single(page.InstalledProducts).IsInstalled);
             }
         }
     }

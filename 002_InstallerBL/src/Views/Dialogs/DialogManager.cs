@@ -76,7 +76,7 @@ namespace InstallerBL.Views.Dialogs
 
         public void RegisterEvents(IErrorSubscription errorSubscription)
         {
-            var endpoint = new GuiErrorMessageEndpoint();
+            var endpoint = new GuiErrorMessageEndpoint(ErrorManager, BootstrapperManager, ApplicationDispatcher);
             endpoint.EventArrived += OnErrorMessageArrived;
             errorSubscription.SubscribeToErrorMessages(endpoint);
         }
@@ -95,9 +95,12 @@ namespace InstallerBL.Views.Dialogs
 
         public void ShowSplashScreen(bool upgrade, bool isEngineStartingInformationToBeShown)
         {
-            SplashScreenViewModel.IsStartingInformationToBeShown = isEngineStartingInformationToBeShown;
-            UpdateSplashScreen(upgrade);
-            SplashScreenView.Show();
+            ApplicationDispatcher.SafeExecutionSync(() =>
+            {
+                SplashScreenViewModel.IsStartingInformationToBeShown = isEngineStartingInformationToBeShown;
+                UpdateSplashScreen(upgrade);
+                SplashScreenView.Show();
+            });
         }
 
         /// <summary>
@@ -144,16 +147,16 @@ namespace InstallerBL.Views.Dialogs
         }
 
         /// <summary>
-        /// Shows the uninstall question, or for any other action the downgrade notice, and waits
-        /// for the answer.
+        /// Only the installer bootstrapper asks; without a question the answer stays Undefined.
         /// </summary>
         public virtual UserDialogResponse ShowUserDialog()
         {
-            UpdateUserDialog();
-            UserDialogView.ShowDialog();
-            return UserDialogViewModel.UserResponse;
+            return UserDialogResponse.Undefined;
         }
 
+        /// <summary>
+        /// Puts the uninstall question, or for any other action the downgrade notice, in place.
+        /// </summary>
         protected void UpdateUserDialog()
         {
             if (Action == LaunchAction.Uninstall)
@@ -168,12 +171,11 @@ namespace InstallerBL.Views.Dialogs
 
         /// <summary>
         /// The dialog is modal on the UI thread; the option chosen is written into the message,
-        /// which hands it back to the engine.
+        /// which the endpoint hands back to the engine.
         /// </summary>
         private void OnErrorMessageArrived(object sender, ErrorMessageEventArgs args)
         {
             ApplicationDispatcher.SafeExecutionSync(() => ShowErrorMessage(args.ErrorMessage));
-            BootstrapperManager.CancelAction(ErrorManager.IsActionToBeCanceled(args, BootstrapperManager.IsAdminMode), args.ErrorMessage.HighLevelErrorCode);
         }
 
         private void ShowErrorMessage(ErrorMessage errorMessage)

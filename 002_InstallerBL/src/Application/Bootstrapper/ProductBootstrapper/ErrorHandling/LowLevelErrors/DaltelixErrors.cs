@@ -17,9 +17,6 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
         CommandLineProcessingFailed,
         ConditionEvaluationFailed,
         ConditionsNotSupportedForThisCatalogTagType,
-        DALTELIX_ERROR_ALREADY_RUNNING,
-        DALTELIX_ERROR_LAYOUT,
-        DALTELIX_ERROR_NOT_ALLOWED_DOWNGRADE,
         DALTELIX_ERROR_PLAN_FAILED,
         DALTELIX_ERROR_PRODUCT_BOOTSTRAPPER_NOT_FOUND,
         DALTELIX_ERROR_UPGRADE_FAILED,
@@ -66,6 +63,11 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
         UpgradeFailed1,
         WebServerNotAvailable,
         WorkingFolderNameIsNullOrEmpty,
-        WrongNumberOfReleasesFoundForProduct
+        WrongNumberOfReleasesFoundForProduct,
+
+        // The installer bootstrapper's names of the same errors, so the detectors match them.
+        DALTELIX_ERROR_ALREADY_RUNNING = AlreadyRunning,
+        DALTELIX_ERROR_LAYOUT = LayoutError,
+        DALTELIX_ERROR_NOT_ALLOWED_DOWNGRADE = DowngradeDetected
     }
 }
