@@ -11,8 +11,9 @@ using CommonNetLib.ConfigurationFile.XddFile.Parser;
 namespace CommonNetLib.ConfigurationFile.XddFile
 {
     /// <summary>
-    /// Loads an XDD file into a device profile and serves its parameters and data types by unique
-    /// id, so that the references of parameters and parameter groups resolve.
+    /// Loads an XDD file into a device profile and serves its parameters, data types, enumeration
+    /// entries, units and allowed values by unique id, so that the references of parameters,
+    /// allowed values, parameter groups and CTO parameters resolve.
     /// </summary>
     public partial class XddFile : IDataElementRepository
     {
@@ -42,25 +43,38 @@ namespace CommonNetLib.ConfigurationFile.XddFile
             var applicationProcess = DeviceProfile?.ApplicationProcess;
             if (applicationProcess != null)
             {
-                var parameters = applicationProcess.ParameterDictionary.Parameters
-                    .SelectMany(x => x is IStructuredParameterEntry structured ? structured.Parameters : new List<IParameterEntryBase> { x })
-                    .OfType<IParameterEntry>().ToList();
+                var parameters = applicationProcess.ParameterDictionary.GetEntries().OfType<IParameterEntry>().ToList();
+                var allowedValues = parameters.SelectMany(x => x.AllowedValues).ToList();
                 parameters.ForEach(x => AddDataElement(x.UniqueId, x));
+                allowedValues.ForEach(x => AddDataElement(x.UniqueId, x));
                 applicationProcess.DataTypeList?.Enums.ForEach(x => AddDataElement(x.UniqueId, x));
+                applicationProcess.DataTypeList?.Enums.SelectMany(x => x.Entries).ToList().ForEach(x => AddDataElement(x.UniqueId, x));
                 applicationProcess.DataTypeList?.Structs.ForEach(x => AddDataElement(x.UniqueId, x));
+                applicationProcess.UnitsList?.Units.SelectMany(x => x.PhysicalQuantities).SelectMany(x => x.Units).ToList().ForEach(x => AddDataElement(x.UniqueId, x));
 
-                parameters.ForEach(x => x.DataTypeReference?.Dereference(this));
-                applicationProcess.ParameterGroupList?.Groups.SelectMany(x => x.ParameterReferences).ToList().ForEach(x => x.Dereference(this));
+                Dereference(parameters.Select(x => x.DataTypeReference));
+                Dereference(parameters.SelectMany(x => x.UnitReferences.Concat(x.AllowedValueReferences).Concat(x.DefaultValues.Select(value => value.ParameterReference))));
+                Dereference(allowedValues.SelectMany(x => x.EnumerationEntryReferences));
+                Dereference(applicationProcess.ParameterGroupList?.Groups.SelectMany(x => x.ParameterReferences));
+                Dereference(DeviceProfile.DeviceManager?.CtoConfigurationList?.CtoConfigurations.SelectMany(x => x.Parameters).Select(x => x.ParameterReference));
             }
             return DeviceProfile != null;
         }
 
         private void AddDataElement(string uniqueId, object element)
         {
-            if (uniqueId != null && element is IDataElement dataElement)
+            if (!string.IsNullOrEmpty(uniqueId) && element is IDataElement dataElement)
             {
                 _dataElements[uniqueId] = dataElement;
             }
+        }
+
+        /// <summary>
+        /// References that are missing (null) are passed over.
+        /// </summary>
+        private void Dereference(IEnumerable<IDataElementReference> references)
+        {
+            references?.Where(x => x != null).ToList().ForEach(x => x.Dereference(this));
         }
 
         public IDataElement GetReferencedObject(string uniqueId)

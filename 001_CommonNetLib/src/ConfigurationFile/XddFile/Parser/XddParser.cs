@@ -4,6 +4,11 @@ using CommonNetLib.ConfigurationFile.XddFile.Data;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
 using CommonNetLib.ConfigurationFile.XddFile.Parser.Hardware;
 using CommonNetLib.ConfigurationFile.XddFile.Parser.Identity;
+using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces;
+using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Hardware;
+using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Identity;
+using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Management;
+using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Parameters;
 using CommonNetLib.ConfigurationFile.XddFile.Parser.Management;
 using CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters;
 
@@ -13,7 +18,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser
     /// Holds no state. Reads the device profile root and hands each section to its parser;
     /// a missing section stays null and unknown elements are ignored.
     /// </summary>
-    public class XddParser
+    public class XddParser : IXddParser
     {
         public XddParser()
         {
@@ -35,22 +40,45 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser
             {
                 if (childNode.Name == XmlConstants.ElementDeviceIdentity)
                 {
-                    deviceProfile.DeviceIdentity = new DeviceIdentityParser().Parse(childNode);
+                    deviceProfile.DeviceIdentity = CreateDeviceIdentityParser().Parse(childNode);
                 }
                 else if (childNode.Name == XmlConstants.ElementDeviceManager)
                 {
-                    deviceProfile.DeviceManager = new DeviceManagerParser().Parse(childNode);
+                    deviceProfile.DeviceManager = CreateDeviceManagerParser().Parse(childNode);
                 }
                 else if (childNode.Name == XmlConstants.ElementDeviceHardware)
                 {
-                    deviceProfile.DeviceHardware = new DeviceHardwareParser().Parse(childNode);
+                    deviceProfile.DeviceHardware = CreateDeviceHardwareParser().Parse(childNode);
                 }
                 else if (childNode.Name == XmlConstants.ElementApplicationProcess)
                 {
-                    deviceProfile.ApplicationProcess = new ApplicationProcessParser().Parse(childNode);
+                    deviceProfile.ApplicationProcess = CreateApplicationProcessParser().Parse(childNode);
                 }
             }
             return deviceProfile;
+        }
+
+        /// <summary>
+        /// Factory hooks for subclasses. A new parser is created for each section.
+        /// </summary>
+        protected virtual IDeviceIdentityParser CreateDeviceIdentityParser()
+        {
+            return new DeviceIdentityParser();
+        }
+
+        protected virtual IDeviceManagerParser CreateDeviceManagerParser()
+        {
+            return new DeviceManagerParser();
+        }
+
+        protected virtual IDeviceHardwareParser CreateDeviceHardwareParser()
+        {
+            return new DeviceHardwareParser();
+        }
+
+        protected virtual IApplicationProcessParser CreateApplicationProcessParser()
+        {
+            return new ApplicationProcessParser();
         }
     }
 }

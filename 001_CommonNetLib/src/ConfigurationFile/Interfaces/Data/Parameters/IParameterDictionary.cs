@@ -18,5 +18,6 @@ namespace CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters
         /// Looks a parameter up by index plus subindex rather than by unique id.
         /// </summary>
         IParameterEntryBase SearchParameter(ushort index, byte subIndex);
+        IEnumerable<IParameterEntryBase> GetEntries();
     }
 }

@@ -17,7 +17,9 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
     /// One parameter of the device description. Its value is kept as text: the actual value once
     /// set, else the default value. Values, units and ranges of a structure variable are the
     /// entries whose structure variable reference names that variable; the parameter's own are
-    /// those without one. Numbers with a "0x" or "#x" prefix are read as hexadecimal.
+    /// those without one. Units and allowed values given by reference count as the parameter's
+    /// own once the references are resolved. Numbers with a "0x" or "#x" prefix are read as
+    /// hexadecimal, in the bit width of the type asked for.
     /// </summary>
     public class Parameter : IParameterEntry, IDataElement
     {
@@ -111,9 +113,17 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
             return (IDataElement)Clone();
         }
 
+        /// <summary>
+        /// Numbers are compared as numbers, so "0x000F" equals "15"; other text as it is.
+        /// </summary>
         public bool IsValueEqual(IParameterEntry parameter)
         {
-            return parameter != null && parameter.GetValue(out string value, out _) && value == ReadValue(null);
+            if (parameter == null || !parameter.GetValue(out string value, out _))
+            {
+                return false;
+            }
+            var ownValue = ReadValue(null);
+            return TryConvert(value, out double number) && TryConvert(ownValue, out double ownNumber) ? number == ownNumber : value == ownValue;
         }
 
         public bool IsValueEqual<T>(T value)
@@ -182,12 +192,13 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
         }
 
         /// <summary>
-        /// The allowed values that are listed one by one, else the entries of the enumeration the
-        /// data type reference resolves to.
+        /// The allowed values that are listed one by one or as enumeration entries, else the
+        /// entries of the enumeration the data type reference resolves to.
         /// </summary>
         public bool GetStructEnumRange<T>(string variableUniqueId, out List<T> enumRange)
         {
-            var contents = GetAllowedValues(variableUniqueId).SelectMany(x => x.ValueEntries).Select(x => x.Content).ToList();
+            var contents = GetAllowedValues(variableUniqueId).SelectMany(x => x.ValueEntries.Select(entry => entry.Content)
+                .Concat(x.EnumerationEntryReferences.Select(reference => reference.Object).OfType<IEnumerationEntry>().Select(entry => entry.Value?.Content))).ToList();
             if (!contents.Any() && variableUniqueId == null && DataTypeReference?.Object is IEnumeration enumeration)
             {
                 contents = enumeration.Entries.Select(x => x.Value?.Content).ToList();
@@ -229,7 +240,8 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
 
         private IEnumerable<IAllowedValues> GetAllowedValues(string variableUniqueId)
         {
-            return AllowedValues.Where(x => VariableId(x.StructureVariableReference) == variableUniqueId);
+            return AllowedValues.Concat(AllowedValueReferences.Select(x => x.Object).OfType<IAllowedValues>())
+                .Where(x => VariableId(x.StructureVariableReference) == variableUniqueId);
         }
 
         private string ReadValue(string variableUniqueId)
@@ -242,12 +254,17 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
             {
                 return value;
             }
-            return DefaultValues.Select(x => x.Value).FirstOrDefault(x => VariableId((x as IParameterValue)?.StructureVariableReference) == variableUniqueId)?.Content;
+            // A default taken from another parameter is that parameter's value.
+            var defaultValue = DefaultValues.FirstOrDefault(x => VariableId((x.Value as IParameterValue)?.StructureVariableReference) == variableUniqueId);
+            string referencedValue = null;
+            (defaultValue?.ParameterReference?.Object as IParameterEntry)?.GetValue(out referencedValue, out _);
+            return defaultValue?.Value?.Content ?? referencedValue;
         }
 
         private string ReadUnit(string variableUniqueId)
         {
-            return Units.FirstOrDefault(x => VariableId(x.StructureVariableReference) == variableUniqueId)?.Labels.FirstOrDefault()?.Content ?? string.Empty;
+            return Units.Concat(UnitReferences.Select(x => x.Object).OfType<IUnit>())
+                .FirstOrDefault(x => VariableId(x.StructureVariableReference) == variableUniqueId)?.Labels.FirstOrDefault()?.Content ?? string.Empty;
         }
 
         /// <summary>
@@ -279,13 +296,34 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
             {
                 var isHex = typeof(T) != typeof(string) && (text.StartsWith("0x") || text.StartsWith("#x"));
                 value = isHex
-                    ? (T)Convert.ChangeType(ulong.Parse(text.Substring(2), NumberStyles.HexNumber), typeof(T), CultureInfo.InvariantCulture)
+                    ? ParseHex<T>(text.Substring(2))
                     : (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
                 return true;
             }
             catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException)
             {
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// A signed type reads the digits as its own bit pattern, so "FFFF" is -1 as a short; the
+        /// other types read them as an unsigned number.
+        /// </summary>
+        private static T ParseHex<T>(string digits)
+        {
+            switch (Type.GetTypeCode(typeof(T)))
+            {
+                case TypeCode.SByte:
+                    return (T)(object)sbyte.Parse(digits, NumberStyles.HexNumber);
+                case TypeCode.Int16:
+                    return (T)(object)short.Parse(digits, NumberStyles.HexNumber);
+                case TypeCode.Int32:
+                    return (T)(object)int.Parse(digits, NumberStyles.HexNumber);
+                case TypeCode.Int64:
+                    return (T)(object)long.Parse(digits, NumberStyles.HexNumber);
+                default:
+                    return (T)Convert.ChangeType(ulong.Parse(digits, NumberStyles.HexNumber), typeof(T), CultureInfo.InvariantCulture);
             }
         }
         #endregion

@@ -20,11 +20,12 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
         }
 
         /// <summary>
-        /// A structured entry carries the id of its subindex-0 entry and is found first.
+        /// A structured entry carries the id of its subindex-0 entry; that parameter is found
+        /// first, the structured entry only when the parameter is not shown.
         /// </summary>
         public IParameterEntryBase SearchParameter(string uniqueId)
         {
-            return GetEntries().FirstOrDefault(x => x.UniqueId == uniqueId);
+            return GetEntries().Where(x => x.UniqueId == uniqueId).OrderBy(x => x is IStructuredParameterEntry).FirstOrDefault();
         }
 
         public IParameterEntryBase SearchParameter(ushort index, byte subIndex)

@@ -3,13 +3,14 @@ using System.Xml;
 using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Parameters;
+using CommonNetLib.ConfigurationFile.XddFile.Parser.Interfaces.Parameters;
 
 namespace CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters
 {
     /// <summary>
     /// Reads the parameter groups in file order; other children are ignored.
     /// </summary>
-    public class ParameterGroupListParser
+    public class ParameterGroupListParser : IParameterGroupListParser
     {
         public IParameterGroupList Parse(XmlNode parameterGroupListNode)
         {
@@ -18,10 +19,18 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters
             {
                 if (childNode.Name == XmlConstants.ElementParameterGroup)
                 {
-                    groups.Add(new ParameterGroupParser().Parse(childNode));
+                    groups.Add(CreateParameterGroupParser().Parse(childNode));
                 }
             }
             return new ParameterGroupList(groups);
+        }
+
+        /// <summary>
+        /// Factory hook for subclasses. A new parser is created for each parameter group.
+        /// </summary>
+        protected virtual IParameterGroupParser CreateParameterGroupParser()
+        {
+            return new ParameterGroupParser();
         }
     }
 }

@@ -13,7 +13,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.Constraints
     /// passed, so later changes by the caller to those lists show through.
     /// </summary>
     [Serializable]
-    public class AllowedValues : IAllowedValues
+    public class AllowedValues : IAllowedValues, IDataElement
     {
         /// <summary>
         /// No argument is checked, so any reference or list may be null; readers must handle null
@@ -46,5 +46,12 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.Constraints
         public IConditionalSupport ConditionalSupport { get; }
         public IDataElementReference ConditionalSupportReference { get; }
 
+        /// <summary>
+        /// A shallow copy; the parsed parts are not changed after parsing.
+        /// </summary>
+        public IDataElement Clone()
+        {
+            return (IDataElement)MemberwiseClone();
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes
     /// Represents an enumeration entry.
     /// </summary>
     [Serializable]
-    public class EnumerationEntry : IEnumerationEntry
+    public class EnumerationEntry : IEnumerationEntry, IDataElement
     {
         /// <summary>
         /// Constructor.
@@ -51,5 +51,13 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.DataTypes
         /// </summary>
         public List<ILabel> Labels { get; }
         #endregion
+
+        /// <summary>
+        /// A shallow copy; the parsed parts are not changed after parsing.
+        /// </summary>
+        public IDataElement Clone()
+        {
+            return (IDataElement)MemberwiseClone();
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.Units
     /// Defines a unit.
     /// </summary>
     [Serializable]
-    public class Unit : IUnit
+    public class Unit : IUnit, IDataElement
     {
         /// <summary>
         /// Constructor.
@@ -104,5 +104,13 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters.Units
         public List<ILabel> Labels { get; }
 
         #endregion
+
+        /// <summary>
+        /// A shallow copy; the parsed parts are not changed after parsing.
+        /// </summary>
+        public IDataElement Clone()
+        {
+            return (IDataElement)MemberwiseClone();
+        }
     }
 }
