@@ -11,12 +11,5 @@ namespace CommonNetLib.Annotations
         public NotifyPropertyChangedInvocatorAttribute()
         {
         }
-
-        public NotifyPropertyChangedInvocatorAttribute(string parameterName)
-        {
-            ParameterName = parameterName;
-        }
-
-        public string ParameterName { get; private set; }
     }
 }

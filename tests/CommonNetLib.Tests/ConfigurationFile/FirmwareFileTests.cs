@@ -33,14 +33,19 @@ namespace CommonNetLib.Tests.ConfigurationFile
             }
 
             var infos = new List<IFirmwareInfo>();
-            Assert.True(new FirmwareFile(path).GetFirmwareInfo(new List<string> { "DriveFw" }, "package.bin", ref infos));
+            using (var stream = File.OpenRead(path))
+            {
+                var firmwareFile = new FirmwareFile();
+                Assert.True(firmwareFile.Init(stream, FileAccess.Read));
+                Assert.True(firmwareFile.GetFirmwareInfo(new List<string> { "DriveFw" }, "package.bin", ref infos));
+            }
+            File.Delete(path);
 
             Assert.Equal(2, infos.Count);
             Assert.All(infos, x => Assert.Equal(0x0110, x.FirmwareVersion.SoftwareVersion));
             Assert.Equal(new ushort[] { 0x6050, 1 }, infos.Select(x => x.FirmwareVersion.HardwareVersion).OrderByDescending(x => x));
             Assert.Equal(3, infos.Single(x => x.FirmwareVersion.HardwareVersion == 1).FirmwareVersion.ApplicationVersion);
             Assert.All(infos, x => Assert.Equal("package.bin", x.FilePathName));
-            File.Delete(path);
         }
 
         [Fact]
