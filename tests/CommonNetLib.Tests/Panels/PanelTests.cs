@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
+using CommonNetLib.DashboardFramework.Dashboards.GenericDashboard.Header;
 using CommonNetLib.DashboardFramework.Panels.BaseClasses;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Classes;
@@ -17,13 +18,16 @@ using CommonNetLib.ManagedProxy.ParameterViewConnectionManager;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes.Interfaces;
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Interfaces;
+using CommonNetLib.ManagedProxy.StatusManager;
+using CommonNetLib.ManagedProxy.StatusManager.Definitions;
 using CommonNetLib.Tests.ManagedProxy;
+using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
 using Xunit;
 
 namespace CommonNetLib.Tests.Panels
 {
-    // The panel view models derive from UiElementViewModel and cannot load under Mono, so the jobs
-    // are tested through the classes under them.
+    // Most panel view models hold WPF types or take WPF event args and cannot load under Mono, so
+    // those jobs are tested through the classes under them.
     public class PanelTests
     {
         private static ViewConnectedParameterProxy Parameter(HostDouble host)
@@ -106,6 +110,25 @@ namespace CommonNetLib.Tests.Panels
             Assert.Same(velocity, configured);
             handler.GetConfiguredTorqueByAnalogInput(ref configured);
             Assert.Same(current, configured);
+        }
+
+        [Fact]
+        public void ReleasedToolHeaderNoLongerFollowsTheAxisState()
+        {
+            var axis = new AxisProxy();
+            axis.InitCallbackInterface(new HostDouble().Of<IAxisProxyCallback>());
+            var status = new AxisStatusManagerProxy();
+            axis.InitStatusManager(status);
+            var tool = new SinglePanelViewModelBuilder().CreateSinglePanelViewModel();
+            var header = (ControllerAxisDashboardHeaderViewModel)tool.DashboardContainerViewModel.GenericDashboardViewModel.HeaderViewModel;
+
+            Assert.True(tool.InitAxis(axis) && tool.Initialize());
+            status.OnCia402StatusChanged(Cia402Status.Disabled, Cia402Status.Enabled);
+            tool.Release();
+            status.OnCia402StatusChanged(Cia402Status.Enabled, Cia402Status.Fault);
+
+            Assert.Equal(Cia402Status.Enabled, header.Cia402Status);
+            Assert.False(header.IsVisible);
         }
 
         [Fact]

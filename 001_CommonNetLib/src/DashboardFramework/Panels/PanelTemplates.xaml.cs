@@ -5,8 +5,8 @@ using System.Windows.Input;
 namespace CommonNetLib.DashboardFramework.Panels
 {
     /// <summary>
-    /// DataTemplates of the panel views; the selection and slider commands of the view models take
-    /// the event args, which this hands on to the command held in the control's Tag.
+    /// DataTemplates of the panel views; the selection, slider, click and expand commands of the view
+    /// models take the event args, which this hands on to the command held in the control's Tag.
     /// </summary>
     public partial class PanelTemplates
     {
@@ -23,6 +23,23 @@ namespace CommonNetLib.DashboardFramework.Panels
         private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             ExecuteTagCommand(sender, e);
+        }
+
+        private void OnCommandClick(object sender, RoutedEventArgs e)
+        {
+            ExecuteTagCommand(sender, e);
+        }
+
+        /// <summary>
+        /// Only an expander the user opens runs its command; the expansion its binding makes while
+        /// the template loads does not.
+        /// </summary>
+        private void OnCommandExpanded(object sender, RoutedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.IsLoaded == true)
+            {
+                ExecuteTagCommand(sender, e);
+            }
         }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace CommonNetLib.DashboardFramework.PanelContainers.MultiPanelContainer
 
         #region global methods
 
-        public void InitView(MultiPanelContainerView view)
+        public virtual void InitView(MultiPanelContainerView view)
         {
             if (PanelManager != null)
             {

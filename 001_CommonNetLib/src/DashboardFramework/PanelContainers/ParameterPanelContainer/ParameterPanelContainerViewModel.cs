@@ -35,6 +35,13 @@ namespace CommonNetLib.DashboardFramework.PanelContainers.ParameterPanelContaine
           }
 
           #region Properties
+          /// <summary>
+          /// Guards the panel creation that waits for the view: the startup thread initializes the
+          /// container, the UI thread hands it the view.
+          /// </summary>
+          private readonly object _panelCreationLock = new object();
+          private bool _isPanelCreationPending;
+
           private int FunctionId { get; }
           private ManagedProxy.Controller.ControllerProxy DtmController { get; }
           private ManagedProxy.Axis.AxisProxy DtmAxis { get; }
@@ -71,14 +78,49 @@ namespace CommonNetLib.DashboardFramework.PanelContainers.ParameterPanelContaine
           public override bool Initialize(object source, UiElementInitializeMode mode)
           {
                // Panels are built only on the minimized initialization; initializing maximized
-               // reuses panels that already exist.
+               // reuses panels that already exist. The panels are created on the view's
+               // dispatcher, so before the view arrives they are left to InitView.
                if (mode == UiElementInitializeMode.Minimized)
                {
                     InitCurrentUserLevelFilter();
-                    CreateParameterPanelsBasedOnFilters();
+
+                    bool createPanels;
+                    lock (_panelCreationLock)
+                    {
+                         createPanels = this.PanelManager.Dispatcher != null;
+                         _isPanelCreationPending = !createPanels;
+                    }
+
+                    if (createPanels)
+                    {
+                         CreateParameterPanelsBasedOnFilters();
+                    }
                }
 
                return base.Initialize(source, mode);
+          }
+
+          /// <summary>
+          /// Creates the panels that the minimized initialization left while the view was missing.
+          /// </summary>
+          public override void InitView(MultiPanelContainerView view)
+          {
+               base.InitView(view);
+
+               bool createPanels;
+               lock (_panelCreationLock)
+               {
+                    createPanels = _isPanelCreationPending && this.PanelManager.Dispatcher != null;
+                    if (createPanels)
+                    {
+                         _isPanelCreationPending = false;
+                    }
+               }
+
+               if (createPanels)
+               {
+                    CreateParameterPanelsBasedOnFilters();
+               }
           }
 
           public override bool Show()

@@ -1,3 +1,5 @@
+using System.Windows.Controls;
+
 namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel
 {
     /// <summary>
@@ -8,6 +10,11 @@ namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel
         public HomingModePanelInputsView()
         {
             InitializeComponent();
+        }
+
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            PanelTemplates.ExecuteTagCommand(sender, e);
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Windows.Controls;
+
 namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel
 {
     /// <summary>
@@ -9,10 +11,14 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel
 
         public AnalogInputsPanelView()
         {
-            // Loads the XAML, which declares no content, so this control starts out empty.
             InitializeComponent();
         }
 
         #endregion Constructor
+
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            PanelTemplates.ExecuteTagCommand(sender, e);
+        }
     }
 }

@@ -20,5 +20,10 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel
             // assigns them.
             InitializeComponent();
         }
+
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            PanelTemplates.ExecuteTagCommand(sender, e);
+        }
     }
 }

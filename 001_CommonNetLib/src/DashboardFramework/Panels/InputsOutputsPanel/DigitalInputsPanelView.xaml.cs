@@ -18,5 +18,10 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel
             // Named XAML elements stay null until this call builds the visual tree.
             InitializeComponent();
         }
+
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            PanelTemplates.ExecuteTagCommand(sender, e);
+        }
     }
 }

@@ -237,6 +237,10 @@ namespace CommonNetLib.Views.BaseClasses.MultiPanel
             if (IsVisible)
                 Hide();
 
+            // The header that the dashboard container showed stops following the controller and
+            // axis events.
+            DashboardHeaderViewModel?.Hide();
+
             return base.Release();
         }
 

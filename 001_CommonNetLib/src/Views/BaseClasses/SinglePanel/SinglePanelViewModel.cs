@@ -250,6 +250,10 @@ namespace CommonNetLib.Views.BaseClasses.SinglePanel
             if (IsVisible)
                 Hide();
 
+            // The header that the dashboard container showed stops following the controller and
+            // axis events.
+            DashboardHeaderViewModel?.Hide();
+
             return base.Release();
         }
 

@@ -27,6 +27,11 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel.Classes
             // is initialised again.
             if (model != null) model.InitView(this);
         }
+
+        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            PanelTemplates.ExecuteTagCommand(sender, e);
+        }
         #endregion
     }
 }

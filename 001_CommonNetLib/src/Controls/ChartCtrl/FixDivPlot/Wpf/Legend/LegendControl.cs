@@ -28,10 +28,8 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf.Legend
             SerieLegendItemsProperty = DependencyProperty.Register(
                 "SerieLegendItems", typeof (ObservableCollection<FixDivSerieInfo>), typeof (LegendControl),
                 new PropertyMetadata(new ObservableCollection<FixDivSerieInfo>()));
-            // This property is registered as "FrequencyBaseInfo" while the CLR wrapper is
-            // TimebaseInfo, so bindings and XAML must use the registered name.
             TimebaseInfoProperty = DependencyProperty.Register(
-                "FrequencyBaseInfo", typeof(FixDivTimebaseInfo), typeof(LegendControl),
+                "TimebaseInfo", typeof(FixDivTimebaseInfo), typeof(LegendControl),
                 new PropertyMetadata(new FixDivTimebaseInfo()));
             TriggerInfoProperty = DependencyProperty.Register(
                 "TriggerInfo", typeof(FixDivTriggerInfo), typeof(LegendControl),
