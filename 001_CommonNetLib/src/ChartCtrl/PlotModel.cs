@@ -390,11 +390,18 @@ namespace CommonNetLib.ChartCtrl
         {
             var m = PlotMargins;
             double left = m.Left, top = m.Top, right = m.Right, bottom = m.Bottom;
+            double x0 = Padding.Left, y0 = Padding.Top;
+            double w = Math.Max(0, Width - Padding.Left - Padding.Right);
+            double h = Math.Max(0, Height - Padding.Top - Padding.Bottom);
             if (double.IsNaN(left) || double.IsNaN(top) || double.IsNaN(right) || double.IsNaN(bottom))
             {
                 double l = 0, t = 0, r = 0, b = 0;
                 foreach (var a in Axes.Where(a => a.IsAxisVisible))
                 {
+                    // Measured with the ticks of the whole area: the plot area's are as many or fewer, their labels no wider.
+                    a.UpdateIntervals(new OxyRect(x0, y0, w, h));
+                    // Drawn outside the axes already on its side.
+                    a.PositionTierShift = a.Position == AxisPosition.Left ? l : a.Position == AxisPosition.Right ? r : a.Position == AxisPosition.Top ? t : b;
                     var size = a.Measure(rc);
                     switch (a.Position)
                     {
@@ -412,9 +419,6 @@ namespace CommonNetLib.ChartCtrl
             }
 
             ActualPlotMargins = new OxyThickness(left, top, right, bottom);
-            double x0 = Padding.Left, y0 = Padding.Top;
-            double w = Math.Max(0, Width - Padding.Left - Padding.Right);
-            double h = Math.Max(0, Height - Padding.Top - Padding.Bottom);
             PlotAndAxisArea = new OxyRect(x0, y0, w, h);
 
             var legendSize = IsLegendVisible ? MeasureLegends(rc, new OxySize(w, h)) : new OxySize();

@@ -103,38 +103,48 @@ namespace CommonNetLib.ChartCtrl
     {
         /// <summary>
         /// Draws the polyline clipped to the rectangle (Liang-Barsky per segment), dropping points
-        /// closer than the square root of minDistSquared to the previous one.
+        /// closer than the square root of minDistSquared to the last point kept; each visible
+        /// stretch keeps its first and last point.
         /// </summary>
         public static void DrawClippedLine(IRenderContext rc, IList<ScreenPoint> points, OxyRect clippingRect, double minDistSquared,
             OxyColor stroke, double strokeThickness, double[] dashArray, OxyPenLineJoin lineJoin)
         {
             var run = new List<ScreenPoint>();
+            var end = default(ScreenPoint);
             for (int i = 0; i + 1 < points.Count; i++)
             {
                 ScreenPoint a = points[i], b = points[i + 1];
                 if (!ClipSegment(clippingRect, ref a, ref b))
                 {
-                    Flush(rc, run, stroke, strokeThickness, dashArray, lineJoin);
+                    Flush(rc, run, end, stroke, strokeThickness, dashArray, lineJoin);
                     continue;
                 }
 
-                if (run.Count == 0 || run[run.Count - 1].DistanceToSquared(a) > 1e-12)
+                // The stretch goes on where this segment starts at the (clipped) end of the previous one.
+                if (run.Count == 0 || end.DistanceToSquared(a) > 1e-12)
                 {
-                    Flush(rc, run, stroke, strokeThickness, dashArray, lineJoin);
+                    Flush(rc, run, end, stroke, strokeThickness, dashArray, lineJoin);
                     run.Add(a);
                 }
 
-                if (run[run.Count - 1].DistanceToSquared(b) >= minDistSquared || i + 2 == points.Count)
+                if (run[run.Count - 1].DistanceToSquared(b) >= minDistSquared)
                 {
                     run.Add(b);
                 }
+
+                end = b;
             }
 
-            Flush(rc, run, stroke, strokeThickness, dashArray, lineJoin);
+            Flush(rc, run, end, stroke, strokeThickness, dashArray, lineJoin);
         }
 
-        private static void Flush(IRenderContext rc, List<ScreenPoint> run, OxyColor stroke, double thickness, double[] dashArray, OxyPenLineJoin lineJoin)
+        private static void Flush(IRenderContext rc, List<ScreenPoint> run, ScreenPoint end, OxyColor stroke, double thickness, double[] dashArray, OxyPenLineJoin lineJoin)
         {
+            if (run.Count > 0 && run[run.Count - 1].DistanceToSquared(end) > 0)
+            {
+                run.Add(end);
+            }
+
             if (run.Count > 1 && stroke != null && thickness > 0)
             {
                 rc.DrawLine(run.ToList(), stroke, thickness, dashArray, lineJoin);
@@ -215,10 +225,10 @@ namespace CommonNetLib.ChartCtrl.Axes
                 return;
             }
 
-            double a = horizontal
-                ? (axis.Position == AxisPosition.Top ? area.Top : area.Bottom)
-                : (axis.Position == AxisPosition.Right ? area.Right : area.Left);
             double sign = axis.Position == AxisPosition.Top || axis.Position == AxisPosition.Left ? -1 : 1;
+            double a = (horizontal
+                ? (axis.Position == AxisPosition.Top ? area.Top : area.Bottom)
+                : (axis.Position == AxisPosition.Right ? area.Right : area.Left)) + sign * axis.PositionTierShift;
             double outside = axis.TickStyle == TickStyle.Outside ? axis.MajorTickSize : axis.TickStyle == TickStyle.Crossing ? axis.MajorTickSize * 0.75 : 0;
             double inside = axis.TickStyle == TickStyle.Inside ? axis.MajorTickSize : axis.TickStyle == TickStyle.Crossing ? axis.MajorTickSize * 0.25 : 0;
             rc.DrawLine(horizontal

@@ -17,17 +17,31 @@ namespace CommonNetLib.Tests.Charts
 {
     public class ChartTests
     {
-        /// <summary>Lays out a plot (500 x 400) without drawing anything.</summary>
-        private sealed class NullRenderContext : IRenderContext
+        /// <summary>Records the lines and the boxes of the texts a plot draws (text: 6 x 12 per character).</summary>
+        private sealed class RecordingContext : IRenderContext
         {
-            public void DrawLine(IList<ScreenPoint> points, OxyColor stroke, double thickness, double[] dashArray = null, OxyPenLineJoin lineJoin = OxyPenLineJoin.Miter) { }
+            public readonly List<(OxyColor Stroke, List<ScreenPoint> Points)> Lines = new List<(OxyColor, List<ScreenPoint>)>();
+            public readonly List<(string Text, OxyRect Box)> Texts = new List<(string, OxyRect)>();
+            public void DrawLine(IList<ScreenPoint> points, OxyColor stroke, double thickness, double[] dashArray = null, OxyPenLineJoin lineJoin = OxyPenLineJoin.Miter) => Lines.Add((stroke, points.ToList()));
             public void DrawPolygon(IList<ScreenPoint> points, OxyColor fill, OxyColor stroke, double thickness) { }
             public void DrawRectangle(OxyRect rect, OxyColor fill, OxyColor stroke, double thickness) { }
             public void DrawEllipse(OxyRect rect, OxyColor fill, OxyColor stroke, double thickness) { }
-            public void DrawText(ScreenPoint p, string text, OxyColor fill, string fontFamily, double fontSize, double fontWeight, double rotate, HAlign h, VAlign v) { }
             public OxySize MeasureText(string text, string fontFamily = null, double fontSize = 10, double fontWeight = 400) => new OxySize((text ?? "").Length * 6, 12);
             public bool SetClip(OxyRect clippingRect) => true;
             public void ResetClip() { }
+
+            public void DrawText(ScreenPoint p, string text, OxyColor fill, string fontFamily, double fontSize, double fontWeight, double rotate, HAlign h, VAlign v)
+            {
+                var size = MeasureText(text);
+                double x = h == HAlign.Center ? -size.Width / 2 : h == HAlign.Right ? -size.Width : 0;
+                double y = v == VAlign.Middle ? -size.Height / 2 : v == VAlign.Bottom ? -size.Height : 0;
+                Texts.Add((text, Math.Abs(rotate + 90) < 1e-9   // turned by -90: (x, y) -> (y, -x)
+                    ? new OxyRect(p.X + y, p.Y - x - size.Width, size.Height, size.Width)
+                    : new OxyRect(p.X + x, p.Y + y, size.Width, size.Height)));
+            }
+
+            /// <summary>The points of the lines drawn in the colour.</summary>
+            public List<List<ScreenPoint>> Curves(OxyColor color) => Lines.Where(l => Equals(l.Stroke, color)).Select(l => l.Points).ToList();
         }
 
         private sealed class FakePlotControl : IPlotControl
@@ -51,11 +65,30 @@ namespace CommonNetLib.Tests.Charts
             public void HideZoomRectangle() => ShownRectangle = null;
         }
 
-        private static void Layout(PlotModel model)
+        private static RecordingContext Layout(PlotModel model, double width = 500, double height = 400)
         {
+            var rc = new RecordingContext();
             model.Update();
-            model.Render(new NullRenderContext(), 500, 400);
+            model.Render(rc, width, height);
+            return rc;
         }
+
+        /// <summary>The curve of the colour runs from the left to the right edge of the area and within the tolerance of each sample.</summary>
+        private static void AssertCurveThroughSamples(RecordingContext rc, OxyColor color, OxyRect area, IEnumerable<ScreenPoint> samples, double tolerance)
+        {
+            var curves = rc.Curves(color);
+            Assert.NotEmpty(curves);
+            Assert.Equal(area.Left, curves.SelectMany(c => c).Min(p => p.X), 3);
+            Assert.Equal(area.Right, curves.SelectMany(c => c).Max(p => p.X), 3);
+            var segments = curves.SelectMany(c => c.Zip(c.Skip(1), (a, b) => new[] { a, b })).ToList();
+            foreach (var p in samples)
+            {
+                Assert.InRange(segments.Min(g => ScreenPointHelper.FindNearestPointOnSegment(p, g[0], g[1]).DistanceTo(p)), 0, tolerance);
+            }
+        }
+
+        private static bool Overlap(OxyRect a, OxyRect b) =>
+            a.Left < b.Right - 1e-9 && b.Left < a.Right - 1e-9 && a.Top < b.Bottom - 1e-9 && b.Top < a.Bottom - 1e-9;
 
         private static List<IDataPoint> Ramp(int n, Func<double, double> f) =>
             Enumerable.Range(0, n).Select(i => (IDataPoint)new DataPoint(i, f(i))).ToList();
@@ -100,6 +133,71 @@ namespace CommonNetLib.Tests.Charts
             var hit = a.GetNearestPoint(new ScreenPoint(pa.X + 10, 0), false);
             Assert.Equal(5, hit.DataPoint.X);
             Assert.Equal(pa.X, hit.Position.X, 6);
+        }
+
+        [Fact]
+        public void Recorder_DrawsA1001SampleCurveAcrossThePlotThroughEverySample()
+        {
+            var model = new FixDivPlotModel { Padding = new OxyThickness(0), PlotMargins = new OxyThickness(0), AxisTierDistance = 0 };
+            var x = new FixDivLinearAxis(model, AxisPosition.Bottom, double.NaN, double.NaN);
+            x.SetNbOfDivs(10);
+            var y = new FixDivLinearAxis(model, AxisPosition.Left, double.NaN, double.NaN);
+            y.SetNbOfDivs(8);
+            model.Axes.Add(x);
+            model.Axes.Add(y);
+            var series = new FixDivLineSeries { StrokeThickness = 0.6, Color = OxyColors.DarkBlue, LineStyle = LineStyle.Solid, Title = "speed" };
+            model.AddSerie(series);
+            model.Update();
+            series.SetXAxisAutoscaling(false);
+            series.SetYAxisAutoscaling(false);
+            series.SetXAxisMinMaxValue(0, 1000);
+            var samples = Ramp(1001, i => 3 * Math.Sin(i / 40.0));
+            series.AddFixDivPoints(samples);
+            series.SetYAxisScalingGain(1);
+
+            var rc = Layout(model, 576, 400);
+
+            Assert.Equal(576, model.PlotArea.Width);
+            AssertCurveThroughSamples(rc, OxyColors.DarkBlue, model.PlotArea, samples.Select(d =>
+            {
+                var p = default(ScreenPoint);
+                series.ValueToScreen(d.X, d.Y, ref p);
+                return p;
+            }), series.MinimumSegmentLength);
+        }
+
+        [Fact]
+        public void BodePlot_DrawsMagnitudeAndPhaseOverTheWholeBand_WithTheirAxisLabelsBesideEachOtherInTheMargin()
+        {
+            var model = new BodePlotModel();
+            var f = new FrequencyAxis { Minimum = 1, Maximum = 1000 };
+            var magnitudeAxis = new MagnitudeAxis { Minimum = -60, Maximum = 0 };
+            var phaseAxis = new PhaseAxis { Key = "phase", Minimum = -90, Maximum = 0 };
+            model.Axes.Add(f);
+            model.Axes.Add(magnitudeAxis);
+            model.Axes.Add(phaseAxis);
+            var frequencies = Enumerable.Range(0, 1000).Select(i => Math.Pow(10, 3 * i / 999.0)).ToList();
+            var magnitude = new LineSeries { Color = OxyColors.DarkBlue, Points = frequencies.Select(v => (IDataPoint)new DataPoint(v, -20 * Math.Log10(v))).ToList() };
+            var phase = new LineSeries { Color = OxyColors.DarkRed, YAxisKey = "phase", Points = frequencies.Select(v => (IDataPoint)new DataPoint(v, -30 * Math.Log10(v))).ToList() };
+            model.Series.Add(magnitude);
+            model.Series.Add(phase);
+
+            var rc = Layout(model);
+
+            foreach (var s in new[] { magnitude, phase })
+            {
+                AssertCurveThroughSamples(rc, s.Color, model.PlotArea, s.Points.Select(d => s.XAxis.Transform(d.X, d.Y, s.YAxis)), s.MinimumSegmentLength);
+            }
+
+            var area = model.PlotArea;
+            Assert.Contains(rc.Texts, t => t.Text == "-60");
+            for (int i = 0; i < rc.Texts.Count; i++)
+            {
+                var t = rc.Texts[i];
+                Assert.False(Overlap(t.Box, area), t.Text + " in the plot area");
+                Assert.True(t.Box.Left >= 0 && t.Box.Bottom <= 400, t.Text + " outside the plot");
+                Assert.DoesNotContain(rc.Texts.Skip(i + 1), o => Overlap(o.Box, t.Box));
+            }
         }
 
         [Fact]

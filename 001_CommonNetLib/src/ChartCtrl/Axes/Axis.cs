@@ -149,6 +149,9 @@ namespace CommonNetLib.ChartCtrl.Axes
 
         public bool IsPanEnabled { get; set; }
 
+        /// <summary>Distance of the axis line from the plot area edge: the room the axes before it on the same side take.</summary>
+        internal double PositionTierShift { get; set; }
+
         public ScreenPoint ScreenMin { get; protected set; }
 
         public ScreenPoint ScreenMax { get; protected set; }
