@@ -274,6 +274,21 @@ namespace CommonNetLib.ChartCtrl.Wpf
             _zoomRectangle.Visibility = Visibility.Collapsed;
         }
 
+        /// <summary>
+        /// A tracker or trigger template: a control of the given type whose properties are bound to the
+        /// given paths of the hit it shows (its data context), e.g. Position, PlotModel.PlotArea.
+        /// </summary>
+        protected static ControlTemplate CreateHitTemplate(Type controlType, params (DependencyProperty Property, string Path)[] bindings)
+        {
+            var control = new FrameworkElementFactory(controlType);
+            foreach (var binding in bindings)
+            {
+                control.SetBinding(binding.Property, new Binding(binding.Path));
+            }
+
+            return new ControlTemplate(typeof(ContentControl)) { VisualTree = control };
+        }
+
         protected ControlTemplate TemplateFor(TrackerHitResult hit, ControlTemplate defaultTemplate)
         {
             var key = hit.Series?.TrackerKey;

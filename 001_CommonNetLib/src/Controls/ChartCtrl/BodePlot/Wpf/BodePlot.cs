@@ -44,6 +44,8 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Wpf
             this.MinDistanceToTracker = 20.0;
             // The menu gets a back reference to this plot so it can toggle the tracker.
             this.ContextMenu = new BodePlotContextMenu() { Plot = this };
+            this.DefaultTrackerTemplate = CreateHitTemplate(typeof(BodeTrackerControl), (BodeTrackerControl.PositionProperty, nameof(TrackerHitResult.Position)),
+                (BodeTrackerControl.LineExtentsProperty, "PlotModel.PlotArea"));
         }
 
 

@@ -42,6 +42,10 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf
             {
                 Plot = this
             };          
+            DefaultTrackerTemplate = CreateHitTemplate(typeof(FixDivTrackerControl), (FixDivTrackerControl.PositionProperty, nameof(TrackerHitResult.Position)),
+                (FixDivTrackerControl.LineExtentsProperty, "PlotModel.PlotArea"));
+            DefaultTriggerTemplate = CreateHitTemplate(typeof(FixDivTriggerControl), (FixDivTriggerControl.PositionProperty, nameof(TrackerHitResult.Position)),
+                (FixDivTriggerControl.LineExtentsProperty, "PlotModel.PlotArea"), (FixDivTriggerControl.TriggerInfoProperty, "PlotModel.TriggerInfo"));
         }
 
         public FixDivTrackerManipulator TrackerManipulator
