@@ -1,7 +1,10 @@
 // Stands in for the chart library (an OxyPlot of about 2013 with the company's extensions) that the chart code
 // is written against and that is not available: only the types and members that code calls.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using CommonNetLib.ChartCtrl.Axes;
+using CommonNetLib.Common;
 
 namespace CommonNetLib.ChartCtrl
 {
@@ -159,5 +162,100 @@ namespace CommonNetLib.ChartCtrl
 
             PlotControl.InvalidatePlot();
         }
+    }
+
+    /// <summary>
+    /// The draggable tracker of a plot: at its position it takes the point of the first visible series of
+    /// type <typeparamref name="TSeries"/> (interpolated unless switched off) and those of the other series
+    /// as dependencies, and shows them through the plot's tracker.
+    /// </summary>
+    public class DraglineTrackerManipulator<TSeries> : ManipulatorBase where TSeries : Series.Series
+    {
+        private ScreenPoint _position;
+
+        public DraglineTrackerManipulator(IPlotControl plotControl, int sampleCount) : base(plotControl)
+        {
+            SampleCount = sampleCount;
+            InterpolateXPosition = true;
+        }
+
+        public event EventHandler<GenericEventArgs<ScreenPoint>> PositionChanged;
+
+        public ScreenPoint Position
+        {
+            get { return _position; }
+            set
+            {
+                _position = value;
+                PositionChanged?.Invoke(this, new GenericEventArgs<ScreenPoint>(value));
+            }
+        }
+
+        /// <summary>Whether the tracker is being dragged.</summary>
+        public bool Active { get; set; }
+
+        public int SampleCount { get; set; }
+
+        public bool InterpolateXPosition { get; set; }
+
+        public override void Started(ManipulationEventArgs e)
+        {
+            base.Started(e);
+            Delta(e);
+        }
+
+        public override void Delta(ManipulationEventArgs e)
+        {
+            base.Delta(e);
+            var model = PlotControl.ActualModel;
+            if (model == null)
+            {
+                return;
+            }
+
+            var hits = new List<TrackerHitResult>();
+            foreach (var series in model.Series.OfType<TSeries>().Where(s => s.IsVisible))
+            {
+                var hit = (InterpolateXPosition ? series.GetNearestPoint(e.CurrentPosition, true) : null) ?? series.GetNearestPoint(e.CurrentPosition, false);
+                if (hit != null)
+                {
+                    hits.Add(hit);
+                }
+            }
+
+            var hitResult = hits.FirstOrDefault() as DraglineTrackerHitResult;
+            if (hitResult == null)
+            {
+                return;
+            }
+
+            hitResult.Dependencies = hits.Skip(1).ToList();
+            Position = e.CurrentPosition;
+            PlotControl.ShowTracker(hitResult);
+        }
+
+        public override void Completed(ManipulationEventArgs e)
+        {
+            base.Completed(e);
+            PlotControl.HideTracker();
+        }
+    }
+
+    /// <summary>
+    /// The hit a draggable tracker shows: the point of its first series and, as dependencies, those of the others.
+    /// </summary>
+    public class DraglineTrackerHitResult : TrackerHitResult
+    {
+        public DraglineTrackerHitResult(Series.Series series, IDataPoint dp, ScreenPoint sp, object item = null, double index = -1, string text = null)
+            : base(series, dp, sp, item, index, text)
+        {
+            Dependencies = new List<TrackerHitResult>();
+        }
+
+        /// <summary>The hits of the other series at the same tracker position.</summary>
+        public List<TrackerHitResult> Dependencies { get; set; }
+
+        /// <summary>Whether the hit lies on the last point of the series.</summary>
+        public bool LastPoint { get; set; }
     }
 }

@@ -280,38 +280,15 @@ namespace CommonNetLib.ChartCtrl
             }
         }
 
-        /// <summary>Gives a series under the pointer the first chance at a mouse down (hit test within 10 px).</summary>
+        /// <summary>The model's turn at a mouse press on its control, before the control's manipulators; this model takes none.</summary>
         public virtual void HandleMouseDown(object sender, OxyMouseEventArgs e)
         {
-            foreach (var s in VisibleSeries.Reverse())
-            {
-                var hit = s.HitTest(e.Position, 10);
-                if (hit != null)
-                {
-                    e.HitTestResult = hit;
-                    MouseDown?.Invoke(s, e);
-                    return;
-                }
-            }
-
-            MouseDown?.Invoke(this, e);
         }
 
+        /// <summary>The model's turn at a mouse move on its control, before the control's manipulators; this model takes none.</summary>
         public virtual void HandleMouseMove(object sender, OxyMouseEventArgs e)
         {
-            MouseMove?.Invoke(this, e);
         }
-
-        public virtual void HandleMouseUp(object sender, OxyMouseEventArgs e)
-        {
-            MouseUp?.Invoke(this, e);
-        }
-
-        public event EventHandler<OxyMouseEventArgs> MouseDown;
-
-        public event EventHandler<OxyMouseEventArgs> MouseMove;
-
-        public event EventHandler<OxyMouseEventArgs> MouseUp;
 
         /// <summary>Lays out and draws the plot into a render context of the given size.</summary>
         public void Render(IRenderContext rc, double width, double height)
@@ -536,7 +513,6 @@ namespace CommonNetLib.ChartCtrl
                 height = ts.Height;
             }
 
-            double startY = y;
             foreach (var s in items)
             {
                 var ts = rc.MeasureText(s.Title, font, LegendFontSize, LegendFontWeight);
@@ -698,18 +674,11 @@ namespace CommonNetLib.ChartCtrl
         public ScreenPoint CurrentPosition { get; private set; }
     }
 
+    /// <summary>
+    /// A mouse event the control hands to its model first; the control stops where the model sets Handled.
+    /// </summary>
     public class OxyMouseEventArgs : EventArgs
     {
-        public ScreenPoint Position { get; set; }
-
-        public bool IsControlDown { get; set; }
-
-        public bool IsShiftDown { get; set; }
-
-        public int ClickCount { get; set; }
-
-        public HitTestResult HitTestResult { get; set; }
-
         public bool Handled { get; set; }
     }
 
@@ -725,8 +694,6 @@ namespace CommonNetLib.ChartCtrl
         void RefreshPlot(bool updateData = true);
 
         void Zoom(Axis axis, double p1, double p2);
-
-        void Pan(Axis axis, ScreenPoint ppt, ScreenPoint cpt);
 
         void Reset(Axis axis);
 

@@ -51,7 +51,6 @@ namespace CommonNetLib.Tests.Charts
             public void InvalidatePlot(bool updateData = true) => ActualModel.Update(updateData);
             public void RefreshPlot(bool updateData = true) => InvalidatePlot(updateData);
             public void Zoom(Axis axis, double p1, double p2) => axis.Zoom(p1, p2);
-            public void Pan(Axis axis, ScreenPoint ppt, ScreenPoint cpt) { }
             public void Reset(Axis axis) => axis.Reset();
             public void ShowTracker(TrackerHitResult trackerHitResult) { }
             public void HideTracker() { }
@@ -232,8 +231,8 @@ namespace CommonNetLib.Tests.Charts
         public void ZoomRectangle_IsClippedToThePlotArea_ZoomsOnlyBeyondTenPixels_AndResetRestoresTheRange()
         {
             var model = new PlotModel();
-            var x = new LinearAxis(AxisPosition.Bottom, 0, 100);
-            var y = new LinearAxis(AxisPosition.Left, 0, 100);
+            var x = new LinearAxis(AxisPosition.Bottom) { Minimum = 0, Maximum = 100 };
+            var y = new LinearAxis(AxisPosition.Left) { Minimum = 0, Maximum = 100 };
             model.Axes.Add(x);
             model.Axes.Add(y);
             Layout(model);

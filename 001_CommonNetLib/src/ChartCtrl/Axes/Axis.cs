@@ -156,10 +156,6 @@ namespace CommonNetLib.ChartCtrl.Axes
 
         public ScreenPoint ScreenMax { get; protected set; }
 
-        public double Offset { get { return offset; } }
-
-        public double Scale { get { return scale; } }
-
         public TickStyle TickStyle { get; set; }
 
         public double MajorTickSize { get; set; }
@@ -222,11 +218,6 @@ namespace CommonNetLib.ChartCtrl.Axes
         public virtual bool IsXyAxis()
         {
             return true;
-        }
-
-        public virtual bool IsLogarithmic()
-        {
-            return false;
         }
 
         public virtual bool IsValidValue(double value)
@@ -433,19 +424,6 @@ namespace CommonNetLib.ChartCtrl.Axes
             OnAxisChanged(new AxisChangedEventArgs(AxisChangeTypes.Zoom));
         }
 
-        public virtual void Pan(double delta)
-        {
-            if (!IsPanEnabled)
-            {
-                return;
-            }
-
-            ViewMinimum = ActualMinimum + delta;
-            ViewMaximum = ActualMaximum + delta;
-            UpdateActualMaxMin();
-            OnAxisChanged(new AxisChangedEventArgs(AxisChangeTypes.Pan));
-        }
-
         /// <summary>Drops the zoom/pan range.</summary>
         public virtual void Reset()
         {
@@ -470,13 +448,6 @@ namespace CommonNetLib.ChartCtrl.Axes
         public LinearAxis(AxisPosition position) : this()
         {
             Position = position;
-        }
-
-        public LinearAxis(AxisPosition position, double minimum, double maximum, string title = null) : this(position)
-        {
-            Minimum = minimum;
-            Maximum = maximum;
-            Title = title;
         }
 
         public bool FormatAsFractions { get; set; }
@@ -504,11 +475,6 @@ namespace CommonNetLib.ChartCtrl.Axes
         public double Base { get; set; }
 
         public bool UseSuperExponentialFormat { get; set; }
-
-        public override bool IsLogarithmic()
-        {
-            return true;
-        }
 
         public override bool IsValidValue(double value)
         {

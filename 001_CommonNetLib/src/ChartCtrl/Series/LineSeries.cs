@@ -21,11 +21,6 @@ namespace CommonNetLib.ChartCtrl.Series
             MinimumSegmentLength = 2;
         }
 
-        public LineSeries(string title) : this()
-        {
-            Title = title;
-        }
-
         public OxyColor Color { get; set; }
 
         public OxyColor ActualColor

@@ -92,11 +92,6 @@ namespace CommonNetLib.ChartCtrl.Series
         {
         }
 
-        protected internal virtual bool IsUsing(Axis axis)
-        {
-            return false;
-        }
-
         /// <summary>The colour to draw with (no selection support: the colour itself).</summary>
         protected OxyColor GetSelectableColor(OxyColor color)
         {
@@ -154,11 +149,6 @@ namespace CommonNetLib.ChartCtrl.Series
         {
             XAxis = PlotModel.GetAxisOrDefault(XAxisKey, PlotModel.DefaultXAxis);
             YAxis = PlotModel.GetAxisOrDefault(YAxisKey, PlotModel.DefaultYAxis);
-        }
-
-        protected internal override bool IsUsing(Axis axis)
-        {
-            return XAxis == axis || YAxis == axis;
         }
 
         protected internal override void UpdateAxisMaxMin()

@@ -180,12 +180,6 @@ namespace CommonNetLib.ChartCtrl.Wpf
             RefreshPlot(false);
         }
 
-        public void Pan(Axis axis, ScreenPoint ppt, ScreenPoint cpt)
-        {
-            axis.Pan(axis.InverseTransform(axis.IsHorizontal() ? ppt.X : ppt.Y) - axis.InverseTransform(axis.IsHorizontal() ? cpt.X : cpt.Y));
-            RefreshPlot(false);
-        }
-
         public virtual void Reset(Axis axis)
         {
             axis.Reset();
@@ -298,13 +292,7 @@ namespace CommonNetLib.ChartCtrl.Wpf
 
         protected OxyMouseEventArgs CreateMouseEventArgs(MouseEventArgs e)
         {
-            return new OxyMouseEventArgs
-            {
-                Position = e.GetPosition(this).ToScreenPoint(),
-                IsControlDown = Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl),
-                IsShiftDown = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift),
-                ClickCount = (e as MouseButtonEventArgs)?.ClickCount ?? 0
-            };
+            return new OxyMouseEventArgs();
         }
 
         protected ManipulationEventArgs CreateManipulationEventArgs(MouseEventArgs e)
@@ -366,10 +354,6 @@ namespace CommonNetLib.ChartCtrl.Wpf
         {
             base.OnMouseUp(e);
             ReleaseMouseCapture();
-            if (ActualModel != null)
-            {
-                ActualModel.HandleMouseUp(this, CreateMouseEventArgs(e));
-            }
 
             if (mouseManipulator != null)
             {
