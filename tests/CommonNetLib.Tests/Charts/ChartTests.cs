@@ -86,6 +86,32 @@ namespace CommonNetLib.Tests.Charts
             }
         }
 
+        /// <summary>The recorder's axes: ten divisions across, eight up.</summary>
+        private static (FixDivLinearAxis X, FixDivLinearAxis Y) AddRecorderAxes(FixDivPlotModel model)
+        {
+            var x = new FixDivLinearAxis(model, AxisPosition.Bottom, double.NaN, double.NaN);
+            x.SetNbOfDivs(10);
+            var y = new FixDivLinearAxis(model, AxisPosition.Left, double.NaN, double.NaN);
+            y.SetNbOfDivs(8);
+            model.Axes.Add(x);
+            model.Axes.Add(y);
+            return (x, y);
+        }
+
+        /// <summary>A Bode model over 1 to 1000 Hz: magnitude (-20 dB a decade) and phase (-30° a decade, on the axis keyed "phase"), both axes on the left.</summary>
+        private static (BodePlotModel Model, LineSeries Magnitude, LineSeries Phase) BodeModel(IEnumerable<double> frequencies)
+        {
+            var model = new BodePlotModel();
+            model.Axes.Add(new FrequencyAxis { Minimum = 1, Maximum = 1000 });
+            model.Axes.Add(new MagnitudeAxis { Minimum = -60, Maximum = 0 });
+            model.Axes.Add(new PhaseAxis { Key = "phase", Minimum = -90, Maximum = 0 });
+            var magnitude = new LineSeries { Color = OxyColors.DarkBlue, Points = frequencies.Select(v => (IDataPoint)new DataPoint(v, -20 * Math.Log10(v))).ToList() };
+            var phase = new LineSeries { Color = OxyColors.DarkRed, YAxisKey = "phase", Points = frequencies.Select(v => (IDataPoint)new DataPoint(v, -30 * Math.Log10(v))).ToList() };
+            model.Series.Add(magnitude);
+            model.Series.Add(phase);
+            return (model, magnitude, phase);
+        }
+
         private static bool Overlap(OxyRect a, OxyRect b) =>
             a.Left < b.Right - 1e-9 && b.Left < a.Right - 1e-9 && a.Top < b.Bottom - 1e-9 && b.Top < a.Bottom - 1e-9;
 
@@ -96,12 +122,7 @@ namespace CommonNetLib.Tests.Charts
         public void FixDivModel_MapsEachSeriesThroughItsScaleAndOffset_AndTrackerSnapsToNearestSample()
         {
             var model = new FixDivPlotModel();
-            var x = new FixDivLinearAxis(model, AxisPosition.Bottom, double.NaN, double.NaN);
-            x.SetNbOfDivs(10);
-            var y = new FixDivLinearAxis(model, AxisPosition.Left, double.NaN, double.NaN);
-            y.SetNbOfDivs(8);
-            model.Axes.Add(x);
-            model.Axes.Add(y);
+            var (x, y) = AddRecorderAxes(model);
             var a = new FixDivLineSeries("a");
             var b = new FixDivLineSeries("b");
             model.AddSerie(a);
@@ -138,12 +159,7 @@ namespace CommonNetLib.Tests.Charts
         public void Recorder_DrawsA1001SampleCurveAcrossThePlotThroughEverySample()
         {
             var model = new FixDivPlotModel { Padding = new OxyThickness(0), PlotMargins = new OxyThickness(0), AxisTierDistance = 0 };
-            var x = new FixDivLinearAxis(model, AxisPosition.Bottom, double.NaN, double.NaN);
-            x.SetNbOfDivs(10);
-            var y = new FixDivLinearAxis(model, AxisPosition.Left, double.NaN, double.NaN);
-            y.SetNbOfDivs(8);
-            model.Axes.Add(x);
-            model.Axes.Add(y);
+            AddRecorderAxes(model);
             var series = new FixDivLineSeries { StrokeThickness = 0.6, Color = OxyColors.DarkBlue, LineStyle = LineStyle.Solid, Title = "speed" };
             model.AddSerie(series);
             model.Update();
@@ -168,18 +184,7 @@ namespace CommonNetLib.Tests.Charts
         [Fact]
         public void BodePlot_DrawsMagnitudeAndPhaseOverTheWholeBand_WithTheirAxisLabelsBesideEachOtherInTheMargin()
         {
-            var model = new BodePlotModel();
-            var f = new FrequencyAxis { Minimum = 1, Maximum = 1000 };
-            var magnitudeAxis = new MagnitudeAxis { Minimum = -60, Maximum = 0 };
-            var phaseAxis = new PhaseAxis { Key = "phase", Minimum = -90, Maximum = 0 };
-            model.Axes.Add(f);
-            model.Axes.Add(magnitudeAxis);
-            model.Axes.Add(phaseAxis);
-            var frequencies = Enumerable.Range(0, 1000).Select(i => Math.Pow(10, 3 * i / 999.0)).ToList();
-            var magnitude = new LineSeries { Color = OxyColors.DarkBlue, Points = frequencies.Select(v => (IDataPoint)new DataPoint(v, -20 * Math.Log10(v))).ToList() };
-            var phase = new LineSeries { Color = OxyColors.DarkRed, YAxisKey = "phase", Points = frequencies.Select(v => (IDataPoint)new DataPoint(v, -30 * Math.Log10(v))).ToList() };
-            model.Series.Add(magnitude);
-            model.Series.Add(phase);
+            var (model, magnitude, phase) = BodeModel(Enumerable.Range(0, 1000).Select(i => Math.Pow(10, 3 * i / 999.0)));
 
             var rc = Layout(model);
 
@@ -202,17 +207,9 @@ namespace CommonNetLib.Tests.Charts
         [Fact]
         public void BodeModel_FrequencyAxisIsLogarithmic_AndTrackerReadsMagnitudeAndPhaseAtAFrequency()
         {
-            var model = new BodePlotModel();
-            var f = new FrequencyAxis { Minimum = 1, Maximum = 1000 };
-            var phaseAxis = new PhaseAxis { Key = "phase", Minimum = -90, Maximum = 0 };
-            model.Axes.Add(f);
-            model.Axes.Add(new MagnitudeAxis { Minimum = -60, Maximum = 0 });
-            model.Axes.Add(phaseAxis);
-            var frequencies = new[] { 1.0, 10, 100, 1000 };
-            var magnitude = new LineSeries { Points = frequencies.Select(v => (IDataPoint)new DataPoint(v, -20 * Math.Log10(v))).ToList() };
-            var phase = new LineSeries { YAxisKey = "phase", Points = frequencies.Select(v => (IDataPoint)new DataPoint(v, -30 * Math.Log10(v))).ToList() };
-            model.Series.Add(magnitude);
-            model.Series.Add(phase);
+            var (model, magnitude, phase) = BodeModel(new[] { 1.0, 10, 100, 1000 });
+            var f = (FrequencyAxis)model.Axes[0];
+            var phaseAxis = model.Axes[2];
             Layout(model);
 
             Assert.Equal(f.XValueToScreen(10) - f.XValueToScreen(1), f.XValueToScreen(1000) - f.XValueToScreen(100), 6);
