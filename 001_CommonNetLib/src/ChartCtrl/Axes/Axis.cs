@@ -149,13 +149,12 @@ namespace CommonNetLib.ChartCtrl.Axes
 
         public bool IsPanEnabled { get; set; }
 
+        /// <summary>Distance of the axis line from the plot area edge: the room the axes before it on the same side take.</summary>
+        internal double PositionTierShift { get; set; }
+
         public ScreenPoint ScreenMin { get; protected set; }
 
         public ScreenPoint ScreenMax { get; protected set; }
-
-        public double Offset { get { return offset; } }
-
-        public double Scale { get { return scale; } }
 
         public TickStyle TickStyle { get; set; }
 
@@ -219,11 +218,6 @@ namespace CommonNetLib.ChartCtrl.Axes
         public virtual bool IsXyAxis()
         {
             return true;
-        }
-
-        public virtual bool IsLogarithmic()
-        {
-            return false;
         }
 
         public virtual bool IsValidValue(double value)
@@ -430,19 +424,6 @@ namespace CommonNetLib.ChartCtrl.Axes
             OnAxisChanged(new AxisChangedEventArgs(AxisChangeTypes.Zoom));
         }
 
-        public virtual void Pan(double delta)
-        {
-            if (!IsPanEnabled)
-            {
-                return;
-            }
-
-            ViewMinimum = ActualMinimum + delta;
-            ViewMaximum = ActualMaximum + delta;
-            UpdateActualMaxMin();
-            OnAxisChanged(new AxisChangedEventArgs(AxisChangeTypes.Pan));
-        }
-
         /// <summary>Drops the zoom/pan range.</summary>
         public virtual void Reset()
         {
@@ -467,13 +448,6 @@ namespace CommonNetLib.ChartCtrl.Axes
         public LinearAxis(AxisPosition position) : this()
         {
             Position = position;
-        }
-
-        public LinearAxis(AxisPosition position, double minimum, double maximum, string title = null) : this(position)
-        {
-            Minimum = minimum;
-            Maximum = maximum;
-            Title = title;
         }
 
         public bool FormatAsFractions { get; set; }
@@ -501,11 +475,6 @@ namespace CommonNetLib.ChartCtrl.Axes
         public double Base { get; set; }
 
         public bool UseSuperExponentialFormat { get; set; }
-
-        public override bool IsLogarithmic()
-        {
-            return true;
-        }
 
         public override bool IsValidValue(double value)
         {

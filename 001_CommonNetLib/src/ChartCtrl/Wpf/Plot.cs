@@ -180,12 +180,6 @@ namespace CommonNetLib.ChartCtrl.Wpf
             RefreshPlot(false);
         }
 
-        public void Pan(Axis axis, ScreenPoint ppt, ScreenPoint cpt)
-        {
-            axis.Pan(axis.InverseTransform(axis.IsHorizontal() ? ppt.X : ppt.Y) - axis.InverseTransform(axis.IsHorizontal() ? cpt.X : cpt.Y));
-            RefreshPlot(false);
-        }
-
         public virtual void Reset(Axis axis)
         {
             axis.Reset();
@@ -274,6 +268,21 @@ namespace CommonNetLib.ChartCtrl.Wpf
             _zoomRectangle.Visibility = Visibility.Collapsed;
         }
 
+        /// <summary>
+        /// A tracker or trigger template: a control of the given type whose properties are bound to the
+        /// given paths of the hit it shows (its data context), e.g. Position, PlotModel.PlotArea.
+        /// </summary>
+        protected static ControlTemplate CreateHitTemplate(Type controlType, params (DependencyProperty Property, string Path)[] bindings)
+        {
+            var control = new FrameworkElementFactory(controlType);
+            foreach (var binding in bindings)
+            {
+                control.SetBinding(binding.Property, new Binding(binding.Path));
+            }
+
+            return new ControlTemplate(typeof(ContentControl)) { VisualTree = control };
+        }
+
         protected ControlTemplate TemplateFor(TrackerHitResult hit, ControlTemplate defaultTemplate)
         {
             var key = hit.Series?.TrackerKey;
@@ -283,13 +292,7 @@ namespace CommonNetLib.ChartCtrl.Wpf
 
         protected OxyMouseEventArgs CreateMouseEventArgs(MouseEventArgs e)
         {
-            return new OxyMouseEventArgs
-            {
-                Position = e.GetPosition(this).ToScreenPoint(),
-                IsControlDown = Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl),
-                IsShiftDown = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift),
-                ClickCount = (e as MouseButtonEventArgs)?.ClickCount ?? 0
-            };
+            return new OxyMouseEventArgs();
         }
 
         protected ManipulationEventArgs CreateManipulationEventArgs(MouseEventArgs e)
@@ -351,10 +354,6 @@ namespace CommonNetLib.ChartCtrl.Wpf
         {
             base.OnMouseUp(e);
             ReleaseMouseCapture();
-            if (ActualModel != null)
-            {
-                ActualModel.HandleMouseUp(this, CreateMouseEventArgs(e));
-            }
 
             if (mouseManipulator != null)
             {
