@@ -9,6 +9,7 @@ namespace InstallerNetLib.Interfaces
     /// download cache is kept after installation.
     /// </summary>
     void CreateLogArchives(LogIndex logIndex, out bool keepLogAfterUninstall, out bool keepDownloadCacheAfterInstallation);
+    void FindKeepOptions(LogIndex logIndex, out bool keepLogAfterUninstall, out bool keepDownloadCacheAfterInstallation);
     void CleanupLogFiles(LogIndex logIndex);
     void CleanupStateFiles(LogIndex logIndex);
     void DeletePostProcessorFromTempFolder(string path);

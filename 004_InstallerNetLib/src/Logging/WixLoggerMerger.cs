@@ -17,18 +17,26 @@ namespace InstallerNetLib.Logging
     {
         public void CreateLogArchives(LogIndex logIndex, out bool keepLogAfterUninstall, out bool keepDownloadCacheAfterInstallation)
         {
+            FindKeepOptions(logIndex, out keepLogAfterUninstall, out keepDownloadCacheAfterInstallation);
+            var merged = new LogState();
+            foreach (var state in LoadStates(logIndex))
+            {
+                MergeState(merged, state, logIndex);
+            }
+            merged.CreateLogArchives(logIndex);
+        }
+
+        public void FindKeepOptions(LogIndex logIndex, out bool keepLogAfterUninstall, out bool keepDownloadCacheAfterInstallation)
+        {
             var parameters = new PostProcessorParameters();
             keepLogAfterUninstall = parameters.KeepLogAfterUninstall;
             keepDownloadCacheAfterInstallation = parameters.KeepDownloadCacheAfterInstallation;
-            var merged = new LogState();
             foreach (var state in LoadStates(logIndex))
             {
                 // The last process's settings count.
                 keepLogAfterUninstall = state.KeepLogAfterUninstall;
                 keepDownloadCacheAfterInstallation = state.KeepDownloadCacheAfterInstallation;
-                MergeState(merged, state, logIndex);
             }
-            merged.CreateLogArchives(logIndex);
         }
 
         public void CleanupLogFiles(LogIndex logIndex)

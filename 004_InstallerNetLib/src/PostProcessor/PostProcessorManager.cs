@@ -314,7 +314,8 @@ namespace InstallerNetLib.PostProcessor
         #region External PostProcessing
         /// <summary>
         /// Runs as a separate process and reads the log level, paths and compact name from the
-        /// index, since later path and log decisions depend on them.
+        /// index and the keep options from its state files, since later path and log decisions
+        /// depend on them.
         /// </summary>
         public void StartExternalProcessing()
         {
@@ -328,6 +329,9 @@ namespace InstallerNetLib.PostProcessor
                         WixLogger.LogLevel = logIndex.LogLevel;
                         WixLogger.LogArchivePath = logIndex.LogArchivePath;
                         DownloadCachePath = logIndex.DownloadCachePath;
+                        WixLoggerMerger.FindKeepOptions(logIndex, out var keepLogAfterUninstall, out var keepDownloadCacheAfterInstallation);
+                        KeepLogAfterUninstall = keepLogAfterUninstall;
+                        KeepDownloadCacheAfterInstallation = keepDownloadCacheAfterInstallation;
 
                         LogMessage(GetClassMethodInfo(MethodBase.GetCurrentMethod()?.Name), $"Read LogIndex. {logIndex}");
                         InstallerVariables.InstallerCompactName = logIndex.InstallerCompactName;

@@ -4,6 +4,7 @@ using System.Linq;
 using InstallerNetLib.Definitions;
 using InstallerNetLib.Logging;
 using InstallerNetLib.Logging.LogModel;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
 
 namespace InstallerNetLib.Tests.Logging
@@ -13,18 +14,8 @@ namespace InstallerNetLib.Tests.Logging
         [Fact]
         public void PostProcessWritesStateAndIndexAndTheMergerArchivesThisRunsPartOfTheLogs()
         {
-            // Mono has no file ACLs: the state folder is made here, so that LogState does not set its rights.
-            Directory.CreateDirectory(InstallerVariables.TemporaryPostProcessorFolder);
-            var folder = EngineDouble.NewFolder();
-            var burnLog = Path.Combine(folder, "Installer_burn.log");
-            File.WriteAllText(burnLog, "burn line\n");
-            SessionLogger.SetLogFolder(folder);
+            EngineDouble.StartBundle(out _, out _);
             File.WriteAllText(SessionLogger.LogFilePath, "earlier run\n");
-            var engine = new EngineDouble();
-            engine.Variables[InstallerVariables.WixBundleLogVariableName] = burnLog;
-            WixLogger.Create(engine.Engine);
-            WixLogger.LogLevel = ELogLevel.Detailed;
-            WixLogger.LogArchivePath = Path.Combine(folder, "Archive");
 
             WixLogger.DoPreProcessing();
             SessionLogger.Info("this run");
@@ -33,6 +24,11 @@ namespace InstallerNetLib.Tests.Logging
 
             var logIndexPath = Path.Combine(InstallerVariables.TemporaryPostProcessorFolder, InstallerConstants.LogIndexFilename);
             Assert.True(LogHeader.LoadLogIndex(logIndexPath, out var logIndex));
+            Assert.Equal(Path.GetTempPath(), logIndex.TempPath);
+            Assert.Equal(Path.Combine(InstallerVariables.TemporaryPostProcessorFolder, InstallerConstants.PostProcessorExecutableFileName), logIndex.PostProcessorPath);
+            Assert.Equal("InstallerNetLibTests", logIndex.InstallerCompactName);
+            Assert.True(logIndex.InstallerBootstrapper);
+            Assert.Equal(LaunchAction.Install, logIndex.Action);
             var merger = new WixLoggerMerger();
             merger.CreateLogArchives(logIndex, out var keepLogAfterUninstall, out _);
             merger.CleanupStateFiles(logIndex);
