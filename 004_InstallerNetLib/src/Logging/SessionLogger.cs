@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using CommonNetLib.Logging.Type;
 using InstallerNetLib.Logging.Formatter;
 using InstallerNetLib.Logging.Output;
@@ -11,7 +12,8 @@ namespace InstallerNetLib.Logging
     /// <summary>
     /// The session log that the installer processes and the custom actions share: each line is
     /// appended to the daily file in the log folder, opened shared, and inside a custom action also
-    /// written to the Windows Installer session.
+    /// written to the Windows Installer session. The threads of one process take turns at the lock,
+    /// the processes at a lock on one byte far past the file's end, which no reader touches.
     /// </summary>
     public static class SessionLogger
     {
@@ -57,7 +59,11 @@ namespace InstallerNetLib.Logging
                     using (var stream = new FileStream(LogFilePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete))
                     using (var writer = new StreamWriter(stream))
                     {
+                        LockAgainstOtherProcesses(stream);
+                        stream.Seek(0, SeekOrigin.End);
                         writer.Write(line);
+                        writer.Flush();
+                        stream.Unlock(ProcessLockPosition, 1);
                     }
                 }
                 catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
@@ -67,6 +73,27 @@ namespace InstallerNetLib.Logging
             }
         }
 
+        /// <summary>
+        /// Waits while another process appends; after the last attempt the IOException is thrown.
+        /// </summary>
+        private static void LockAgainstOtherProcesses(FileStream stream)
+        {
+            for (var attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    stream.Lock(ProcessLockPosition, 1);
+                    return;
+                }
+                catch (IOException) when (attempt < LockAttempts)
+                {
+                    Thread.Sleep(10);
+                }
+            }
+        }
+
+        private const long ProcessLockPosition = long.MaxValue - 1;
+        private const int LockAttempts = 100;
         private static readonly SessionFormatter _formatter = new SessionFormatter();
         private static readonly SessionLogOutput _sessionLogOutput = new SessionLogOutput(null);
         private static readonly object _lockObject = new object();

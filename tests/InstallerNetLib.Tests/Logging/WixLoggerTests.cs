@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using InstallerNetLib.Definitions;
 using InstallerNetLib.Logging;
 using Xunit;
@@ -38,6 +39,28 @@ namespace InstallerNetLib.Tests.Logging
             Assert.Equal(3, lines.Length);
             Assert.EndsWith("Info: first", lines[1]);
             Assert.EndsWith("ERROR: second", lines[2]);
+        }
+
+        [Fact]
+        public void SessionLinesOfThreeProcessesWritingAtOnceAreAllKept()
+        {
+            var folder = EngineDouble.NewFolder();
+            var go = Path.Combine(folder, "go");
+            var writer = HostProgram.Build("SessionLogWriter.exe", "InstallerNetLib.Logging.SessionLogger.SetLogFolder(args[0]); " +
+                "while (!System.IO.File.Exists(args[1])) { System.Threading.Thread.Sleep(1); } " +
+                "for (var i = 0; i < 200; i++) { InstallerNetLib.Logging.SessionLogger.Info(\"line \" + i); }");
+            try
+            {
+                var writers = Enumerable.Range(0, 3).Select(_ => HostProgram.Start(writer, $"\"{folder}\" \"{go}\"")).ToList();
+                File.WriteAllText(go, "");
+                writers.ForEach(process => process.WaitForExit());
+            }
+            finally
+            {
+                File.Delete(writer);
+            }
+
+            Assert.Equal(600, File.ReadAllLines(Directory.GetFiles(folder, "daltelix_*.log").Single()).Length);
         }
 
         [Fact]
