@@ -34,7 +34,10 @@ namespace InstallerNetLib.Registry
 
         public object GetValue(string name) => _key.GetValue(name);
         public void SetValue(string name, object value) => _key.SetValue(name, value);
-        public void SetValue(string name, object value, SystemRegistryValueType valueKind) => _key.SetValue(name, value, (RegistryValueKind)valueKind);
+        /// <summary>
+        /// RegistryKey takes a DWORD as int: a uint above int.MaxValue is handed on with the same bits.
+        /// </summary>
+        public void SetValue(string name, object value, SystemRegistryValueType valueKind) => _key.SetValue(name, value is uint dword ? unchecked((int)dword) : value, (RegistryValueKind)valueKind);
         public void DeleteValue(string name) => _key.DeleteValue(name);
         public void DeleteSubKey(string subkey) => _key.DeleteSubKey(subkey);
         public void DeleteSubKey(string subkey, bool throwOnMissingSubKey) => _key.DeleteSubKey(subkey, throwOnMissingSubKey);

@@ -52,6 +52,7 @@ namespace InstallerNetLib.Tests.Registry
             data.Product.Uuid = "P1";
             data.Product.ProductName = "Test Product";
             data.Product.InstalledUseCases = "UseCaseA";
+            data.Product.EstimatedSize = 3000000000;
 
             Assert.True(new TestUninstallEntry().CreateUninstallEntry(data));
             Assert.True(new TestUseCaseInfo().ActualizeUseCaseInfo(data));
@@ -59,6 +60,7 @@ namespace InstallerNetLib.Tests.Registry
             {
                 Assert.Equal("Test Product", product.GetValue("DisplayName"));
                 Assert.Equal($"{bundleCachePath} /remove P1 /uninstall", product.GetValue("UninstallString"));
+                Assert.Equal(3000000000u, unchecked((uint)(int)product.GetValue("EstimatedSize")));
                 Assert.Equal(1, product.OpenSubKey("InstalledUseCases").GetValue("UseCaseA"));
             }
 
