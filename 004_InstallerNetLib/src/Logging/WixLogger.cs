@@ -139,7 +139,7 @@ namespace InstallerNetLib.Logging
         public static void DoPreProcessing()
         {
             DeleteOldFiles(LogArchivePath, "Installer_*_log.zip");
-            DeleteOldFiles(Path.GetDirectoryName(SessionLogger.LogFilePath ?? string.Empty), "daltelix_*.log");
+            DeleteOldFiles(Path.GetDirectoryName(SessionLogger.LogFilePath), "daltelix_*.log");
             _sessionLogStart = LogFileIndex.GetFileSize(SessionLogger.LogFilePath);
         }
 
@@ -169,9 +169,14 @@ namespace InstallerNetLib.Logging
         /// <summary>
         /// Writes the state and the log index and starts the PostProcessor, unless another top-most
         /// installer or an upgrade goes on; their PostProcessor then takes this run's state file too.
+        /// Nothing happens before WixEngineQuit has given the exit code.
         /// </summary>
         public static void PostProcess()
         {
+            if (_exitCode == null)
+            {
+                return;
+            }
             try
             {
                 var parameters = FindPostProcessorParameters?.Invoke() ?? new PostProcessorParameters();
@@ -181,7 +186,7 @@ namespace InstallerNetLib.Logging
                 _logState.OriginalSourceFolder = _installEngineWrapper?.OriginalSourceFolder;
                 _logState.RefreshLogPaths();
 
-                var logIndex = LogHeader.CreateNewLogIndex(_logState.StateFilePath, IsProductBootstrapper, LogLevel, LogArchivePath, _exitCode);
+                var logIndex = LogHeader.CreateNewLogIndex(_logState.StateFilePath, IsProductBootstrapper, LogLevel, LogArchivePath, _exitCode.Value);
                 AddLogFile(logIndex, _installEngineWrapper?.GetBurnVariable(InstallerVariables.WixBundleLogVariableName), 0);
                 AddLogFile(logIndex, SessionLogger.LogFilePath, _sessionLogStart);
                 _logState.Serialize();
@@ -238,11 +243,16 @@ namespace InstallerNetLib.Logging
         /// <summary>
         /// Copies the PostProcessor and the libraries it loads from this assembly's folder into the
         /// temporary folder, so that it can delete the installer's files, and starts it there.
+        /// Without a PostProcessor beside this assembly nothing is copied.
         /// </summary>
         private static void StartPostProcessor(string postProcessorPath)
         {
             var sourceFolder = Path.GetDirectoryName(typeof(WixLogger).Assembly.Location) ?? string.Empty;
             var targetFolder = Path.GetDirectoryName(postProcessorPath) ?? string.Empty;
+            if (!File.Exists(Path.Combine(sourceFolder, InstallerConstants.PostProcessorExecutableFileName)))
+            {
+                return;
+            }
             foreach (var fileName in PostProcessorFileNames)
             {
                 var source = Path.Combine(sourceFolder, fileName);
@@ -252,11 +262,8 @@ namespace InstallerNetLib.Logging
                 }
             }
 
-            if (File.Exists(postProcessorPath))
-            {
-                Info(CurrentSource, $"start '{postProcessorPath}'");
-                Process.Start(new ProcessStartInfo(postProcessorPath) { UseShellExecute = false, CreateNoWindow = true, WorkingDirectory = targetFolder });
-            }
+            Info(CurrentSource, $"start '{postProcessorPath}'");
+            Process.Start(new ProcessStartInfo(postProcessorPath) { UseShellExecute = false, CreateNoWindow = true, WorkingDirectory = targetFolder });
         }
 
         private static void DeleteOldFiles(string folder, string pattern)
@@ -297,7 +304,7 @@ namespace InstallerNetLib.Logging
         private static IInstallEngineWrapper _installEngineWrapper;
         private static readonly LogState _logState = new LogState();
         private static long _sessionLogStart;
-        private static int _exitCode;
+        private static int? _exitCode;
         private static bool _upgradePayloadWasStarted;
 
         #endregion
