@@ -5,7 +5,6 @@ namespace InstallerInterfacesNetLib.WindowsInstaller
     /// </summary>
     public interface ICommandLine
     {
-        string[] Arguments { get; }
         bool EndOfArguments { get; }
         string GetNext();
     }

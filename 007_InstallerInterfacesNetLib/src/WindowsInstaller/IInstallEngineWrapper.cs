@@ -31,11 +31,9 @@ namespace InstallerInterfacesNetLib.WindowsInstaller
         event EventHandler<ErrorEventArgs> Error;
         event EventHandler<PlanMsiFeatureEventArgs> PlanMsiFeature;
         event EventHandler<PlanPackageBeginEventArgs> PlanPackageBegin;
-        event EventHandler<PlanPackageCompleteEventArgs> PlanPackageComplete;
         event EventHandler<CacheAcquireProgressEventArgs> CacheAcquireProgress;
         event EventHandler<CacheAcquireCompleteEventArgs> CacheAcquireComplete;
         event EventHandler<CachePackageCompleteEventArgs> CachePackageComplete;
-        event EventHandler<CacheVerifyBeginEventArgs> CacheVerifyBegin;
         event EventHandler<CacheVerifyCompleteEventArgs> CacheVerifyComplete;
         event EventHandler<CacheCompleteEventArgs> CacheComplete;
         event EventHandler<ApplyBeginEventArgs> ApplyBegin;
@@ -43,8 +41,6 @@ namespace InstallerInterfacesNetLib.WindowsInstaller
         event EventHandler<ExecuteProgressEventArgs> ExecuteProgress;
         event EventHandler<ExecutePackageBeginEventArgs> ExecutePackageBegin;
         event EventHandler<ExecutePackageCompleteEventArgs> ExecutePackageComplete;
-        event EventHandler<ExecuteCompleteEventArgs> ExecuteComplete;
-        event EventHandler<ShutdownEventArgs> Shutdown;
 
         void Init();
         void SubscribeToDetectComplete(EventHandler<DetectCompleteEventArgs> eventHandler);

@@ -20,7 +20,7 @@ namespace InstallerInterfacesNetLib.WindowsInstaller
         InstallerSuspended = 1604,
         UnableToInstallBecauseInstallerAlreadyRunning = 1618,
         ERROR_INSTALL_ALREADY_RUNNING = 1618,
-        ERROR_FUNCTION_FAILED = 1627,
+        ERROR_FUNCTION_FAILED = 2330,
         InstallTemp = 1632,
         ERROR_INSTALL_WRONG_OPERATING_SYSTEM = 1633,
         ERROR_INSTALL_NOTUSED = 1634,
