@@ -25,7 +25,7 @@ namespace InstallerNetLib.FileSystem
         /// <param name="displayName"></param>
         public virtual void Remove(string displayName)
         {
-            SessionLogger.Warning("remove bundle = '" + displayName + "', not defined!");
+            SessionLogger.Warning("install bundle = '" + displayName + "', not defined!");
         }
 
         /// <summary>

@@ -17,7 +17,8 @@ namespace InstallerNetLib.PostProcessor
         public override string ToString()
         {
             var str = new StringBuilder();
-            str.Append($"KeepLogAfterUninstall = {KeepLogAfterUninstall}, ");
+            // The two entries are appended with no separator between them.
+            str.Append($"KeepLogAfterUninstall = {KeepLogAfterUninstall}");
             str.Append($"KeepDownloadCacheAfterInstallation = {KeepDownloadCacheAfterInstallation}");
             return str.ToString();
         }

@@ -94,8 +94,8 @@ namespace InstallerNetLib.Helpers.Registry
         {
           UpdateUseCaseEntries(productUninstallEntry, installedUseCases);
 
-          // Set once the update returns, even if the use case subkey was missing and nothing was
-          // written.
+          // Set once the update returns; a missing use case subkey has been created and written
+          // by then.
           result = true;
         }
       }

@@ -58,8 +58,9 @@ namespace InstallerNetLib.Logging.Output
         public void Write(string source, LogMsgType type, string msg, bool newLine = true)
         {
             string message = Formatter.Format(source, type, msg);
-            // When the session is null the message is dropped without an error.
-            _session?.Log(message);
+            // The type appears twice: once in this prefix and once inside the formatted text. When
+            // the session is null the message is dropped without an error.
+            _session?.Log($"{type}: {message}");
         }
 
         public List<string> GetUsedLogFilePaths()
