@@ -1,4 +1,5 @@
 using CommonNetLib.CommunicationModel.Definitions;
+using CommonNetLib.DashboardFramework.Controls.Infos;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
 
 namespace CommonNetLib.ManagedProxy.Axis.Infos.DeviceInfos
@@ -9,8 +10,6 @@ namespace CommonNetLib.ManagedProxy.Axis.Infos.DeviceInfos
     /// </summary>
     public class DeviceAxisInfo : IAxisInfo
     {
-        private const string Epos4DeviceName = "EPOS4";
-
         private DcsCanOpenCommunication _dcsCanOpenCommunication;
         private DcsCanOpenDrive _dcsCanOpenDrive;
         private DcsDeviceDrive _dcsDeviceDrive;
@@ -32,7 +31,7 @@ namespace CommonNetLib.ManagedProxy.Axis.Infos.DeviceInfos
             _dcsCanOpenDrive ?? (_dcsCanOpenDrive = new DcsCanOpenDrive(AxisId));
 
         public DcsDeviceDrive DcsDeviceDrive =>
-            _dcsDeviceDrive ?? (_dcsDeviceDrive = string.Equals(DeviceName, Epos4DeviceName, System.StringComparison.OrdinalIgnoreCase)
+            _dcsDeviceDrive ?? (_dcsDeviceDrive = string.Equals(DeviceName, DigitalInputOutputSensorInfo.Epos4DeviceName, System.StringComparison.OrdinalIgnoreCase)
                 ? new DcsEpos4Drive(AxisId)
                 : new DcsDeviceDrive());
     }
