@@ -1,4 +1,3 @@
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using System;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement;
 using CommonNetLib.DialogViews.BaseClasses.Wizard;
@@ -135,17 +134,12 @@ namespace CommonNetLib.DialogViews.RegulationWizard
         }
 
         /// <summary>
-        /// The wizard is built, initialized and attached before the base Show, as in the CAN
-        /// wizard dialog; its finish and cancel close the dialog.
+        /// The wizard is built into the dialog before the base Show; its finish and cancel close
+        /// the dialog.
         /// </summary>
         public override bool Show()
         {
-            RegulationWizardViewModel wizardViewModel = new RegulationWizardViewModel(this);
-            wizardViewModel.WizardFinished += OnWizardFinishClicked;
-            wizardViewModel.WizardCanceled += OnWizardCancelClicked;
-            wizardViewModel.Initialize(this, UiElementInitializeMode.Minimized);
-            AttachWizardContentViewModel(wizardViewModel);
-            wizardViewModel.Show();
+            AttachAndShowWizard(new RegulationWizardViewModel(this));
 
             return base.Show();
         }

@@ -1,4 +1,3 @@
-using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Dashboards.BaseClasses.Content;
 using CommonNetLib.DashboardFramework.Dashboards.WizardDashboard;
 using CommonNetLib.DashboardFramework.Wizards.BaseClasses;
@@ -87,17 +86,12 @@ namespace CommonNetLib.DialogViews.StartupWizard
         }
 
         /// <summary>
-        /// The wizard is built, initialized and attached before the base Show, as in the CAN
-        /// wizard dialog; its finish and cancel close the dialog.
+        /// The wizard is built into the dialog before the base Show; its finish and cancel close
+        /// the dialog.
         /// </summary>
         public override bool Show()
         {
-            StartupWizardViewModel wizardViewModel = new StartupWizardViewModel(this);
-            wizardViewModel.WizardFinished += OnWizardFinishClicked;
-            wizardViewModel.WizardCanceled += OnWizardCancelClicked;
-            wizardViewModel.Initialize(this, UiElementInitializeMode.Minimized);
-            AttachWizardContentViewModel(wizardViewModel);
-            wizardViewModel.Show();
+            AttachAndShowWizard(new StartupWizardViewModel(this));
 
             return base.Show();
         }

@@ -135,6 +135,19 @@ namespace CommonNetLib.DialogViews.BaseClasses.Wizard
             }
         }
 
+        /// <summary>
+        /// Builds the wizard into the dialog before the dialog's own Show, as the CAN wizard dialog
+        /// does: its finish and cancel close the dialog, and it is initialized, attached and shown.
+        /// </summary>
+        protected void AttachAndShowWizard(WizardViewModel wizardViewModel)
+        {
+            wizardViewModel.WizardFinished += OnWizardFinishClicked;
+            wizardViewModel.WizardCanceled += OnWizardCancelClicked;
+            wizardViewModel.Initialize(this, UiElementInitializeMode.Minimized);
+            AttachWizardContentViewModel(wizardViewModel);
+            wizardViewModel.Show();
+        }
+
         #endregion
 
         #region Public Methods

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using CommonNetLib.DashboardFramework.Panels;
 
 namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.ReceivePdos.Mapping
 {
@@ -13,11 +12,6 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.ReceivePdos.Ma
 			// InitializeComponent loads the paired XAML; anything touching its elements must run
 			// after this call.
 			InitializeComponent();
-		}
-
-		private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
-		{
-			PanelTemplates.ExecuteTagCommand(sender, e);
 		}
 	}
 }

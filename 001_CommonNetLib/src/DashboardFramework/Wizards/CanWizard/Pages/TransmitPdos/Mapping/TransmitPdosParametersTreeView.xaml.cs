@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using CommonNetLib.DashboardFramework.Panels;
 
 namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.TransmitPdos.Mapping
 {
@@ -13,11 +12,6 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.TransmitPdos.M
             // InitializeComponent loads the layout declared in the XAML file. Named elements and
             // bindings declared there do not exist until it runs.
             InitializeComponent();
-        }
-
-        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            PanelTemplates.ExecuteTagCommand(sender, e);
         }
     }
 }
