@@ -47,15 +47,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
         }
 
         /// <summary>
-        /// The manual dimensioning, signal type and stiffness commands take the event args; each
-        /// command sits in the Tag of its control.
+        /// The manual dimensioning and stiffness commands take the event args; each command sits in
+        /// the Tag of its control.
         /// </summary>
         private void OnCommandClick(object sender, RoutedEventArgs e)
-        {
-            PanelTemplates.ExecuteTagCommand(sender, e);
-        }
-
-        private void OnCommandSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             PanelTemplates.ExecuteTagCommand(sender, e);
         }
