@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 
 namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels.ChannelSelection
 {
@@ -19,10 +18,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels
       // Hands the click on to the command in the sender's Tag (the autoscale command reads the check box from e.Source).
       private void OnCommandClick(object sender, RoutedEventArgs e)
       {
-         if ((sender as FrameworkElement)?.Tag is ICommand command && command.CanExecute(e))
-         {
-            command.Execute(e);
-         }
+         PanelTemplates.ExecuteTagCommand(sender, e);
       }
    }
 }
