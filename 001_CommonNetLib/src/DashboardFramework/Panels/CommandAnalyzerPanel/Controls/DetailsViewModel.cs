@@ -47,8 +47,6 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Controls
             set => ValueFormat = value ? ValueFormat.Hex : ValueFormat.Dec;
         }
 
-        public CommandItemModel SelectedCommand => _selectedCommand;
-
         public string CommandName => _selectedCommand != null ? _selectedCommand.Name : string.Empty;
 
         /// <summary>Name and formatted value of each input parameter.</summary>
@@ -59,7 +57,6 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Controls
         public void CommandSelectionChanged(CommandItemModel item)
         {
             _selectedCommand = item;
-            OnPropertyChanged(nameof(SelectedCommand));
             OnPropertyChanged(nameof(CommandName));
             UpdateParameters();
         }
