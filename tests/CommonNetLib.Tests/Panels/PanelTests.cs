@@ -3,6 +3,7 @@ using System.Linq;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.DashboardFramework.Dashboards.GenericDashboard.Header;
 using CommonNetLib.DashboardFramework.Panels.BaseClasses;
+using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Classes;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands;
@@ -148,6 +149,17 @@ namespace CommonNetLib.Tests.Panels
             Assert.Equal("Level", model.Label);
             Assert.Equal((-5.0, 5.0, 1), (min, max, changes));
             Assert.Contains("SetValue(2.5)", host.Calls);
+        }
+
+        [Fact]
+        public void CommandDetailsFollowTheFormatThePanelSetsOnTheDetailsSection()
+        {
+            var section = new CommandAnalyzerPanelCommandDetailsViewModel(null, ValueFormat.Hex);
+            var details = section.DetailsViewModel;
+
+            section.ValueFormat = ValueFormat.Dec;
+
+            Assert.False(details.IsHexFormatActive);
         }
 
         [Fact]

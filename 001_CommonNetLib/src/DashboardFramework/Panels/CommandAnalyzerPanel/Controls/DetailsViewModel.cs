@@ -25,6 +25,19 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Controls
 
         public event EventHandler<GenericEventArgs<ValueFormat>> ValueFormatChanged;
 
+        /// <summary>
+        /// The panel keeps the trace and the details in one format and sets it on the details
+        /// section; the details follow the format of their section.
+        /// </summary>
+        public override void InitParent(UiElementViewModel parent, bool removeDuplicatedClass = false)
+        {
+            base.InitParent(parent, removeDuplicatedClass);
+            if (parent is CommandAnalyzerPanelCommandDetailsViewModel section)
+            {
+                section.ValueFormatChanged += (sender, args) => ValueFormat = args.Parameter;
+            }
+        }
+
         public ValueFormat ValueFormat
         {
             get => _valueFormat;
