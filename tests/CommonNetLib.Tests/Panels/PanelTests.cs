@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
+using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Dashboards.GenericDashboard.Header;
 using CommonNetLib.DashboardFramework.Panels.BaseClasses;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Classes;
+using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands.Definitions;
 using CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers.Classes;
@@ -90,6 +92,29 @@ namespace CommonNetLib.Tests.Panels
                 EStateOfDrive.QuickStopActive, EStateOfDrive.FaultReactionActive, EStateOfDrive.Fault }, states.ToArray());
             Assert.True(stateOfDrive.Release());
             Assert.False(stateOfDrive.StartUpdate());
+        }
+
+        [Fact]
+        public void StateMachineSectionShowsTheDriveStateTheCommandsFollow()
+        {
+            long statusword = 0x0250;
+            var statuswordParameter = Parameter(new HostDouble().On("ReadValue", a => { a[0] = statusword; return true; }));
+            var (axis, connections) = Axis(new Dictionary<(ushort, byte), ViewConnectedParameterProxy>
+            {
+                [(0x6040, 0)] = Parameter(new HostDouble()), [(0x6041, 0)] = statuswordParameter
+            });
+            var panel = new DeviceControlPanelViewModel(axis, connections, new AxisStatusManagerProxy());
+            // The path the state machine template binds: Parent.CommandsViewModel.StateOfDrive.
+            var commands = ((DeviceControlPanelViewModel)panel.Cia402StateMachineViewModel.Parent).CommandsViewModel;
+            var shown = new List<EStateOfDrive>();
+            commands.PropertyChanged += (s, e) => { if (e.PropertyName == "StateOfDrive") shown.Add(commands.StateOfDrive); };
+
+            Assert.True(commands.Initialize(null, UiElementInitializeMode.Maximized) && commands.Show());
+            statusword = 0x0237;
+            statuswordParameter.UpdateValue(null, 1, 0, string.Empty);
+
+            Assert.Equal(new[] { EStateOfDrive.SwitchOnDisabled, EStateOfDrive.OperationEnabled }, shown.Distinct().ToArray());
+            Assert.True(commands.IsEnabledButtonQuickStop);
         }
 
         [Fact]

@@ -157,6 +157,14 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands
          get { return _stateOfDrive ?? (_stateOfDrive = new Cia402StateOfDrive(_axisProxy, _connectionManager)); }
       }
 
+      /// <summary>
+      /// The drive state the buttons follow; the state machine section of the panel marks it.
+      /// </summary>
+      public EStateOfDrive StateOfDrive
+      {
+         get { return Cia402StateOfDrive.State; }
+      }
+
       #region ICommand properties
 
       /// <summary>
@@ -399,6 +407,7 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands
       /// </summary>
       private void UpdateStateOfDrive(EStateOfDrive state)
       {
+         OnPropertyChanged("StateOfDrive");
          switch (state)
          {
             case EStateOfDrive.NotReadyToSwitchOn:
