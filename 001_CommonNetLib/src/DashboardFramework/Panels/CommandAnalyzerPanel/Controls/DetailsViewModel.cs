@@ -25,6 +25,19 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Controls
 
         public event EventHandler<GenericEventArgs<ValueFormat>> ValueFormatChanged;
 
+        /// <summary>
+        /// The panel keeps the trace and the details in one format and sets it on the details
+        /// section; the details follow the format of their section.
+        /// </summary>
+        public override void InitParent(UiElementViewModel parent, bool removeDuplicatedClass = false)
+        {
+            base.InitParent(parent, removeDuplicatedClass);
+            if (parent is CommandAnalyzerPanelCommandDetailsViewModel section)
+            {
+                section.ValueFormatChanged += (sender, args) => ValueFormat = args.Parameter;
+            }
+        }
+
         public ValueFormat ValueFormat
         {
             get => _valueFormat;
@@ -47,8 +60,6 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Controls
             set => ValueFormat = value ? ValueFormat.Hex : ValueFormat.Dec;
         }
 
-        public CommandItemModel SelectedCommand => _selectedCommand;
-
         public string CommandName => _selectedCommand != null ? _selectedCommand.Name : string.Empty;
 
         /// <summary>Name and formatted value of each input parameter.</summary>
@@ -59,7 +70,6 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Controls
         public void CommandSelectionChanged(CommandItemModel item)
         {
             _selectedCommand = item;
-            OnPropertyChanged(nameof(SelectedCommand));
             OnPropertyChanged(nameof(CommandName));
             UpdateParameters();
         }
