@@ -48,6 +48,8 @@ namespace CommonNetLib.Tests.ConfigurationFile
       <parameter uniqueID=""P_STARTUP_MODE""><index>0x3002</index><subIndex>0</subIndex><dataTypeIDRef uniqueIDRef=""ENUM_MODES""/>
         <defaultValue><paramIDRef uniqueIDRef=""P_MODES""/></defaultValue>
         <allowedValues><enumEntryIDRef uniqueIDRef=""ENUM_MODES_PPM""/><enumEntryIDRef uniqueIDRef=""ENUM_MODES_CSP""/></allowedValues></parameter>
+      <parameter uniqueID=""P_HOMING_MODE""><index>0x3003</index><subIndex>0</subIndex><dataTypeIDRef uniqueIDRef=""ENUM_MODES""/>
+        <defaultValue><enumEntryIDRef uniqueIDRef=""ENUM_MODES_CSP""/></defaultValue></parameter>
       <parameter uniqueID=""P_MOTOR_0""><index>0x3010</index><subIndex>0</subIndex><dataType><type>UNSIGNED8</type></dataType><defaultValue>1</defaultValue></parameter>
       <parameter uniqueID=""P_MOTOR_1""><index>0x3010</index><subIndex>1</subIndex><dataType><type>UNSIGNED32</type></dataType><defaultValue>5000</defaultValue></parameter>
     </parameterList>
@@ -135,6 +137,8 @@ namespace CommonNetLib.Tests.ConfigurationFile
             Assert.True(startupMode.GetEnumRange(out List<int> enumRange));
             Assert.Equal(new[] { 1, 8 }, enumRange);
             Assert.False(startupMode.SetValue(3));
+            Assert.True(((IParameterEntry)profile.ApplicationProcess.ParameterDictionary.SearchParameter("P_HOMING_MODE")).GetValue(out mode, out _));
+            Assert.Equal(8, mode);
             var ctoParameter = profile.DeviceManager.CtoConfigurationList.CtoConfigurations[0].Parameters[0];
             Assert.Equal("P_MODES", ((IParameterEntry)ctoParameter.ParameterReference.Object).UniqueId);
         }

@@ -53,7 +53,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile
                 applicationProcess.UnitsList?.Units.SelectMany(x => x.PhysicalQuantities).SelectMany(x => x.Units).ToList().ForEach(x => AddDataElement(x.UniqueId, x));
 
                 Dereference(parameters.Select(x => x.DataTypeReference));
-                Dereference(parameters.SelectMany(x => x.UnitReferences.Concat(x.AllowedValueReferences).Concat(x.DefaultValues.Select(value => value.ParameterReference))));
+                Dereference(parameters.SelectMany(x => x.UnitReferences.Concat(x.AllowedValueReferences).Concat(x.DefaultValues.SelectMany(value => new[] { value.ParameterReference, value.EnumerationEntryReference }))));
                 Dereference(allowedValues.SelectMany(x => x.EnumerationEntryReferences));
                 Dereference(applicationProcess.ParameterGroupList?.Groups.SelectMany(x => x.ParameterReferences));
                 Dereference(DeviceProfile.DeviceManager?.CtoConfigurationList?.CtoConfigurations.SelectMany(x => x.Parameters).Select(x => x.ParameterReference));

@@ -254,11 +254,12 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
             {
                 return value;
             }
-            // A default taken from another parameter is that parameter's value.
+            // A default taken from an enumeration entry or another parameter is that entry's or
+            // parameter's value.
             var defaultValue = DefaultValues.FirstOrDefault(x => VariableId((x.Value as IParameterValue)?.StructureVariableReference) == variableUniqueId);
             string referencedValue = null;
             (defaultValue?.ParameterReference?.Object as IParameterEntry)?.GetValue(out referencedValue, out _);
-            return defaultValue?.Value?.Content ?? referencedValue;
+            return defaultValue?.Value?.Content ?? (defaultValue?.EnumerationEntryReference?.Object as IEnumerationEntry)?.Value?.Content ?? referencedValue;
         }
 
         private string ReadUnit(string variableUniqueId)
