@@ -133,8 +133,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
 
         public bool GetValue<T>(out T value, out string unit)
         {
-            unit = ReadUnit(null);
-            return TryConvert(ReadValue(null), out value);
+            return GetStructValue(null, out value, out unit);
         }
 
         public bool SetValue<T>(T value)
