@@ -40,20 +40,10 @@ namespace CommonNetLib.ChartCtrl
             return new ScreenPoint(p.X, p.Y);
         }
 
-        /// <summary>The point of the (unbounded) line through p1 and p2 nearest to p.</summary>
+        /// <summary>The point of the segment p1-p2 nearest to p.</summary>
         public static ScreenPoint FindPointOnLine(ScreenPoint p, ScreenPoint p1, ScreenPoint p2)
         {
             return global::OxyPlot.ScreenPointHelper.FindPointOnLine(p.ToOxyPlot(), p1.ToOxyPlot(), p2.ToOxyPlot()).FromOxyPlot();
-        }
-
-        /// <summary>The point of the segment p1-p2 nearest to p.</summary>
-        public static ScreenPoint FindNearestPointOnSegment(ScreenPoint p, ScreenPoint p1, ScreenPoint p2)
-        {
-            double dx = p2.X - p1.X, dy = p2.Y - p1.Y;
-            double l2 = dx * dx + dy * dy;
-            double u = l2 > 0 ? ((p.X - p1.X) * dx + (p.Y - p1.Y) * dy) / l2 : 0;
-            u = Math.Max(0, Math.Min(1, u));
-            return new ScreenPoint(p1.X + u * dx, p1.Y + u * dy);
         }
 
         /// <summary>Drops points closer than minimumDistance to the last kept point.</summary>

@@ -82,7 +82,7 @@ namespace CommonNetLib.Tests.Charts
             var segments = curves.SelectMany(c => c.Zip(c.Skip(1), (a, b) => new[] { a, b })).ToList();
             foreach (var p in samples)
             {
-                Assert.InRange(segments.Min(g => ScreenPointHelper.FindNearestPointOnSegment(p, g[0], g[1]).DistanceTo(p)), 0, tolerance);
+                Assert.InRange(segments.Min(g => ScreenPointHelper.FindPointOnLine(p, g[0], g[1]).DistanceTo(p)), 0, tolerance);
             }
         }
 

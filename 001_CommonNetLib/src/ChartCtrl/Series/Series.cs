@@ -245,7 +245,7 @@ namespace CommonNetLib.ChartCtrl.Series
 
                 var sp1 = XAxis.Transform(p1.X, p1.Y, YAxis);
                 var sp2 = XAxis.Transform(p2.X, p2.Y, YAxis);
-                var sp = ScreenPointHelper.FindNearestPointOnSegment(point, sp1, sp2);
+                var sp = ScreenPointHelper.FindPointOnLine(point, sp1, sp2);
                 double d2 = sp.DistanceToSquared(point);
                 if (d2 < minimumDistance)
                 {
