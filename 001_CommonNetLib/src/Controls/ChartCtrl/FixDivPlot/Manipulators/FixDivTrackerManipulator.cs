@@ -27,12 +27,9 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Manipulators
     {
         public FixDivTriggerManipulator(IPlotControl plotControl, int sampleCount) : base(plotControl)
         {
-            SampleCount = sampleCount;
         }
 
         public ScreenPoint Position { get; set; }
-
-        public int SampleCount { get; set; }
 
         public override void Started(ManipulationEventArgs e)
         {
