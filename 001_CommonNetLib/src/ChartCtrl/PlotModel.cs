@@ -183,14 +183,7 @@ namespace CommonNetLib.ChartCtrl
         /// <summary>Refreshes the plot through its control (no control: updates the model).</summary>
         public void RefreshPlot(bool updateData = true)
         {
-            if (PlotControl != null)
-            {
-                PlotControl.RefreshPlot(updateData);
-            }
-            else
-            {
-                Update(updateData);
-            }
+            InvalidatePlot(updateData);
         }
 
         public void InvalidatePlot(bool updateData)
