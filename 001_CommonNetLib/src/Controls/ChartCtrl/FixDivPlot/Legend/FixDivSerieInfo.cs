@@ -4,21 +4,51 @@ using CommonNetLib.ChartCtrl;
 namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend
 {
     /// <summary>
+    /// Legend texts of a series or of the time base: scale and offset per division, tracker value.
+    /// </summary>
+    public abstract class FixDivLegendInfo : INotifyPropertyChanged
+    {
+        private string _scale = string.Empty;
+        private string _offset = string.Empty;
+        private string _trackerName = string.Empty;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public string Scale
+        {
+            get { return _scale; }
+            set { _scale = value; NotifyPropertyChanged(nameof(Scale)); }
+        }
+
+        public string Offset
+        {
+            get { return _offset; }
+            set { _offset = value; NotifyPropertyChanged(nameof(Offset)); }
+        }
+
+        public string TrackerName
+        {
+            get { return _trackerName; }
+            set { _trackerName = value; NotifyPropertyChanged(nameof(TrackerName)); }
+        }
+
+        protected void NotifyPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+
+    /// <summary>
     /// Legend texts of one series: title, colour, scale and offset per division, tracker value.
     /// Two infos are equal when title, prefix flag and colour agree (the series compares to find a change).
     /// </summary>
-    public class FixDivSerieInfo : INotifyPropertyChanged
+    public class FixDivSerieInfo : FixDivLegendInfo
     {
         private string _title = string.Empty;
         private bool _skipInternalPrexix;
         private OxyColor _color = OxyColors.Transparent;
-        private string _scale = string.Empty;
-        private string _offset = string.Empty;
-        private string _trackerName = string.Empty;
         private bool _isOffsetVisible = true;
         private bool _isScaleVisible = true;
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public string Title
         {
@@ -43,24 +73,6 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend
             set { _color = value; NotifyPropertyChanged(nameof(Color)); }
         }
 
-        public string Scale
-        {
-            get { return _scale; }
-            set { _scale = value; NotifyPropertyChanged(nameof(Scale)); }
-        }
-
-        public string Offset
-        {
-            get { return _offset; }
-            set { _offset = value; NotifyPropertyChanged(nameof(Offset)); }
-        }
-
-        public string TrackerName
-        {
-            get { return _trackerName; }
-            set { _trackerName = value; NotifyPropertyChanged(nameof(TrackerName)); }
-        }
-
         public bool IsOffsetVisible
         {
             get { return _isOffsetVisible; }
@@ -83,43 +95,15 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend
         {
             return (Title ?? string.Empty).GetHashCode();
         }
-
-        private void NotifyPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 
     /// <summary>
     /// Legend texts of the time base: scale and offset per division, tracker time, preceding time.
     /// </summary>
-    public class FixDivTimebaseInfo : INotifyPropertyChanged
+    public class FixDivTimebaseInfo : FixDivLegendInfo
     {
-        private string _scale = string.Empty;
-        private string _offset = string.Empty;
-        private string _trackerName = string.Empty;
         private string _precedingTimeValue = string.Empty;
         private bool _isTrackerActive;
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public string Scale
-        {
-            get { return _scale; }
-            set { _scale = value; NotifyPropertyChanged(nameof(Scale)); }
-        }
-
-        public string Offset
-        {
-            get { return _offset; }
-            set { _offset = value; NotifyPropertyChanged(nameof(Offset)); }
-        }
-
-        public string TrackerName
-        {
-            get { return _trackerName; }
-            set { _trackerName = value; NotifyPropertyChanged(nameof(TrackerName)); }
-        }
 
         public string PrecedingTimeValue
         {
@@ -131,11 +115,6 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend
         {
             get { return _isTrackerActive; }
             set { _isTrackerActive = value; NotifyPropertyChanged(nameof(IsTrackerActive)); }
-        }
-
-        private void NotifyPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }
