@@ -322,16 +322,6 @@ namespace CommonNetLib.ChartCtrl.Wpf
             Focus();
             CaptureMouse();
             mouseDownPoint = e.GetPosition(this).ToScreenPoint();
-            if (ActualModel != null)
-            {
-                var args = CreateMouseEventArgs(e);
-                ActualModel.HandleMouseDown(this, args);
-                if (args.Handled)
-                {
-                    return;
-                }
-            }
-
             mouseManipulator = CreateManipulator(e);
             if (mouseManipulator != null)
             {
