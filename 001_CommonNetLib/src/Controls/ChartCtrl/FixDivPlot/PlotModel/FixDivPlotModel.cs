@@ -123,9 +123,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.PlotModel
             set
             {
                 _timebaseInfo = value;
-                // The notification is raised under the name "FrequencyBaseInfo", not
-                // "TimebaseInfo", so bindings to TimebaseInfo are not told about the change.
-                OnPropertyChanged("FrequencyBaseInfo");
+                OnPropertyChanged("TimebaseInfo");
             }
         }
 
