@@ -455,11 +455,11 @@ namespace InstallerBootstrapperUI.Application
             {
                 this.InvokeDowngradeDetectedErrorEvent(methodName);
 
-                // When running in silent mode, quit application. Otherwise show warning to the user
+                // The error ends the run with its own exit code: in silent mode at once, otherwise
+                // once the user has answered its dialog.
                 if (this.IsAdminMode())
                 {
                     LogMessageDowngradeDetectedInSilentMode(methodName);
-                    Quit(this.ExitCode);
                 }
                 else
                 {
