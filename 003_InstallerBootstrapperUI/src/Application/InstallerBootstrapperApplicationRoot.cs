@@ -644,7 +644,10 @@ namespace InstallerBootstrapperUI.Application
                 {
                     if (!this.LayoutManager.Layout())
                     {
+                        // The layout error ends the run with its own exit code.
                         this.InvokeLayoutErrorEvent(MethodBase.GetCurrentMethod()?.Name);
+                        this.LayoutManager.Cleanup();
+                        return;
                     }
                 }
                 else
