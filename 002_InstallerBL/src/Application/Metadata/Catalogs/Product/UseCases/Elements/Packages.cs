@@ -59,7 +59,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
         /// </summary>
         public StdCatalogElement FindUniqueId(string uniqueIdRef)
         {
-            StdCatalogElement result = FindElementInList(Items, uniqueIdRef);
+            StdCatalogElement result = Items.Find(package => package.UniqueId == uniqueIdRef);
             foreach (Package package in Items)
             {
                 result ??= FindFeature(package.Features, uniqueIdRef);
@@ -77,11 +77,6 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
             }
 
             return result;
-        }
-
-        private static T FindElementInList<T>(List<T> list, string uniqueId) where T : UseCaseCatalogElement
-        {
-            return list.Find(element => element.UniqueId == uniqueId);
         }
 
         public List<MsiReference> GetMsiReferences()
