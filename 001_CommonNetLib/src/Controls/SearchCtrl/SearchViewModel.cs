@@ -46,9 +46,9 @@ namespace CommonNetLib.Controls.SearchCtrl
             {
                 _searchTextViewModel = new SearchTextViewModel
                 {
-                    StateMachine = StateMachine,
                     WatermarkText = WatermarkText
                 };
+                _searchTextViewModel.StateMachine = StateMachine;
             }
 
             return _searchTextViewModel;
@@ -62,9 +62,9 @@ namespace CommonNetLib.Controls.SearchCtrl
             {
                 _selectionListViewModel = new SelectionListViewModel
                 {
-                    StateMachine = StateMachine,
                     SearchViewItems = ListItems
                 };
+                _selectionListViewModel.StateMachine = StateMachine;
             }
 
             return _selectionListViewModel;
@@ -90,14 +90,15 @@ namespace CommonNetLib.Controls.SearchCtrl
         {
             if (_stateMachine == null)
             {
+                // Kept before the text and list view models are made, since they take this one.
                 _stateMachine = new SearchControlStateMachine
                 {
                     CollectionViewItems = CollectionViewItems,
                     SearchFilter = SearchFilter,
-                    SearchViewModel = this,
-                    SearchTextViewModel = SearchTextViewModel,
-                    SelectionListViewModel = SelectionListViewModel
+                    SearchViewModel = this
                 };
+                _stateMachine.SearchTextViewModel = SearchTextViewModel;
+                _stateMachine.SelectionListViewModel = SelectionListViewModel;
 
                 _stateMachine.SelectionChanged += OnSelectionChanged;
             }
