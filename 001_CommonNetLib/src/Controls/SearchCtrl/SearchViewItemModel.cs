@@ -73,6 +73,14 @@ namespace CommonNetLib.Controls.SearchCtrl
 
         #region Methods
         /// <summary>
+        /// The search list is filtered on the Label.
+        /// </summary>
+        public override string GetFilterText()
+        {
+            return Label;
+        }
+
+        /// <summary>
         /// Joins non-empty values in property order with single spaces. Example: "Smith", "", "42"
         /// gives "Smith 42".
         /// </summary>
