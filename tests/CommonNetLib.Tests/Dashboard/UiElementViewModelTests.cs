@@ -10,8 +10,6 @@ using Xunit;
 
 namespace CommonNetLib.Tests.Dashboard
 {
-    // Subclasses of UiElementViewModel cannot load under Mono (its virtual Maximize(FrameworkElement)
-    // needs PresentationFramework for their vtable), so the base class is used as it is.
     public class UiElementViewModelTests
     {
         private static UiElementViewModel Child(UiElementViewModel parent, string id, int priority = int.MaxValue)
