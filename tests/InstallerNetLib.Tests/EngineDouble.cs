@@ -8,10 +8,6 @@ using InstallerInterfacesNetLib.WindowsInstaller;
 using InstallerNetLib.Definitions;
 using InstallerNetLib.Logging;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
-using Xunit;
-
-// WixLogger and SessionLogger are static: the tests run one after the other.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace InstallerNetLib.Tests
 {
@@ -50,6 +46,8 @@ namespace InstallerNetLib.Tests
         {
             // Mono has no file ACLs: the state folder is made here, so that LogState does not set its rights.
             Directory.CreateDirectory(InstallerVariables.TemporaryPostProcessorFolder);
+            // The top-most bootstrapper starts a new log index, so an index left behind is not taken on.
+            WixLogger.ResetLogIndex();
             folder = NewFolder();
             burnLog = Path.Combine(folder, "Installer_burn.log");
             File.WriteAllText(burnLog, "burn line\n");

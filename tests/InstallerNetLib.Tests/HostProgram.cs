@@ -1,9 +1,7 @@
 using System.CodeDom.Compiler;
-using System.Diagnostics;
 using System.IO;
 using InstallerNetLib.Logging;
 using Microsoft.CSharp;
-using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
 
 namespace InstallerNetLib.Tests
@@ -18,16 +16,10 @@ namespace InstallerNetLib.Tests
         public static string Build(string fileName, string main)
         {
             var folder = Path.GetDirectoryName(typeof(WixLogger).Assembly.Location);
-            var parameters = new CompilerParameters(new[] { "System.dll", typeof(WixLogger).Assembly.Location, typeof(LaunchAction).Assembly.Location },
-                Path.Combine(folder, fileName)) { GenerateExecutable = true };
+            var parameters = new CompilerParameters(new[] { typeof(WixLogger).Assembly.Location }, Path.Combine(folder, fileName)) { GenerateExecutable = true };
             var results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, "public static class Program { public static void Main(string[] args) { " + main + " } }");
             Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output));
             return parameters.OutputAssembly;
-        }
-
-        public static Process Start(string path, string arguments)
-        {
-            return Process.Start(new ProcessStartInfo(path, arguments) { UseShellExecute = false });
         }
     }
 }

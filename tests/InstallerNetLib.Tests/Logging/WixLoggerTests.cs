@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using InstallerNetLib.Definitions;
@@ -51,7 +52,7 @@ namespace InstallerNetLib.Tests.Logging
                 "for (var i = 0; i < 200; i++) { InstallerNetLib.Logging.SessionLogger.Info(\"line \" + i); }");
             try
             {
-                var writers = Enumerable.Range(0, 3).Select(_ => HostProgram.Start(writer, $"\"{folder}\" \"{go}\"")).ToList();
+                var writers = Enumerable.Range(0, 3).Select(_ => Process.Start(new ProcessStartInfo(writer, $"\"{folder}\" \"{go}\"") { UseShellExecute = false })).ToList();
                 File.WriteAllText(go, "");
                 writers.ForEach(process => process.WaitForExit());
             }
