@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using CommonNetLib.Logging.Type;
-using InstallerNetLib.Logging.Formatter;
 using InstallerNetLib.Logging.Output;
 using Microsoft.Deployment.WindowsInstaller;
 
@@ -51,7 +50,7 @@ namespace InstallerNetLib.Logging
             {
                 return;
             }
-            var line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{Process.GetCurrentProcess().Id}] {_formatter.Format(null, type, msg)}{Environment.NewLine}";
+            var line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{Process.GetCurrentProcess().Id}] {_sessionLogOutput.Formatter.Format(null, type, msg)}{Environment.NewLine}";
             lock (_lockObject)
             {
                 try
@@ -94,7 +93,6 @@ namespace InstallerNetLib.Logging
 
         private const long ProcessLockPosition = long.MaxValue - 1;
         private const int LockAttempts = 100;
-        private static readonly SessionFormatter _formatter = new SessionFormatter();
         private static readonly SessionLogOutput _sessionLogOutput = new SessionLogOutput(null);
         private static readonly object _lockObject = new object();
     }
