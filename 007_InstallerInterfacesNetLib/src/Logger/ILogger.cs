@@ -6,7 +6,6 @@ namespace InstallerInterfacesNetLib.Logger
     public interface ILogger
     {
         void Print(string msg);
-        void Print(string source, string msg);
         void Error(string msg);
     }
 }

@@ -15,7 +15,6 @@ namespace InstallerInterfacesNetLib.WindowsInstaller
         string OriginalSource { get; }
         string OriginalSourceFolder { get; }
         string WixBundleLayoutDirectory { get; set; }
-        string WixBundleSourceProcessPath { get; }
         WixBundleUILevel UiLevel { get; }
         WixBundleAction BundleAction { get; }
         bool IsAdminMode { get; }
@@ -57,7 +56,6 @@ namespace InstallerInterfacesNetLib.WindowsInstaller
         ICommandLine GetCommandLine();
         bool EvaluateCondition(string condition);
         void EngineLog(LogLevel level, string message);
-        bool IsRunning();
         void SetBurnVariable(string variableName, string value);
         string GetBurnVariable(string variableName);
         void SetLocalSource(string packageOrContainerId, string payloadId, string path);
