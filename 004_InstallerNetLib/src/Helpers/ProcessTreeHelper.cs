@@ -28,10 +28,18 @@ namespace InstallerNetLib.Helpers
             bool isManagedProcessRunning = false;
             foreach ( Process runningProcess in Process.GetProcesses().ToList() )
             {
-                if ( IsDravovanManagedInstallerProcess(GetProcessType(runningProcess, processTreeInfo)) )
+                try
                 {
-                    isManagedProcessRunning = true;
-                    break;
+                    if ( IsDravovanManagedInstallerProcess(GetProcessType(runningProcess, processTreeInfo)) )
+                    {
+                        isManagedProcessRunning = true;
+                        break;
+                    }
+                }
+                catch ( InvalidOperationException )
+                {
+                    // The process exited after the list was taken; where its name is read only now
+                    // (Mono), that throws. A process that has exited is no installer process.
                 }
             }
 
