@@ -1,5 +1,6 @@
 using System.CodeDom.Compiler;
 using System.IO;
+using System.Linq;
 using InstallerNetLib.Logging;
 using Microsoft.CSharp;
 using Xunit;
@@ -18,7 +19,7 @@ namespace InstallerNetLib.Tests
             var folder = Path.GetDirectoryName(typeof(WixLogger).Assembly.Location);
             var parameters = new CompilerParameters(new[] { typeof(WixLogger).Assembly.Location }, Path.Combine(folder, fileName)) { GenerateExecutable = true };
             var results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, "public static class Program { public static void Main(string[] args) { " + main + " } }");
-            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output));
+            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output.Cast<string>()));
             return parameters.OutputAssembly;
         }
     }
