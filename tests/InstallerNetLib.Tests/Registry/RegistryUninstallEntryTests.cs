@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using InstallerNetLib.CustomActions;
 using InstallerNetLib.Helpers.Registry;
@@ -9,10 +10,10 @@ namespace InstallerNetLib.Tests.Registry
 {
     public class RegistryUninstallEntryTests
     {
-        private const string TestKey = @"Software\InstallerNetLibTests";
+        private static readonly string TestKey = @"Software\InstallerNetLibTests\" + Guid.NewGuid().ToString("N");
 
         /// <summary>
-        /// The machine's registry under a test key of the current user.
+        /// The machine's registry under a test key of the current user, one for each test run.
         /// </summary>
         private class TestKeyRegistry : ISystemRegistry
         {
@@ -36,7 +37,6 @@ namespace InstallerNetLib.Tests.Registry
         [Fact]
         public void UninstallEntryIsCreatedReadAndRemoved()
         {
-            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(TestKey, false);
             var registry = new TestKeyRegistry();
             var uninstallPath = TestUninstallEntry.UninstallPath;
             var bundleCachePath = Path.Combine(EngineDouble.NewFolder(), "ProductBundle.exe");
