@@ -37,7 +37,6 @@ namespace InstallerBL.Tests.Engine
         public string OriginalSource => string.Empty;
         public string OriginalSourceFolder => string.Empty;
         public string WixBundleLayoutDirectory { get; set; }
-        public string WixBundleSourceProcessPath => string.Empty;
         public WixBundleUILevel UiLevel { get; set; } = WixBundleUILevel.None;
         public WixBundleAction BundleAction => WixBundleAction.Install;
         public bool IsAdminMode => UiLevel == WixBundleUILevel.Basic || UiLevel == WixBundleUILevel.Full;
@@ -125,7 +124,6 @@ namespace InstallerBL.Tests.Engine
         public ICommandLine GetCommandLine() => new CommandLine(Arguments);
         public bool EvaluateCondition(string condition) => true;
         public void EngineLog(LogLevel level, string message) { }
-        public bool IsRunning() => true;
         public void SetBurnVariable(string variableName, string value) => Variables[variableName] = value;
         public string GetBurnVariable(string variableName) => Variables.TryGetValue(variableName, out var value) ? value : string.Empty;
         public void SetLocalSource(string packageOrContainerId, string payloadId, string path) { }
