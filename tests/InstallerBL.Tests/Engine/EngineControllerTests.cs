@@ -55,6 +55,25 @@ namespace InstallerBL.Tests.Engine
             }
         }
 
+        [Fact]
+        public void BundleUninstallPlansEveryInstalledPackageAndFeatureAbsent()
+        {
+            using (var bundle = new TestBundle(LaunchAction.Install, WixBundleUILevel.None))
+            {
+                bundle.Start();
+                bundle.Manager.MarkAllComponentsAsToInstall(bundle.Product, LaunchAction.Install);
+                bundle.Manager.InstallProduct(bundle.Product, true);
+                bundle.Burn.Variables[InstallerVariables.WixBundleInstalledVariableName] = "1";
+                bundle.Burn.Packages["PKG_Core"] = PackageState.Present;
+
+                Assert.True(bundle.Manager.Uninstall());
+
+                Assert.Equal(LaunchAction.Uninstall, bundle.Burn.Plans[1]);
+                Assert.Equal(RequestState.Absent, bundle.Burn.Requests["PKG_Core"]);
+                Assert.Equal(FeatureState.Absent, bundle.Burn.FeatureRequests["PKG_Core/Main"]);
+            }
+        }
+
         [Theory]
         [InlineData(0, true)]
         [InlineData(1603, false)]

@@ -327,7 +327,8 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.E
         public string ReadLocationPath(string productUniqueId) => Model.ReadLocationPath(productUniqueId);
 
         /// <summary>
-        /// Restores every product's stored state; false when any product had none to restore.
+        /// Restores every product's stored state; false when any product had none to restore. For an
+        /// uninstall, each installed product's components are then switched off for the plan.
         /// </summary>
         public bool DeserializeProducts(LaunchAction launchAction)
         {
@@ -335,6 +336,10 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.E
             foreach (var product in Products)
             {
                 result &= product.Restore();
+                if (launchAction == LaunchAction.Uninstall && product.Installed)
+                {
+                    FindProductInstaller(product).MarkAllComponentsAsToUninstall();
+                }
             }
 
             WixLogger.Info($"{GetType().Name}::{nameof(DeserializeProducts)}", $"{launchAction}: {result}");
