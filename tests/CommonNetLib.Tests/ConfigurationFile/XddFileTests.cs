@@ -45,6 +45,8 @@ namespace CommonNetLib.Tests.ConfigurationFile
         <maxValue><value>100</value></maxValue></range></allowedValues></parameter>
       <parameter uniqueID=""P_CURRENT""><index>0x3001</index><subIndex>0</subIndex><dataType><type>INTEGER16</type></dataType>
         <defaultValue>10</defaultValue><unitIDRef uniqueIDRef=""U_MA""/><allowedValuesIDRef uniqueIDRef=""AV_SMALL""/></parameter>
+      <parameter uniqueID=""P_TORQUE""><index>0x3004</index><subIndex>0</subIndex><dataType><type>INTEGER16</type></dataType>
+        <allowedValues><range><minValue><value>0xFF9C</value></minValue><maxValue><value>0x0064</value></maxValue></range></allowedValues></parameter>
       <parameter uniqueID=""P_STARTUP_MODE""><index>0x3002</index><subIndex>0</subIndex><dataTypeIDRef uniqueIDRef=""ENUM_MODES""/>
         <defaultValue><paramIDRef uniqueIDRef=""P_MODES""/></defaultValue>
         <allowedValues><enumEntryIDRef uniqueIDRef=""ENUM_MODES_PPM""/><enumEntryIDRef uniqueIDRef=""ENUM_MODES_CSP""/></allowedValues></parameter>
@@ -148,8 +150,11 @@ namespace CommonNetLib.Tests.ConfigurationFile
         {
             var dictionary = Load(Sample, out _).DeviceProfile.ApplicationProcess.ParameterDictionary;
 
-            Assert.True(((IParameterEntry)dictionary.SearchParameter("P_OFFSET")).GetValue(out short offset, out _));
+            Assert.True(((IParameterEntry)dictionary.SearchParameter("P_OFFSET")).GetValue(out long offset, out _));
             Assert.Equal(-1, offset);
+            var torque = (IParameterEntry)dictionary.SearchParameter("P_TORQUE");
+            Assert.True(torque.SetValue(-50));
+            Assert.False(torque.SetValue(-200));
             var controlword = (IParameterEntry)dictionary.SearchParameter("P_CONTROLWORD");
             var other = controlword.Clone();
             Assert.True(other.SetValue(15));

@@ -10,6 +10,7 @@ using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.Parameter.Events
 using CommonNetLib.ConfigurationFile.Interfaces.Data.Parameters.Units;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Common;
 using CommonNetLib.ConfigurationFile.XddFile.Data.Definitions;
+using ParameterType = CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes.DataType;
 
 namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
 {
@@ -19,7 +20,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
     /// entries whose structure variable reference names that variable; the parameter's own are
     /// those without one. Units and allowed values given by reference count as the parameter's
     /// own once the references are resolved. Numbers with a "0x" or "#x" prefix are read as
-    /// hexadecimal, in the bit width of the type asked for.
+    /// hexadecimal, in the bit width of the parameter's own data type.
     /// </summary>
     public class Parameter : IParameterEntry, IDataElement
     {
@@ -123,7 +124,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
                 return false;
             }
             var ownValue = ReadValue(null);
-            return TryConvert(value, out double number) && TryConvert(ownValue, out double ownNumber) ? number == ownNumber : value == ownValue;
+            return parameter.GetValue(out double number, out _) && TryConvert(ownValue, out double ownNumber) ? number == ownNumber : value == ownValue;
         }
 
         public bool IsValueEqual<T>(T value)
@@ -284,7 +285,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
             return !GetStructRange(variableUniqueId, out double min, out double max, out _, out _) || (number >= min && number <= max);
         }
 
-        private static bool TryConvert<T>(string text, out T value)
+        private bool TryConvert<T>(string text, out T value)
         {
             value = default;
             if (text == null)
@@ -295,9 +296,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
             try
             {
                 var isHex = typeof(T) != typeof(string) && (text.StartsWith("0x") || text.StartsWith("#x"));
-                value = isHex
-                    ? ParseHex<T>(text.Substring(2))
-                    : (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
+                value = (T)Convert.ChangeType(isHex ? ParseHex(text.Substring(2)) : text, typeof(T), CultureInfo.InvariantCulture);
                 return true;
             }
             catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException)
@@ -307,23 +306,23 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
         }
 
         /// <summary>
-        /// A signed type reads the digits as its own bit pattern, so "FFFF" is -1 as a short; the
-        /// other types read them as an unsigned number.
+        /// A signed data type reads the digits as its own bit pattern, so "FFFF" of an INTEGER16 is
+        /// -1 in every type asked for; the other data types read them as an unsigned number.
         /// </summary>
-        private static T ParseHex<T>(string digits)
+        private object ParseHex(string digits)
         {
-            switch (Type.GetTypeCode(typeof(T)))
+            switch (DataType?.Type)
             {
-                case TypeCode.SByte:
-                    return (T)(object)sbyte.Parse(digits, NumberStyles.HexNumber);
-                case TypeCode.Int16:
-                    return (T)(object)short.Parse(digits, NumberStyles.HexNumber);
-                case TypeCode.Int32:
-                    return (T)(object)int.Parse(digits, NumberStyles.HexNumber);
-                case TypeCode.Int64:
-                    return (T)(object)long.Parse(digits, NumberStyles.HexNumber);
+                case ParameterType.Int8:
+                    return sbyte.Parse(digits, NumberStyles.HexNumber);
+                case ParameterType.Int16:
+                    return short.Parse(digits, NumberStyles.HexNumber);
+                case ParameterType.Int32:
+                    return int.Parse(digits, NumberStyles.HexNumber);
+                case ParameterType.Int64:
+                    return long.Parse(digits, NumberStyles.HexNumber);
                 default:
-                    return (T)Convert.ChangeType(ulong.Parse(digits, NumberStyles.HexNumber), typeof(T), CultureInfo.InvariantCulture);
+                    return ulong.Parse(digits, NumberStyles.HexNumber);
             }
         }
         #endregion
