@@ -20,7 +20,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
     /// entries whose structure variable reference names that variable; the parameter's own are
     /// those without one. Units and allowed values given by reference count as the parameter's
     /// own once the references are resolved. Numbers with a "0x" or "#x" prefix are read as
-    /// hexadecimal, in the bit width of the parameter's own data type.
+    /// hexadecimal, in the bit width of the parameter's own data type or of its enumeration's.
     /// </summary>
     public class Parameter : IParameterEntry, IDataElement
     {
@@ -311,7 +311,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Data.Parameters
         /// </summary>
         private object ParseHex(string digits)
         {
-            switch (DataType?.Type)
+            switch ((DataType ?? (DataTypeReference?.Object as IEnumeration)?.DataType)?.Type)
             {
                 case ParameterType.Int8:
                     return sbyte.Parse(digits, NumberStyles.HexNumber);
