@@ -7,6 +7,7 @@ using CommonNetLib.ChartCtrl.Series;
 using CommonNetLib.Controls.ChartCtrl.BodePlot.Axes;
 using CommonNetLib.Controls.ChartCtrl.BodePlot.PlotModel;
 using CommonNetLib.Controls.ChartCtrl.FixDivPlot.Axes;
+using CommonNetLib.Controls.ChartCtrl.FixDivPlot.Manipulators;
 using CommonNetLib.Controls.ChartCtrl.FixDivPlot.PlotModel;
 using CommonNetLib.Controls.ChartCtrl.FixDivPlot.Series;
 using Xunit;
@@ -52,7 +53,8 @@ namespace CommonNetLib.Tests.Charts
             public void RefreshPlot(bool updateData = true) => InvalidatePlot(updateData);
             public void Zoom(Axis axis, double p1, double p2) => axis.Zoom(p1, p2);
             public void Reset(Axis axis) => axis.Reset();
-            public void ShowTracker(TrackerHitResult trackerHitResult) { }
+            public TrackerHitResult ShownTracker;
+            public void ShowTracker(TrackerHitResult trackerHitResult) => ShownTracker = trackerHitResult;
             public void HideTracker() { }
             public void ResetTracker() { }
             public void UpdateTracker(bool forceUpdate = false) { }
@@ -156,6 +158,36 @@ namespace CommonNetLib.Tests.Charts
         }
 
         [Fact]
+        public void FixDivTracker_StartedAtATime_ShowsTheFirstChannelsValueThereWithTheSecondAsDependency()
+        {
+            var model = new FixDivPlotModel();
+            AddRecorderAxes(model);
+            var a = new FixDivLineSeries("a");
+            var b = new FixDivLineSeries("b");
+            model.AddSerie(a);
+            model.AddSerie(b);
+            model.Update();
+            a.SetXAxisMinMaxValue(0, 10);
+            b.SetXAxisMinMaxValue(0, 10);
+            a.AddFixDivPoints(Ramp(11, i => i % 3));
+            b.AddFixDivPoints(Ramp(11, i => -(i % 3)));
+            Layout(model);
+            var control = new FakePlotControl { ActualModel = model };
+            var at = default(ScreenPoint);
+            a.ValueToScreen(4.5, 0, ref at);
+
+            new FixDivTrackerManipulator(control, int.MaxValue).Started(new ManipulationEventArgs(at));
+
+            var hit = Assert.IsType<FixDivTrackerHitResult>(control.ShownTracker);
+            Assert.Same(a, hit.Series);
+            Assert.Equal(4.5, hit.DataPoint.X, 6);
+            Assert.Equal(1.5, hit.DataPoint.Y, 6);
+            var dependency = Assert.Single(hit.Dependencies);
+            Assert.Same(b, dependency.Series);
+            Assert.Equal(-1.5, dependency.DataPoint.Y, 6);
+        }
+
+        [Fact]
         public void Recorder_DrawsA1001SampleCurveAcrossThePlotThroughEverySample()
         {
             var model = new FixDivPlotModel { Padding = new OxyThickness(0), PlotMargins = new OxyThickness(0), AxisTierDistance = 0 };
@@ -185,6 +217,7 @@ namespace CommonNetLib.Tests.Charts
         public void BodePlot_DrawsMagnitudeAndPhaseOverTheWholeBand_WithTheirAxisLabelsBesideEachOtherInTheMargin()
         {
             var (model, magnitude, phase) = BodeModel(Enumerable.Range(0, 1000).Select(i => Math.Pow(10, 3 * i / 999.0)));
+            magnitude.Title = "high-pass";   // the Bode plot's own legend shows it, not one drawn over the curve
 
             var rc = Layout(model);
 

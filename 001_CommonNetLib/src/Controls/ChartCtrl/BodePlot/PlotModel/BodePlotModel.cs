@@ -57,6 +57,12 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.PlotModel
             return !Series.OfType<DataPointSeries>().Any(s => s.Points.Count > 0);
         }
 
+        /// <summary>Draws no built-in legend: the Bode plot shows its own.</summary>
+        protected override OxySize RenderOrMeasureLegends(IRenderContext rc, OxyRect rect, bool measureOnly = false)
+        {
+            return OxySize.Empty;
+        }
+
         public void OnTrackerMoved()
         {
             TrackerMoved?.Invoke(this, EventArgs.Empty);
