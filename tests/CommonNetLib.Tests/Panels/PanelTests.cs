@@ -66,8 +66,9 @@ namespace CommonNetLib.Tests.Panels
             Assert.False(commands.Shutdown());
             Assert.True(commands.Initialize());
             Assert.True(commands.EnableOperation());
+            // Bit 7 of 0x0186 is set: the fault reset clears it (262), then sets it (384), so the drive sees the 0->1 edge.
             Assert.True(commands.FaultReset());
-            Assert.Equal(new[] { "WriteValue(271", "WriteValue(384" }, host.Calls.Where(c => c.StartsWith("WriteValue")).Select(c => c.Split(',')[0]));
+            Assert.Equal(new[] { "WriteValue(271", "WriteValue(262", "WriteValue(384" }, host.Calls.Where(c => c.StartsWith("WriteValue")).Select(c => c.Split(',')[0]));
         }
 
         [Fact]

@@ -70,6 +70,12 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands
          long value = 0;
          var unit = string.Empty;
          _controlword.GetValue(ref value, ref unit);
+         // CiA 402 resets a fault on the 0->1 edge of bit 7: a bit 7 still set by the last reset is
+         // written cleared first.
+         if ((command & value & 0x0080) != 0 && !_controlword.SetValue(value & ~0x0080L))
+         {
+            return false;
+         }
          return _controlword.SetValue((value & ~CommandMask) | command);
       }
    }

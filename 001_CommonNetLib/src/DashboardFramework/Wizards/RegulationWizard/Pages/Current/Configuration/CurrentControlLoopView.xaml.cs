@@ -48,7 +48,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
 
         /// <summary>
         /// The manual dimensioning and stiffness commands take the event args; each command sits in
-        /// the Tag of its control.
+        /// the Tag of its control, the slider drag commands in the slider's DataContext.
         /// </summary>
         private void OnCommandClick(object sender, RoutedEventArgs e)
         {
@@ -58,6 +58,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
         private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             PanelTemplates.ExecuteTagCommand(sender, e);
+        }
+
+        private void OnCommandDrag(object sender, RoutedEventArgs e)
+        {
+            PanelTemplates.ExecuteDragCommand(sender, e);
         }
     }
 }

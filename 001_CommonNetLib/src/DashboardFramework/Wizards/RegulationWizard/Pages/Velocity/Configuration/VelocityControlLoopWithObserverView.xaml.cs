@@ -20,7 +20,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
 
         /// <summary>
         /// The observer's manual dimensioning and slider commands take the event args; each command
-        /// sits in the Tag of its control.
+        /// sits in the Tag of its control, the slider drag commands in the slider's DataContext.
         /// </summary>
         private void OnCommandClick(object sender, RoutedEventArgs e)
         {
@@ -30,6 +30,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
         private void OnCommandValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             PanelTemplates.ExecuteTagCommand(sender, e);
+        }
+
+        private void OnCommandDrag(object sender, RoutedEventArgs e)
+        {
+            PanelTemplates.ExecuteDragCommand(sender, e);
         }
     }
 }
