@@ -327,8 +327,9 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.E
         public string ReadLocationPath(string productUniqueId) => Model.ReadLocationPath(productUniqueId);
 
         /// <summary>
-        /// Restores every product's stored state; false when any product had none to restore. For an
-        /// uninstall, each installed product's components are then switched off for the plan.
+        /// Restores every product's stored state (its defaults where none is stored); false when a
+        /// restore failed. For an uninstall, each installed product's components are then switched
+        /// off for the plan.
         /// </summary>
         public bool DeserializeProducts(LaunchAction launchAction)
         {
