@@ -111,9 +111,9 @@ namespace CommonNetLib.Common.Files.Ini.Elements
     {
       var result = false;
 
-      // Unlike float, this allows only a decimal point: a sign, exponent or group separator makes
-      // the parse fail.
-      if (double.TryParse(Value, NumberStyles.AllowDecimalPoint, null, out var tempValue))
+      // Like float, this allows a sign, decimal point, exponent and surrounding spaces; a group
+      // separator makes the parse fail.
+      if (double.TryParse(Value, NumberStyles.Float, null, out var tempValue))
       {
         value = (T) (object) tempValue;
         result = true;
@@ -323,11 +323,10 @@ namespace CommonNetLib.Common.Files.Ini.Elements
     {
       var result = false;
 
-      // This tests the default value, so it passes for DateTime, and DateTime.Parse throws on text
-      // it cannot read instead of returning false.
-      if (value != null)
+      // Parses with the current culture; text it cannot read returns false.
+      if (DateTime.TryParse(Value, out var tempValue))
       {
-        value = (T) (object) DateTime.Parse(Value);
+        value = (T) (object) tempValue;
         result = true;
       }
 
