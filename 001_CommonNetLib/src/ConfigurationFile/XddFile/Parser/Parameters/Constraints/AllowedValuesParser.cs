@@ -56,10 +56,10 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters.Constraints
                 }
                 else if( node.Name == XmlConstants.ElementUserLevels )
                 {
-                    // Casting to XmlElement throws InvalidCastException if the user-levels node
-                    // holds comments or text. Every element child is taken as a user-level
+                    // Comments and text inside the user-levels node are skipped. Every element
+                    // child is taken as a user-level
                     // reference, whatever its name.
-                    foreach( XmlElement userLevelRefNode in node )
+                    foreach( XmlElement userLevelRefNode in node.SelectNodes( "*" ) )
                     {
                         var userLevelRef = ParseUserLevelReference( userLevelRefNode );
                         userLevelReferences.Add( userLevelRef );
