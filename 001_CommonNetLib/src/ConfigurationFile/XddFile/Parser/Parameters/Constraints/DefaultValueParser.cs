@@ -22,9 +22,9 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser.Parameters.Constraints
             IConditionalSupport conditionalsupport = null;
             IDataElementReference conditionalSupportIdRef = null;
 
-            // FirstChild is read before the count check, so an element with no children at all
-            // throws a NullReferenceException here.
-            if (defaultValueNode.FirstChild.NodeType == XmlNodeType.Text && defaultValueNode.ChildNodes.Count == 1)
+            // The count is checked before FirstChild is read, so an element with no children at all
+            // falls through to the loop below and yields an empty default value.
+            if (defaultValueNode.ChildNodes.Count == 1 && defaultValueNode.FirstChild.NodeType == XmlNodeType.Text)
             {
                 value = ParseNodeContent(defaultValueNode);
             }
