@@ -311,7 +311,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser
     private void ParseUintValue<T>
       (string content, ref T value)
     {
-      if (value != null)
+      if ((value != null) && (content != null))
       {
         if (content.StartsWith(HexPrefix))
         {
@@ -338,7 +338,7 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser
     private void ParseIntValue<T>
       (string content, ref T value)
     {
-      if (value != null)
+      if ((value != null) && (content != null))
       {
         if (content.StartsWith(HexPrefix))
         {
@@ -491,9 +491,9 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser
     private void ParseStringValue<T>
       (string content, ref T value)
     {
-      // This check differs from the numeric parsers: null content is handled. For a null target
-      // string or null content, the result becomes an empty string.
-      if ((content != null) && (value != null))
+      // This check differs from the numeric parsers: null content is handled.
+      // For null content, the result becomes an empty string.
+      if (content != null)
       {
         value = (T)(object)content;
       }
@@ -512,10 +512,11 @@ namespace CommonNetLib.ConfigurationFile.XddFile.Parser
       (string content, ref T value)
     {
       // bool.Parse accepts only "True" or "False", with any case and surrounding whitespace.
-      // XML-style "1" and "0" throw. Null content gives false.
+      // XML-style "1" and "0" are also accepted. Null content gives false.
       if ((content != null) && (value != null))
       {
-        value = (T)(object)bool.Parse(content);
+        string trimmed = content.Trim();
+        value = (T)(object)(trimmed == "1" || (trimmed != "0" && bool.Parse(content)));
       }
       else
       {
