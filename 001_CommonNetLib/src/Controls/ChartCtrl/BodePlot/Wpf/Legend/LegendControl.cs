@@ -30,8 +30,8 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Wpf.Legend
                 new PropertyMetadata(14.0));
 
         /// <summary>
-        /// The default collection is created once in the metadata. Every LegendControl that never
-        /// sets this property shares that same instance.
+        /// The default collection is created once in the metadata. Each LegendControl replaces it
+        /// with its own instance in the constructor.
         /// </summary>
         public static readonly DependencyProperty SerieLegendItemsProperty = DependencyProperty.Register(
             "SerieLegendItems",
@@ -40,7 +40,7 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Wpf.Legend
             new PropertyMetadata(new ObservableCollection<BodeSerieInfo>()));
 
         /// <summary>
-        /// As with SerieLegendItems, this default instance is shared by every control that leaves
+        /// Unlike SerieLegendItems, this default instance is shared by every control that leaves
         /// the property unset.
         /// </summary>
         public static readonly DependencyProperty FrequencyBaseInfoProperty = DependencyProperty.Register(
@@ -58,6 +58,11 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Wpf.Legend
             DefaultStyleKeyProperty.OverrideMetadata(
                 typeof(LegendControl),
                 new FrameworkPropertyMetadata(typeof(LegendControl)));
+        }
+
+        public LegendControl()
+        {
+            this.SetCurrentValue(SerieLegendItemsProperty, new ObservableCollection<BodeSerieInfo>());
         }
 
         #endregion
