@@ -474,6 +474,13 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Wpf.Tracker
             // Keeps Distance of free space under the content.
             _content.Margin = new Thickness(0, 0, 0, Distance);
 
+            // Removes the marker paths of the previous layout pass, keeping the pointer body.
+            for (var i = _path.Count - 1; i > 0; i--)
+            {
+                _contentContainer.Children.Remove(_path[i]);
+                _path.RemoveAt(i);
+            }
+
             // A hidden series gets no marker path, but its geometry slot is still used up.
             if (bodePlotSeries != null && bodePlotSeries.IsVisible)
             {
