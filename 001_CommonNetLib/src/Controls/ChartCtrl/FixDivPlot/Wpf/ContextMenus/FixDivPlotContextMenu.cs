@@ -23,6 +23,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf.ContextMenus
         {
             IsCursorActive = true;
             IsSampleHoldActive = true;
+            Opened += OnContextMenuOpening;
         }
 
         public FixDivPlot Plot { private get; set; }
