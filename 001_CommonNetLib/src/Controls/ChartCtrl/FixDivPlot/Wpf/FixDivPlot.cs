@@ -269,6 +269,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf
             // restores whichever were present.
             var hadTracker = false;
             var hadTrigger = false;
+            var triggerPosition = new ScreenPoint();
             if (null != TrackerManipulator)
             {
                 HideTrackerManipulator();
@@ -277,6 +278,10 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf
             }
             if (null != _triggerManipulator)
             {
+                if (_triggerManipulator is FixDivTriggerManipulator savedTrigger)
+                {
+                    triggerPosition = savedTrigger.Position;
+                }
                 HideTriggerManipulator();
                 hadTrigger = true;
                 UpdateLayout();
@@ -305,6 +310,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
             finally
             {
@@ -315,6 +321,11 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf
                 if (hadTrigger)
                 {
                     ShowTriggerManipulator();
+                    if (_triggerManipulator is FixDivTriggerManipulator restoredTrigger)
+                    {
+                        restoredTrigger.Position = triggerPosition;
+                        restoredTrigger.Delta(new ManipulationEventArgs(triggerPosition));
+                    }
                 }
             }
         }
