@@ -11,14 +11,14 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf
     {
         /// <summary>
         /// Writes a PNG of the plot to a new or overwritten file; the stream is disposed even if
-        /// encoding throws. The value passed as resolution becomes the scale of the stream
-        /// overload.
+        /// encoding throws. The resolution in DPI, divided by 96 and at least 1, becomes the scale
+        /// of the stream overload.
         /// </summary>
         public static void Export(Plot plot, string fileName, int width, int height, OxyColor background = null, int resolution = 96)
         {
             using (var s = File.Create(fileName))
             {
-                Export(plot, s, width, height, background, resolution);
+                Export(plot, s, width, height, background, System.Math.Max(1, resolution / 96));
             }
         }
 
