@@ -227,7 +227,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf.Tracker
 			base.OnApplyTemplate();
 
 			// The template Path is always slot 0; per-series marker paths are appended after it,
-			// so _path grows on every layout update that adds markers.
+			// and are replaced on every layout update.
 			_path = new List<Path> { GetTemplateChild(PartPath) as Path };
 			_content = GetTemplateChild(PartContent) as ContentPresenter;
 			_contentContainer = GetTemplateChild(PartContentcontainer) as Grid;
@@ -403,6 +403,12 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf.Tracker
 			_path[0].Stroke = new SolidColorBrush(_verticalLine.Stroke.ToOxyColor().ToColor());
 			_path[0].Fill = new SolidColorBrush(_verticalLine.Stroke.ToOxyColor().ToColor());
 			_content.Margin = new Thickness(0, 0, 0, Distance);
+
+			for (int j = _path.Count - 1; j > 0; j--)
+			{
+				_contentContainer.Children.Remove(_path[j]);
+				_path.RemoveAt(j);
+			}
 
 			if (fixDivLineSeries != null && fixDivLineSeries.IsVisible)
 			{
