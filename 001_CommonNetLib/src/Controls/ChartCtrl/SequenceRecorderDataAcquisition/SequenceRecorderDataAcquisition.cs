@@ -478,8 +478,8 @@ namespace CommonNetLib.Controls.ChartCtrl.SequenceRecorderDataAcquisition
                 displayedMin = displayedMin / 10 ;
             } while (displayedMin >= 10);
             
-            // Integer division rounds toward zero: minTime -3456 with divisor 1000 gives -3000.
-            displayedMin = minTime / divisor * divisor;
+            // Rounds down to a multiple of the divisor: minTime -3456 with divisor 1000 gives -4000.
+            displayedMin = Math.Floor((double)minTime / divisor) * divisor;
             
             // Limited to the lower edge of the time window.
             plotModel._plotModel.Axes[(int)AxisTypes.XAxis].Minimum = displayedMin > -5000 ? displayedMin : -5000;
