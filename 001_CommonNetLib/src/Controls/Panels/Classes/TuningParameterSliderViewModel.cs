@@ -455,8 +455,8 @@ namespace CommonNetLib.Controls.Panels.Classes
             if (numberOfValues > 0)
             {
                // Integer division. With 4 entries, 600 gives 2400 / 1000 = 2. A value equal to
-               // Maximum gives index 4, which takes the empty-string branch.
-               var index = (int)(numberOfValues * permilleValue) / Maximum;
+               // Maximum is held to the last entry, index 3.
+               var index = Math.Min((int)(numberOfValues * permilleValue) / Maximum, numberOfValues - 1);
 
                if (index >= 0 && index < numberOfValues)
                {
