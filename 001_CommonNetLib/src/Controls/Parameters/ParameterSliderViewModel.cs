@@ -182,7 +182,7 @@ namespace CommonNetLib.Controls.Parameters
                 if (count > 0)
                 {
                     // calculate index
-                    int index = (int)((count * permilleValue) / 1000);
+                    int index = Math.Min((int)((count * permilleValue) / 1000), count - 1);
 
                     if ((index >= 0) && (index < count))
                     {
