@@ -642,9 +642,8 @@ namespace CommonNetLib.Controls.Parameters
                 switch (access)
                 {
                     case AccessType.Unknown:
-                    case AccessType.Write:
                     case AccessType.NoAccess:
-                        // No read access.
+                        // No access.
                         IsReadOnly = true;
                         break;
                     default:
@@ -910,9 +909,12 @@ namespace CommonNetLib.Controls.Parameters
             IntValueMin = 0;
             IntValueMax = 0;
             IntValue = 0;
-            // The extended range collection is cleared in place. Because it can be the model's own
-            // collection, clearing it here empties that collection as well.
-            IntValueExtendedRange?.Clear();
+            // The extended range is replaced by a new empty collection, so a collection that is
+            // the model's own is left untouched.
+            if (IntValueExtendedRange != null)
+            {
+                IntValueExtendedRange = new ObservableCollection<long>();
+            }
         }
 
         protected void InitIntValues()
