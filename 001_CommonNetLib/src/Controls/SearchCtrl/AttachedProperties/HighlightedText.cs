@@ -174,7 +174,7 @@ namespace CommonNetLib.Controls.SearchCtrl.AttachedProperties
         {
             if (textBlock != null)
             {
-                List<TextInline> textInlineList = GetNewTextInlines(newText, highlightText);
+                List<TextInline> textInlineList = GetNewTextInlines(newText ?? string.Empty, highlightText);
                 UpdateTextBlockInlines(textBlock, textInlineList);
             }
         }
@@ -349,9 +349,10 @@ namespace CommonNetLib.Controls.SearchCtrl.AttachedProperties
         {
             List<TextInline> boldTextInlinesUnMerged = new List<TextInline>();
             SplitTextToBoldTextInlines(newText, hightlightTextTokens, boldTextInlinesUnMerged);
-            MergeOverlappingTextInlines(boldTextInlinesUnMerged);
-            // Sorting follows merging because tokens are searched one after another, so the raw
+            // Sorting precedes merging because tokens are searched one after another, so the raw
             // list is grouped by token rather than by position.
+            SortTextInlines(boldTextInlinesUnMerged);
+            MergeOverlappingTextInlines(boldTextInlinesUnMerged);
             SortTextInlines(boldTextInlinesUnMerged);
             return boldTextInlinesUnMerged;
         }
@@ -427,19 +428,19 @@ namespace CommonNetLib.Controls.SearchCtrl.AttachedProperties
         private static void MergeTextInline(TextInline textInline, List<TextInline> textInlines, List<TextInline> mergedTextInlines)
         {
             TextInline overlappedTextInline = null;
-            if (IsTextInlineOverlapping(textInline, textInlines, ref overlappedTextInline) == true)
+            // An inline shortened past one earlier inline can still start inside another, so the
+            // check repeats until no earlier inline holds its start.
+            while (IsTextInlineOverlapping(textInline, textInlines, ref overlappedTextInline) == true)
             {
                 // An inline fully covered by an earlier one cannot be shortened, so it is dropped
                 // instead of being added.
-                if (MergeTextInline(textInline, overlappedTextInline) == true)
+                if (MergeTextInline(textInline, overlappedTextInline) == false)
                 {
-                    mergedTextInlines.Add(textInline);
+                    return;
                 }
             }
-            else
-            {
-                mergedTextInlines.Add(textInline);
-            }
+
+            mergedTextInlines.Add(textInline);
         }
 
         /// <summary>
