@@ -400,7 +400,7 @@ namespace CommonNetLib.Controls.SpinCtrl
                     if (value > 0)
                     {
                         Int64 fraction = value / increment;
-                        newValue = increment * (fraction + 1);
+                        newValue = (value % increment == 0) ? value : increment * (fraction + 1);
                     }
                     else if (value < 0)
                     {
@@ -435,7 +435,7 @@ namespace CommonNetLib.Controls.SpinCtrl
                     else if (value < 0.0)
                     {
                         Int64 fraction = value / increment;
-                        newValue = increment * (fraction - 1);
+                        newValue = (value % increment == 0) ? value : increment * (fraction - 1);
                     }
                 }
             }
@@ -611,7 +611,9 @@ namespace CommonNetLib.Controls.SpinCtrl
                 if (value > 0.0)
                 {
                     Int64 fraction = (Int64)(value / increment);
-                    newValue = increment * (fraction + 1);
+                    // A value on the grid, up to the error of the binary fraction (0.2 + 0.1 gives
+                    // 0.30000000000000004), stays where it is.
+                    newValue = IsOnGrid(value, increment) ? value : increment * (fraction + 1);
                 }
                 else if (value < 0.0)
                 {
@@ -641,11 +643,17 @@ namespace CommonNetLib.Controls.SpinCtrl
                 else if (value < 0.0)
                 {
                     Int64 fraction = (Int64)(value / increment);
-                    newValue = increment * (fraction - 1);
+                    newValue = IsOnGrid(value, increment) ? value : increment * (fraction - 1);
                 }
             }
 
             return newValue;
+        }
+
+        private static Boolean IsOnGrid(Double value, Double increment)
+        {
+            Double steps = value / increment;
+            return Math.Abs(steps - Math.Round(steps)) <= 1e-9 * Math.Abs(steps);
         }
 
         private Double RoundUpToDiscreteValue(Double value)
