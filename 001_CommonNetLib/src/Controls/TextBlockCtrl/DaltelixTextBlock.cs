@@ -112,7 +112,7 @@ namespace CommonNetLib.Controls.TextBlockCtrl {
                                                                      HexDigitsCountChanged));
 
             HideHexPrefixProperty = DependencyProperty.Register(
-                                                             "HideHexPrefixProperty",
+                                                             "HideHexPrefix",
                                                              typeof(bool),
                                                              typeof(DaltelixTextBlock),
                                                              new PropertyMetadata(false,
@@ -253,7 +253,11 @@ namespace CommonNetLib.Controls.TextBlockCtrl {
         }
 
         private static void UnitTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            ((DaltelixTextBlock) d).OnUnitTextChanged();
+            var tb = (DaltelixTextBlock) d;
+            if ((DaltelixTextBox.EDataFormat.DF_TEXT != tb.DataFormat) && (null != tb.Text)) {
+                tb.Text = RemoveUnit(tb.Text, e.OldValue as string);
+            }
+            tb.OnUnitTextChanged();
         }
 
         #endregion
@@ -580,10 +584,15 @@ namespace CommonNetLib.Controls.TextBlockCtrl {
         }
 
         string RemoveUnitText(string text) {
-            if (false == string.IsNullOrEmpty(UnitText)) {
-                // Every occurrence of the unit text is removed, not just the trailing one, before
-                // the number is parsed.
-                text = text.Replace(UnitText, string.Empty);
+            // Only the unit behind the number, with the space put before it, is removed before
+            // the number is parsed, so hex digits equal to the unit stay in place.
+            return RemoveUnit(text, UnitText);
+        }
+        private static string RemoveUnit(string text, string unit) {
+            if (false == string.IsNullOrEmpty(unit)) {
+                if (text.EndsWith(WhiteSpaceString + unit, StringComparison.Ordinal)) {
+                    text = text.Substring(0, text.Length - unit.Length - 1);
+                }
                 text = text.Trim();
             }
 
@@ -647,7 +656,7 @@ namespace CommonNetLib.Controls.TextBlockCtrl {
             var idxCaret = text.IndexOf(PeriodString, (idxDecimalPoint + 1), StringComparison.Ordinal);
             if (((-1) != idxDecimalPoint) &&
                 ((-1) != idxCaret)) {
-                var pos = 0;
+                var pos = idxCaret;
                 text = text.Replace(PeriodString, string.Empty);
 
                 if (pos > idxCaret) {
