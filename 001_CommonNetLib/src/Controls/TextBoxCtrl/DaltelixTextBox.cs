@@ -1432,12 +1432,12 @@ namespace CommonNetLib.Controls.TextBoxCtrl
         {
             var valid = true;
 
-            // The range check runs only when Min and Max differ by more than 1 / DecimalPlaces².
-            // Example: DecimalPlaces 2 gives a threshold of 0.25, so the default Min = Max = 0
-            // turns the check off. With DecimalPlaces 0 the threshold is infinity and the check
-            // never runs. Infinite or NaN values, including the initial NegativeInfinity, are
-            // never range checked.
-            if (!double.IsInfinity(DoubleValue) && !double.IsNaN(DoubleValue) && (Math.Abs(DoubleValueMin - DoubleValueMax) > (1 / Math.Pow(DecimalPlaces, 2))))
+            // The range check runs only when Min and Max differ by more than one step of the shown
+            // precision, 1 / 10^DecimalPlaces.
+            // Example: DecimalPlaces 2 gives a threshold of 0.01, so the default Min = Max = 0
+            // turns the check off. With DecimalPlaces 0 the threshold is 1. Infinite or NaN values,
+            // including the initial NegativeInfinity, are never range checked.
+            if (!double.IsInfinity(DoubleValue) && !double.IsNaN(DoubleValue) && (Math.Abs(DoubleValueMin - DoubleValueMax) > (1 / Math.Pow(10, DecimalPlaces))))
             {
                 if ((DoubleValueMin > DoubleValue) || (DoubleValueMax < DoubleValue))
                 {
