@@ -274,7 +274,7 @@ namespace CommonNetLib.Controls.Transition
         {
             if (this._pages.Count > 0)
             {
-                var pageToShow = this._pages.Pop();
+                var pageToShow = this.TakeOldestPage();
                 pageToShow.Loaded += this.OnPageLoaded;
                 // Adding the page to the tree raises Loaded, which starts the slide in
                 // OnPageLoaded. Nothing else starts it.
@@ -309,13 +309,25 @@ namespace CommonNetLib.Controls.Transition
         {
             if (this._pages.Count > 0)
             {
-                var pageToShow = this._pages.Pop();
+                var pageToShow = this.TakeOldestPage();
                 if (pageToShow != null)
                 {
                     pageToShow.Loaded += this.OnNewPageLoaded;
                     this.contentPresenter.Content = pageToShow;
                 }
             }
+        }
+
+        private UserControl TakeOldestPage()
+        {
+            var items = this._pages.ToArray();
+            this._pages.Clear();
+            for (int i = items.Length - 2; i >= 0; i--)
+            {
+                this._pages.Push(items[i]);
+            }
+
+            return items[items.Length - 1];
         }
 
         private void UnloadPage()
