@@ -105,7 +105,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
             if (IsColumnProperty(e))
             {
                 e.Cancel = true;
-                if (!IsDataGridTemplateColumnExisting(e.PropertyName))
+                if (!IsDataGridTemplateColumnExisting(GetColumnName(e)))
                 {
                     AddDataGridTemplateColumn(e);
                     // Sizes are recalculated after every added column, so the resizer always sees
@@ -266,10 +266,9 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
 
         private bool IsDataGridTemplateColumnExisting(string name)
         {
-            // Matching is done on Header, which holds the display name, but the caller passes the
-            // property name. A column whose DisplayName differs from its property name is
-            // therefore never found here.
-            return Columns.Any(dataGridColumn => (string)dataGridColumn.Header == name);
+            // Matching is done on the column's Name, its binding path, which the caller passes.
+            // Display names may be empty or repeat, so they cannot tell columns apart.
+            return Columns.Any(dataGridColumn => (dataGridColumn as TreeGridDataColumn)?.Name == name);
         }
         private void AddDataGridTemplateColumn(DataGridAutoGeneratingColumnEventArgs e)
         {
