@@ -173,7 +173,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
                 {
                     var propertyName = treeColumn.Name;
 
-                    if (dataItem is TreeGridRowModel rowModel)
+                    if (propertyName != null && dataItem is TreeGridRowModel rowModel)
                     {
                         var propertyInfo = rowModel.GetType().GetProperty(propertyName,
                             BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public);
