@@ -89,7 +89,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
 
         private void OnSizeChanged(object sender, SizeChangedEventArgs e)
         {
-            if (e.WidthChanged && RootSizeChanged)
+            if (e.WidthChanged)
             {
                 RootSizeChanged = false;
 
