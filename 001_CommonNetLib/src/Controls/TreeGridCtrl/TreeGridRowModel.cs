@@ -276,6 +276,12 @@ namespace CommonNetLib.Controls.TreeGridCtrl
 
         public void EndEdit()
         {
+            _cachedCopy = null;
+            IsInEditMode = false;
+        }
+
+        public void CancelEdit()
+        {
             if (_cachedCopy != null)
             {
                 _parentRowModel = _cachedCopy._parentRowModel;
@@ -284,15 +290,9 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                 _isVisible = _cachedCopy._isVisible;
                 _level = _cachedCopy._level;
                 _treeViewMode = _cachedCopy._treeViewMode;
-                _isInEditMode = _cachedCopy._isInEditMode;
+                IsInEditMode = _cachedCopy._isInEditMode;
             }
 
-            _cachedCopy = null;
-            IsInEditMode = false;
-        }
-
-        public void CancelEdit()
-        {
             _cachedCopy = null;
             IsInEditMode = false;
         }
