@@ -414,8 +414,8 @@ namespace CommonNetLib.Controls.TreeGridCtrl
         }
 
         /// <summary>
-        /// Unsubscribes the row's events and removes the row itself. Its children stay in
-        /// _dataRows.
+        /// Unsubscribes the row's events and removes the row itself. Its descendants are removed
+        /// from _dataRows as well.
         /// </summary>
         public bool RemoveRow(TreeGridRowModel rowModel)
         {
@@ -434,6 +434,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                     rowModel.VisiblityChanged -= OnVisiblityChanged;
 
                     _dataRowTree.Remove(rowModel);
+                    RemoveChildRows(rowModel);
                     _dataRows.Remove(rowModel);
 
                     if (!LockUpdate)
@@ -450,6 +451,15 @@ namespace CommonNetLib.Controls.TreeGridCtrl
             }
 
             return result;
+        }
+
+        private void RemoveChildRows(TreeGridRowModel rowModel)
+        {
+            foreach (var childRow in rowModel.ChildRows)
+            {
+                RemoveChildRows(childRow);
+                _dataRows.Remove(childRow);
+            }
         }
 
         /// <summary>
