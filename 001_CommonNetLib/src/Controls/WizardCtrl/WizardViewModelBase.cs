@@ -613,11 +613,12 @@ namespace CommonNetLib.Controls.WizardCtrl {
         #region ArgumentsLoadAndInstancesSave
 
         /// <summary>
-        /// Stops at the first page or sub-page that fails, and returns that failure. A later
-        /// success overwrites the base result, so a base failure is not reported when pages exist.
+        /// Stops at the first page or sub-page that fails, and returns that failure. A base failure
+        /// is still reported even when all pages succeed.
         /// </summary>
         public override bool Initialize(object source, UiElementInitializeMode mode) {
-            var successful = base.Initialize(source, mode);
+            var baseSuccessful = base.Initialize(source, mode);
+            var successful = baseSuccessful;
             // Initializing pages
             foreach(var page in Pages) {
                 successful = page.Initialize(source, mode);
@@ -634,7 +635,7 @@ namespace CommonNetLib.Controls.WizardCtrl {
                 }
             }
 
-            return successful;
+            return baseSuccessful && successful;
         }
 
         /// <summary>
@@ -853,9 +854,10 @@ namespace CommonNetLib.Controls.WizardCtrl {
 
             // reset active page
             ActivePage = pageViewModel;
-            // Dereferences ActivePage after the set; if the setter redirected and every later
-            // index was out of range, this still reads the previously active page.
-            ActivePage.IsSelected = true;
+            // Reads the active page after the set; if the setter redirected and every later
+            // index was out of range, this still reads the previously active page, if any.
+            if(_activePage != null)
+                _activePage.IsSelected = true;
 
             _move = false;
         }
