@@ -134,13 +134,16 @@ namespace CommonNetLib.DashboardFramework.PanelContainers.MultiPanelContainer.He
 
             if (this.ComboItems.Contains(comboItemLabel))
             {
+                int removedIndex = this.ComboItems.IndexOf(comboItemLabel);
                 this.ComboItems.Remove(comboItemLabel);
-                // Moves the index back by one whenever a label is removed, even if the removed
-                // label came after the selected one; index 0 stays as it is.
-                if (selectedComboIndex > 0)
+                // Moves the index back by one when the removed label was at or before the selected
+                // one; index 0 stays as it is. The change is internal, so it does not navigate.
+                if (selectedComboIndex > 0 && removedIndex <= selectedComboIndex)
                 {
                     selectedComboIndex--;
+                    this.InternalUpdate = true;
                     this.SelectedComboIndex = selectedComboIndex;
+                    this.InternalUpdate = false;
                 }
             }
         }
