@@ -320,9 +320,9 @@ namespace CommonNetLib.DashboardFramework.PanelContainers.ParameterPanelContaine
                     }
 
                     // The "all parameters" panel is always added last, after the saved filters,
-                    // using the axis's own filter and the localized label as its name. This line
-                    // reads DtmAxis even when the container was built for a controller.
-                    CreateParameterPanelView(this.DtmAxis.ParameterFilter, this.LabelAllParameters, selectedFilterName);
+                    // using the own filter of the controller or axis the container was built for
+                    // and the localized label as its name.
+                    CreateParameterPanelView(this.DtmController != null ? this.DtmController.ParameterFilter : this.DtmAxis.ParameterFilter, this.LabelAllParameters, selectedFilterName);
                     // Selection happens after every panel exists, so the selected filter's panel
                     // can be found by its label.
                     SelectParameterPanel(selectedFilterName);
