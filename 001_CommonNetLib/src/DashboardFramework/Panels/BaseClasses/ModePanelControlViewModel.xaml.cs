@@ -311,8 +311,8 @@ namespace CommonNetLib.DashboardFramework.Panels.BaseClasses
         }
 
         /// <summary>
-        /// The list is not cleared here, so a later Initialize in Maximized mode adds a second set
-        /// of connections on top of these.
+        /// The list is cleared afterwards, so a later Initialize in Maximized mode starts from an
+        /// empty set of connections.
         /// </summary>
         private void ReleaseDigitalInputFunctionalityConnection()
         {
@@ -324,6 +324,8 @@ namespace CommonNetLib.DashboardFramework.Panels.BaseClasses
                 //Disconnect parameter
                 ConnectionManager?.DisconnectParameter(connection);
             }
+
+            FunctionalityConnections.Clear();
         }
 
         public override bool Show()
@@ -553,7 +555,7 @@ namespace CommonNetLib.DashboardFramework.Panels.BaseClasses
 
             ViewConnectedParameterProxy connectedParameter;
 
-            if ((ConnectionManager != null) && (digitalInput != null) &&
+            if ((ConnectionManager != null) && (digitalInput != null) && (digitalInput.FunctionalitySelectionParameter != null) &&
                 (ConnectionManager.ConnectParameter(digitalInput.FunctionalitySelectionParameter.Index, digitalInput.FunctionalitySelectionParameter.SubIndex, out connectedParameter)))
             {
                 success = IsDigitalInputConfigured(configuration, connectedParameter);
