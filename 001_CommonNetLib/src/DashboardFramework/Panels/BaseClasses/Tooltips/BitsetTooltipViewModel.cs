@@ -121,11 +121,12 @@ namespace CommonNetLib.DashboardFramework.Panels.BaseClasses.Tooltips
             // Only the low 32 bits of the long are read; the BitArray holds 32 bits.
             BitArray bits = new BitArray(new [] { (int) ParameterValue });
             var entryList = BitsetEntryList.ToArray();
-            // States are updated only while there are fewer than 32 entries; with 32 or more none
-            // are touched. Entries map by list position, not by Index.
-            for (var i = 0; i < entryList.Length && bits.Count > entryList.Length; i++)
+            // Each entry reads the bit at its Index; entries whose Index lies beyond the 32 bits
+            // are not touched.
+            for (var i = 0; i < entryList.Length; i++)
             {
-                entryList[i].State = Convert.ToBoolean(bits[i]);
+                if (entryList[i].Index < bits.Count)
+                    entryList[i].State = Convert.ToBoolean(bits[entryList[i].Index]);
             }
 
             // A new list instance is assigned so bindings see a changed reference.
