@@ -41,6 +41,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel
         private readonly CommandAnalyzerManagerProxy _commandAnalyzerManager;
         private ResourceDictionary _resourceDictionary;
         private ValueFormat _valueFormat;
+        private readonly Dispatcher _uiDispatcher;
 
         private List<string> _layerFilterList;
         private string _selectedLayerFilter;
@@ -61,6 +62,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel
             _axisProxy = axisProxy;
             _commandAnalyzerManager = commandAnalyzerManager;
             _valueFormat = valueFormat;
+            _uiDispatcher = Dispatcher.CurrentDispatcher;
             
             // Panel opens maximized once initialized.
             SetAfterInitVisibility(CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions.UiElementInitializeMode.Maximized, true);
@@ -272,9 +274,9 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel
 
         private void OnCommandTraceItemDeleted(object sender, CommandItemDeletedEventArgs e)
         {
-            // CurrentDispatcher is the dispatcher of whichever thread raised the event, so
-            // CheckAccess is true here and the tree is updated on that thread.
-            Dispatcher thisDispatcher = Dispatcher.CurrentDispatcher;
+            // The dispatcher captured at construction owns the tree, so calls from other threads
+            // are marshalled to it.
+            Dispatcher thisDispatcher = _uiDispatcher;
             if (thisDispatcher.CheckAccess())
             {
                 DeleteCommandTreeItem(e.Index);
@@ -288,7 +290,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel
 
         private void OnCommandTraceItemsDeleted(object sender, EventArgs e)
         {
-            Dispatcher thisDispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher thisDispatcher = _uiDispatcher;
             if (thisDispatcher.CheckAccess())
             {
                 InitCommandTree();
@@ -302,7 +304,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel
 
         private void OnCommandExecuted(object sender, CommandExecutedEventArgs e)
         {
-            Dispatcher thisDispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher thisDispatcher = _uiDispatcher;
             if (thisDispatcher.CheckAccess())
             {
                 AddCommandToTree(e.CommandTraceItem);
