@@ -130,10 +130,12 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel
         {
             _valueFormatTrace = e.Parameter;
 
-            // Both fields are dereferenced directly, so this assumes both view models already
-            // exist; it is subscribed only while they are being created.
-            _commandAnalyzerPanelCommandTraceViewModel.ValueFormat = _valueFormatTrace;
-            _commandAnalyzerPanelCommandDetailsViewModel.ValueFormat = _valueFormatTrace;
+            // Either view model may not exist yet; one created later is built with the stored
+            // format.
+            if (_commandAnalyzerPanelCommandTraceViewModel != null)
+                _commandAnalyzerPanelCommandTraceViewModel.ValueFormat = _valueFormatTrace;
+            if (_commandAnalyzerPanelCommandDetailsViewModel != null)
+                _commandAnalyzerPanelCommandDetailsViewModel.ValueFormat = _valueFormatTrace;
         }
 
         private void OnValueFormatTreeChanged(object sender, GenericEventArgs<ValueFormat> e)
