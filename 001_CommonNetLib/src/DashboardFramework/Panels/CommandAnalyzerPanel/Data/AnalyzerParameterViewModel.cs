@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.ManagedProxy.CommandAnalyzerManager.Data;
 using CommonNetLib.MvvmFramework.Models;
@@ -203,8 +204,8 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data
             }
             else if (parameter.DataType == AnalyzerObjectDataType.String)
             {
-                // Formats the byte array object itself, not decoded text.
-                converted = string.Format("{0}", parameter.Value);
+                // Decodes the value bytes as text.
+                converted = Encoding.UTF8.GetString(parameter.Value);
             }
             else if (parameter.DataType == AnalyzerObjectDataType.Domain)
             {
@@ -281,7 +282,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data
             }
             else if (parameter.DataType == AnalyzerObjectDataType.String)
             {
-                strValue = string.Format("{0}", parameter.Value);
+                strValue = Encoding.UTF8.GetString(parameter.Value);
             }
             else if (parameter.DataType == AnalyzerObjectDataType.Domain)
             {
