@@ -146,7 +146,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncPositionModePanel
         private void RegisterForEvents()
         {
             // Either proxy may be null, so subscriptions are skipped for a missing one.
-            // UpdateControlButtons still reads both proxies on the UI thread without a null check.
+            // UpdateControlButtons skips a missing proxy and keeps Unknown for the values it supplies.
             if (AxisProxy != null)
             {
                 AxisProxy.CommunicationStateChanged += OnCommunicationStateChanged;
@@ -198,13 +198,13 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncPositionModePanel
             if (Dispatcher.CheckAccess())
             {
                 // We need property values
-                communicationStatus = communicationStatus == CommunicationStatus.Unknown
+                communicationStatus = communicationStatus == CommunicationStatus.Unknown && AxisProxy != null
                     ? AxisProxy.CommunicationStatus
                     : communicationStatus;
-                deviceState = deviceState == Cia402DeviceState.Unknown
+                deviceState = deviceState == Cia402DeviceState.Unknown && StatusManager != null
                     ? StatusManager.Cia402DeviceState
                     : deviceState;
-                operationMode = operationMode == Cia402OperationMode.Unknown
+                operationMode = operationMode == Cia402OperationMode.Unknown && StatusManager != null
                     ? StatusManager.Cia402OperationMode
                     : operationMode;
                 // This must run before the enable and quick-stop updates, because they consume the
