@@ -688,7 +688,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncPositionModePanel
                 success = AutoUpdatePositionActualValue(true);
             }
 
-            if (success)
+            if (success && _torqueActualValueConnection != null)
             {
                 success = AutoUpdateTorqueActualValue(true);
             }
@@ -729,7 +729,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncPositionModePanel
             {
                 success = AutoUpdatePositionActualValue(false);
             }
-            if (success)
+            if (success && _torqueActualValueConnection != null)
             {
                 success = AutoUpdateTorqueActualValue(false);
             }
