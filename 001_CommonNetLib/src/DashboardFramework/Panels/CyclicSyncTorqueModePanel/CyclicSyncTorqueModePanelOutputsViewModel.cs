@@ -195,6 +195,11 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncTorqueModePanel
         /// </summary>
         private bool ConnectViewModelParameters()
         {
+            if (AxisInfo == null)
+            {
+                IsTorqueActualValueEnabled = false;
+                return true;
+            }
             InitCurrentActualValueConnection();
             InitPositionActualValueConnection();
             // Only the torque connection result is exposed, so the view can disable just the
