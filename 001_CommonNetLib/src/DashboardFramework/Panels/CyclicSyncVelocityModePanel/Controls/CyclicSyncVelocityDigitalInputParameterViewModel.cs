@@ -286,9 +286,9 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel.Con
         /// </returns>
         private bool AutoUpdateVelocityOffset(bool start)
         {
-            // Without an offset connection this returns false, so AutoUpdate also skips the base
-            // update when the axis has no offset.
-            bool success = false;
+            // Without an offset connection there is nothing to update, so this returns true and
+            // AutoUpdate still runs the base update when the axis has no offset.
+            bool success = true;
             if (this._velocityOffsetConnection != null)
             {
                 if (start)
@@ -422,9 +422,10 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel.Con
             string value = "0";
             if (this.VelocityOffsetViewModel != null)
             {
-                // IntValue is read even though the control is set to double format. Invariant
-                // culture keeps a '.' decimal separator regardless of UI locale.
-                value = ((double)VelocityOffsetViewModel.IntValue).ToString(CultureInfo.InvariantCulture);
+                // The value is read from the property that matches the control's format, which the
+                // connected parameter sets. Invariant culture keeps a '.' decimal separator
+                // regardless of UI locale.
+                value = (VelocityOffsetViewModel.Format == DaltelixTextBox.EDataFormat.DF_DOUBLE ? VelocityOffsetViewModel.DoubleValue : VelocityOffsetViewModel.IntValue).ToString(CultureInfo.InvariantCulture);
             }
 
             return value;
