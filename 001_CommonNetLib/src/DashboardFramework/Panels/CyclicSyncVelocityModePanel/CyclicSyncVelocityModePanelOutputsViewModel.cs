@@ -545,8 +545,8 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel
             if (success)
             {
                 // An AutoUpdate call returns false when its connection is null. A parameter that
-                // never connected therefore makes Show return false and skips every parameter
-                // after it.
+                // never connected, other than the disabled torque parameter, therefore makes Show
+                // return false and skips every parameter after it.
                 success = AutoUpdateVelocityDemandValue(true);
             }
 
@@ -567,7 +567,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel
 
             if (success)
             {
-                success = AutoUpdateTorqueActualValueAveraged(true);
+                success = AutoUpdateTorqueActualValueAveraged(true) || !IsTorqueActualValueEnabled;
             }
 
             if (success)
@@ -608,7 +608,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel
 
             if (success)
             {
-                success = AutoUpdateTorqueActualValueAveraged(false);
+                success = AutoUpdateTorqueActualValueAveraged(false) || !IsTorqueActualValueEnabled;
             }
 
             if (success)
