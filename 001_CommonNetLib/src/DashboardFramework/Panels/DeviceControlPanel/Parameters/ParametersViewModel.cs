@@ -82,8 +82,8 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Parameters
 		}
 
 		/// <summary>
-		/// Subscribed only while shown, so state changes while hidden are not applied. Nothing in
-		/// Show resyncs the enabled state.
+		/// Subscribed only while shown, so state changes while hidden are not applied. Instead,
+		/// Show resyncs the enabled state from the axis.
 		/// </summary>
 		private void OnCommunicationStateChanged(object sender, CommunicationStatusChangedEventArgs args)
 		{
@@ -95,6 +95,11 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Parameters
 			var result = base.Show();
 
 			RegisterEvents();
+
+			if (_axisProxy != null)
+			{
+				UpdateControls(_axisProxy.CommunicationStatus);
+			}
 
 			return result;
 		}
