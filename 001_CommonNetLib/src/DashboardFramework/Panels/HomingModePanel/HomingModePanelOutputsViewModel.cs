@@ -204,7 +204,7 @@ namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel
         /// </summary>
         private bool ConnectViewModelParameters()
         {
-            var result = InitCurrentActualValueConnection();
+            var result = null != AxisInfo && InitCurrentActualValueConnection();
 
             if (result)
             {
