@@ -40,15 +40,15 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Classes
 
     private void ForceContainterRefresh(DependencyObject container, DigitalOutputRowViewModel selectionItem)
     {
-      RefreshSelectionChangedHandler(container, selectionItem);
-      RefreshFunctionalityChangedHandler(container, selectionItem);
+      PropertyChangedEventHandler onSelectionChanged = RefreshSelectionChangedHandler(container, selectionItem);
+      RefreshFunctionalityChangedHandler(container, selectionItem, onSelectionChanged);
     }
 
-    private void RefreshSelectionChangedHandler(DependencyObject container, DigitalOutputRowViewModel selectionItem)
+    private PropertyChangedEventHandler RefreshSelectionChangedHandler(DependencyObject container, DigitalOutputRowViewModel selectionItem)
     {
+      PropertyChangedEventHandler onSelectionChanged = null;
       if (selectionItem != null)
       {
-        PropertyChangedEventHandler onSelectionChanged = null;
         onSelectionChanged =
           (o, args) =>
           {
@@ -73,22 +73,47 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Classes
           parameterTableViewModel.PropertyChanged += onSelectionChanged;
         }
       }
+
+      return onSelectionChanged;
     }
 
-    private void RefreshFunctionalityChangedHandler(DependencyObject container, DigitalOutputRowViewModel selectionItem)
+    private void RefreshFunctionalityChangedHandler(DependencyObject container, DigitalOutputRowViewModel selectionItem, PropertyChangedEventHandler onSelectionChanged)
     {
       PropertyChangedEventHandler onFunctionalityChanged = null;
+      PropertyChangedEventHandler onRowSelectionChanged = null;
+      UiElementViewModel parentTable = selectionItem.Parent;
       onFunctionalityChanged =
         (o, args) =>
         {
           if (args.PropertyName == "Functionality")
           {
             selectionItem.PropertyChanged -= onFunctionalityChanged;
+            if (parentTable != null)
+            {
+              // The reset attaches fresh handlers, so the selection handler attached with this one
+              // is removed as well.
+              parentTable.PropertyChanged -= onRowSelectionChanged;
+              parentTable.PropertyChanged -= onSelectionChanged;
+            }
             ResetContentTemplateSelector(container);
+          }
+        };
+      onRowSelectionChanged =
+        (o, args) =>
+        {
+          if (args.PropertyName == "SelectedRow")
+          {
+            // The selection change triggers a new template selection, which attaches a fresh handler.
+            parentTable.PropertyChanged -= onRowSelectionChanged;
+            selectionItem.PropertyChanged -= onFunctionalityChanged;
           }
         };
 
       selectionItem.PropertyChanged += onFunctionalityChanged;
+      if (parentTable != null)
+      {
+        parentTable.PropertyChanged += onRowSelectionChanged;
+      }
     }
 
     private void ResetContentTemplateSelector(DependencyObject container)
