@@ -1155,6 +1155,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
                     foreach (AnalogInputFunctionalityStateProxy funcState in _analogInputProxy.FuncStateItems)
                     {
                         IParameterModel itemParameterModel = funcState.StateParameter;
+                        ViewConnectedParameterProxy stateConnection = null;
                         if (itemParameterModel != null)
                         {
                             if (_connectionManager.ConnectParameter(itemParameterModel.Index, itemParameterModel.SubIndex,
@@ -1162,10 +1163,12 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
                             {
                                 parameterProxy.ReadAccessMode = ReadAccessMode.Cache;
                                 parameterProxy.StartAutoUpdate(ViewConnectedParameterPriority.Low);
-                                _functionalityStateConnections.Add(parameterProxy);
+                                stateConnection = parameterProxy;
                                 ret = true;
                             }
                         }
+                        // One entry per item, null when not connected, so positions stay aligned.
+                        _functionalityStateConnections.Add(stateConnection);
                     }
                 }
             }
@@ -1201,9 +1204,8 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
 
         /// <summary>
         /// Pairs FuncStateItems with _functionalityStateConnections by position. This depends on
-        /// CreateFunctionalityStateConnections having made one connection per item, in the same
-        /// order. If an item was skipped there, later positions point at the wrong connection, or
-        /// past the end of the list.
+        /// CreateFunctionalityStateConnections having made one entry per item, in the same
+        /// order. An item that could not be connected has a null entry and yields no parameter.
         /// </summary>
         private bool GetSelectedFunctionalityParameter(out ViewConnectedParameterProxy functionalityParameter)
         {
@@ -1223,7 +1225,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
                         if (analogInputFunctionalityStateModel.SelectionValue == FunctionalityValue)
                         {
                             functionalityParameter = _functionalityStateConnections[index];
-                            ret = true;
+                            ret = functionalityParameter != null;
                             break;
                         }
                         index++;
@@ -1403,6 +1405,11 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
             {
                 foreach (ViewConnectedParameterProxy connectedParameterProxy in _functionalityStateConnections)
                 {
+                    if (connectedParameterProxy == null)
+                    {
+                        continue;
+                    }
+
                     if (_stateViewModel?.Model != null)
                     {
                         _stateViewModel.ReleaseModel(connectedParameterProxy);
