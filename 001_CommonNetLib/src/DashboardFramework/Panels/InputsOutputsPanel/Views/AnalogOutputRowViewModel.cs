@@ -932,6 +932,11 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
                 success = AutoUpdateVoltage(true);
             }
 
+            if (success && (_functionalityStateConnections == null || _functionalityStateConnections.Count == 0))
+            {
+                success = CreateFunctionalityStateConnections();
+            }
+
             if (success)
             {
                 success = UpdateFunctionalityState();
