@@ -1169,6 +1169,13 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
 
       if (_stateConnection != null)
       {
+        if (_stateStructVariable != null)
+        {
+          _stateStructVariable.Changed -= OnStateStructVariableChanged;
+          _axisProxy?.DisconnectStructVariable(_stateStructVariable);
+          _stateStructVariable = null;
+        }
+
         string variableUniqueId;
         success = GetCurrentFunctionalityValueVariableId(out variableUniqueId);
       
@@ -1182,6 +1189,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         }
         else
         {
+          _stateStructVariable = null;
           State = string.Empty;
         }
       }
@@ -1382,7 +1390,9 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
     {
       if (_axisProxy != null && _stateStructVariable != null)
       {
+        _stateStructVariable.Changed -= OnStateStructVariableChanged;
         _axisProxy.DisconnectStructVariable(_stateStructVariable);
+        _stateStructVariable = null;
       }
 
       if (_connectionManager != null)
