@@ -351,7 +351,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel.Classes
 
         public bool HideView()
         {
-            bool ok = false;
+            bool ok = true;
 
             if (this._isAutoUpdateActive && this._connectedParameters != null)
             {
