@@ -591,8 +591,10 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel.Classes
         /// </summary>
         public void Load()
         {
-            // The old rows and pairs are cleared here, but the parameters they held are not
-            // disconnected. Close does the disconnecting.
+            // The old parameters are stopped and disconnected before their rows and pairs are
+            // cleared.
+            HideView();
+            DisconnectParameters();
             ClearViewModel();
             InitDefaultLevelExpanded();
             PrepareControllerParameterEntriesCache();
