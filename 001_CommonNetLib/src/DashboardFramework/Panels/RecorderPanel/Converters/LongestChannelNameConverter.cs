@@ -15,7 +15,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Converters
         {
             Size size = new Size(0, 0);
 
-            if (textBlock != null)
+            if (textBlock != null && candidate != null)
             {
                 var formattedText = new FormattedText(
                     candidate,
