@@ -2400,9 +2400,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
 
             if (DataRecorderConfiguration != null)
             {
-                // The counter is incremented only when a row is actually written, so rows are
-                // numbered 0,1,2... across active channels with a scaling object.
-                int i = 0;
+                // Each row carries the channel index of an active channel with a scaling object.
                 foreach (DataRecorderChannelProxy recorderChannelProxy in DataRecorderConfiguration.Channels)
                 {
                     if (recorderChannelProxy.Active)
@@ -2428,19 +2426,19 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
                                 && !double.IsNaN(yAxisMinValue)
                                 && !double.IsNaN(yAxisMaxValue))
                             {
-                                // Row layout is Scale:;counter;autoscale;gain;offset;min;max, with
+                                // Row layout is Scale:;channel;autoscale;gain;offset;min;max, with
                                 // numbers in N3. N3 adds group separators, so 1234.5 becomes
                                 // "1,234.500" under an en-US culture. Such commas can turn the row
                                 // into extra fields when it is read back. Example of a full row:
                                 // "Scale:;0;True;1.000;0.000;-5.000;5.000".
-                                scalingSetting = string.Format("Scale:;{0};{1};{2:N3};{3:N3};{4:N3};{5:N3}", i++, autoScaling,
+                                scalingSetting = string.Format("Scale:;{0};{1};{2:N3};{3:N3};{4:N3};{5:N3}", channelIndex, autoScaling,
                                                             yAxisScalingGain, yAxisScalingOffset, yAxisMinValue, yAxisMaxValue);
                             }
                             else
                             {
                                 // If any of gain, offset, min or max is NaN, all four are written
                                 // as zeros so the row still has seven fields.
-                                scalingSetting = string.Format("Scale:;{0};{1};0.00;0.00;0.00;0.00", i++, autoScaling);
+                                scalingSetting = string.Format("Scale:;{0};{1};0.00;0.00;0.00;0.00", channelIndex, autoScaling);
                             }
                             list.Add(scalingSetting);
                         }
@@ -2489,9 +2487,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
             string[] parameters = TrimCsvData(csvLine).Split(new[] { ';' });
             if (parameters.Length >= 7)
             {
-                // Field 1 is the running counter i from GetCsvScaleData, which counts active
-                // channels only. It is used here as a channel index. If inactive channels sit
-                // before active ones, the two numbers differ.
+                // Field 1 is the channel index written by GetCsvScaleData.
                 uint channelIndex = Convert.ToUInt32(parameters[1]);
                 bool autoScaling = Convert.ToBoolean(parameters[2]);
                 double yAxisScalingGain = Convert.ToDouble(parameters[3]);
