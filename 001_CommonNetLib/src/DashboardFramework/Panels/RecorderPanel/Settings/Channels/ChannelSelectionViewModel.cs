@@ -37,13 +37,12 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels
         {
             get
             {
-                // The two lazy getters reference each other: building VariableViewModel reads
-                // ScalingViewModel, which reads VariableViewModel while _variableViewModel is
-                // still null. That builds a second variable view model, so the scaling model ends
-                // up linked to a different instance from the one VariableViewModel keeps.
+                // The two lazy getters reference each other, so each stores its field before
+                // linking the other, and both models end up linked to the same instances.
                 if (_variableViewModel == null)
                 {
-                    _variableViewModel = new ChannelSelectionVariableViewModel {RecorderPanelViewModel = RecorderPanelViewModel, ChannelSelectionViewModel = this, ScalingViewModel = ScalingViewModel};
+                    _variableViewModel = new ChannelSelectionVariableViewModel {RecorderPanelViewModel = RecorderPanelViewModel, ChannelSelectionViewModel = this};
+                    _variableViewModel.ScalingViewModel = ScalingViewModel;
                 }
                 return _variableViewModel;
             }
@@ -55,7 +54,8 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels
             {
                 if (_scalingViewModel == null)
                 {
-                    _scalingViewModel = new ChannelSelectionScalingViewModel {RecorderPanelViewModel = RecorderPanelViewModel, VariableViewModel = VariableViewModel};
+                    _scalingViewModel = new ChannelSelectionScalingViewModel {RecorderPanelViewModel = RecorderPanelViewModel};
+                    _scalingViewModel.VariableViewModel = VariableViewModel;
                 }
                 return _scalingViewModel;
             }
