@@ -262,6 +262,10 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels
         public RecorderVariableViewModel GetSelectedVariable()
         {
             RecorderVariableViewModel result = null;
+            if (RecorderVariables == null)
+            {
+                return result;
+            }
             foreach (var recorderVariable in RecorderVariables)
             {
                 if (recorderVariable.Label == SelectedRecorderVariableLabel)
