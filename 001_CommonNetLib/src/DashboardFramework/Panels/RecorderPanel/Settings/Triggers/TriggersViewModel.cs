@@ -754,6 +754,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers
           }
           else if (TriggerBaseItems.Count > 0)
           {
+            activeIndex = TriggerBaseItems.IndexOf(TriggerBaseItems.First(item => item.Label == trigger.ActiveTrigger));
             trigger.ActiveTrigger = TriggerBaseItems[activeIndex].Label;
             SelectedTriggerBaseIndex = activeIndex;
           }
