@@ -103,7 +103,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
                     WizardPageViewModel page = sender as WizardPageViewModel;
                     // The check against ActivePage stops ActivatePage from setting IsSelected and
                     // being sent straight back here.
-                    if (page != null && page.IsEnabled && page.IsSelectable && page != ActivePage)
+                    if (page != null && page.IsSelected && page.IsEnabled && page.IsSelectable && page != ActivePage)
                     {
                         ActivatePage(page);
                     }
@@ -114,8 +114,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
         #endregion Private event handlers
 
         /// <summary>
-        /// Counts only two levels, group pages and their direct sub-pages. Deeper sub-pages are not
-        /// counted even though GetNextPage can reach them.
+        /// Counts group pages and their sub-pages at any depth.
         /// </summary>
         private int GetSelectablePagesCount()
         {
@@ -128,16 +127,33 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
                     {
                         result++;
                     }
-                    foreach (WizardPageViewModel subPageItem in pageItem.SubPageItems)
-                    {
-                        if (subPageItem.IsSelectable && subPageItem.IsEnabled)
-                        {
-                            result++;
-                        }
-                    }
+                    result += GetSelectableSubPagesCount(pageItem);
                 }
             }
             return result;
+        }
+
+        private int GetSelectableSubPagesCount(WizardPageViewModel page)
+        {
+            int result = 0;
+            foreach (WizardPageViewModel subPageItem in page.SubPageItems)
+            {
+                if (subPageItem.IsSelectable && subPageItem.IsEnabled)
+                {
+                    result++;
+                }
+                result += GetSelectableSubPagesCount(subPageItem);
+            }
+            return result;
+        }
+
+        private void RegisterSubPageEvents(WizardPageViewModel page)
+        {
+            foreach (WizardPageViewModel subPageItem in page.SubPageItems)
+            {
+                subPageItem.PropertyChanged += OnPagePropertyChanged;
+                RegisterSubPageEvents(subPageItem);
+            }
         }
 
         #region IWizardPageNavigation Members
@@ -210,10 +226,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
                     pageItem.PropertyChanged += OnPagePropertyChanged;
 
                     // Register subpage events
-                    foreach (WizardPageViewModel subPageItem in pageItem.SubPageItems)
-                    {
-                        subPageItem.PropertyChanged += OnPagePropertyChanged;
-                    }
+                    RegisterSubPageEvents(pageItem);
                 }
 
                 OnPageGroupActivated(new GenericEventArgs<WizardPageGroupViewModel>(pageGroup));
@@ -236,10 +249,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
                     if (oldPage != null)
                     {
                         // Hide and Show run only on pages already initialized in Minimized mode.
-                        // IsSelected is cleared only in that case too.
+                        // IsSelected is always cleared.
+                        oldPage.IsSelected = false;
                         if (oldPage.IsInitialized(UiElementInitializeMode.Minimized))
                         {
-                            oldPage.IsSelected = false;
                             oldPage.Hide();
                         }
                     }
@@ -323,8 +336,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
         }
 
         /// <summary>
-        /// Mirror of GetNextPage. A first sub-page goes back to its parent. Any other page goes to
-        /// the deepest last descendant of the previous usable sibling.
+        /// Mirror of GetNextPage. A sub-page with no usable sibling before it goes back to its
+        /// parent. Any other page goes to the deepest last descendant of the previous usable sibling.
         /// </summary>
         public WizardPageViewModel GetPreviousPage(WizardPageViewModel page)
         {
@@ -335,8 +348,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
                 var parentPage = page.Parent as WizardPageViewModel;
                 if (parentPage != null && parentPage is WizardPageViewModel &&
                     parentPage.SubPageItems.Count > 0 &&
-                    page == parentPage.SubPageItems[0] &&
-                    parentPage.IsSelectable && parentPage.IsEnabled)   // First SubPage
+                    page.PreviousSiblingPage == null &&
+                    parentPage.IsSelectable && parentPage.IsEnabled)   // First usable SubPage
                     return parentPage;
 
                 prevPage = page;
@@ -345,12 +358,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
                     WizardPageViewModel previousSiblingPage = prevPage.PreviousSiblingPage;
                     if (previousSiblingPage != null)
                     {
-                        if (previousSiblingPage.IsSelectable && previousSiblingPage.IsEnabled)
-                        {
-                            prevPage = previousSiblingPage;   // Previous SiblingPage
-                        }
-                        // If the sibling is unusable, prevPage stays on the current page and is
-                        // then replaced by the descent below.
+                        prevPage = previousSiblingPage;   // Previous SiblingPage
+                        // If the sibling is unusable, the descent below or the check after it
+                        // moves on to a usable page.
                         break;
                     }
                     // Once the parents run out, prevPage is null, which marks the first page.
@@ -376,6 +386,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
                 }
             }
 
+            if (prevPage != null && (!prevPage.IsSelectable || !prevPage.IsEnabled))
+                prevPage = GetPreviousPage(prevPage);
+
             return prevPage;
         }
 
@@ -383,6 +396,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation
         {
             bool result = false;
             WizardPageViewModel page = GetNextPage(ActivePage);
+            while (page != null && (!page.IsSelectable || !page.IsEnabled))
+                page = GetNextPage(page);
 
             if (page != null)
             {
