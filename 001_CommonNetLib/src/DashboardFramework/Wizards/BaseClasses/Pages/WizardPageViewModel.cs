@@ -298,11 +298,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.Pages
                         {
                             previous = pageItem;
                         }
-                        else if (pageItem == this || !pageItem.IsEnabled)
+                        else if (pageItem == this)
                         {
                             break;
                         }
-                        else
+                        else if (pageItem.IsEnabled)
                         {
                             // An enabled page that is not selectable yields its last selectable
                             // sub-page; a later qualifying page still overrides this.
