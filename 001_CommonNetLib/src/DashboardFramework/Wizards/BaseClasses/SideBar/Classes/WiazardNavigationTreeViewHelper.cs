@@ -58,17 +58,40 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.SideBar.Classes
 
         private class TreeViewSelectedItemBehavior 
         {
+            private readonly TreeView _view;
+
             public TreeViewSelectedItemBehavior(TreeView view)
             {
+                _view = view;
                 if (view != null)
                 {
-                    view.SelectedItemChanged += (sender, e) =>
-                    {
-                        // Copies each new tree selection into the attached property, which then
-                        // applies the selectable filter.
-                        SetSelectedItem(view, e.NewValue);
-                    };
+                    view.SelectedItemChanged += OnTreeViewSelectedItemChanged;
+                    view.Loaded += OnViewLoaded;
+                    view.Unloaded += OnViewUnloaded;
                 }
+            }
+
+            private void OnTreeViewSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+            {
+                // Copies each new tree selection into the attached property, which then
+                // applies the selectable filter.
+                SetSelectedItem(_view, e.NewValue);
+            }
+
+            private void OnViewLoaded(object sender, RoutedEventArgs e)
+            {
+                if (Behaviors.ContainsKey(_view))
+                    return;
+                Behaviors.Add(_view, this);
+                _view.SelectedItemChanged += OnTreeViewSelectedItemChanged;
+            }
+
+            private void OnViewUnloaded(object sender, RoutedEventArgs e)
+            {
+                if (!Behaviors.TryGetValue(_view, out var behavior) || behavior != this)
+                    return;
+                Behaviors.Remove(_view);
+                _view.SelectedItemChanged -= OnTreeViewSelectedItemChanged;
             }
         }
     }
