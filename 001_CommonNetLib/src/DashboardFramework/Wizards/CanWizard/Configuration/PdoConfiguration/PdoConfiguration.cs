@@ -405,9 +405,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoCon
 
             if (pdo != null && parameter != null)
             {
-                // Strict less-than: a parameter that would fill the PDO exactly is refused, for
-                // example 4 used plus 4 new bytes against a maximum of 8 gives false.
-                succeed = pdo.UsedNumberOfBytes + parameter.SizeInBytes < pdo.MaxNumberOfBytes;
+                // Less-than-or-equal: a parameter that would fill the PDO exactly is accepted, for
+                // example 4 used plus 4 new bytes against a maximum of 8 gives true.
+                succeed = pdo.UsedNumberOfBytes + parameter.SizeInBytes <= pdo.MaxNumberOfBytes;
             }
 
             return succeed;
