@@ -51,14 +51,13 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages
         }
 
         /// <summary>
-        /// Throws if read before a CAN configuration has been set; most callers check for null only
-        /// after InitCanConfiguration.
+        /// Null while no CAN configuration has been set, so callers' null checks skip the work.
         /// </summary>
         public PdoConfiguration PdoConfiguration
         {
             get
             {
-                return _canConfiguration.PdoConfiguration;
+                return _canConfiguration?.PdoConfiguration;
             }
         }
 
