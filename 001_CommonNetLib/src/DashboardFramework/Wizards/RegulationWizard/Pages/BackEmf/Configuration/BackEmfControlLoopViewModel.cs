@@ -240,10 +240,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
 
         private void OnButtonApplyTestSignalClicked()
         {
-            // Clicks are ignored with no manager or while verification is Stopped or Stopping; the
+            // Clicks are ignored with no manager or while verification is Stopping; the
             // button toggles: any other non-Started state starts the test signal, Started stops
             // it.
-            if (RegulationTuningManager != null && TuningVerificationState != ControlLoopVerificationState.Stopped && TuningVerificationState != ControlLoopVerificationState.Stopping)
+            if (RegulationTuningManager != null && TuningVerificationState != ControlLoopVerificationState.Stopping)
             {
                 if (TuningVerificationState != ControlLoopVerificationState.Started)
                 {
@@ -374,6 +374,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
                 TuningManagerState = RegulationTuningManager.ManagerState;
                 TuningVerificationState = RegulationTuningManager.GetControlLoopVerificationState( TuningSystemTypeConverter.ToInt(SystemType),
                                                                                                    TuningControllerTypeConverter.ToInt(ControllerType));
+                UpdateAutotuneEnableState();
+                UpdateApplyTestSignalEnableState();
+                UpdateApplyTestsignalText();
 
                 // Handlers are attached on every Show and detached in Hide; Show and Hide must
                 // stay paired or each extra Show adds another subscription and every state event
