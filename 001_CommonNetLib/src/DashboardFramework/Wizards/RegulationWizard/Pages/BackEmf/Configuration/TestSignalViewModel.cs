@@ -53,8 +53,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
         private SystemIdentificationState _tuningIdentificationState = SystemIdentificationState.Undefined;
         private ControlLoopVerificationState _tuningVerificationState = ControlLoopVerificationState.Stopped;
         /// <summary>
-        /// Both proxy lists are only ever appended to, so each reload adds the fetched proxies
-        /// after the ones already held.
+        /// Both proxy lists are cleared on each successful reload before the fetched proxies are
+        /// added.
         /// </summary>
         private List<TuningParameterProxy> _tuningParameterProxies;
         private List<TuningParameterProxy> _tuningDetailsParameterProxies;
@@ -287,7 +287,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
 
                     // Runs whether or not the selection was accepted, so the view always reflects
                     // the manager's current parameter set.
+                    StartVelocityChanged(false);
+                    TargetVelocityChanged(false);
                     InitVerificationParameters();
+                    StartVelocityChanged(true);
+                    TargetVelocityChanged(true);
                 }
             }
         }
@@ -579,6 +583,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
             // it first.
             if (RegulationTuningManager.GetControllerVerificationParameters(TuningSystemTypeConverter.ToInt(SystemType), TuningControllerTypeConverter.ToInt(ControllerType), SelectedTestSignalType, controllerTestSignalParameters))
             {
+                TuningParameterProxies.Clear();
+                TuningDetailsParameterProxies.Clear();
                 foreach (TuningParameterProxy parameterProxy in controllerTestSignalParameters)
                 {
                     switch (parameterProxy.UniqueId)
@@ -638,7 +644,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
                 RegulationTuningManager.SystemIdentificationStateChanged += OnSystemIdentificationStateChanged;
                 RegulationTuningManager.ControlLoopVerificationStateChanged += OnRegulationTuningManagerVerificationStateChanged;
                 // Velocity handlers are attached to the proxies that exist when the page is shown;
-                // a signal type change while visible does not move them to newly loaded proxies.
+                // a signal type change while visible moves them to the newly loaded proxies.
                 StartVelocityChanged(true);
                 TargetVelocityChanged(true);
             }
