@@ -435,6 +435,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
                 // fires.
                 TuningManagerState = RegulationTuningManager.ManagerState;
                 TuningVerificationState = RegulationTuningManager.GetControlLoopVerificationState(TuningSystemTypeConverter.ToInt(SystemType), TuningControllerTypeConverter.ToInt(ControllerType));
+                UpdateAutotuneEnableState();
+                UpdateApplyTestSignalEnableState();
+                UpdateApplyTestsignalText();
                 // These subscriptions are removed in Hide; Show and Hide have to stay paired or
                 // the handlers pile up and run more than once per event.
                 RegulationTuningManager.StateChanged += OnRegulationTuningManagerStateChanged;
