@@ -192,13 +192,12 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
 
         private void OnSystemIdentificationStateChanged(object sender, IdentificationStateChangedEventArgs args)
         {
+            // The state, the flags, the button text and the error box react only to events for
+            // this page's SystemType.
+            if (args.SystemId != TuningSystemTypeConverter.ToInt(SystemType)) return;
             TuningIdentificationState = args.State;
             UpdateIdentifyEnableState();
             UpdateTuningRunningState();
-            // The state and enable flags above are updated for every system's identification
-            // events. The button text and the error box react only to events for this page's
-            // SystemType.
-            if (args.SystemId != TuningSystemTypeConverter.ToInt(SystemType)) return;
             switch (TuningIdentificationState)
             {
                 case SystemIdentificationState.Started:
@@ -235,28 +234,32 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
 
         private void OnAmplitudeStepValidityChanged(object sender, EventArgs e)
         {
-            // IsValid is overwritten by whichever editor fired last. For example, if the amplitude
-            // goes invalid and then the resistance becomes valid, IsValid ends up true even though
-            // the amplitude is still invalid.
-            IsValid = AmplitudeStepParameter.IsValid;
+            // IsValid holds only while every editor is valid.
+            IsValid = AreParametersValid();
             UpdateIdentifyEnableState();
+        }
+
+        private bool AreParametersValid()
+        {
+            return AmplitudeStepParameter.IsValid && ResistanceParameter.IsValid &&
+                   InductivityParameter.IsValid && FrequencyParameter.IsValid;
         }
 
         private void OnResistanceValidityChanged(object sender, EventArgs e)
         {
-            IsValid = ResistanceParameter.IsValid;
+            IsValid = AreParametersValid();
             UpdateIdentifyEnableState();
         }
 
         private void OnInductivityValidityChanged(object sender, EventArgs e)
         {
-            IsValid = InductivityParameter.IsValid;
+            IsValid = AreParametersValid();
             UpdateIdentifyEnableState();
         }
 
         private void OnFrequencyValidityChanged(object sender, EventArgs e)
         {
-            IsValid = FrequencyParameter.IsValid;
+            IsValid = AreParametersValid();
             UpdateIdentifyEnableState();
         }
     #endregion
@@ -397,8 +400,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
         /// <summary>
         /// Identify is enabled when the manager state is anything but its default value, or while
         /// identification is running so the same button can stop it. It is never enabled during a
-        /// control-loop verification, and only when IsValid holds. IsValid holds whichever
-        /// parameter last reported a validity change.
+        /// control-loop verification, and only when IsValid holds. IsValid holds only while all
+        /// four parameters are valid.
         /// </summary>
         private void UpdateIdentifyEnableState()
         {
