@@ -137,6 +137,21 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
             return returnValue && base.Initialize( source, mode );
         }
 
+        /// <summary>
+        /// Mirrors Initialize: the recorder configuration handler is removed on a Minimized release,
+        /// so the manager no longer holds this page.
+        /// </summary>
+        public override bool Release( object source, UiElementInitializeMode mode )
+        {
+            var dataRecorderManager = Axis?.RegulationTuningManager?.DataRecorderManager;
+            if ( mode == UiElementInitializeMode.Minimized && dataRecorderManager != null )
+            {
+                dataRecorderManager.ConfigurationChanged -= DataRecorderManagerOnConfigurationChanged;
+            }
+
+            return base.Release( source, mode );
+        }
+
         public override bool Show()
         {
             if (CurrentControlLoopViewModel != null)
@@ -233,8 +248,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Current
                     // Replacing the panel raises a property change so the view rebinds to the new
                     // instance.
                     RecorderPanelViewModel = CreateCurrentRecorderPanelViewModel (tuningManager, dataRecorderManager );
-                    // The handler is added on every minimized initialize, so repeated
-                    // initializations add it again and refresh more than once per change.
+                    // The handler is removed before it is added, so repeated minimized
+                    // initializations keep a single subscription and refresh once per change.
+                    dataRecorderManager.ConfigurationChanged -= DataRecorderManagerOnConfigurationChanged;
                     dataRecorderManager.ConfigurationChanged += DataRecorderManagerOnConfigurationChanged;
 
                     if ( RecorderPanelViewModel != null )
