@@ -437,6 +437,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
                 // not read here and keeps its last value.
                 TuningManagerState = RegulationTuningManager.ManagerState;
                 TuningVerificationState = RegulationTuningManager.GetControlLoopVerificationState(TuningSystemTypeConverter.ToInt(SystemType), TuningControllerTypeConverter.ToInt(ControllerType));
+                UpdateAutotuneEnableState();
+                UpdateApplyTestSignalEnableState();
+                UpdateApplyTestSignalText();
 
                 RegulationTuningManager.StateChanged += OnRegulationTuningManagerStateChanged;
                 RegulationTuningManager.ControlLoopVerificationStateChanged += OnRegulationTuningManagerVerificationStateChanged;
@@ -723,7 +726,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
             {
                 if (velocityDemandValueParameter.GetValue<long>(ref value, ref text))
                 {
-                    IsQuickStopEnabled = (value > 0) && (TuningManagerState != RegulationTuningManagerState.Undefined) &&
+                    IsQuickStopEnabled = (value != 0) && (TuningManagerState != RegulationTuningManagerState.Undefined) &&
                         (TuningIdentificationState != SystemIdentificationState.Started) && 
                         (TuningVerificationState != ControlLoopVerificationState.Started);
                 }
