@@ -144,8 +144,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInpu
 
                 // Backup is read before any activator is ticked, so it holds the drive's mode
                 // before this page changed it.
-                BackupOperationMode();
-                InitModesOfOperationSelections();
+                if (Inputs != null)
+                {
+                    BackupOperationMode();
+                    InitModesOfOperationSelections();
+                }
             }
 
             // Base initialization runs only when at least one input was created.
