@@ -136,7 +136,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
         public bool IsSensorMessageVisible
         {
             // The message shows only when an input is taken by the sensor and the SSI data-rate
-            // parameter reports writable, or when that parameter was not found
+            // parameter reports read-only, or when that parameter was not found
             // (IsSsiEncoderDataRateReadOnly then defaults to true).
             get { return (IsSensorActivated) && (IsSsiEncoderDataRateReadOnly); }
         }
@@ -154,9 +154,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
 
                 if (_ssiEncoderDataRateParameter != null)
                 {
-                    // The result takes IsWritable as it stands. A writable parameter therefore
-                    // yields true here, in spite of the property name.
-                    isSsiEncoderDataRateReadOnly = _ssiEncoderDataRateParameter.IsWritable;
+                    // The result is the negation of IsWritable, so a writable parameter
+                    // yields false here.
+                    isSsiEncoderDataRateReadOnly = !_ssiEncoderDataRateParameter.IsWritable;
                 }
 
                 return isSsiEncoderDataRateReadOnly;
