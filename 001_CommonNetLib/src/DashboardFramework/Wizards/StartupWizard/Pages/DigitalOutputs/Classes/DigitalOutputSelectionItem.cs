@@ -218,9 +218,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
             {
                 // Reading this property makes the holding-brake view model active and hides the
                 // previous one, so a binding to it has a side effect.
-                ActiveViewModel = _holdingBrakeFunctionalityViewModel;
+                HoldingBrakeFunctionalityViewModel viewModel = Functionality as HoldingBrakeFunctionalityViewModel ?? _holdingBrakeFunctionalityViewModel;
+                ActiveViewModel = viewModel;
 
-                return _holdingBrakeFunctionalityViewModel;
+                return viewModel;
             }
         }
 
@@ -273,13 +274,19 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
 
         private bool InitializeDigitalOutputModels(object source, UiElementInitializeMode mode)
         {
-            // Only the holding-brake and none view models are initialized here. The result is that
-            // of the last one present, and it is false when neither has been created.
+            // Only the holding-brake, internal holding-brake and none view models are initialized
+            // here. The result is that of the last one present, and it is false when none of them
+            // has been created.
             bool hasInitialized = false;
 
             if (_holdingBrakeFunctionalityViewModel != null)
             {
                 hasInitialized = _holdingBrakeFunctionalityViewModel.Initialize(source, mode);
+            }
+
+            if (_internalHoldingBrakeFunctionalityViewModel != null)
+            {
+                hasInitialized = _internalHoldingBrakeFunctionalityViewModel.Initialize(source, mode);
             }
 
             if (_noneFunctionalityViewModel != null)
@@ -449,11 +456,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
                                 case DigitalOutputPredefinedFunctionality.GeneralPurposeB: viewModel = CreateGeneralPurposeBFunctionalityViewModel(label); break;
                                 case DigitalOutputPredefinedFunctionality.GeneralPurposeC: viewModel = CreateGeneralPurposeCFunctionalityViewModel(label); break;
                                 case DigitalOutputPredefinedFunctionality.HoldingBrake: viewModel = CreateHoldingBrakeFunctionalityViewModel(label); break;
-                                // Both brake variants share one HoldingBrakeFunctionalityViewModel
-                                // instance, which is created for the first label seen. The second
-                                // brake label therefore maps to that same instance, whose Label is
-                                // still the first.
-                                case DigitalOutputPredefinedFunctionality.InternalHoldingBrake: viewModel = CreateHoldingBrakeFunctionalityViewModel(label); break;
+                                // The internal brake variant gets its own
+                                // HoldingBrakeFunctionalityViewModel instance, so each brake
+                                // label maps to a view model carrying that label.
+                                case DigitalOutputPredefinedFunctionality.InternalHoldingBrake: viewModel = CreateInternalHoldingBrakeFunctionalityViewModel(label); break;
                                 case DigitalOutputPredefinedFunctionality.ReadyFault: viewModel = CreateReadyFaultFunctionalityViewModel(label); break;
                                 case DigitalOutputPredefinedFunctionality.None: viewModel = CreateNoneFunctionalityViewModel(label); break;
                             }
@@ -515,6 +521,25 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
         protected virtual HoldingBrakeFunctionalityViewModel CreateHoldingBrakeFunctionalityViewModel()
         {
             return new HoldingBrakeFunctionalityViewModel();
+        }
+
+        private DigitalOutputViewModel CreateInternalHoldingBrakeFunctionalityViewModel(string label)
+        {
+            if (_internalHoldingBrakeFunctionalityViewModel == null)
+            {
+                HoldingBrakeFunctionalityViewModel viewModel = CreateHoldingBrakeFunctionalityViewModel();
+                if (viewModel != null)
+                {
+                    viewModel.Label = label;
+                    viewModel.ParameterDictionary = ParameterDictionary;
+                    viewModel.Axis = Axis;
+                    viewModel.InitParent(this, false);
+                    viewModel.CheckValidity = CheckValidStateForFunctionality;
+                    _internalHoldingBrakeFunctionalityViewModel = viewModel;
+                }
+            }
+
+            return _internalHoldingBrakeFunctionalityViewModel;
         }
 
         private DigitalOutputViewModel CreateReadyFaultFunctionalityViewModel(string label)
@@ -661,6 +686,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
         private Dictionary<string, DigitalOutputViewModel> _digitalOutputViewModelItems;
         private DigitalOutputViewModel _activeViewModel;
         private HoldingBrakeFunctionalityViewModel _holdingBrakeFunctionalityViewModel;
+        private HoldingBrakeFunctionalityViewModel _internalHoldingBrakeFunctionalityViewModel;
         private DigitalOutputViewModel _noneFunctionalityViewModel;
 
         private const int HoldingBrakeFunctionalityPredefinedValue = 24;
