@@ -135,12 +135,12 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
             get
             {
                 // Defaults to true when the data rate parameter is missing; otherwise the value
-                // comes from IsWritable as it stands.
+                // is the inverse of IsWritable.
                 var isReadOnly = true;
 
                 if (_ssiEncoderDataRateParameter != null)
                 {
-                    isReadOnly = _ssiEncoderDataRateParameter.IsWritable;
+                    isReadOnly = !_ssiEncoderDataRateParameter.IsWritable;
                 }
                 return isReadOnly;
             }
