@@ -65,9 +65,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
 
         public override bool Initialize(object source, DashboardFramework.BaseClasses.UiElement.Definitions.UiElementInitializeMode mode)
         {
-            // Starts at false, so any mode other than Minimized returns false and skips
-            // base.Initialize.
-            var result = false;
+            // Starts at true; in Minimized mode the holding brake view model must also
+            // initialize before base.Initialize runs.
+            var result = true;
 
             if (mode == DashboardFramework.BaseClasses.UiElement.Definitions.UiElementInitializeMode.Minimized)
             {
