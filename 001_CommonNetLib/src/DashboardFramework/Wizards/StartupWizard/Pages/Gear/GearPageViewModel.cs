@@ -212,10 +212,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Gear
         private bool InitModelsData()
         {
             // Uses non-short-circuit & so every view model gets its data loaded even if an earlier
-            // one fails; the result is true only if all five succeed. An optional max-speed
-            // parameter that was never found leaves that view model invalid, so this returns false
-            // on drives without it.
-            return InitValidModelData(MaxContinuousInputSpeedViewModel)
+            // one fails; the result is true only if all required ones succeed. The optional max-speed
+            // view model is only required when the drive supports that parameter.
+            return (!IsMaxContinuousInputSpeedSupported || InitValidModelData(MaxContinuousInputSpeedViewModel))
                 & InitValidModelData(ReductionNumeratorViewModel)
                 & InitValidModelData(ReductionDenominatorViewModel)
                 & GearActivatorViewModel.InitModelData()
