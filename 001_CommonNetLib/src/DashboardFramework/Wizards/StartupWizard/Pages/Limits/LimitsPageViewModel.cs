@@ -77,8 +77,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Limits
         public string PowerSupplyOvervoltageLimitLabel => _powerSupplyOvervoltageLimitViewModel.Label ?? string.Empty;
 
         /// <summary>
-        /// Set only in Show and raises no change notification, so a binding reads it only when the
-        /// whole page is refreshed. The same holds for IsPowerSupplyLimitVisible.
+        /// Set only in Show, which raises the change notification once the value is final. The
+        /// same holds for IsPowerSupplyLimitVisible.
         /// </summary>
         public bool IsPositionLimitVisible { get; private set; }
 
@@ -267,9 +267,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Limits
             // are visible; the power supply limits use the same rule below.
             IsPositionLimitVisible = IsMinPositionLimitParameterVisible();
             IsPositionLimitVisible &= IsMaxPositionLimitParameterVisible();
+            OnPropertyChanged(nameof(IsPositionLimitVisible));
             IsMaxTemperaturePowerStageVisible = IsMaxTemperaturePowerStageParameterVisible();
             IsPowerSupplyLimitVisible = IsPowerSupplyUndervoltageLimitVisible();
             IsPowerSupplyLimitVisible &= IsPowerSupplyOvervoltageLimitVisible();
+            OnPropertyChanged(nameof(IsPowerSupplyLimitVisible));
             return result;
         }
 
