@@ -748,7 +748,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Regulation
             if (IsMainSensorAvailable())
             {
                 // If it is a Servo, the position loop is also required
-                if (IsMainSensorRequired() && !IsControllerTypeServo())
+                if (IsMainSensorRequired() && IsControllerTypeServo())
                 {
                     PositionControlStructureViewModel.InvalidateValue(LabelNone);
                 }
