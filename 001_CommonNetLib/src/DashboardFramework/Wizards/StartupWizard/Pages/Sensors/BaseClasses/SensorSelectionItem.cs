@@ -591,7 +591,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Ba
         {
             // [RefFrm_037_Final.doc] 1.2 [SCD1-8_a14ab738fcb37a8d12847c52eb09a7f1f26d03ee/SCD1-9_27e589017a2d96cf0ddae864fca2cd982984ff5d] Sensors
 
-            List<string> functionalityNames = null;
+            List<string> functionalityNames = new List<string>();
             if (Connector != null)
             {
                 // EC motors offer every functionality, or all but None when SSI commutation is not
@@ -620,7 +620,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Ba
 
             // [RefFrm_037_Final.doc] 4.1.1 Rule #1, #6/#8 (Hall sensors/Encoder)
             // [RefFrm_037_Final.doc] 7. [SCD1-8_a14ab738fcb37a8d12847c52eb09a7f1f26d03ee/SCD1-9_27e589017a2d96cf0ddae864fca2cd982984ff5d] 7.Sensor settings
-            if (!_functionalities.Contains(Functionality))
+            if (_functionalities.Count > 0 && !_functionalities.Contains(Functionality))
             {
                 // [RefFrm_037_Final.doc] 4.1.1 Rule #12 / if functionality is not available set it to first entry of the collection
 
