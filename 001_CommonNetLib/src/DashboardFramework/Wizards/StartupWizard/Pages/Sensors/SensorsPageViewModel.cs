@@ -289,6 +289,16 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors
             if (mode == UiElementInitializeMode.Minimized)
             {
                 ConnectorListViewModel.ReleaseSensorSelectionItems(source, mode);
+
+                if (_motorTypeParameterEntry != null)
+                {
+                    _motorTypeParameterEntry.Changed -= OnMotorTypeChanged;
+                }
+
+                if (_sensorsConfigurationParameterEntry != null)
+                {
+                    _sensorsConfigurationParameterEntry.Changed -= OnSensorsConfigurationChanged;
+                }
             }
 
             return base.Release(source, mode);
