@@ -411,7 +411,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
                 _encoderDirection = _incrementalEncoderType.GetStructVariable(typeUniqueId);
                 // The handler keeps the direction flags in step when the value changes outside
                 // this page.
-                _encoderDirection.Changed += OnEncoderDirectionChanged;
+                if (_encoderDirection != null)
+                {
+                    _encoderDirection.Changed += OnEncoderDirectionChanged;
+                }
 
                 result = GetDirection();
                 // The direction group is shown only when the current direction value could be
