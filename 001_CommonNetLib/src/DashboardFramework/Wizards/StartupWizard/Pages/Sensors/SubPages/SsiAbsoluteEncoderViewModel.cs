@@ -75,11 +75,11 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
             bool result = SsiEncodingViewModel.Initialize(this, mode);
 
             // The revision views must exist before their Initialize calls below. If the revision
-            // cannot be read, they stay null, and the calls below will fail on them.
+            // cannot be read, they stay null, and Initialize returns false.
             CreateFwDependentViewModels();
             if (result)
             {
-                result = DataBitsViewModel.Initialize(this, mode);
+                result = DataBitsViewModel != null && DataBitsViewModel.Initialize(this, mode);
             }
 
             if (result)
