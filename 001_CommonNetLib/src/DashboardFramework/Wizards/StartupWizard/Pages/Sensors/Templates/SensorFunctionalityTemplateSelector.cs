@@ -27,8 +27,8 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Te
 
             if (item is SensorSelectionItem selectionItem)
             {
-                // Hooks are attached on every call, and each one removes itself the first time it
-                // fires, so repeated selections do not pile up handlers.
+                // Hooks are attached on every call, and both hooks of a call are removed the first
+                // time either one fires, so repeated selections do not pile up handlers.
                 ForceContainterRefresh(container, selectionItem);
 
                 switch (selectionItem.PredefinedFunctionality)
@@ -64,11 +64,13 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Te
         private void ForceContainterRefresh(DependencyObject container, SensorSelectionItem selectionItem)
         {
             PropertyChangedEventHandler onSelectionChanged = null;
+            PropertyChangedEventHandler onFunctionalityChanged = null;
             onSelectionChanged = (o, args) =>
             {
                 if (args.PropertyName == "SelectedSensorItem")
                 {
                     selectionItem.Parent.PropertyChanged -= onSelectionChanged;
+                    selectionItem.PropertyChanged -= onFunctionalityChanged;
                     // The cast assumes the container passed in is a ContentPresenter; any other
                     // container throws here.
                     ContentPresenter contentPresenter = (ContentPresenter)container;
@@ -79,12 +81,12 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Te
 
             selectionItem.Parent.PropertyChanged += onSelectionChanged;
 
-            PropertyChangedEventHandler onFunctionalityChanged = null;
             onFunctionalityChanged = (o, args) =>
             {
                 if (args.PropertyName == "Functionality")
                 {
                     selectionItem.PropertyChanged -= onFunctionalityChanged;
+                    selectionItem.Parent.PropertyChanged -= onSelectionChanged;
                     ContentPresenter contentPresenter = (ContentPresenter)container;
                     contentPresenter.ContentTemplateSelector = null;
                     contentPresenter.ContentTemplateSelector = this;
