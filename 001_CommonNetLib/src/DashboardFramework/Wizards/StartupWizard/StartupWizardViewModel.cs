@@ -628,12 +628,13 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard
       {
         var inputsOutputs = Axis.InputsOutputs;
 
-        // A null InputsOutputs counts as success; a failed input reset leaves result true and
-        // skips the outputs without an error.
+        // A null InputsOutputs counts as success; a failed input reset returns false and
+        // skips the outputs.
         result = true;
-        if (inputsOutputs != null && ResetDigitalInputsFunctionalities(inputsOutputs.DigitalInputItems))
+        if (inputsOutputs != null)
         {
-          result = ResetDigitalOutputsFunctionalities(inputsOutputs.DigitalOutputItems);
+          result = ResetDigitalInputsFunctionalities(inputsOutputs.DigitalInputItems) &&
+                   ResetDigitalOutputsFunctionalities(inputsOutputs.DigitalOutputItems);
         }
       }
 
@@ -654,9 +655,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard
         var inputsOutputs = Axis.InputsOutputs;
 
         result = true;
-        if (inputsOutputs != null && ResetAnalogInputsFunctionalities(inputsOutputs.AnalogInputItems))
+        if (inputsOutputs != null)
         {
-          result = ResetAnalogOutputsFunctionalities(inputsOutputs.AnalogOutputItems);
+          result = ResetAnalogInputsFunctionalities(inputsOutputs.AnalogInputItems) &&
+                   ResetAnalogOutputsFunctionalities(inputsOutputs.AnalogOutputItems);
         }
       }
 
