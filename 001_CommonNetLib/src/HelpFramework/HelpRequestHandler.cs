@@ -176,6 +176,11 @@ namespace CommonNetLib.HelpFramework
         private static void RefreshDynamicHelp(IHelpSinkProviderView helpSinkView, RoutedEventArgs e)
         {
             var element = e.OriginalSource as FrameworkElement;
+            if (element == null)
+            {
+                return;
+            }
+
             uint helpId = GetHelpId(element, false);
 
             if (helpId == 0)
