@@ -22,6 +22,12 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionar
         /// </summary>
         private IParameterEntryProxyCallback _proxyCallback;
 
+        /// <summary>
+        /// Struct variable proxies built on the current callback and subscribed to the change events,
+        /// by unique id.
+        /// </summary>
+        private readonly Dictionary<string, ParameterStructVariableProxy> _structVariableProxies = new Dictionary<string, ParameterStructVariableProxy>();
+
         public ParameterEntryProxy()
         {
         }
@@ -57,6 +63,11 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionar
             if (paramCallback != null)
             {
                 base.InitCallbackInterface(callback);
+                if (paramCallback != _proxyCallback)
+                {
+                    // Variable proxies built on an earlier callback are not handed out again.
+                    _structVariableProxies.Clear();
+                }
                 _proxyCallback = paramCallback;
                 result = true;
             }
@@ -968,19 +979,23 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionar
         {
             get
             {
-                // Each read builds new variable proxies and subscribes them to
-                // StructVariableChanged and StructRangeChanged. Those subscriptions are never
-                // removed, so repeated reads add handlers that keep every proxy created so far
-                // alive and notified.
+                // A variable proxy is built and subscribed to StructVariableChanged and
+                // StructRangeChanged only once per unique id, and later reads return that proxy.
                 List<ParameterStructVariableProxy> structVariables = new List<ParameterStructVariableProxy>();
                 if (_proxyCallback != null)
                 {
                     uint numberOfVariable = _proxyCallback.GetNbOfStructVariables();
                     for (uint i = 0; i < numberOfVariable; i++)
                     {
-                        ParameterStructVariableProxy structVariable = new ParameterStructVariableProxy(_proxyCallback.GetStructVariableUniqueId(i), _proxyCallback);
-                        StructVariableChanged += structVariable.OnChanged;
-                        StructRangeChanged += structVariable.OnRangeChanged;
+                        string uniqueId = _proxyCallback.GetStructVariableUniqueId(i);
+                        ParameterStructVariableProxy structVariable;
+                        if (!_structVariableProxies.TryGetValue(uniqueId, out structVariable))
+                        {
+                            structVariable = new ParameterStructVariableProxy(uniqueId, _proxyCallback);
+                            StructVariableChanged += structVariable.OnChanged;
+                            StructRangeChanged += structVariable.OnRangeChanged;
+                            _structVariableProxies.Add(uniqueId, structVariable);
+                        }
                         structVariables.Add(structVariable);
                     }
                 }
@@ -994,8 +1009,7 @@ namespace CommonNetLib.ManagedProxy.ConfigurationFile.EddFile.ParameterDictionar
         /// <returns>The parameter proxy variable if found, otherwise null.</returns>
         public ParameterStructVariableProxy GetStructVariable(string variableUniqueId)
         {
-            // Goes through StructVariables, so every lookup builds and subscribes a full new set
-            // of variable proxies.
+            // Goes through StructVariables, so the lookup returns the subscribed variable proxies.
             return StructVariables.FirstOrDefault(proxy => proxy.UniqueId == variableUniqueId);
         }
         /// <summary>
