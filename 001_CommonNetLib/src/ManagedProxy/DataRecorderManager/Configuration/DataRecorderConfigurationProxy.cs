@@ -41,6 +41,12 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration
 
     #endregion
     
+    public DataRecorderConfigurationProxy()
+    {
+      _samplingProxy.Changed += OnSamplingChanged;
+      _triggerProxy.PropertyChanged += OnTriggerPropertyChanged;
+    }
+
     #region  interoperation Interface
 
     public bool InitCallbackInterface(IInteropCallback callback)
@@ -329,9 +335,10 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Configuration
     {
       if (channel != null)
       {
-        // Receives the dictionary current at the time of adding; a later InitParameterDictionary
-        // relinks every channel already in the list.
+        // Receives the dictionary and connection manager current at the time of adding; a later
+        // InitParameterDictionary relinks every channel already in the list.
         channel.InitParameterDictionary(_parameterDictionary);
+        channel.InitConnectionManager(_connectionManager);
         _channelProxies.Add(channel);
         channel.PropertyChanged += OnChannelPropertyChanged;
       }
