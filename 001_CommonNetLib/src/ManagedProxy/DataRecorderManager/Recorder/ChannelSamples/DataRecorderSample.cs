@@ -35,16 +35,16 @@ namespace CommonNetLib.ManagedProxy.DataRecorderManager.Recorder.ChannelSamples
                 var nodeValue = sampleNode.SelectSingleNode("value");
                 if (nodeValue != null)
                 {
-                    Value = System.Convert.ToDouble(nodeValue.InnerText);
+                    Value = System.Convert.ToDouble(nodeValue.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 // Timestamp
                 var nodeTimestamp = sampleNode.SelectSingleNode("timestamp");
                 if (nodeTimestamp != null)
                 {
-                    // The timestamp is parsed with the current culture, in the same way as the
+                    // The timestamp is parsed with the invariant culture, in the same way as the
                     // value.
-                    Timestamp = System.Convert.ToDouble(nodeTimestamp.InnerText);
+                    Timestamp = System.Convert.ToDouble(nodeTimestamp.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
         }
