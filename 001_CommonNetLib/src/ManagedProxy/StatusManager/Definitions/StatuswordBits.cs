@@ -15,7 +15,7 @@ namespace CommonNetLib.ManagedProxy.StatusManager.Definitions
         FaultReactionActive = (int)0x000F,
         Fault = (int)0x0008,
         TargetReached = (int)0x0400,
-        MaxSlippageError = (int)0x0700,
+        MaxSlippageError = (int)0x2000,
         Speed = (int)0x1000,
         DriveFollowCommand = (int)0x1000,
         HomingAttained = (int)0x1000,
