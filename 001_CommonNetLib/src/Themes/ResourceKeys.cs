@@ -1586,7 +1586,7 @@ namespace CommonNetLib.Themes
         /// A resource key for advice used in <see cref="Tabs.Parameters.Sensors"/> and
         /// <see cref="Tabs.Parameters.TouchProbe"/>.
         /// </summary>
-        public static readonly ResourceKey AdviceConfigureCommutationSensor = new StaticResourceKey(typeof(ResourceKeys), "AdviceConfigureSensorsOnPage");
+        public static readonly ResourceKey AdviceConfigureCommutationSensor = new StaticResourceKey(typeof(ResourceKeys), "AdviceConfigureCommutationSensor");
 
         /// <summary>
         /// A resource key for advice used in almost all parameter and tuning pages.
