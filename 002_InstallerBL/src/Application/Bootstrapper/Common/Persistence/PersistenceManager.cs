@@ -154,6 +154,11 @@ namespace InstallerBL.Application.Bootstrapper.Common.Persistence
         {
             var methodInfo = MethodBase.GetCurrentMethod()?.Name;
             LogMessage(methodInfo, "Called. StackTrace = " + WixLogger.GetStringAsOneLineString(Environment.StackTrace));
+            if (!Initialized)
+            {
+                Initialize();
+            }
+
             Settings.Delete();
         }
 
