@@ -111,8 +111,8 @@ namespace InstallerBL.Application.Bootstrapper.Common.Persistence.ProductStates
         }
 
         /// <summary>
-        /// Picks the last installed match while iterating the dictionary, which relies on entries
-        /// having been added in ascending version order.
+        /// Picks the installed match with the highest version; names that cannot be compared as
+        /// versions fall back to the last installed match found while iterating the dictionary.
         /// </summary>
         private ProductState FindNewestInstalledVersion(string uniqueId)
         {
@@ -125,9 +125,8 @@ namespace InstallerBL.Application.Bootstrapper.Common.Persistence.ProductStates
                     var productState = item.Value;
                     if ((productState?.UniqueId != null) && productState.UniqueId.Equals(uniqueId))
                     {
-                        // every time we find an installed product state use it because entries must be ordered by version
-                        // ascending and the last one found is the newest one.
-                        if (productState.Installed)
+                        // use an installed product state when its version is not older than the one found so far.
+                        if (productState.Installed && ((result == null) || IsNewerVersion(productState.Version, result.Version)))
                         {
                             result = productState;
                         }
@@ -167,6 +166,16 @@ namespace InstallerBL.Application.Bootstrapper.Common.Persistence.ProductStates
         private string BuildProductStateKey(string uniqueId, string version)
         {
             return uniqueId + "_" + version;
+        }
+
+        private static bool IsNewerVersion(string candidate, string current)
+        {
+            if (Version.TryParse(candidate, out var candidateVersion) && Version.TryParse(current, out var currentVersion))
+            {
+                return candidateVersion >= currentVersion;
+            }
+
+            return true;
         }
     }
 }
