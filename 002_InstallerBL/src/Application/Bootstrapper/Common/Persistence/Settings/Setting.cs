@@ -30,8 +30,8 @@ namespace InstallerBL.Application.Bootstrapper.Common.Persistence.Settings
         public void Read(XmlNode element)
         {
             // A missing attribute leaves the property null instead of throwing.
-            Key = element.Attributes?[KeyAttributeName]?.InnerXml;
-            Value = element.Attributes?[ValueAttributeName]?.InnerXml;
+            Key = element.Attributes?[KeyAttributeName]?.Value;
+            Value = element.Attributes?[ValueAttributeName]?.Value;
         }
 
         public void Write(XmlTextWriter writer)
