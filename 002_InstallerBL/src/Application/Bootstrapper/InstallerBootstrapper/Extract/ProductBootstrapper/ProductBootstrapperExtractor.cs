@@ -64,9 +64,9 @@ namespace InstallerBL.Application.Bootstrapper.InstallerBootstrapper.Extract.Pro
             bool result = FindFilePathUnderRoot(workingFolder, productInstallerFilename, out string resultingFilePath);
 
             LogMessageResultingLocation(methodName, result, resultingFilePath);
-            // The copy is attempted even when the search failed, and the working folder is removed
+            // The copy is attempted only when the search succeeded, and the working folder is removed
             // afterwards, so the fixed folder holds the only copy.
-            newResultingFilePath = MoveToFixTempFolder(resultingFilePath, productInstallerFilename);
+            newResultingFilePath = result ? MoveToFixTempFolder(resultingFilePath, productInstallerFilename) : string.Empty;
             DirHelper.DeleteDirectoryRecursive(new DirectoryInfo(workingFolder));
             return result;
         }
