@@ -57,9 +57,9 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
                     }
                 }
 
-                // Appends this endpoint's ToString and a separator line after the inner errors.
+                // Appends the error message's ToString and a separator line after the inner errors.
                 finalLogString.Append(
-                    Environment.NewLine + Environment.NewLine + ToString() + Environment.NewLine + "--------------------------------" + Environment.NewLine);
+                    Environment.NewLine + Environment.NewLine + errorMessage?.ToString() + Environment.NewLine + "--------------------------------" + Environment.NewLine);
             }
 
             return finalLogString.ToString();
