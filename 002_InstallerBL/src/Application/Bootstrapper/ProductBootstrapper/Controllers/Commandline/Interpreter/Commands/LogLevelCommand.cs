@@ -18,7 +18,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
     /// </summary>
     public class LogLevelCommand : CommandBase
     {
-        public override int MinimumNumberOfArguments { get; protected set; } = 2;
+        public override int MinimumNumberOfArguments { get; protected set; } = 1;
 
         public override int MaximumNumberOfArguments { get; protected set; } = 2;
 
