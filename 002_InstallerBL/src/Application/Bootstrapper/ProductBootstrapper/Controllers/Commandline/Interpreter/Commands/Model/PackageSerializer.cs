@@ -55,7 +55,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
         /// </summary>
         private void SetStateOfAllFeatures(Package package)
         {
-            if (package.Features != null)
+            if (package.Features != null && Features != null)
             {
                 foreach (Feature feature in package.Features)
                 {
