@@ -96,7 +96,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
 
         private void SetStateOfAllPackages(UseCase useCase)
         {
-            if (useCase.Packages != null)
+            if (useCase.Packages != null && Packages != null)
             {
                 foreach (Package package in useCase.Packages)
                 {
@@ -108,7 +108,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
 
         private void SetStateOfAllUseCases(UseCase useCase)
         {
-            if (useCase.UseCases != null)
+            if (useCase.UseCases != null && UseCases != null)
             {
                 foreach (UseCase subUseCase in useCase.UseCases)
                 {
