@@ -32,9 +32,16 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
 
             if (runningProcess != null)
             {
-                // HasExited can throw for processes the installer is not allowed to query, and
-                // that exception is not caught here.
-                isRunning = !runningProcess.HasExited;
+                // HasExited can throw for processes the installer is not allowed to query; such a
+                // process was found in the snapshot, so it is treated as running.
+                try
+                {
+                    isRunning = !runningProcess.HasExited;
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    isRunning = true;
+                }
             }
 
             return isRunning;
