@@ -138,9 +138,9 @@ namespace InstallerBL.Application.Common.Helpers
                     DriveInfo[] driveInfos = DriveInfo.GetDrives();
                     foreach (DriveInfo drive in driveInfos)
                     {
-                        // Matches by exact name such as "C:\\"; UNC and relative paths never match
+                        // Matches by name such as "C:\\", ignoring case; UNC and relative paths never match
                         // a drive name.
-                        if (drive.IsReady && drive.Name == locationPathDriveName)
+                        if (drive.IsReady && string.Equals(drive.Name, locationPathDriveName, StringComparison.OrdinalIgnoreCase))
                         {
                             driveResult = drive;
                             isAvail = true;
