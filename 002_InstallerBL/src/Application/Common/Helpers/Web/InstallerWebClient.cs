@@ -181,9 +181,8 @@ namespace InstallerBL.Application.Common.Helpers.Web
             {
                 foreach (object header in webResponse.Headers)
                 {
-                    // Matches the header name exactly and is case-sensitive, so a lowercase
-                    // "location" header is ignored.
-                    if(((string)header).Equals("Location"))
+                    // Matches the header name in any casing.
+                    if(string.Equals((string)header, "Location", StringComparison.OrdinalIgnoreCase))
                     {
                         locationResult = webResponse.Headers["Location"];
                         break;
