@@ -167,7 +167,7 @@ namespace InstallerBL.Application.Metadata
 
                     // Runs even when an earlier step failed, so InitialBundlePackages always
                     // mirrors BundlePackages as far as it was built; if UpdateBundlePackagesList
-                    // never ran, BundlePackages is null here and the loop throws.
+                    // never ran, BundlePackages is null here and InitialBundlePackages stays empty.
                     ClonePackages();
 
                     if (readOk)
@@ -409,7 +409,7 @@ namespace InstallerBL.Application.Metadata
         private void ClonePackages()
         {
             InitialBundlePackages = new List<MsiPackage>();
-            foreach (MsiPackage pkg in BundlePackages)
+            foreach (MsiPackage pkg in BundlePackages ?? Enumerable.Empty<MsiPackage>())
             {
                 // Each package is cloned so InitialBundlePackages keeps the state as read from the
                 // manifest while BundlePackages is changed later.
