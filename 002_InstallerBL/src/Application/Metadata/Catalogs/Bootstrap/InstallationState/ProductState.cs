@@ -158,7 +158,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
     }
 
     /// <summary>
-    /// Only FileNotFoundException is caught; malformed XML and other IO errors propagate to the
+    /// FileNotFoundException and malformed XML are caught; other IO errors propagate to the
     /// caller.
     /// </summary>
     private bool ReadFromPath(string filePath)
@@ -175,6 +175,10 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
         }
       }
       catch (FileNotFoundException e)
+      {
+        LogException(MethodBase.GetCurrentMethod()?.Name, e);
+      }
+      catch (XmlException e)
       {
         LogException(MethodBase.GetCurrentMethod()?.Name, e);
       }
