@@ -90,7 +90,7 @@ namespace InstallerBL.Application.Upgrade.Helpers
                     // Exponential Backoff
                     int delayMilliseconds = (int)(Math.Pow(2, retryAttempt - 1) * 1000 * TimeoutInSec);
                     progressCallback.Invoke($"Delay: {delayMilliseconds} ms.");
-                    Thread.Sleep(delayMilliseconds);
+                    await Task.Delay(delayMilliseconds);
                 }
             }
 
