@@ -25,7 +25,7 @@ public class SplashScreenProgressViewModel : SplashScreenContentViewModel
 {
     #region Fields
 
-    private readonly CancellationTokenSource _cancellationTokenSource;
+    private CancellationTokenSource _cancellationTokenSource;
     private string _progressText;
     private Task _watchTask;
     private double _rotateAngle;
@@ -122,6 +122,8 @@ public class SplashScreenProgressViewModel : SplashScreenContentViewModel
         // Any earlier loop is stopped first so that two loops never toggle the parent at the same
         // time.
         StopwatchTask();
+        _cancellationTokenSource.Dispose();
+        _cancellationTokenSource = new CancellationTokenSource();
 
         // The loop polls every 100 ms and checks for cancellation only after each delay, so a stop
         // request waits for the current round to finish.
