@@ -370,11 +370,16 @@ namespace InstallerBootstrapperUI.Application
             if (this.ExtractProductBootstrapper(out var productBootstrapperFullFilePath))
             {
                 // Start and wait for the product service path .
-                this.StartProductBootstrapper(false, productBootstrapperFullFilePath);
+                if (!this.StartProductBootstrapper(false, productBootstrapperFullFilePath))
+                {
+                    this.Quit(this.ExitCode);
+                    return;
+                }
             }
             else
             {
                 this.StartProductBootstrapper(false);
+                return;
             }
 
             // Blocks this thread polling every 100 ms until the process exits; returns 0 when no
