@@ -225,7 +225,7 @@ namespace InstallerNetLib.Helpers
                                                        FileSystemRights.Delete | FileSystemRights.ReadPermissions |
                                                        FileSystemRights.Synchronize,
                                                        InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
-                                                       PropagationFlags.InheritOnly, AccessControlType.Allow));
+                                                       PropagationFlags.None, AccessControlType.Allow));
                         added = true;
                     }
                     else
