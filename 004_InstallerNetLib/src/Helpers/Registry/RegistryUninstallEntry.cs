@@ -121,7 +121,7 @@ namespace InstallerNetLib.Helpers.Registry
                     // Without an explicit icon path, the bundle executable's first icon resource
                     // (index 0) is used.
                     string displayIcon = string.IsNullOrEmpty(data.AbsoluteDisplayIconPath) ? $"{bundleCachePath},0" : data.AbsoluteDisplayIconPath!;
-                    SessionLogger.Print(string.Format($"{method}  productKey = {currentBundleProductKey}, bundleCachePath = {bundleCachePath}"));
+                    SessionLogger.Print($"{method}  productKey = {currentBundleProductKey}, bundleCachePath = {bundleCachePath}");
                     currentBundleProductKey.SetValue(RegistryUninstallEntry.DisplayNameKeyValueName, data.ProductName ?? "", SystemRegistryValueType.String);
                     // "customer visible version", normally equal PUBLICVERSION
                     currentBundleProductKey.SetValue("DisplayVersion", data.ProductVersion ?? "", SystemRegistryValueType.String);
