@@ -272,12 +272,12 @@ namespace InstallerNetLib.Logging.LogModel
 
         public string FindTemporaryFileNamesAsOneString()
         {
-            return ListToString(TemporaryFileNames);
+            return TemporaryFileNames != null ? ListToString(TemporaryFileNames) : string.Empty;
         }
 
         public string FindTemporaryExecutableFileNamesAsOneString()
         {
-            return ListToString(TemporaryExecutableFileNames);
+            return TemporaryExecutableFileNames != null ? ListToString(TemporaryExecutableFileNames) : string.Empty;
         }
 
         private string ListToString(List<string> list)
