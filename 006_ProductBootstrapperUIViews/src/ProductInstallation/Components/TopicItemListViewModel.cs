@@ -103,9 +103,9 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.Components
                     }
 
                     topicItem.IsVisible = true;
-                    // Duplicates are judged by UniqueId, so an item found through FindTopicItem is
-                    // not appended a second time.
-                    if (!this.TopicListContainsFeature(feature.UniqueId))
+                    // An item found through FindTopicItem, or one whose UniqueId is already listed,
+                    // is not appended a second time.
+                    if (!this.TopicItemList.Contains(topicItem) && !this.TopicListContainsFeature(feature.UniqueId))
                     {
                         this.AddTopItemToList(topicItem);
                     }
