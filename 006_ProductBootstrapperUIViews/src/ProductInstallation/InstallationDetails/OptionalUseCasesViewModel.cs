@@ -107,11 +107,11 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails
             {
                 if (sender is UseCase useCase)
                 {
-                    CreateItemViewModels(_useCase, out var optionals, out var vitals);
+                    List<DetailsFeatureViewModel> optionals;
 
                     lock (this)
                     {
-                        _vitals = vitals;
+                        CreateItemViewModels(_useCase, out optionals, out _vitals);
                     }
 
                     // Setting Optionals raises change notification so the view rebinds.
@@ -319,22 +319,21 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails
         {
             if (components != null && component != null)
             {
+                lock (this)
+                {
+                    // Reads _vitals, which the current build fills in place.
+                    if (GetDuplicates(_vitals, component, out var vitals) && vitals.Count > 0)
+                    {
+                        component.IsVisible = false;
+                    }
+                }
+
                 if (GetDuplicates(components, component, out var duplicates))
                 {
                     foreach (var duplicate in duplicates)
                     {
                         ListHelper.AddToAccumulatedList(component.Duplicates, duplicate);
                         duplicate.IsVisible = false;
-                    }
-                }
-
-                lock (this)
-                {
-                    // Reads _vitals, not the list being built, so vitals added in the current
-                    // build are not seen here.
-                    if (GetDuplicates(_vitals, component, out var vitals) && vitals.Count > 0)
-                    {
-                        component.IsVisible = false;
                     }
                 }
             }
