@@ -98,6 +98,13 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.LanguagePacks
             {
                 ActivateLanguagePackWithUiLanguage();
             }
+
+            // The packs checked the previous list while they were created, so the new list is
+            // checked once more; without packs nothing is checked.
+            if (LanguagePacks.Count > 0)
+            {
+                RequestLanguageValidation();
+            }
         }
 
         private string GenerateTitle()
