@@ -143,8 +143,7 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.UseCasesTree
 
             base.Install();
            
-           // Only Install is guarded; Uninstall always calls the model, even during an internal
-           // update.
+           // Install and Uninstall do not call the model during an internal update.
            if (!_internalUpdate)
            {
                WixLogger.Debug(this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name, $"After base.Install calling model.Install begin this: {this}");
@@ -171,7 +170,10 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.UseCasesTree
 
             WixLogger.Debug(this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name, $"After base.Uninstall this: {this}");
 
-            _feature.Uninstall();
+            if (!_internalUpdate)
+            {
+                _feature.Uninstall();
+            }
 
             WixLogger.Debug(this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name, $"After _feature.Uninstall this: {this}");
         }
