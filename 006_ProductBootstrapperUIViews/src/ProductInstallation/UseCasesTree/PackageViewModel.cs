@@ -12,7 +12,7 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.UseCasesTree
 {
     /// <summary>
     /// Tree node for a package with its available features as children; Install and Uninstall
-    /// always reach the model.
+    /// reach the model unless the change came from the model itself.
     /// </summary>
     public class PackageViewModel : UseCasesTreeItem
     {
@@ -21,6 +21,8 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.UseCasesTree
         private readonly Package _package;
 
         private ProductRelease _productRelease;
+
+        private bool _updatingFromModel;
         
         #endregion
 
@@ -73,7 +75,8 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.UseCasesTree
 
             WixLogger.Debug(this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name, $"After base.Install this: {this}");
 
-            _package.Install();
+            if (!_updatingFromModel)
+                _package.Install();
             
             WixLogger.Debug(this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name, $"After _package.Install this: {this}");
         }
@@ -87,7 +90,8 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.UseCasesTree
 
             WixLogger.Debug(this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name, $"After base.Uninstall this: {this}");
 
-            _package.Uninstall();
+            if (!_updatingFromModel)
+                _package.Uninstall();
 
             WixLogger.Debug(this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name, $"After _package.Uninstall this: {this}");
         }
@@ -125,14 +129,22 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.UseCasesTree
 
 
         /// <summary>
-        /// No equality check or internal-update guard: setting IsActive from the model can call the
-        /// model's Install or Uninstall again.
+        /// Mirrors the model's active state; while updating from the model, Install and Uninstall
+        /// do not call back into the model.
         /// </summary>
         private void OnActivityChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "IsActive")
+            if (e.PropertyName == "IsActive" && IsActive != _package.IsActive && !_updatingFromModel)
             {
-                IsActive = _package.IsActive;
+                _updatingFromModel = true;
+                try
+                {
+                    IsActive = _package.IsActive;
+                }
+                finally
+                {
+                    _updatingFromModel = false;
+                }
             }
         }
         #endregion
