@@ -23,8 +23,8 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf.Legend
         {
             DistanceProperty = DependencyProperty.Register(
                 "Distance", typeof (double), typeof (LegendControl), new PropertyMetadata(14.0));
-            // The default collection is created once and is shared by every LegendControl that
-            // never sets its own, so adding items to it affects all of them.
+            // The default collection is created once; each LegendControl replaces it with its own
+            // in the constructor.
             SerieLegendItemsProperty = DependencyProperty.Register(
                 "SerieLegendItems", typeof (ObservableCollection<FixDivSerieInfo>), typeof (LegendControl),
                 new PropertyMetadata(new ObservableCollection<FixDivSerieInfo>()));
@@ -36,6 +36,11 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf.Legend
                 new PropertyMetadata(new FixDivTriggerInfo()));
 
             DefaultStyleKeyProperty.OverrideMetadata(typeof (LegendControl), new FrameworkPropertyMetadata(typeof (LegendControl)));
+        }
+
+        public LegendControl()
+        {
+            SetCurrentValue(SerieLegendItemsProperty, new ObservableCollection<FixDivSerieInfo>());
         }
 
         public double Distance
