@@ -35,7 +35,6 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.ContextMenus
             IsExportActive = true;
             IsImportActive = true;
             InitContextMenu();
-            Opened += OnContextMenuOpening;
         }
         
         #region properties
