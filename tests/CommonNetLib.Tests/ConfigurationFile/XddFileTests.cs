@@ -176,6 +176,21 @@ namespace CommonNetLib.Tests.ConfigurationFile
         }
 
         [Fact]
+        public void XmlBooleanAttributeAndEmptyDefaultValue_Load()
+        {
+            var dictionary = Load("<deviceProfile><applicationProcess><parameterList>" +
+                "<parameter uniqueID=\"P_A\" debugOnly=\"1\"><index>0x2001</index><subIndex>0</subIndex><dataType><type>UNSIGNED8</type></dataType></parameter>" +
+                "<parameter uniqueID=\"P_B\" debugOnly=\"0\"><index>0x2002</index><subIndex>0</subIndex><dataType><type>UNSIGNED8</type></dataType><defaultValue/></parameter>" +
+                "</parameterList></applicationProcess></deviceProfile>", out var loaded).DeviceProfile.ApplicationProcess.ParameterDictionary;
+
+            Assert.True(loaded);
+            Assert.True(((IParameterEntry)dictionary.SearchParameter("P_A")).DebugOnly);
+            var b = (IParameterEntry)dictionary.SearchParameter("P_B");
+            Assert.False(b.DebugOnly);
+            Assert.Null(b.DefaultValues.Single().Value);
+        }
+
+        [Fact]
         public void MissingOrUnknownElements()
         {
             Assert.Null(Load("<otherRoot/>", out var loaded).DeviceProfile);
