@@ -1120,7 +1120,12 @@ namespace CommonNetLib.Controls.TextBoxCtrl
         {
             if (!string.IsNullOrEmpty(UnitText))
             {
-                text = text.Replace(UnitText, string.Empty);
+                // Only the unit behind the number, with the space put before it, is removed, so
+                // hex digits equal to the unit stay in place.
+                if (text.EndsWith(WhiteSpaceString + UnitText, StringComparison.Ordinal))
+                {
+                    text = text.Substring(0, text.Length - UnitText.Length - 1);
+                }
                 text = text.Trim();
             }
             return text;
