@@ -838,11 +838,12 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                 if (_uiDispatcher == null || _uiDispatcher.CheckAccess())
                 {
                     // The child is removed only when its parent is in the flat list. The child's
-                    // own descendants stay where they are.
+                    // own descendants are removed with it.
                     for (var i = _dataRows.Count - 1; i >= 0; i--)
                     {
                         if (_dataRows[i] == parentRowModel)
                         {
+                            RemoveChildRows(childRowModel);
                             _dataRows.Remove(childRowModel);
                             break;
                         }
@@ -861,6 +862,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                         {
                             if (_dataRows[i] == parentRowModel)
                             {
+                                RemoveChildRows(childRowModel);
                                 _dataRows.Remove(childRowModel);
                                 break;
                             }
