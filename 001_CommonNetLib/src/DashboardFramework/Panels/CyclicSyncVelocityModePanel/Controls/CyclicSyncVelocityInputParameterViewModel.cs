@@ -360,10 +360,10 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel.Con
             string value = "0";
             if (this.TargetVelocityViewModel != null)
             {
-                // The edited value is read as IntValue, so any fraction is dropped before sending,
-                // and it is formatted with the invariant culture so the decimal separator does not
-                // follow the operator's locale.
-                value = ((double)this.TargetVelocityViewModel.IntValue).ToString(CultureInfo.InvariantCulture);
+                // The edited value is read from the property that matches the control's format,
+                // which the connected parameter sets, and it is formatted with the invariant culture
+                // so the decimal separator does not follow the operator's locale.
+                value = (this.TargetVelocityViewModel.Format == CommonNetLib.Controls.TextBoxCtrl.DaltelixTextBox.EDataFormat.DF_DOUBLE ? this.TargetVelocityViewModel.DoubleValue : this.TargetVelocityViewModel.IntValue).ToString(CultureInfo.InvariantCulture);
             }
 
             return value;
