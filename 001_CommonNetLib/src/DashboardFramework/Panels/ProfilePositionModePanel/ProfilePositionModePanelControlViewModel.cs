@@ -299,15 +299,15 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfilePositionModePanel
             // BeginInvoke with the same arguments and evaluated there.
             if (this.Dispatcher.CheckAccess())
             {
-                if (CommunicationStatus.Unknown == communicationStatus)
+                if (CommunicationStatus.Unknown == communicationStatus && AxisProxy != null)
                 {
                     communicationStatus = AxisProxy.CommunicationStatus;
                 }
-                if (Cia402DeviceState.Unknown == deviceState)
+                if (Cia402DeviceState.Unknown == deviceState && StatusManager != null)
                 {
                     deviceState = StatusManager.Cia402DeviceState;
                 }
-                if (Cia402OperationMode.Unknown == operationMode)
+                if (Cia402OperationMode.Unknown == operationMode && StatusManager != null)
                 {
                     operationMode = StatusManager.Cia402OperationMode;
                 }
