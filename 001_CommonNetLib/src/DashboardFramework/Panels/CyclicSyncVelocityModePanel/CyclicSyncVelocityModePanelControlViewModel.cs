@@ -173,19 +173,19 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncVelocityModePanel
                 return;
             }
 
-            if (CommunicationStatus.Unknown == communicationStatus)
+            if (CommunicationStatus.Unknown == communicationStatus && AxisProxy != null)
             {
-                // AxisProxy and StatusManager are used here without the null checks done in
-                // RegisterForEvents, so reaching this point requires both to be set.
+                // A missing AxisProxy or StatusManager is skipped, as in RegisterForEvents, and
+                // the values it supplies stay Unknown.
                 communicationStatus = AxisProxy.CommunicationStatus;
             }
 
-            if (Cia402DeviceState.Unknown == deviceState)
+            if (Cia402DeviceState.Unknown == deviceState && StatusManager != null)
             {
                 deviceState = StatusManager.Cia402DeviceState;
             }
 
-            if (Cia402OperationMode.Unknown == operationMode)
+            if (Cia402OperationMode.Unknown == operationMode && StatusManager != null)
             {
                 operationMode = StatusManager.Cia402OperationMode;
             }
