@@ -323,15 +323,15 @@ namespace CommonNetLib.DashboardFramework.Panels.HomingModePanel
             // asynchronously, not right away.
             if (Dispatcher.CheckAccess())
             {
-                if (CommunicationStatus.Unknown == communicationStatus)
+                if (CommunicationStatus.Unknown == communicationStatus && AxisProxy != null)
                 {
                     communicationStatus = AxisProxy.CommunicationStatus;
                 }
-                if (Cia402DeviceState.Unknown == deviceState)
+                if (Cia402DeviceState.Unknown == deviceState && StatusManager != null)
                 {
                     deviceState = StatusManager.Cia402DeviceState;
                 }
-                if (Cia402OperationMode.Unknown == operationMode)
+                if (Cia402OperationMode.Unknown == operationMode && StatusManager != null)
                 {
                     operationMode = StatusManager.Cia402OperationMode;
                 }
