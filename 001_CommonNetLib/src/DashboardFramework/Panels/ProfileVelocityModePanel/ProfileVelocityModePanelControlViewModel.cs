@@ -207,15 +207,15 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
             // re-queued through BeginInvoke with the same arguments.
             if (Dispatcher.CheckAccess())
             {
-                if (CommunicationStatus.Unknown == communicationStatus)
+                if (CommunicationStatus.Unknown == communicationStatus && AxisProxy != null)
                 {
                     communicationStatus = AxisProxy.CommunicationStatus;
                 }
-                if (Cia402DeviceState.Unknown == deviceState)
+                if (Cia402DeviceState.Unknown == deviceState && StatusManager != null)
                 {
                     deviceState = StatusManager.Cia402DeviceState;
                 }
-                if (Cia402OperationMode.Unknown == operationMode)
+                if (Cia402OperationMode.Unknown == operationMode && StatusManager != null)
                 {
                     operationMode = StatusManager.Cia402OperationMode;
                 }
