@@ -254,17 +254,17 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncTorqueModePanel
                 // Unknown means "not supplied by the caller", so the current value is read from
                 // the proxy or status manager. An event passes only the state that changed and
                 // leaves the other two as Unknown.
-                if (CommunicationStatus.Unknown == communicationStatus)
+                if (CommunicationStatus.Unknown == communicationStatus && AxisProxy != null)
                 {
                     communicationStatus = AxisProxy.CommunicationStatus;
                 }
 
-                if (Cia402DeviceState.Unknown == deviceState)
+                if (Cia402DeviceState.Unknown == deviceState && StatusManager != null)
                 {
                     deviceState = StatusManager.Cia402DeviceState;
                 }
 
-                if (Cia402OperationMode.Unknown == operationMode)
+                if (Cia402OperationMode.Unknown == operationMode && StatusManager != null)
                 {
                     operationMode = StatusManager.Cia402OperationMode;
                 }
