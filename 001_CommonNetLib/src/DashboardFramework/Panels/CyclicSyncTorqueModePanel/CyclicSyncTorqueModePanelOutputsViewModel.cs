@@ -328,7 +328,8 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncTorqueModePanel
         /// <summary>
         /// Steps are chained: each auto-update starts only if the base Show and every earlier step
         /// returned true. An unconnected parameter returns false, so every parameter after it stays
-        /// without auto-update, and Show returns false.
+        /// without auto-update, and Show returns false. An unconnected torque parameter, reported
+        /// through IsTorqueActualValueEnabled, is skipped.
         /// </summary>
         public override bool Show()
         {
@@ -341,7 +342,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncTorqueModePanel
             {
                 result = AutoUpdatePositionActualValue(true);
             }
-            if (result)
+            if (result && _torqueActualValueConnection != null)
             {
                 result = AutoUpdateTorqueActualValue(true);
             }
@@ -369,7 +370,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CyclicSyncTorqueModePanel
             {
                 result = AutoUpdatePositionActualValue(false);
             }
-            if (result)
+            if (result && _torqueActualValueConnection != null)
             {
                 result = AutoUpdateTorqueActualValue(false);
             }
