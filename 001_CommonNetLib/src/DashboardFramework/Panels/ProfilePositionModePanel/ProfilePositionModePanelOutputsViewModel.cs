@@ -206,7 +206,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfilePositionModePanel
         /// </summary>
         private bool ConnectViewModelParameters()
         {
-            bool result = InitCurrentActualValueConnection();
+            bool result = null != AxisInfo && InitCurrentActualValueConnection();
 
             if (result)
             {
