@@ -164,7 +164,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
         /// </summary>
         private bool ConnectViewModelParameters()
         {
-            bool retVal = InitCurrentActualValueConnection();
+            bool retVal = null != AxisInfo && InitCurrentActualValueConnection();
             if (retVal)
             {
                 retVal = InitVelocityDemandValueConnection();
@@ -182,8 +182,7 @@ namespace CommonNetLib.DashboardFramework.Panels.ProfileVelocityModePanel
 
         private bool InitCurrentActualValueConnection()
         {
-            // This dereferences AxisInfo unchecked, unlike the temperature connection, so a null
-            // axis throws here.
+            // AxisInfo is dereferenced unchecked here; ConnectViewModelParameters checks it first.
             DcsDeviceDrive dcsDeviceDrive = AxisInfo.DcsDeviceDrive;
             bool retVal = false;
             if (_connectionManager != null)
