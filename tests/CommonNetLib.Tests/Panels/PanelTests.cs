@@ -4,6 +4,7 @@ using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Dashboards.GenericDashboard.Header;
 using CommonNetLib.DashboardFramework.Panels.BaseClasses;
+using CommonNetLib.DashboardFramework.Panels.BaseClasses.Tooltips;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Classes;
@@ -116,6 +117,19 @@ namespace CommonNetLib.Tests.Panels
 
             Assert.Equal(new[] { EStateOfDrive.SwitchOnDisabled, EStateOfDrive.OperationEnabled }, shown.Distinct().ToArray());
             Assert.True(commands.IsEnabledButtonQuickStop);
+        }
+
+        [Fact]
+        public void BitsetTooltipShowsEachFlagFromItsOwnBit()
+        {
+            var tooltip = new BitsetTooltipViewModel();
+            tooltip.Add("Ready to switch on");
+            tooltip.Add(string.Empty);
+            tooltip.Add("Operation enabled");
+
+            tooltip.ParameterValue = 0x4;
+
+            Assert.Equal(new[] { false, true }, tooltip.BitsetEntryList.Select(e => e.State));
         }
 
         [Fact]
