@@ -11,6 +11,7 @@ using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Classe
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands.Definitions;
+using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Parameters;
 using CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers.Classes;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
@@ -24,6 +25,7 @@ using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes.Interface
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Interfaces;
 using CommonNetLib.ManagedProxy.StatusManager;
 using CommonNetLib.ManagedProxy.StatusManager.Definitions;
+using CommonNetLib.ManagedProxy.StatusManager.Interfaces;
 using CommonNetLib.Tests.ManagedProxy;
 using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
 using Xunit;
@@ -130,6 +132,22 @@ namespace CommonNetLib.Tests.Panels
             tooltip.ParameterValue = 0x4;
 
             Assert.Equal(new[] { false, true }, tooltip.BitsetEntryList.Select(e => e.State));
+        }
+
+        [Fact]
+        public void ParameterGroupShownWhileOnlineIsEnabled()
+        {
+            var host = new HostDouble().On("GetCommunicationStatus", a => { a[0] = CommunicationStatus.Online; return true; });
+            var status = new AxisStatusManagerProxy();
+            status.InitCallbackInterface(host.Of<IAxisStatusManagerProxyCallback>());
+            var axis = new AxisProxy();
+            axis.InitCallbackInterface(host.Of<IAxisProxyCallback>());
+            axis.InitStatusManager(status);
+            var parameters = new ParametersViewModel(axis, null);
+
+            Assert.True(parameters.Show());
+
+            Assert.True(parameters.IsParameterGroupEnabled);
         }
 
         [Fact]
