@@ -49,17 +49,20 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
         #region Helper Methods
 
         /// <summary>
-        /// Each handler removes itself on first use, so every SelectTemplate call leaves at most
-        /// one pending handler of each kind rather than piling them up.
+        /// Both handlers of a call are removed the first time either one fires, so every
+        /// SelectTemplate call leaves at most one pending handler of each kind rather than piling
+        /// them up.
         /// </summary>
         private void ForceContainterRefresh(DependencyObject container, DigitalInputSelectionItem selectionItem)
         {
             PropertyChangedEventHandler onSelectionChanged = null;
+            PropertyChangedEventHandler onFunctionalityChanged = null;
             onSelectionChanged = (o, args) =>
             {
                 if (args.PropertyName == "SelectedInput")
                 {
                     selectionItem.Parent.PropertyChanged -= onSelectionChanged;
+                    selectionItem.PropertyChanged -= onFunctionalityChanged;
 
                     // Assumes the container is a ContentPresenter; any other container type would
                     // throw when the event fires.
@@ -73,12 +76,12 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
             };
             selectionItem.Parent.PropertyChanged += onSelectionChanged;
             
-            PropertyChangedEventHandler onFunctionalityChanged = null;
             onFunctionalityChanged = (o, args) =>
             {
                 if (args.PropertyName == "Functionality")
                 {
                     selectionItem.PropertyChanged -= onFunctionalityChanged;
+                    selectionItem.Parent.PropertyChanged -= onSelectionChanged;
 
                     ContentPresenter contentPresenter = (ContentPresenter)container;
                     contentPresenter.ContentTemplateSelector = null;
