@@ -68,17 +68,20 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInpu
         }
 
         /// <summary>
-        /// Each handler removes itself on first match, so one selection pass leaves no lingering
-        /// subscription; container must be a ContentPresenter or the cast throws.
+        /// Both handlers of a call are removed on the first match of either one, so one selection
+        /// pass leaves no lingering subscription; container must be a ContentPresenter or the cast
+        /// throws.
         /// </summary>
         private void ForceContainterRefresh(DependencyObject container, AnalogInputSelectionItem selectionItem)
         {
             PropertyChangedEventHandler onSelectionChanged = null;
+            PropertyChangedEventHandler onFunctionalityChanged = null;
             onSelectionChanged = (object o, PropertyChangedEventArgs args) =>
             {
                 if (args.PropertyName == "SelectedInput")
                 {
                     selectionItem.Parent.PropertyChanged -= onSelectionChanged;
+                    selectionItem.PropertyChanged -= onFunctionalityChanged;
 
                     var contentPresenter = (ContentPresenter)container;
                     // Resetting to null first forces WPF to run the selector again; assigning the
@@ -89,12 +92,12 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInpu
             };
             selectionItem.Parent.PropertyChanged += onSelectionChanged;
 
-            PropertyChangedEventHandler onFunctionalityChanged = null;
             onFunctionalityChanged = (object o, PropertyChangedEventArgs args) =>
             {
                 if (args.PropertyName == "Functionality")
                 {
                     selectionItem.PropertyChanged -= onFunctionalityChanged;
+                    selectionItem.Parent.PropertyChanged -= onSelectionChanged;
 
                     var contentPresenter = (ContentPresenter)container;
                     contentPresenter.ContentTemplateSelector = null;
