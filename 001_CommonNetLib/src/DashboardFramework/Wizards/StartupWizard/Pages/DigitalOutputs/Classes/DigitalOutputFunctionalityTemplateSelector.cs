@@ -45,15 +45,17 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
             // from the digital output grid has been changed. The wizard
             // framework triggers this event only once.
             System.ComponentModel.PropertyChangedEventHandler onSelectionChanged = null;
+            System.ComponentModel.PropertyChangedEventHandler onFunctionalityChanged = null;
             onSelectionChanged = (o, args) =>
                 {
                     // A new selection is made via the DigitalOutput grid --> force an update of the selected page!
                     if (args.PropertyName == "SelectedOutput")
                     {
-                        // The handler unsubscribes itself before refreshing, so each registration
-                        // triggers only once; the refresh then calls SelectTemplate, which
-                        // registers a new pair.
+                        // Both handlers of this registration are removed before refreshing, so
+                        // each registration triggers only once; the refresh then calls
+                        // SelectTemplate, which registers a new pair.
                         selectionItem.Parent.PropertyChanged -= onSelectionChanged;
+                        selectionItem.PropertyChanged -= onFunctionalityChanged;
 
                         // See http://stackoverflow.com/a/273722
                         var contentPresenter = (ContentPresenter)container;
@@ -72,7 +74,6 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
             // functionality is read out time by time. If the value has been
             // changed after the wizard page has been assigned to the controller the
             // view is not updated with a new sub view.
-            System.ComponentModel.PropertyChangedEventHandler onFunctionalityChanged = null;
             onFunctionalityChanged = (o, args) =>
                 {
                     // The function selection should
@@ -82,9 +83,10 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
                     // is closed again.
                     if (args.PropertyName == "Functionality")
                     {
-                        // Removed before the refresh for the same reason as the selection handler,
-                        // so that handlers do not pile up on the item.
+                        // Both handlers are removed before the refresh, as in the selection handler,
+                        // so that handlers do not pile up on the item or the grid.
                         selectionItem.PropertyChanged -= onFunctionalityChanged;
+                        selectionItem.Parent.PropertyChanged -= onSelectionChanged;
 
                         // See http://stackoverflow.com/a/273722
                         var contentPresenter = (ContentPresenter)container;
