@@ -704,6 +704,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers
           }
           else if (TriggerGroupItems.Count > 0)
           {
+            activeIndex = TriggerGroupItems.IndexOf(TriggerGroupItems.First(item => item.Label == trigger.ActiveTriggerGroup));
             trigger.ActiveTriggerGroup = TriggerGroupItems[activeIndex].Label;
             SelectedTriggerGroupIndex = activeIndex;
           }
@@ -807,6 +808,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers
           }
           else if (TriggerModeItems.Count > 0)
           {
+            activeIndex = TriggerModeItems.IndexOf(TriggerModeItems.First(item => item.Label == trigger.ActiveTriggerMode));
             trigger.ActiveTriggerMode = TriggerModeItems[activeIndex].Label;
             SelectedTriggerModeIndex = activeIndex;
           }
