@@ -978,8 +978,8 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel.Classes
         /// </summary>
         private bool StopAutoUpdate()
         {
-            // With no pairs, or an empty list, this returns false, so HideView also reports false.
-            var result = false;
+            // With no pairs, or an empty list, there is nothing to stop and this returns true.
+            var result = true;
 
             if (_parameterModelViewModelPairs != null)
             {
