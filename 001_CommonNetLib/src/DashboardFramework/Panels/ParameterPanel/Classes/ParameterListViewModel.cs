@@ -133,6 +133,14 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel.Classes
 
         public void Load()
         {
+            // The parameters of an earlier Load are stopped and disconnected before the list is
+            // rebuilt.
+            if (this._connectedParameters != null)
+            {
+                this.HideView();
+                this.DisconnectParameters();
+            }
+
             // Reset on every Load, so calling Load again rebuilds the list rather than appending
             // to it.
             this._parameterModels = new List<ParameterEntryProxy>();
