@@ -12,6 +12,7 @@ using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands.Definitions;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Parameters;
+using CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels;
 using CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers.Classes;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
@@ -207,6 +208,14 @@ namespace CommonNetLib.Tests.Panels
             Assert.Equal("Level", model.Label);
             Assert.Equal((-5.0, 5.0, 1), (min, max, changes));
             Assert.Contains("SetValue(2.5)", host.Calls);
+        }
+
+        [Fact]
+        public void RecorderChannelWithoutProxyHasNoSelectedVariable()
+        {
+            var channel = new RecorderChannelsViewModel(null, null, null, null);
+
+            Assert.Null(channel.GetSelectedVariable());
         }
 
         [Fact]
