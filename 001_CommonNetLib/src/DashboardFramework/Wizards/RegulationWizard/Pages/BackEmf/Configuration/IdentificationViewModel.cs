@@ -152,13 +152,13 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
 
         private void OnSystemIdentificationStateChanged(object sender, IdentificationStateChangedEventArgs args)
         {
-            TuningIdentificationState = args.State;
-            UpdateIdentifyEnableState();
-            UpdateTuningRunningState();
-
             // the signal is sent once for position and velocity ==> check SystemId
             if (args.SystemId == TuningSystemTypeConverter.ToInt(SystemType))
             {
+                TuningIdentificationState = args.State;
+                UpdateIdentifyEnableState();
+                UpdateTuningRunningState();
+
                 switch (TuningIdentificationState)
                 {
                     case SystemIdentificationState.Started:
