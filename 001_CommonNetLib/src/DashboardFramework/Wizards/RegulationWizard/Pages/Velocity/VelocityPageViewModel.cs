@@ -97,6 +97,21 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
             return base.Initialize(source, mode);
         }
 
+        /// <summary>
+        /// Mirrors Initialize: the recorder configuration handler is removed on a Minimized release,
+        /// so the manager no longer holds this page.
+        /// </summary>
+        public override bool Release(object source, UiElementInitializeMode mode)
+        {
+            DataRecorderManagerProxy dataRecorderManager = Axis?.RegulationTuningManager?.DataRecorderManager;
+            if ((mode == UiElementInitializeMode.Minimized) && (null != dataRecorderManager))
+            {
+                dataRecorderManager.ConfigurationChanged -= DataRecorderManagerOnConfigurationChanged;
+            }
+
+            return base.Release(source, mode);
+        }
+
         public override bool Show()
         {
             if (VelocityControlLoopViewModel != null)
@@ -192,9 +207,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.Velocit
                     // The panel is created before the event is wired, so a configuration change
                     // always finds a panel to reinitialize.
                     RecorderPanelViewModel = CreateVelocityRecorderPanelViewModel(regulationTuningManager, dataRecorderManager);
-                    // Each call subscribes again without unsubscribing, so repeated minimized
-                    // initialization adds more handlers and reinitializes the panel once per
-                    // subscription.
+                    // The handler is removed before it is added, so repeated minimized
+                    // initialization keeps a single subscription.
+                    dataRecorderManager.ConfigurationChanged -= DataRecorderManagerOnConfigurationChanged;
                     dataRecorderManager.ConfigurationChanged += DataRecorderManagerOnConfigurationChanged;
                     RecorderPanelViewModel.Initialize(source, mode);
                 }
