@@ -74,6 +74,21 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
             return base.Initialize(source, mode);
         }
 
+        /// <summary>
+        /// Mirrors Initialize: the recorder configuration handler is removed on a Minimized release,
+        /// so the manager no longer holds this page.
+        /// </summary>
+        public override bool Release(object source, UiElementInitializeMode mode)
+        {
+            var dataRecorderManager = Axis?.RegulationTuningManager?.DataRecorderManager;
+            if ((mode == UiElementInitializeMode.Minimized) && (dataRecorderManager != null))
+            {
+                dataRecorderManager.ConfigurationChanged -= DataRecorderManagerOnConfigurationChanged;
+            }
+
+            return base.Release(source, mode);
+        }
+
         public override bool Show()
         {
             if (BackEmfControlLoopViewModel != null)
@@ -142,8 +157,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BackEmf
                     var dataRecorderManager = tuningManager.DataRecorderManager;
                     RecorderPanelViewModel = CreateBackEmfRecorderPanelViewModel(tuningManager, dataRecorderManager);
 
-                    // Every later change of recorder configuration rebuilds the panel view; a
-                    // second minimized initialization adds another handler.
+                    // Every later change of recorder configuration rebuilds the panel view; the
+                    // handler is removed before it is added, so it is attached only once.
+                    dataRecorderManager.ConfigurationChanged -= DataRecorderManagerOnConfigurationChanged;
                     dataRecorderManager.ConfigurationChanged += DataRecorderManagerOnConfigurationChanged;
 
                     if (RecorderPanelViewModel != null)
