@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
+using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Navigation;
+using CommonNetLib.DashboardFramework.Wizards.BaseClasses.PageGroups;
+using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Pages;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.TouchProbe.Classes;
@@ -34,7 +37,7 @@ namespace CommonNetLib.Tests.Wizards
         {
             object As(object template, long v) => template is string ? v.ToString() : template is ulong ? (ulong)v : template is double ? (double)v : (object)v;
             var host = new HostDouble()
-                .On("GetIndex", a => index).On("GetSubIndex", a => subIndex).On("GetSizeInBits", a => bits)
+                .On("GetIndex", a => index).On("GetSubIndex", a => subIndex).On("GetSizeInBits", a => bits).On("GetSizeInBytes", a => bits / 8)
                 .On("GetPdoMappingType", a => { a[0] = mapping; return true; })
                 .On("GetNbOfStructVariables", a => (uint)values.Count)
                 .On("GetStructVariableUniqueId", a => values.Keys.ElementAt((int)(uint)a[0]))
@@ -136,6 +139,55 @@ namespace CommonNetLib.Tests.Wizards
             Assert.True(configuration.WriteAllParameters());
             Assert.Equal(new[] { "1400/1=80000201", "1600/0=0", "1600/1=0", "1600/2=0", "1600/1=60400010", "1600/0=1" }, log);
             Assert.Equal(7, connections.Calls.Count(c => c.StartsWith("WriteParameter(")));
+        }
+
+        [Fact]
+        public void CanWizardAcceptsAParameterThatFillsThePdoExactly()
+        {
+            var log = new List<string>();
+            Dictionary<string, long> Value(long v) => new Dictionary<string, long> { [""] = v };
+            var (axis, dictionary, _) = Axis(
+                Entry(0x1400, 1, Value(0x201), log), Entry(0x1400, 2, Value(0xFF), log),
+                Entry(0x1600, 0, Value(0), log), Entry(0x1600, 1, Value(0), log), Entry(0x1600, 2, Value(0), log),
+                Entry(0x607A, 0, Value(0), log, 32, PdoMapping.Receive), Entry(0x60FF, 0, Value(0), log, 32, PdoMapping.Receive));
+            var configuration = new PdoConfiguration(axis, dictionary);
+            configuration.Read();
+            var pdo = configuration.PdoList.Single();
+
+            Assert.True(configuration.AssignParameter(pdo, configuration.MappableParameters[0]));
+            Assert.True(configuration.CanAssignParameter(pdo, configuration.MappableParameters[1]));
+        }
+
+        [Fact]
+        public void WizardNextSkipsADisabledFirstSubPage()
+        {
+            WizardPageViewModel Page(WizardPageViewModel parent = null)
+            {
+                var page = new WizardPageViewModel();
+                if (parent != null)
+                {
+                    parent.SubPageItems.Add(page);
+                    page.InitParent(parent);
+                }
+                return page;
+            }
+            var group = new WizardPageGroupViewModel();
+            var first = Page();
+            var disabled = Page(first);
+            var usable = Page(first);
+            foreach (var page in new[] { first, Page() })
+            {
+                group.PageItems.Add(page);
+                page.InitParent(group);
+            }
+            disabled.IsEnabled = false;
+            var navigator = new WizardPageNavigator();
+            navigator.ActivatePageGroup(group);
+            navigator.ActivatePage(first);
+
+            Assert.True(navigator.ActivateNextPage());
+            Assert.Same(usable, navigator.ActivePage);
+            Assert.Same(first, navigator.GetPreviousPage(usable));
         }
     }
 }
