@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
+using System.Xml;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Definitions;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
@@ -21,6 +24,7 @@ using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Channels.Inter
 using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Sampling;
 using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Triggers;
 using CommonNetLib.ManagedProxy.DataRecorderManager.Configuration.Triggers.Interfaces;
+using CommonNetLib.ManagedProxy.DataRecorderManager.Recorder.ChannelSamples;
 using CommonNetLib.ManagedProxy.DiagnosticsManager;
 using CommonNetLib.ManagedProxy.DiagnosticsManager.Interfaces;
 using CommonNetLib.ManagedProxy.DiagnosticsManager.Set;
@@ -290,6 +294,46 @@ namespace CommonNetLib.Tests.ManagedProxy
             Assert.False(trigger.GetPrecedingTime(ref time, ref unit, ref decimals));
             Assert.Equal(-1.0, time);
             Assert.Equal(new[] { "ActiveTrigger" }, changed);
+        }
+
+        [Fact]
+        public void AStructVariableIsBuiltOncePerCallbackAndRelaysItsChangesOnce()
+        {
+            var host = new HostDouble().On("GetNbOfStructVariables", a => 1u).On("GetStructVariableUniqueId", a => "Polarity");
+            var entry = new ParameterEntryProxy();
+            entry.InitCallbackInterface(host.Of<IParameterEntryProxyCallback>());
+            var polarity = entry.GetStructVariable("Polarity");
+            var changes = 0;
+            polarity.Changed += (s, e) => changes++;
+
+            Assert.Same(polarity, entry.GetStructVariable("Polarity"));
+            Assert.Same(polarity, entry.StructVariables.Single());
+            entry.OnStructVariableChanged("Polarity");
+            Assert.Equal(1, changes);
+            entry.InitCallbackInterface(host.Of<IParameterEntryProxyCallback>());
+            Assert.NotSame(polarity, entry.GetStructVariable("Polarity"));
+        }
+
+        [Fact]
+        public void ARecorderSampleReadsPointDecimalsWhateverTheCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var xml = new XmlDocument();
+                xml.LoadXml("<sample><value>1.5</value><timestamp>0.25</timestamp></sample>");
+                var sample = new DataRecorderSample();
+
+                sample.Serialize(xml.DocumentElement);
+
+                Assert.Equal(1.5, sample.Value);
+                Assert.Equal(0.25, sample.Timestamp);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
