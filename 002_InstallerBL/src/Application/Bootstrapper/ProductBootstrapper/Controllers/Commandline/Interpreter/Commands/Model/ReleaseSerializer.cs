@@ -83,7 +83,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
         private void SetStateOfAllUseCases(ProductRelease productRelease)
         {
             List<UseCase> useCases = productRelease?.UseCases?.Items;
-            if ( useCases != null)
+            if ( useCases != null && UseCases != null)
             {
                 foreach(UseCase useCase in useCases)
                 {
