@@ -101,7 +101,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
         private ReleaseSerializer FindMatchingReleaseSerializer(ProductRelease latestStableRelease)
         {
             ReleaseSerializer matchingReleaseSerializer = null;
-            List<ReleaseSerializer> matchingReleaseSerializers = Releases.ToList().FindAll(releaseSerializer => releaseSerializer.UniqueId == latestStableRelease.UniqueId);
+            List<ReleaseSerializer> matchingReleaseSerializers = Releases?.ToList().FindAll(releaseSerializer => releaseSerializer.UniqueId == latestStableRelease.UniqueId) ?? new List<ReleaseSerializer>();
             if (matchingReleaseSerializers.Count == 1)
             {
                 matchingReleaseSerializer = matchingReleaseSerializers[0];
