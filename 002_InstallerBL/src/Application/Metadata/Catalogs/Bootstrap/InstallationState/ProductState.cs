@@ -191,10 +191,10 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
     /// </summary>
     private void Read(XmlNode element)
     {
-      UniqueId = element.Attributes?[UniqueIdAttributeName]?.InnerXml;
-      Version = element.Attributes?[VersionAttributeName]?.InnerXml;
+      UniqueId = element.Attributes?[UniqueIdAttributeName]?.Value;
+      Version = element.Attributes?[VersionAttributeName]?.Value;
       Installed = ReadBoolFromXmlNodeAttribute(element, InstalledAttributeName);
-      ActiveReleaseUniqueIdRef = element.Attributes?[ActiveReleaseUniqueIdRefAttributeName]?.InnerXml;
+      ActiveReleaseUniqueIdRef = element.Attributes?[ActiveReleaseUniqueIdRefAttributeName]?.Value;
       foreach (XmlNode XmlNode in element.ChildNodes)
       {
         if (XmlNode.Name == InstallerConstants.ProductReleaseStateTagname)
