@@ -117,8 +117,8 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
     public void Read(XmlNode element)
     {
       _states = new Dictionary<string, InstallState>();
-      UniqueId = element.Attributes?[UniqueIdAttributeName]?.InnerXml;
-      Version = element.Attributes?[VersionAttributeName]?.InnerXml;
+      UniqueId = element.Attributes?[UniqueIdAttributeName]?.Value;
+      Version = element.Attributes?[VersionAttributeName]?.Value;
       foreach (XmlNode XmlNode in element.ChildNodes)
       {
         if (XmlNode.Name == InstallerConstants.ProductStateLanguageStateTagname)
