@@ -70,7 +70,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
         {
             // Writes the field directly, so a missing node or attribute yields null instead of
             // failing.
-            _uniqueId = node.Attributes?[UniqueIdAttributeName]?.InnerXml;
+            _uniqueId = node.Attributes?[UniqueIdAttributeName]?.Value;
             IsActive = ReadBoolFromXmlNodeAttribute(node, IsActiveAttributeName);
             IndividualComponent = ReadBoolFromXmlNodeAttribute(node, IndividualComponentAttributeName);
             Installed = ReadBoolFromXmlNodeAttribute(node, InstalledAttributeName);
