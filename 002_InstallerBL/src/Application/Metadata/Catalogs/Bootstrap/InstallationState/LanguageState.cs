@@ -58,7 +58,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
 
         public void Read(XmlNode node)
         {
-            _uniqueId = node.Attributes?[UniqueIdAttributeName]?.InnerXml;
+            _uniqueId = node.Attributes?[UniqueIdAttributeName]?.Value;
             // Also goes through the logging setter, so loading an active language logs a change.
             IsActive = ReadBoolFromXmlNodeAttribute(node, IsActiveAttributeName);
         }
