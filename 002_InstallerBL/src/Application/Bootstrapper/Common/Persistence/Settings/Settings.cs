@@ -101,6 +101,10 @@ namespace InstallerBL.Application.Bootstrapper.Common.Persistence.Settings
             {
                 WixLogger.Exception(GetClassMethodInfo(MethodBase.GetCurrentMethod()?.Name), ex);
             }
+            catch (XmlException ex)
+            {
+                WixLogger.Exception(GetClassMethodInfo(MethodBase.GetCurrentMethod()?.Name), ex);
+            }
 
             return result;
         }
