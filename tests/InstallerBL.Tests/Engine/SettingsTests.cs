@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Xml;
+using InstallerBL.Application.Bootstrapper.Common.Persistence.Settings;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Persistence;
 using InstallerNetLib.Definitions;
 using Xunit;
@@ -52,6 +54,23 @@ namespace InstallerBL.Tests.Engine
                 File.Delete(folder + "\\Settings\\Settings.xml");
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void SettingValueWithMarkupCharactersIsReadBackUnchanged()
+        {
+            var text = new StringWriter();
+            using (var writer = new XmlTextWriter(text))
+            {
+                new Setting("DownloadCachePath", "/tmp/a&b <c>").Write(writer);
+            }
+
+            var doc = new XmlDocument();
+            doc.LoadXml(text.ToString());
+            var read = new Setting();
+            read.Read(doc.DocumentElement);
+
+            Assert.Equal("/tmp/a&b <c>", read.Value);
         }
     }
 }
