@@ -153,5 +153,17 @@ namespace InstallerBL.Tests.Engine
                 Assert.Equal("detailed", bundle.Interpreter.GetFirstCommandToExecuteOfType<LogLevelCommand>().Arguments[0]);
             }
         }
+
+        [Fact]
+        public void LogLevelWithoutFolderIsAccepted()
+        {
+            using (var bundle = new TestBundle(LaunchAction.Install, WixBundleUILevel.Full, "-loglevel", "detailed"))
+            {
+                bundle.Start();
+
+                Assert.DoesNotContain(DaltelixErrors.OneOrMoreInvalidArguments, bundle.Raised);
+                Assert.Equal("detailed", Assert.Single(bundle.Interpreter.GetFirstCommandToExecuteOfType<LogLevelCommand>().Arguments));
+            }
+        }
     }
 }
