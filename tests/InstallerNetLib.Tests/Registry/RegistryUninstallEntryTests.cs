@@ -68,5 +68,31 @@ namespace InstallerNetLib.Tests.Registry
             Assert.Null(registry.OpenSubKey(SystemRegistryRootKey.LocalMachine, uninstallPath + @"\Tests_P1"));
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(TestKey, false);
         }
+
+        [Fact]
+        public void UninstallEntryIsWrittenForABundleCacheFolderInBraces()
+        {
+            var registry = new TestKeyRegistry();
+            var uninstallPath = TestUninstallEntry.UninstallPath;
+            var cacheFolder = Directory.CreateDirectory(Path.Combine(EngineDouble.NewFolder(), "{0A1B2C3D-0000-4000-8000-000000000001}")).FullName;
+            var bundleCachePath = Path.Combine(cacheFolder, "ProductBundle.exe");
+            File.WriteAllText(bundleCachePath, "");
+            using (var bundle = registry.CreateSubKey(SystemRegistryRootKey.LocalMachine, uninstallPath + @"\{braces}"))
+            {
+                bundle.SetValue("BundleProviderKey", "BracesProvider");
+                bundle.SetValue("BundleCachePath", bundleCachePath);
+            }
+            var data = new WixInstallCustomActionData { InstallerCompactName = "Tests", InstallerVersion = "1.0" };
+            data.Product.ProviderKey = "BracesProvider";
+            data.Product.Publisher = "Publisher";
+            data.Product.Uuid = "P2";
+
+            Assert.True(new TestUninstallEntry().CreateUninstallEntry(data));
+            using (var product = registry.OpenSubKey(SystemRegistryRootKey.LocalMachine, uninstallPath + @"\Tests_P2"))
+            {
+                Assert.Equal($"{bundleCachePath} /remove P2 /uninstall", product.GetValue("UninstallString"));
+            }
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(TestKey, false);
+        }
     }
 }
