@@ -46,6 +46,8 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
 
         private readonly AnalogInputProxy _analogInputProxy;
 
+        private readonly Dispatcher _uiDispatcher;
+
         private long _outputCurrentLimitValue;
 
         private long _nominalCurrentValue;
@@ -108,6 +110,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
             _statusManager = statusManager;
             _connectionManager = connectionManager;
             _analogInputProxy = analogInputProxy;
+            _uiDispatcher = Dispatcher.CurrentDispatcher;
             // Read the 'None' feature functionality.
             _noFunctionality = (String)ResourceDictionaries.ResourceDictionary[ResourceKeys.LabelNone];
 
@@ -530,7 +533,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
 
         private void SetFunctionalitySettingsVisibility()
         {
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (dispatcher.CheckAccess())
             {
                 OnPropertyChanged("IsFunctionalityWithSettings");
@@ -632,7 +635,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         /// </summary>
         private void OnSubControlSelected(RoutedEventArgs args)
         {
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (dispatcher.CheckAccess())
             {
                 FindAndSelectActualListBoxItemInVisualTree(args);
@@ -1643,7 +1646,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         /// </summary>
         private void UpdateFunctionalityState()
         {
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (IsFunctionalityVisible)
             {
                 if (dispatcher.CheckAccess())
@@ -1665,7 +1668,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         private bool CreateSetValueCurrentFunctionViewModel()
         {
             var ret = false;
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (dispatcher.CheckAccess())
             {
                 if (_axisProxy != null)
@@ -1694,7 +1697,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         private bool CreateSetValueVelocityFunctionViewModel()
         {
             var ret = false;
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (dispatcher.CheckAccess())
             {
                 if (_axisProxy != null)
