@@ -32,6 +32,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         private readonly AxisStatusManagerProxy _statusManager;
         private readonly ParameterViewConnectionManagerProxy _connectionManager;
         private readonly AnalogOutputProxy _analogOutputProxy;
+        private readonly Dispatcher _uiDispatcher;
         private int _index = 0;
 
         private ICommand _rowSelectionCommand;
@@ -282,6 +283,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
             _statusManager = statusManager;
             _connectionManager = connectionManager;
             _analogOutputProxy = analogOutputProxy;
+            _uiDispatcher = Dispatcher.CurrentDispatcher;
 
             InitCommunicationStatus();
             InitEvents();
@@ -1016,9 +1018,9 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
 
         private bool UpdateFunctionalityState()
         {
-            // CurrentDispatcher is the dispatcher of the calling thread, so the state update runs
-            // on whichever thread calls this method.
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            // The dispatcher captured at construction owns the row, so calls from other threads
+            // are marshalled to it.
+            Dispatcher dispatcher = _uiDispatcher;
 
             bool result = false;
 
