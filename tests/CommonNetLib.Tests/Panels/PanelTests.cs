@@ -4,12 +4,15 @@ using CommonNetLib.ConfigurationFile.EddFile.ParameterDictionary.Classes;
 using CommonNetLib.DashboardFramework.BaseClasses.UiElement.Definitions;
 using CommonNetLib.DashboardFramework.Dashboards.GenericDashboard.Header;
 using CommonNetLib.DashboardFramework.Panels.BaseClasses;
+using CommonNetLib.DashboardFramework.Panels.BaseClasses.Tooltips;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data;
 using CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Dialogs.Classes;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands;
 using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Commands.Definitions;
+using CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.Parameters;
+using CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Channels;
 using CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers.Classes;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
@@ -23,6 +26,7 @@ using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes.Interface
 using CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Interfaces;
 using CommonNetLib.ManagedProxy.StatusManager;
 using CommonNetLib.ManagedProxy.StatusManager.Definitions;
+using CommonNetLib.ManagedProxy.StatusManager.Interfaces;
 using CommonNetLib.Tests.ManagedProxy;
 using CommonNetLib.Views.BaseClasses.SinglePanel.Builder;
 using Xunit;
@@ -119,6 +123,35 @@ namespace CommonNetLib.Tests.Panels
         }
 
         [Fact]
+        public void BitsetTooltipShowsEachFlagFromItsOwnBit()
+        {
+            var tooltip = new BitsetTooltipViewModel();
+            tooltip.Add("Ready to switch on");
+            tooltip.Add(string.Empty);
+            tooltip.Add("Operation enabled");
+
+            tooltip.ParameterValue = 0x4;
+
+            Assert.Equal(new[] { false, true }, tooltip.BitsetEntryList.Select(e => e.State));
+        }
+
+        [Fact]
+        public void ParameterGroupShownWhileOnlineIsEnabled()
+        {
+            var host = new HostDouble().On("GetCommunicationStatus", a => { a[0] = CommunicationStatus.Online; return true; });
+            var status = new AxisStatusManagerProxy();
+            status.InitCallbackInterface(host.Of<IAxisStatusManagerProxyCallback>());
+            var axis = new AxisProxy();
+            axis.InitCallbackInterface(host.Of<IAxisProxyCallback>());
+            axis.InitStatusManager(status);
+            var parameters = new ParametersViewModel(axis, null);
+
+            Assert.True(parameters.Show());
+
+            Assert.True(parameters.IsParameterGroupEnabled);
+        }
+
+        [Fact]
         public void AnalogInputConfiguredAsVelocitySetpointIsFound()
         {
             var count = Parameter(new HostDouble().On("ReadValue", a => { a[0] = 2UL; return true; }));
@@ -175,6 +208,14 @@ namespace CommonNetLib.Tests.Panels
             Assert.Equal("Level", model.Label);
             Assert.Equal((-5.0, 5.0, 1), (min, max, changes));
             Assert.Contains("SetValue(2.5)", host.Calls);
+        }
+
+        [Fact]
+        public void RecorderChannelWithoutProxyHasNoSelectedVariable()
+        {
+            var channel = new RecorderChannelsViewModel(null, null, null, null);
+
+            Assert.Null(channel.GetSelectedVariable());
         }
 
         [Fact]

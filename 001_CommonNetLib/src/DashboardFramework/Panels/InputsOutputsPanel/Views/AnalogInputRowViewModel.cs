@@ -46,6 +46,8 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
 
         private readonly AnalogInputProxy _analogInputProxy;
 
+        private readonly Dispatcher _uiDispatcher;
+
         private long _outputCurrentLimitValue;
 
         private long _nominalCurrentValue;
@@ -108,6 +110,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
             _statusManager = statusManager;
             _connectionManager = connectionManager;
             _analogInputProxy = analogInputProxy;
+            _uiDispatcher = Dispatcher.CurrentDispatcher;
             // Read the 'None' feature functionality.
             _noFunctionality = (String)ResourceDictionaries.ResourceDictionary[ResourceKeys.LabelNone];
 
@@ -530,7 +533,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
 
         private void SetFunctionalitySettingsVisibility()
         {
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (dispatcher.CheckAccess())
             {
                 OnPropertyChanged("IsFunctionalityWithSettings");
@@ -632,7 +635,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         /// </summary>
         private void OnSubControlSelected(RoutedEventArgs args)
         {
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (dispatcher.CheckAccess())
             {
                 FindAndSelectActualListBoxItemInVisualTree(args);
@@ -1155,6 +1158,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
                     foreach (AnalogInputFunctionalityStateProxy funcState in _analogInputProxy.FuncStateItems)
                     {
                         IParameterModel itemParameterModel = funcState.StateParameter;
+                        ViewConnectedParameterProxy stateConnection = null;
                         if (itemParameterModel != null)
                         {
                             if (_connectionManager.ConnectParameter(itemParameterModel.Index, itemParameterModel.SubIndex,
@@ -1162,10 +1166,12 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
                             {
                                 parameterProxy.ReadAccessMode = ReadAccessMode.Cache;
                                 parameterProxy.StartAutoUpdate(ViewConnectedParameterPriority.Low);
-                                _functionalityStateConnections.Add(parameterProxy);
+                                stateConnection = parameterProxy;
                                 ret = true;
                             }
                         }
+                        // One entry per item, null when not connected, so positions stay aligned.
+                        _functionalityStateConnections.Add(stateConnection);
                     }
                 }
             }
@@ -1201,9 +1207,8 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
 
         /// <summary>
         /// Pairs FuncStateItems with _functionalityStateConnections by position. This depends on
-        /// CreateFunctionalityStateConnections having made one connection per item, in the same
-        /// order. If an item was skipped there, later positions point at the wrong connection, or
-        /// past the end of the list.
+        /// CreateFunctionalityStateConnections having made one entry per item, in the same
+        /// order. An item that could not be connected has a null entry and yields no parameter.
         /// </summary>
         private bool GetSelectedFunctionalityParameter(out ViewConnectedParameterProxy functionalityParameter)
         {
@@ -1223,7 +1228,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
                         if (analogInputFunctionalityStateModel.SelectionValue == FunctionalityValue)
                         {
                             functionalityParameter = _functionalityStateConnections[index];
-                            ret = true;
+                            ret = functionalityParameter != null;
                             break;
                         }
                         index++;
@@ -1403,6 +1408,11 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
             {
                 foreach (ViewConnectedParameterProxy connectedParameterProxy in _functionalityStateConnections)
                 {
+                    if (connectedParameterProxy == null)
+                    {
+                        continue;
+                    }
+
                     if (_stateViewModel?.Model != null)
                     {
                         _stateViewModel.ReleaseModel(connectedParameterProxy);
@@ -1636,7 +1646,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         /// </summary>
         private void UpdateFunctionalityState()
         {
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (IsFunctionalityVisible)
             {
                 if (dispatcher.CheckAccess())
@@ -1658,7 +1668,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         private bool CreateSetValueCurrentFunctionViewModel()
         {
             var ret = false;
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (dispatcher.CheckAccess())
             {
                 if (_axisProxy != null)
@@ -1687,7 +1697,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Views
         private bool CreateSetValueVelocityFunctionViewModel()
         {
             var ret = false;
-            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher dispatcher = _uiDispatcher;
             if (dispatcher.CheckAccess())
             {
                 if (_axisProxy != null)

@@ -591,8 +591,10 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel.Classes
         /// </summary>
         public void Load()
         {
-            // The old rows and pairs are cleared here, but the parameters they held are not
-            // disconnected. Close does the disconnecting.
+            // The old parameters are stopped and disconnected before their rows and pairs are
+            // cleared.
+            HideView();
+            DisconnectParameters();
             ClearViewModel();
             InitDefaultLevelExpanded();
             PrepareControllerParameterEntriesCache();
@@ -976,8 +978,8 @@ namespace CommonNetLib.DashboardFramework.Panels.ParameterPanel.Classes
         /// </summary>
         private bool StopAutoUpdate()
         {
-            // With no pairs, or an empty list, this returns false, so HideView also reports false.
-            var result = false;
+            // With no pairs, or an empty list, there is nothing to stop and this returns true.
+            var result = true;
 
             if (_parameterModelViewModelPairs != null)
             {

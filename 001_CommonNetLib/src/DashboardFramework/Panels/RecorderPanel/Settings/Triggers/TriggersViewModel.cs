@@ -704,6 +704,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers
           }
           else if (TriggerGroupItems.Count > 0)
           {
+            activeIndex = TriggerGroupItems.IndexOf(TriggerGroupItems.First(item => item.Label == trigger.ActiveTriggerGroup));
             trigger.ActiveTriggerGroup = TriggerGroupItems[activeIndex].Label;
             SelectedTriggerGroupIndex = activeIndex;
           }
@@ -754,6 +755,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers
           }
           else if (TriggerBaseItems.Count > 0)
           {
+            activeIndex = TriggerBaseItems.IndexOf(TriggerBaseItems.First(item => item.Label == trigger.ActiveTrigger));
             trigger.ActiveTrigger = TriggerBaseItems[activeIndex].Label;
             SelectedTriggerBaseIndex = activeIndex;
           }
@@ -806,6 +808,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Settings.Triggers
           }
           else if (TriggerModeItems.Count > 0)
           {
+            activeIndex = TriggerModeItems.IndexOf(TriggerModeItems.First(item => item.Label == trigger.ActiveTriggerMode));
             trigger.ActiveTriggerMode = TriggerModeItems[activeIndex].Label;
             SelectedTriggerModeIndex = activeIndex;
           }

@@ -158,7 +158,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
     }
 
     /// <summary>
-    /// Only FileNotFoundException is caught; malformed XML and other IO errors propagate to the
+    /// FileNotFoundException and malformed XML are caught; other IO errors propagate to the
     /// caller.
     /// </summary>
     private bool ReadFromPath(string filePath)
@@ -178,6 +178,10 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
       {
         LogException(MethodBase.GetCurrentMethod()?.Name, e);
       }
+      catch (XmlException e)
+      {
+        LogException(MethodBase.GetCurrentMethod()?.Name, e);
+      }
       return result;
     }
 
@@ -187,10 +191,10 @@ namespace InstallerBL.Application.Metadata.Catalogs.Bootstrap.InstallationState
     /// </summary>
     private void Read(XmlNode element)
     {
-      UniqueId = element.Attributes?[UniqueIdAttributeName]?.InnerXml;
-      Version = element.Attributes?[VersionAttributeName]?.InnerXml;
+      UniqueId = element.Attributes?[UniqueIdAttributeName]?.Value;
+      Version = element.Attributes?[VersionAttributeName]?.Value;
       Installed = ReadBoolFromXmlNodeAttribute(element, InstalledAttributeName);
-      ActiveReleaseUniqueIdRef = element.Attributes?[ActiveReleaseUniqueIdRefAttributeName]?.InnerXml;
+      ActiveReleaseUniqueIdRef = element.Attributes?[ActiveReleaseUniqueIdRefAttributeName]?.Value;
       foreach (XmlNode XmlNode in element.ChildNodes)
       {
         if (XmlNode.Name == InstallerConstants.ProductReleaseStateTagname)
