@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -60,6 +61,7 @@ namespace CommonNetLib.Tests.ConfigurationFile
             Assert.Equal("Drive", name);
             Assert.False(content.GetValue("Version", "Missing", out ushort _));
             Assert.False(content.GetValue("Other", "Name", out string _));
+            Assert.False(content.GetValue("Version", "Name", out DateTime _));
         }
     }
 }
