@@ -40,7 +40,6 @@ using InstallerNetLib.Helpers.Registry;
 using InstallerNetLib.Logging;
 using InstallerNetLib.PostProcessor;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
-using Banner = Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Result;
 
 namespace InstallerBL.Application
 {
@@ -1026,7 +1025,7 @@ namespace InstallerBL.Application
         /// pass-thru for <see cref="BundleHelper"/>.
         /// </summary>
         /// <returns></returns>
-        public Banner ResolveSource(IInstallEngineWrapper engine, ResolveSourceEventArgs eventArgs)
+        public Result ResolveSource(IInstallEngineWrapper engine, ResolveSourceEventArgs eventArgs)
         {
             return BundleHelper.ResolveSource(engine, eventArgs);
         }
