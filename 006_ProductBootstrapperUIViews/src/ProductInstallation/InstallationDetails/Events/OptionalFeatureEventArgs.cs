@@ -6,10 +6,6 @@ using InstallerBL.Application.Metadata.Catalogs.Product.UseCases;
 using InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements;
 using InstallerNetLib.Logging;
 
-using AProjectElement = InstallerBL.Application.Metadata.Catalogs.BaseClasses.BaseViewModel;
-using AUseCase = InstallerBL.Application.Metadata.Catalogs.Product.UseCases.UseCase;
-using AFeature = InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements.Feature;
-
 namespace ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails.Events
 {
     /// <summary>
@@ -20,21 +16,21 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails.Ev
     {
         #region Members
 
-        private List<AUseCase> _relatedUseCases;
-        private List<AFeature> _relatedFeatures;
+        private List<UseCase> _relatedUseCases;
+        private List<Feature> _relatedFeatures;
 
         #endregion
 
         #region Accessors
 
-        public AProjectElement Source { get; set; }
+        public BaseViewModel Source { get; set; }
         public bool IsActiveRequest { get; set; }
         /// <summary>
         /// Created on first read, so handlers can add to it without a null check.
         /// </summary>
-        public List<AUseCase> RelatedUseCases => _relatedUseCases ??= new List<AUseCase>();
+        public List<UseCase> RelatedUseCases => _relatedUseCases ??= new List<UseCase>();
 
-        public List<AFeature> RelatedFeatures => _relatedFeatures ??= new List<AFeature>();
+        public List<Feature> RelatedFeatures => _relatedFeatures ??= new List<Feature>();
 
         #endregion
 
@@ -44,12 +40,12 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails.Ev
         /// Merges into the existing list rather than replacing it, so several handlers can add to
         /// the same event args.
         /// </summary>
-        public void AddRelatedUseCases(List<AUseCase> useCases)
+        public void AddRelatedUseCases(List<UseCase> useCases)
         {
             ListHelper.MergeLists(RelatedUseCases, useCases);
         }
 
-        public void AddRelatedFeatures(List<AFeature> features)
+        public void AddRelatedFeatures(List<Feature> features)
         {
             ListHelper.MergeLists(RelatedFeatures, features);
         }
