@@ -13,7 +13,6 @@ using InstallerInterfacesNetLib.WindowsInstaller;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using System;
 using System.Collections.Generic;
-using Sys = System;
 
 namespace InstallerBL.Interfaces
 {
