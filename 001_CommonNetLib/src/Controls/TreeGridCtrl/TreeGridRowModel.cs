@@ -31,7 +31,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
         public event Action<TreeGridRowModel> Expanding;
         public event Action<TreeGridRowModel> Collapsing;
 
-        public event Action<TreeGridRowModel> VisiblityChanged;
+        public event Action<TreeGridRowModel> VisibilityChanged;
 
         #region fields
 
@@ -122,7 +122,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
 
         /// <summary>
         /// Showing cascades to the children only when this row is expanded; hiding always cascades,
-        /// recursively hiding every descendant. Changes raise VisiblityChanged, not
+        /// recursively hiding every descendant. Changes raise VisibilityChanged, not
         /// PropertyChanged.
         /// </summary>
         public Boolean IsVisible
@@ -321,7 +321,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                 rowModel.Expanding += OnExpanding;
                 rowModel.Collapsing += OnCollapsing;
 
-                rowModel.VisiblityChanged += OnVisibilityChanged;
+                rowModel.VisibilityChanged += OnVisibilityChanged;
 
                 rowModel.ParentRowModel = this;
                 // A new row starts with IsExpanded null, so passing false still changes the value
@@ -472,7 +472,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
 
         protected virtual void OnVisibilityChanged(TreeGridRowModel rowModel)
         {
-            Action<TreeGridRowModel> handler = VisiblityChanged;
+            Action<TreeGridRowModel> handler = VisibilityChanged;
 
             if (rowModel != null && handler != null)
             {

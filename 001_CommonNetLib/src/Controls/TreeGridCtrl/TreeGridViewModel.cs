@@ -386,7 +386,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                     rowModel.ChildMovedDown += OnChildMovedDown;
                     rowModel.Expanding += OnExpanding;
                     rowModel.Collapsing += OnCollapsing;
-                    rowModel.VisiblityChanged += OnVisiblityChanged;
+                    rowModel.VisibilityChanged += OnVisiblityChanged;
 
                     // A top-level row is always made visible, whatever value it came in with.
                     rowModel.IsVisible = true;
@@ -431,7 +431,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                     rowModel.ChildMovedDown -= OnChildMovedDown;
                     rowModel.Expanding -= OnExpanding;
                     rowModel.Collapsing -= OnCollapsing;
-                    rowModel.VisiblityChanged -= OnVisiblityChanged;
+                    rowModel.VisibilityChanged -= OnVisiblityChanged;
 
                     _dataRowTree.Remove(rowModel);
                     RemoveChildRows(rowModel);
