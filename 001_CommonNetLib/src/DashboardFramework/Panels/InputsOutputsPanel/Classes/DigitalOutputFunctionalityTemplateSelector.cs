@@ -22,7 +22,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Classes
       {
         // Handlers are attached on every selection so the template is re-evaluated later when the
         // row's functionality or the table selection changes.
-        ForceContainterRefresh(container, selectionItem);
+        ForceContainerRefresh(container, selectionItem);
         DigitalOutputRowViewModel.EPredefinedFunctionality functionality = selectionItem.PredefinedFunctionality;
         switch (functionality)
         {
@@ -38,7 +38,7 @@ namespace CommonNetLib.DashboardFramework.Panels.InputsOutputsPanel.Classes
       return selectedTemplate;
     }
 
-    private void ForceContainterRefresh(DependencyObject container, DigitalOutputRowViewModel selectionItem)
+    private void ForceContainerRefresh(DependencyObject container, DigitalOutputRowViewModel selectionItem)
     {
       PropertyChangedEventHandler onSelectionChanged = RefreshSelectionChangedHandler(container, selectionItem);
       RefreshFunctionalityChangedHandler(container, selectionItem, onSelectionChanged);

@@ -46,7 +46,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInpu
                 {
                     // Hooks re-selection before choosing, so a later functionality or selection
                     // change picks a fresh template.
-                    ForceContainterRefresh(container, analogInputSelectionItem);
+                    ForceContainerRefresh(container, analogInputSelectionItem);
 
                     switch (analogInputSelectionItem.PredefinedFunctionality)
                     {
@@ -72,7 +72,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInpu
         /// pass leaves no lingering subscription; container must be a ContentPresenter or the cast
         /// throws.
         /// </summary>
-        private void ForceContainterRefresh(DependencyObject container, AnalogInputSelectionItem selectionItem)
+        private void ForceContainerRefresh(DependencyObject container, AnalogInputSelectionItem selectionItem)
         {
             PropertyChangedEventHandler onSelectionChanged = null;
             PropertyChangedEventHandler onFunctionalityChanged = null;

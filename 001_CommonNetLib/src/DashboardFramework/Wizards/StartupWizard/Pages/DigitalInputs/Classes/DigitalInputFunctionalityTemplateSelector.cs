@@ -31,7 +31,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
             {
                 // WPF does not re-run a template selector when bound data changes, so handlers are
                 // hooked here to force a new selection later.
-                ForceContainterRefresh(container, selectionItem);
+                ForceContainerRefresh(container, selectionItem);
 
                 DigitalInputPredefinedFunctionality predefinedFunctionality = selectionItem.PredefinedFunctionality;
 
@@ -53,7 +53,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
         /// SelectTemplate call leaves at most one pending handler of each kind rather than piling
         /// them up.
         /// </summary>
-        private void ForceContainterRefresh(DependencyObject container, DigitalInputSelectionItem selectionItem)
+        private void ForceContainerRefresh(DependencyObject container, DigitalInputSelectionItem selectionItem)
         {
             PropertyChangedEventHandler onSelectionChanged = null;
             PropertyChangedEventHandler onFunctionalityChanged = null;

@@ -28,7 +28,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
             {
                 // Every call adds two one-shot handlers that force this container to select its
                 // template again on the next change.
-                ForceContainterRefresh(container, selectedItem);
+                ForceContainerRefresh(container, selectedItem);
 
                 var newFunctionality = selectedItem.PredefinedFunctionality;
                 if (newFunctionality == DigitalOutputSelectionItem.EPredefinedFunctionality.HoldingBrake)
@@ -39,7 +39,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
             return result;
         }
 
-        private void ForceContainterRefresh(DependencyObject container, DigitalOutputSelectionItem selectionItem)
+        private void ForceContainerRefresh(DependencyObject container, DigitalOutputSelectionItem selectionItem)
         {
             // Trigger the template selection when the selected entry
             // from the digital output grid has been changed. The wizard

@@ -29,7 +29,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Te
             {
                 // Hooks are attached on every call, and both hooks of a call are removed the first
                 // time either one fires, so repeated selections do not pile up handlers.
-                ForceContainterRefresh(container, selectionItem);
+                ForceContainerRefresh(container, selectionItem);
 
                 switch (selectionItem.PredefinedFunctionality)
                 {
@@ -61,7 +61,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Te
         /// selector to null and back forces it to run again when the parent's SelectedSensorItem or
         /// the item's Functionality changes.
         /// </summary>
-        private void ForceContainterRefresh(DependencyObject container, SensorSelectionItem selectionItem)
+        private void ForceContainerRefresh(DependencyObject container, SensorSelectionItem selectionItem)
         {
             PropertyChangedEventHandler onSelectionChanged = null;
             PropertyChangedEventHandler onFunctionalityChanged = null;
