@@ -7,16 +7,16 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Legend
    public class BodeSerieInfo : INotifyPropertyChanged
    {
       private string _title = string.Empty;
-      private bool _skipInternalPrexix;
-      public bool SkipInternalPrexix
+      private bool _skipInternalPrefix;
+      public bool SkipInternalPrefix
       {
-         get { return _skipInternalPrexix; }
+         get { return _skipInternalPrefix; }
          set
          {
-            _skipInternalPrexix = value;
+            _skipInternalPrefix = value;
             // Title is raised as well so bindings on it re-read it whenever this flag changes.
             NotifyPropertyChanged("Title");
-            NotifyPropertyChanged("SkipInternalPrexix");
+            NotifyPropertyChanged("SkipInternalPrefix");
          }
       }
 

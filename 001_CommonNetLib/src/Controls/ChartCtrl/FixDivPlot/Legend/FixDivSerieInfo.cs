@@ -45,7 +45,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend
     public class FixDivSerieInfo : FixDivLegendInfo
     {
         private string _title = string.Empty;
-        private bool _skipInternalPrexix;
+        private bool _skipInternalPrefix;
         private OxyColor _color = OxyColors.Transparent;
         private bool _isOffsetVisible = true;
         private bool _isScaleVisible = true;
@@ -56,14 +56,14 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend
             set { _title = value; NotifyPropertyChanged(nameof(Title)); }
         }
 
-        public bool SkipInternalPrexix
+        public bool SkipInternalPrefix
         {
-            get { return _skipInternalPrexix; }
+            get { return _skipInternalPrefix; }
             set
             {
-                _skipInternalPrexix = value;
+                _skipInternalPrefix = value;
                 NotifyPropertyChanged(nameof(Title));
-                NotifyPropertyChanged(nameof(SkipInternalPrexix));
+                NotifyPropertyChanged(nameof(SkipInternalPrefix));
             }
         }
 
@@ -88,7 +88,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Legend
         public override bool Equals(object obj)
         {
             var other = obj as FixDivSerieInfo;
-            return other != null && other.Title == Title && other.SkipInternalPrexix == SkipInternalPrexix && Equals(other.Color, Color);
+            return other != null && other.Title == Title && other.SkipInternalPrefix == SkipInternalPrefix && Equals(other.Color, Color);
         }
 
         public override int GetHashCode()

@@ -1599,7 +1599,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Series
             var serieInfo = new FixDivSerieInfo
                                 {
                                     Title = this.Title,
-                                    SkipInternalPrexix = this._fixDivSerieInfo.SkipInternalPrexix,
+                                    SkipInternalPrefix = this._fixDivSerieInfo.SkipInternalPrefix,
                                     Color = this.ActualColor
                                 };
 

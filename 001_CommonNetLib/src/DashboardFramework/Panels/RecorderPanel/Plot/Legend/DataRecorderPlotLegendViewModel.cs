@@ -153,7 +153,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.Plot.Legend
             {
                 foreach (var channel in SerieLegendItems)
                 {
-                    channel.SkipInternalPrexix = skip;
+                    channel.SkipInternalPrefix = skip;
                 }
             }
         }
