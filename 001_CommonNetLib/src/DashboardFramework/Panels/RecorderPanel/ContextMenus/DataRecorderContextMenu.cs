@@ -59,7 +59,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel.ContextMenus
             // present.
             if (IsStartActive || IsStopActive || IsForceTriggerActive)
             {
-                AddSeperatorItem();
+                AddSeparatorItem();
             }
             AddTrackerItem(true);
             AddSampleAndHoldItem(true);

@@ -74,7 +74,7 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Wpf.ContextMenus
             AddTrackerItem();
         }
 
-        protected void AddSeperatorItem()
+        protected void AddSeparatorItem()
         {
             this.Items.Add(new Separator());
         }

@@ -62,14 +62,14 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf.ContextMenus
 
             if (IsCursorActive)
             {
-                AddSeperatorItem();
+                AddSeparatorItem();
             }
 
             // With sample-and-hold active this always ends the menu with a separator.
             AddSampleAndHoldItem(true);
         }
 
-        protected void AddSeperatorItem()
+        protected void AddSeparatorItem()
         {
             this.Items.Add(new Separator());            
         }
