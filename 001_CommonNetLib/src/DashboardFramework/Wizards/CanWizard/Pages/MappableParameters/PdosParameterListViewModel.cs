@@ -18,7 +18,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.MappableParame
 {
     /// <summary>
     /// Base list of parameters that can be mapped, with selection help lookup and a text filter.
-    /// Subclasses fill the list in InitialiteObjectList.
+    /// Subclasses fill the list in InitializeObjectList.
     /// </summary>
     public class PdosParameterListViewModel : UiElementViewModel
     {
@@ -148,7 +148,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.MappableParame
             {
                 // The base class gives false here, so a subclass has to override this for
                 // initialization to succeed.
-                successful = InitialiteObjectList();
+                successful = InitializeObjectList();
             }
 
             // Base initialization runs only once the object list has been built.
@@ -163,7 +163,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.MappableParame
         /// <summary>
         /// Override to fill ListOfObjects and return true when it worked.
         /// </summary>
-        protected virtual bool InitialiteObjectList()
+        protected virtual bool InitializeObjectList()
         {
             return false;
         }

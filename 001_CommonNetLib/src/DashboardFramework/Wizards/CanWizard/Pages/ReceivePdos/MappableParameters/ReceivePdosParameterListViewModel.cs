@@ -10,7 +10,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.ReceivePdos.Ma
         /// Returns true only if at least one receive-mappable parameter was found; the list is
         /// replaced even when it comes out empty.
         /// </summary>
-        protected override bool InitialiteObjectList()
+        protected override bool InitializeObjectList()
         {
             var retVal = false;
             var list = new List<PdoMappableParameterViewModel>();

@@ -12,7 +12,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.TransmitPdos.M
         /// Lists only the transmit-mappable parameters. Returns false when none exist; the list is
         /// still replaced, possibly with an empty one.
         /// </summary>
-        protected override bool InitialiteObjectList()
+        protected override bool InitializeObjectList()
         {
             bool rc = false;
             var OList = new List<PdoMappableParameterViewModel>();
