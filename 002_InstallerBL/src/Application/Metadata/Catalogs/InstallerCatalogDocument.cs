@@ -255,7 +255,7 @@ namespace InstallerBL.Application.Metadata.Catalogs
         /// <summary>
         /// Returns an empty string when the catalog had no payload element.
         /// </summary>
-        public string GetPlayloadDownloadUrl()
+        public string GetPayloadDownloadUrl()
         {
             string url = string.Empty;
 

@@ -643,7 +643,7 @@ namespace InstallerBL.Application.Metadata.Helpers
             var installerDocument = new InstallerCatalogDocument(ErrorManagerEvents, null);
             if (installerDocument.ReadXml(xml))
             {
-                payloadUrl = installerDocument.GetPlayloadDownloadUrl();
+                payloadUrl = installerDocument.GetPayloadDownloadUrl();
             }
 
             return payloadUrl;
