@@ -134,7 +134,7 @@ namespace InstallerBL.Application.Common.Helpers
                 // that follows redirects by hand.
                 WixLogger.Exception(MethodBase.GetCurrentMethod()?.Name, ex);
                 // validate with manual redirect client
-                resultString = DownloadStringWithManuelRedirect(url);                
+                resultString = DownloadStringWithManualRedirect(url);                
             }
             return resultString;
         }
@@ -144,7 +144,7 @@ namespace InstallerBL.Application.Common.Helpers
         /// </summary>
         /// <param name="url">web resource</param>
         /// <returns>content of url as string</returns>
-        private static string DownloadStringWithManuelRedirect(string url)
+        private static string DownloadStringWithManualRedirect(string url)
         {
             // Stays empty when the manual attempt also fails, so callers get an empty string
             // rather than an exception.
@@ -216,7 +216,7 @@ namespace InstallerBL.Application.Common.Helpers
                 WixLogger.Exception(MethodBase.GetCurrentMethod()?.Name, ex);
 
                 // do manual redirect
-                isOk = DownloadFileWithManuelRedirect(url, target);
+                isOk = DownloadFileWithManualRedirect(url, target);
             }
 
             return isOk;
@@ -228,7 +228,7 @@ namespace InstallerBL.Application.Common.Helpers
         /// <param name="url">url to load</param>
         /// <param name="target">target file, if exists then it will be deleted</param>
         /// <returns>true if url loaded successfully to disk</returns>
-        public static bool DownloadFileWithManuelRedirect(string url, string target)
+        public static bool DownloadFileWithManualRedirect(string url, string target)
         {
             bool isOk = false;
             try
