@@ -64,7 +64,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
             {
                 if (InstallEngineWrapper is null)
                 {
-                    InvokeInstallerEvgineWrapperNotInitializedErrorEvent(MethodBase.GetCurrentMethod()?.Name);
+                    InvokeInstallerEngineWrapperNotInitializedErrorEvent(MethodBase.GetCurrentMethod()?.Name);
                 }
                 else
                 {
@@ -129,9 +129,9 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
         }
 
         /// <summary>
-        /// Invoke InstallerEvgineWrapperNotInitialized error.
+        /// Invoke InstallerEngineWrapperNotInitialized error.
         /// </summary>
-        private void InvokeInstallerEvgineWrapperNotInitializedErrorEvent(string methodName)
+        private void InvokeInstallerEngineWrapperNotInitializedErrorEvent(string methodName)
         {
             var methodInfo = GetClassMethodInfo(methodName);
 
