@@ -453,7 +453,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
                     return;
                 }
 
-                LogErrorInfomations(MethodBase.GetCurrentMethod()?.Name, lowLevelError);
+                LogErrorInformation(MethodBase.GetCurrentMethod()?.Name, lowLevelError);
                 // Events that are not failures, such as success statuses, are logged but answered
                 // with nothing, so the engine keeps its own result.
                 if (!lowLevelError.IsToIgnore())
@@ -645,7 +645,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
             }
         }
 
-        private void LogErrorInfomations(string methodName, LowLevelError lowLevelError)
+        private void LogErrorInformation(string methodName, LowLevelError lowLevelError)
         {
             string source = GetClassMethodInfo(methodName);
             switch (lowLevelError)
