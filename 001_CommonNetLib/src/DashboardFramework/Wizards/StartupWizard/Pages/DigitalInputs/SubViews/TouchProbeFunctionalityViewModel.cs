@@ -142,7 +142,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
                 // ConnectTouchProbeFunction is called.
                 InitMappingDefinitionList();
                 // The enumeration factory passed here always returns null.
-                _touchProbeHandler.ConnectTouchProbeFunction(Axis, ParameterDictionary, InitEnumerataionDefinition);
+                _touchProbeHandler.ConnectTouchProbeFunction(Axis, ParameterDictionary, InitEnumerationDefinition);
             }
 
             return base.Initialize(source, mode);
@@ -152,7 +152,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalInp
 
         #region Private methods
 
-        private EnumerationDefinition InitEnumerataionDefinition()
+        private EnumerationDefinition InitEnumerationDefinition()
         {
             return null;
         }
