@@ -15,7 +15,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         /// FastToMediumCycleTimeRatio.
         /// </summary>
         private const double CurrentControllerPeriod = 40;
-        private const double PositionControllerFrequence = 2.5;
+        private const double PositionControllerFrequency = 2.5;
         private const double PositionControllerPeriod = 400;
         private const double SpiClockUncertainty = 20;
         private const long KiloBitToBitMultiplier = 1000;
@@ -247,7 +247,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
             // Integer division of uints. Example: 3 pads to 5, 10 / 5 = 2, giving 5.0; 7 pads to
             // 10, giving 2.5; 2 gives 10 / 2 = 5, giving 12.5.
             var divisor = FastToMediumCycleTimeRatio / dividend;
-            refreshFrequency = PositionControllerFrequence * divisor;
+            refreshFrequency = PositionControllerFrequency * divisor;
         }
 
         private static void CalculateRefreshFrequencyHigherRange(out double refreshFrequency, uint ceiledTotalTime)
@@ -272,7 +272,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
             // Floating division. Example: 30 pads to 50, 50 / 10 = 5, so 2.5 / 5 = 0.5; 10 gives
             // 2.5 / 1 = 2.5.
             var divisor = (double)dividend / 10;
-            refreshFrequency = PositionControllerFrequence / divisor;
+            refreshFrequency = PositionControllerFrequency / divisor;
         }
     }
 }
