@@ -107,7 +107,7 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.Components
                     // is not appended a second time.
                     if (!this.TopicItemList.Contains(topicItem) && !this.TopicListContainsFeature(feature.UniqueId))
                     {
-                        this.AddTopItemToList(topicItem);
+                        this.AddTopicItemToList(topicItem);
                     }
                 }
                 else
@@ -117,7 +117,7 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.Components
             }
         }
 
-        private void AddTopItemToList(TopicItemViewModel topicItemViewModel)
+        private void AddTopicItemToList(TopicItemViewModel topicItemViewModel)
         {
                 this.TopicItemList.Add(topicItemViewModel);           
         }
