@@ -25,18 +25,18 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.LanguagePacks
             MsiReference msiReference, 
             ProductInstallationEventSource eventSource, 
             ILanguageManager languageManager, 
-            Func<bool> isAnyLanguagePackActive) : base(errorManagerEvents)
+            Func<bool> requestLanguageValidation) : base(errorManagerEvents)
         {
             EventSource = eventSource;
             LanguageManager = languageManager;
             // Callback into the owning list so that changing one pack re-checks whether any pack
             // is still on.
-            IsAnyLanguagePackActive = isAnyLanguagePackActive;
+            RequestLanguageValidation = requestLanguageValidation;
             _msiReferenceList = new List<MsiReference>();
             Init(msiReference);
         }
 
-        private Func<bool> IsAnyLanguagePackActive { get; }
+        private Func<bool> RequestLanguageValidation { get; }
         private ILanguageManager LanguageManager { get; }
         private ILanguageSelection LanguageSelection { get { return LanguageManager?.LanguageSelection; } }
         private ProductInstallationEventSource EventSource { get; }
@@ -120,7 +120,7 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.LanguagePacks
 
         private void ValidateLanguagePacks()
         {
-            IsAnyLanguagePackActive();
+            RequestLanguageValidation();
         }
 
         /// <summary>
