@@ -57,11 +57,11 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.UseCasesTree
         {
             if (e.PropertyName == "IsActive")
             {
-                if (sender is Feature useCase)
+                if (sender is Feature feature)
                 {
                     var active = IsActive;
 
-                    var modified = useCase.IsActive;
+                    var modified = feature.IsActive;
 
                     if (active != modified)
                     {
