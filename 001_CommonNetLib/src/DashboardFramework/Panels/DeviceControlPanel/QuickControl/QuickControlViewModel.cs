@@ -325,7 +325,7 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.QuickControl
 
     #endregion
 
-    #region Public membXer
+    #region Public members
 
     /// <summary>
     /// shows this element
