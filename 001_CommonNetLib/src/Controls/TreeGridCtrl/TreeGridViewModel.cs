@@ -138,13 +138,13 @@ namespace CommonNetLib.Controls.TreeGridCtrl
             }
         }
 
-        public ColumnVisibilityInfo ColumnVisiblityInfo
+        public ColumnVisibilityInfo ColumnVisibilityInfo
         {
             get { return _columnVisibilityInfo; }
             set
             {
                 _columnVisibilityInfo = value;
-                OnPropertyChanged("ColumnVisiblityInfo");
+                OnPropertyChanged("ColumnVisibilityInfo");
             }
         }
 
@@ -687,10 +687,10 @@ namespace CommonNetLib.Controls.TreeGridCtrl
         {
             var info = new ColumnVisibilityInfo();
 
-            info.Init(ColumnVisiblityInfo);
+            info.Init(ColumnVisibilityInfo);
             info.SetVisibility(columnName, visible);
 
-            ColumnVisiblityInfo = info;
+            ColumnVisibilityInfo = info;
         }
 
         /// <summary>
