@@ -18,7 +18,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping
         public DataTemplate ComboDataTemplate { get; set; }
         public DataTemplate SliderDataTemplate { get; set; }
         public DataTemplate ReadOnlyDataTemplate { get; set; }
-        public DataTemplate ReadOnlyTextDataTemplete { get; set; }
+        public DataTemplate ReadOnlyTextDataTemplate { get; set; }
         public DataTemplate BooleanDataTemplate { get; set; }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Pages.Mapping
             {
                 // Plain strings, such as fixed text columns, always get the read-only text
                 // template.
-                dataTemplate = ReadOnlyTextDataTemplete;
+                dataTemplate = ReadOnlyTextDataTemplate;
             }
             else if (booleanVM != null)
             {
