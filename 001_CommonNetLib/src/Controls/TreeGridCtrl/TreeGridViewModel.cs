@@ -138,13 +138,13 @@ namespace CommonNetLib.Controls.TreeGridCtrl
             }
         }
 
-        public ColumnVisibilityInfo ColumnVisiblityInfo
+        public ColumnVisibilityInfo ColumnVisibilityInfo
         {
             get { return _columnVisibilityInfo; }
             set
             {
                 _columnVisibilityInfo = value;
-                OnPropertyChanged("ColumnVisiblityInfo");
+                OnPropertyChanged("ColumnVisibilityInfo");
             }
         }
 
@@ -386,7 +386,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                     rowModel.ChildMovedDown += OnChildMovedDown;
                     rowModel.Expanding += OnExpanding;
                     rowModel.Collapsing += OnCollapsing;
-                    rowModel.VisiblityChanged += OnVisiblityChanged;
+                    rowModel.VisibilityChanged += OnVisiblityChanged;
 
                     // A top-level row is always made visible, whatever value it came in with.
                     rowModel.IsVisible = true;
@@ -431,7 +431,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                     rowModel.ChildMovedDown -= OnChildMovedDown;
                     rowModel.Expanding -= OnExpanding;
                     rowModel.Collapsing -= OnCollapsing;
-                    rowModel.VisiblityChanged -= OnVisiblityChanged;
+                    rowModel.VisibilityChanged -= OnVisiblityChanged;
 
                     _dataRowTree.Remove(rowModel);
                     RemoveChildRows(rowModel);
@@ -687,10 +687,10 @@ namespace CommonNetLib.Controls.TreeGridCtrl
         {
             var info = new ColumnVisibilityInfo();
 
-            info.Init(ColumnVisiblityInfo);
+            info.Init(ColumnVisibilityInfo);
             info.SetVisibility(columnName, visible);
 
-            ColumnVisiblityInfo = info;
+            ColumnVisibilityInfo = info;
         }
 
         /// <summary>
