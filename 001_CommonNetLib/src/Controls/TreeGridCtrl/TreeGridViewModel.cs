@@ -54,7 +54,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
 
         /// <summary>
         /// These two flags are set only while OnCollapsing or OnExpanding walks the children.
-        /// OnVisiblityChanged ignores visibility changes outside those walks.
+        /// OnVisibilityChanged ignores visibility changes outside those walks.
         /// </summary>
         private bool _collapsing = false;
         private bool _expanding = false;
@@ -386,7 +386,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                     rowModel.ChildMovedDown += OnChildMovedDown;
                     rowModel.Expanding += OnExpanding;
                     rowModel.Collapsing += OnCollapsing;
-                    rowModel.VisibilityChanged += OnVisiblityChanged;
+                    rowModel.VisibilityChanged += OnVisibilityChanged;
 
                     // A top-level row is always made visible, whatever value it came in with.
                     rowModel.IsVisible = true;
@@ -431,7 +431,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                     rowModel.ChildMovedDown -= OnChildMovedDown;
                     rowModel.Expanding -= OnExpanding;
                     rowModel.Collapsing -= OnCollapsing;
-                    rowModel.VisibilityChanged -= OnVisiblityChanged;
+                    rowModel.VisibilityChanged -= OnVisibilityChanged;
 
                     _dataRowTree.Remove(rowModel);
                     RemoveChildRows(rowModel);
@@ -887,7 +887,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
                 {
                     if (_uiDispatcher == null || _uiDispatcher.CheckAccess())
                     {
-                        // The flag lets OnVisiblityChanged forward each child's change to the view
+                        // The flag lets OnVisibilityChanged forward each child's change to the view
                         // while this loop runs.
                         _expanding = true;
                         foreach (var childRow in rowModel.ChildRows)
@@ -966,7 +966,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl
         /// Registers a child as edited in the view during an expand or collapse walk, so the next
         /// CommitEdit refilters it.
         /// </summary>
-        protected virtual void OnVisiblityChanged(TreeGridRowModel rowModel)
+        protected virtual void OnVisibilityChanged(TreeGridRowModel rowModel)
         {
             if ((_expanding == true) || (_collapsing == true))
             {
