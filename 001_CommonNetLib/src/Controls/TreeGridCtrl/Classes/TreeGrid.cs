@@ -37,7 +37,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
         public static readonly DependencyProperty AvoidInitialSortTreeColumnProperty = DependencyProperty.Register("AvoidInitialSortTreeColumn", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(false));        
         public static readonly DependencyProperty TreeColumnIndexProperty = DependencyProperty.Register("TreeColumnIndex", typeof(uint), typeof(TreeGrid), new FrameworkPropertyMetadata(0u));
         public static readonly DependencyProperty MouseButtonHitTestRowProperty = DependencyProperty.Register("MouseButtonHitTestRow", typeof(TreeGridRowModel), typeof(TreeGrid), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty ColumnVisibilityInfoProperty = DependencyProperty.Register("ColumnVisibilityInfo", typeof(ColumnVisibilityInfo), typeof(TreeGrid), new FrameworkPropertyMetadata(null, OnColumnVisiblityInfoChanged));
+        public static readonly DependencyProperty ColumnVisibilityInfoProperty = DependencyProperty.Register("ColumnVisibilityInfo", typeof(ColumnVisibilityInfo), typeof(TreeGrid), new FrameworkPropertyMetadata(null, OnColumnVisibilityInfoChanged));
         public static readonly DependencyProperty AutoScrollProperty = DependencyProperty.Register("AutoScroll", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(false));
         public static readonly DependencyProperty ColumnResizeCalculationProperty = DependencyProperty.Register("ColumnResizeCalculation", typeof(bool), typeof(TreeGrid), new FrameworkPropertyMetadata(false));
         #endregion
@@ -226,7 +226,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
         /// When the visibility info is replaced, it is applied to all current columns. Columns
         /// added later are not updated here.
         /// </summary>
-        private static void OnColumnVisiblityInfoChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnColumnVisibilityInfoChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var treeGrid = d as TreeGrid;
             if (e.NewValue is ColumnVisibilityInfo columnVisibilityInfo && treeGrid != null)
