@@ -54,7 +54,7 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.QuickControl
     private ResourceDictionary _resourceDictionary;
     #endregion
 
-    #region Public menthod
+    #region Public methods
     /// <summary>
     /// constructor for the view model
     /// </summary>
