@@ -420,14 +420,14 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
             if (e.NewState == DataRecorderManagerProxy.DataRecorderControlState.Triggered)
             {
                 NavigationLocked = false;
-                SetTriggerVisiblity(true);
+                SetTriggerVisibility(true);
                 EnablePanelNavigation(true);
                 RefreshPlot();
             }
             else if (e.NewState == DataRecorderManagerProxy.DataRecorderControlState.Running)
             {
                 NavigationLocked = true;
-                SetTriggerVisiblity(false);
+                SetTriggerVisibility(false);
                 EnablePanelNavigation(false);
             }
             else if (e.NewState == DataRecorderManagerProxy.DataRecorderControlState.Stopped)
@@ -1900,7 +1900,7 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
             }
         }
 
-        protected virtual void SetTriggerVisiblity(bool visible)
+        protected virtual void SetTriggerVisibility(bool visible)
         {
             if (visible)
             {

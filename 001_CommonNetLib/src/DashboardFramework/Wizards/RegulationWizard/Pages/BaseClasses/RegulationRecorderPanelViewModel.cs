@@ -256,7 +256,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.RegulationWizard.Pages.BaseCla
             }
         }
 
-        protected override void SetTriggerVisiblity(bool visible)
+        protected override void SetTriggerVisibility(bool visible)
         {
             // The trigger stays hidden whatever visibility is requested.
             PlotModel.IsTriggerVisible = false;
