@@ -3,13 +3,13 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Controls
     /// <summary>
     ///     Interaction logic for CobIdParameterReadOnlyView.xaml
     /// </summary>
-    public partial class CobIdParameterReadOnlyViewModel
+    public partial class CobIdParameterReadOnlyView
     {
         /// <summary>
-        /// Despite the name, this is a view: the XAML shows CobBaseId as hex in a label with no
+        /// Builds the visual tree from the XAML, which shows CobBaseId as hex in a label with no
         /// editing.
         /// </summary>
-        public CobIdParameterReadOnlyViewModel()
+        public CobIdParameterReadOnlyView()
         {
             InitializeComponent();
         }
