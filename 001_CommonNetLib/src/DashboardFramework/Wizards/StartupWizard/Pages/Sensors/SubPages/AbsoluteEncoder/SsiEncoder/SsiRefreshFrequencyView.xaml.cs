@@ -14,8 +14,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
     {
         #region constructors and destructors
         /// <summary>
-        /// Only loads the markup; the class name ends in View while the file name does not, so
-        /// search by class name.
+        /// Only loads the markup.
         /// </summary>
         public SsiRefreshFrequencyView()
         {
