@@ -9,7 +9,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.SideBar.Classes
     /// Attached SelectedItem property that lets a TreeView's selection be bound, ignoring items
     /// that cannot be selected.
     /// </summary>
-    public class WiazardNavigationTreeViewHelper
+    public class WizardNavigationTreeViewHelper
     {
         //------------------------------------------------------------------------------
         #region Private member variables.
@@ -24,7 +24,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.BaseClasses.SideBar.Classes
         public static readonly DependencyProperty SelectedItemProperty =
             DependencyProperty.RegisterAttached("SelectedItem",
                 typeof(object),
-                typeof(WiazardNavigationTreeViewHelper),
+                typeof(WizardNavigationTreeViewHelper),
                 new UIPropertyMetadata(null, SelectedItemChanged));
 
         public static object GetSelectedItem(DependencyObject obj)
