@@ -7,7 +7,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Motor.Clas
     /// <summary>
     /// Chooses the torque constant template by the view model's runtime type.
     /// </summary>
-    public class TorqueContantTemplateSelector : DataTemplateSelector
+    public class TorqueConstantTemplateSelector : DataTemplateSelector
     {
         public DataTemplate DefaultTemplate { get; set; }
         public DataTemplate IdentificationDataTemplate { get; set; }
