@@ -482,7 +482,7 @@ namespace CommonNetLib.Controls.ChartCtrl.SequenceRecorderDataAcquisition
             displayedMin = Math.Floor((double)minTime / divisor) * divisor;
             
             // Limited to the lower edge of the time window.
-            plotModel._plotModel.Axes[(int)AxisTypes.XAxis].Minimum = displayedMin > -5000 ? displayedMin : -5000;
+            plotModel._plotModel.Axes[(int)AxisTypes.XAxis].Minimum = displayedMin > MinChartTime ? displayedMin : MinChartTime;
             // The right edge is fixed at the window end while any time is positive, otherwise at
             // 0.
             plotModel._plotModel.Axes[(int)AxisTypes.XAxis].Maximum = maxTime > 0 ? MaxChartTime : 0;
