@@ -42,12 +42,12 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         private int _multiTurnPositionBits = 0;
         private int _specialBitsTrailing = 0;
 
-        private double _specialBitsLeadingWidth = 90;
-        private double _multiTurnDataBitsWidth = 108;
-        private double _multiTurnPositionBitsWidth = 32;
-        private double _singleTurnPositionBitsWidth = 32;
-        private double _singleTurnDataBitsWidth = 108;
-        private double _specialBitsTrailingWidth = 90;
+        private double _specialBitsLeadingWidth = MinSpecialBitsLeadingWidth;
+        private double _multiTurnDataBitsWidth = MinMultiTurnDataBitsWidth;
+        private double _multiTurnPositionBitsWidth = MinMultiTurnPositionBitsWidth;
+        private double _singleTurnPositionBitsWidth = MinSingleTurnPositionBitsWidth;
+        private double _singleTurnDataBitsWidth = MinSingleTurnDataBitsWidth;
+        private double _specialBitsTrailingWidth = MinSpecialBitsTrailingWidth;
 
         /// <summary>
         /// Only the single-turn counts start non-zero, so a fresh instance draws 12 single-turn
