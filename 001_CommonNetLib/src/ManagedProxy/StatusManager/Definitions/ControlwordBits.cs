@@ -5,7 +5,7 @@ namespace CommonNetLib.ManagedProxy.StatusManager.Definitions
     /// </summary>
     public enum ControlwordBits
     {
-        Relative = (int)0x0040,
-        ChangeSetImmediately = (int)0x0020,
+        Relative = 0x0040,
+        ChangeSetImmediately = 0x0020,
     }
 }

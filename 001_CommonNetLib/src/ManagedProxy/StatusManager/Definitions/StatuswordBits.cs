@@ -6,22 +6,22 @@ namespace CommonNetLib.ManagedProxy.StatusManager.Definitions
     /// </summary>
     public enum StatuswordBits
     {
-        NotReadyToSwitchOn = (int)0x0000,
-        SwitchOnDisabled = (int)0x0040,
-        ReadyToSwitchOn = (int)0x0021,
-        SwitchedOn = (int)0x0023,
-        OperationEnabled = (int)0x0027,
-        QuickStopActive = (int)0x0007,
-        FaultReactionActive = (int)0x000F,
-        Fault = (int)0x0008,
-        TargetReached = (int)0x0400,
-        MaxSlippageError = (int)0x2000,
-        Speed = (int)0x1000,
-        DriveFollowCommand = (int)0x1000,
-        HomingAttained = (int)0x1000,
-        SetpointAcknowledge = (int)0x1000,
-        FollowingError = (int)0x2000,
-        HomingError = (int)0x2000,
-        PositionReferencedToHomePosition = (int)0x8000
+        NotReadyToSwitchOn = 0x0000,
+        SwitchOnDisabled = 0x0040,
+        ReadyToSwitchOn = 0x0021,
+        SwitchedOn = 0x0023,
+        OperationEnabled = 0x0027,
+        QuickStopActive = 0x0007,
+        FaultReactionActive = 0x000F,
+        Fault = 0x0008,
+        TargetReached = 0x0400,
+        MaxSlippageError = 0x2000,
+        Speed = 0x1000,
+        DriveFollowCommand = 0x1000,
+        HomingAttained = 0x1000,
+        SetpointAcknowledge = 0x1000,
+        FollowingError = 0x2000,
+        HomingError = 0x2000,
+        PositionReferencedToHomePosition = 0x8000
     }
 }
