@@ -50,7 +50,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.Failure
 
         public IInteropCallback GetCallbackInterface()
         {
-            return _proxyCallback as IInteropCallback;
+            return _proxyCallback;
         }
 
         #endregion Interface Methods (IInteropCallbackInit)

@@ -72,7 +72,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.Set
 
         public IInteropCallback GetCallbackInterface()
         {
-            return _proxyCallback as IInteropCallback;
+            return _proxyCallback;
         }
 
         #endregion Interface Methods (IInteropCallbackInit)

@@ -51,7 +51,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.SystemConfiguration
 
         public IInteropCallback GetCallbackInterface()
         {
-            return _proxyCallback as IInteropCallback;
+            return _proxyCallback;
         }
 
         #endregion Interface Methods (IInteropCallbackInit)

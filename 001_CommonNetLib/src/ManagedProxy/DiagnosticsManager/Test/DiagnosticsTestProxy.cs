@@ -70,7 +70,7 @@ namespace CommonNetLib.ManagedProxy.DiagnosticsManager.Test
 
         public IInteropCallback GetCallbackInterface()
         {
-            return _proxyCallback as IInteropCallback;
+            return _proxyCallback;
         }
 
         #endregion Interface Methods (IInteropCallbackInit)
