@@ -296,7 +296,7 @@ public class ProductProgressViewModel : InstallerPageViewModel
     private void OnButtonCancelClicked()
     {
       this.CancelRequestActive = true;
-      this.OnCancelInstallRequested((object) this, EventArgs.Empty);
+      this.OnCancelInstallRequested(this, EventArgs.Empty);
     }
 
     public ICommand CancelCommand
@@ -304,7 +304,7 @@ public class ProductProgressViewModel : InstallerPageViewModel
       get
       {
         // A new command object is returned on every get, and it can always execute.
-        return (ICommand) new DelegateCommand(new Action(this.OnButtonCancelClicked), (Func<bool>) (() => true));
+        return new DelegateCommand(new Action(this.OnButtonCancelClicked), () => true);
       }
     }
 
