@@ -726,7 +726,7 @@ namespace InstallerBL.Application.Bootstrapper
                 // this method returns at once.
                 if (waitForResult)
                 {
-                    InstallProduct((object)product);
+                    InstallProduct(product);
                 }
                 else
                 {
@@ -770,7 +770,7 @@ namespace InstallerBL.Application.Bootstrapper
             {
                 if (waitForResult)
                 {
-                    UninstallProduct((object)product);
+                    UninstallProduct(product);
                 }
                 else
                 {
