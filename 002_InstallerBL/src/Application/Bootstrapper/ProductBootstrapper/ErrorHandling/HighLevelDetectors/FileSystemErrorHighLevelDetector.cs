@@ -51,7 +51,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
             switch (LowLevelError)
             {
                 case WindowsInstallerResultLowLevelError windowsInstallerResultLowLevelError:
-                    switch ((int)windowsInstallerResultLowLevelError.ErrorCode)
+                    switch (windowsInstallerResultLowLevelError.ErrorCode)
                     {
                         case 1101:
                         case 1302:

@@ -41,7 +41,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
             switch (LowLevelError)
             {
                 case WindowsInstallerResultLowLevelError windowsInstallerResultLowLevelError:
-                    switch ((int)windowsInstallerResultLowLevelError.ErrorCode)
+                    switch (windowsInstallerResultLowLevelError.ErrorCode)
                     {
                         case 1320:
                         case 1322:

@@ -38,7 +38,7 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling
                 case WindowsInstallerResultLowLevelError windowsInstallerResultLowLevelError:
                     // This ErrorCode is cast to int before the comparison, while the other checks
                     // use uint.
-                    switch ((int)windowsInstallerResultLowLevelError.ErrorCode)
+                    switch (windowsInstallerResultLowLevelError.ErrorCode)
                     {
                         case 1718:
                         case 1931:
