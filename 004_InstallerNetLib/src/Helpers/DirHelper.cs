@@ -346,7 +346,7 @@ namespace InstallerNetLib.Helpers
             {
                 try
                 {
-                    const FileAttributes ReadOnlyFileAttribute = (FileAttributes)(~ (int)0x00000001);
+                    const FileAttributes ReadOnlyFileAttribute = (FileAttributes)(~0x00000001);
 
                     directory.Attributes &= ReadOnlyFileAttribute;
                     foreach (var fileInfo in directory.GetFiles())

@@ -1,4 +1,3 @@
-using System.Windows;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Interfaces;
 using InstallerBL.Application.Common.Helpers;
 using InstallerBL.Interfaces;
@@ -22,7 +21,7 @@ namespace InstallerBootstrapperUI.Views.Dialogs
             // Refreshes the dialog content first so the window opens showing the current question.
             UpdateUserDialog();
             
-            ((Window) UserDialogView).ShowDialog();
+            UserDialogView.ShowDialog();
             // Read only after ShowDialog returns, once the view model holds the user's choice.
             return UserDialogViewModel.UserResponse;
         }

@@ -104,7 +104,7 @@ namespace InstallerBL.Application.Upgrade.Helpers
             response.EnsureSuccessStatusCode();
 
             long? totalBytes = response.Content.Headers.ContentLength;
-            totalBytes ??= (long)TotalFileSize;
+            totalBytes ??= TotalFileSize;
 
             using (var contentStream = await response.Content.ReadAsStreamAsync())
             {

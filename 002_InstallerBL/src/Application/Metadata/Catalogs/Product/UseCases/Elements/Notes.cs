@@ -145,7 +145,7 @@ namespace InstallerBL.Application.Metadata.Catalogs.Product.UseCases.Elements
             {
                 XmlNode n = childNode as XmlNode;
 
-                if (((XmlNode)n).Name == "Note")
+                if (n.Name == "Note")
                 {
                     var note = new Note(this.ErrorManagerEvents, this, this.MediaReader);
                     note.Read(n);
