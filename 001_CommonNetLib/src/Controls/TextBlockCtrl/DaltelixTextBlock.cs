@@ -708,7 +708,7 @@ namespace CommonNetLib.Controls.TextBlockCtrl {
                         ret = (-1 * sValue);
                     } break;
                     case DaltelixTextBox.EDataType.DT_INT64: {
-                        var sValue = (long)value;
+                        var sValue = value;
                         ret = (-1 * sValue);
                     } break;
                     default: {

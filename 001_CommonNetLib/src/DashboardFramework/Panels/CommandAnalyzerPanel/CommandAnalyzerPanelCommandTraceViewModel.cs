@@ -264,7 +264,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel
         {
             // Keeps the format used for saving in step with the tree before other listeners are
             // told.
-            ValueFormat = (ValueFormat)e.Parameter;
+            ValueFormat = e.Parameter;
 
             if (CommandValueFormatChanged != null)
             {

@@ -236,7 +236,7 @@ namespace CommonNetLib.DashboardFramework.Panels.CommandAnalyzerPanel.Data
             if (parameter.DataType == AnalyzerObjectDataType.Uint8)
             {
                 // Reads only the first byte; the value must hold at least one byte or this throws.
-                var valueU8 = (byte) parameter.Value[0];
+                var valueU8 = parameter.Value[0];
 
                 strValue = string.Format("{0:D1}", valueU8);
             }

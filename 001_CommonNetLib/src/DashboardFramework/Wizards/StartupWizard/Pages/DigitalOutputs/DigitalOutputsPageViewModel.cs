@@ -210,7 +210,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.DigitalOut
             IOMappingDefinition.Clear();
             // The None entry is registered under the value 0xFF. CheckValidity compares each
             // sensor output's label against this entry's unique id.
-            IOMappingDefinition.AddItem(new IOFunctionalityMappingDefinitionItem(IOFunctionalityType.NoneFunctionality, "None", (long)0xFF));
+            IOMappingDefinition.AddItem(new IOFunctionalityMappingDefinitionItem(IOFunctionalityType.NoneFunctionality, "None", 0xFF));
         }
 
         protected virtual void InitDigitalOutputsMappingDefinition()

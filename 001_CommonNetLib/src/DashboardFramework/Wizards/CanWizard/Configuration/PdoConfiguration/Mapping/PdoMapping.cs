@@ -249,7 +249,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoCon
         {
             bool result = true;
             byte subIndex = 1;
-            ushort index = (ushort)NumberOfMappedObjects.Index;
+            ushort index = NumberOfMappedObjects.Index;
             foreach (PdoMappableParameter mappedObject in MappedObjects)
             {
                 long value = 0;

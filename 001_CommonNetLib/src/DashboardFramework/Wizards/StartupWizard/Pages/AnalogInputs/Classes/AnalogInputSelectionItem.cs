@@ -301,7 +301,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.AnalogInpu
                 {
                     // Another row counts as taking a functionality only when its parameter value
                     // differs from the "none" type value of the mapping definition.
-                    var nofunctionality = (long)_mappingDefinition.GetTypeValue(IOFunctionalityType.NoneFunctionality);
+                    var nofunctionality = _mappingDefinition.GetTypeValue(IOFunctionalityType.NoneFunctionality);
                     if (!inputSelectionItem.Equals(this) && inputSelectionItem.FunctionalityValue != nofunctionality)
                     {
                         // Removing by label means two rows with the same label both lose that
