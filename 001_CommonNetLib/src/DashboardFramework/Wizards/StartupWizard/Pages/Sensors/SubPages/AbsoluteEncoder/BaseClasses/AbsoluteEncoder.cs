@@ -172,7 +172,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         {
             bool ret = false;
 
-            string uniqueId = MappingDefinition?.GetTypeUniqueId((Enum)SensorMappingType.Sensor2Type);
+            string uniqueId = MappingDefinition?.GetTypeUniqueId(SensorMappingType.Sensor2Type);
             if (_sensorConfiguration != null && !string.IsNullOrEmpty(uniqueId))
             {
                 _sensor2Type = _sensorConfiguration.GetStructVariable(uniqueId);
@@ -204,7 +204,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         {
             bool ret = false;
 
-            string uniqueId = MappingDefinition?.GetTypeUniqueId((Enum)ControlStructureBits.MainSensor);
+            string uniqueId = MappingDefinition?.GetTypeUniqueId(ControlStructureBits.MainSensor);
             if (_controlStructure != null && !string.IsNullOrEmpty(uniqueId))
             {
                 _mainSensor = _controlStructure.GetStructVariable(uniqueId);
@@ -244,7 +244,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         {
             bool ret = false;
 
-            string uniqueId = MappingDefinition?.GetTypeUniqueId((Enum)CommutationSensorType.SensorAbsolute);
+            string uniqueId = MappingDefinition?.GetTypeUniqueId(CommutationSensorType.SensorAbsolute);
             if (_commutationSensors != null && !string.IsNullOrEmpty(uniqueId))
             {
                 _commutationSensorAbsolute = _commutationSensors.GetStructVariable(uniqueId);
@@ -264,7 +264,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         {
             bool ret = false;
 
-            string uniqueId = MappingDefinition?.GetTypeUniqueId((Enum) CommutationSensorType.SensorRelative);
+            string uniqueId = MappingDefinition?.GetTypeUniqueId(CommutationSensorType.SensorRelative);
             if (_commutationSensors != null && !string.IsNullOrEmpty(uniqueId))
             {
                 _commutationSensorRelative = _commutationSensors.GetStructVariable(uniqueId);
