@@ -129,7 +129,7 @@ namespace CommonNetLib.Controls.Parameters
             {
                 if (IntValueMax > IntValueMin)
                 {
-                    permilleValue = 1000.0 * ((double)IntValue - (double)IntValueMin) / ((double)IntValueMax - (double)IntValueMin);
+                    permilleValue = 1000.0 * ((double)IntValue - IntValueMin) / ((double)IntValueMax - IntValueMin);
                 }
             }
             else if (Format == DaltelixTextBox.EDataFormat.DF_DOUBLE)
@@ -148,7 +148,7 @@ namespace CommonNetLib.Controls.Parameters
                 int selectedIndex = StringValueRange.ToList().FindIndex(x => x.StringValue == StringValue);
                 if ((count > 0) && (selectedIndex != -1))
                 {
-                    permilleValue = 1000.0 * (double)selectedIndex / (double)count;
+                    permilleValue = 1000.0 * (double)selectedIndex / count;
                 }
             }
 

@@ -350,7 +350,7 @@ namespace CommonNetLib.Controls.ChartCtrl.BodePlot.Wpf
             {
                 // The constructor passes Int32.MaxValue as the count, which makes the factor
                 // almost exactly 1.
-                cutOffFactor = ((Double)this.TrackerManipulator.SampleCount - 1.0) / (Double)this.TrackerManipulator.SampleCount;
+                cutOffFactor = ((Double)this.TrackerManipulator.SampleCount - 1.0) / this.TrackerManipulator.SampleCount;
             }
 
             return this.ActualModel.Width * cutOffFactor;

@@ -459,7 +459,7 @@ namespace CommonNetLib.Controls.ChartCtrl.FixDivPlot.Wpf
                 // With N samples and sample-and-hold off, the right limit is Width*(N-1)/N, one
                 // sample width short of the edge; e.g. N=10, Width=500 gives 450. With no samples
                 // or sample-and-hold on, the limit is the full model width.
-                factor = (double)(TrackerManipulator.SampleCount - 1) / (double)TrackerManipulator.SampleCount;
+                factor = (double)(TrackerManipulator.SampleCount - 1) / TrackerManipulator.SampleCount;
             }
 
             return ActualModel.Width * factor;

@@ -499,7 +499,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
             {
                 // Share of position bits in the field. Example: 12 position of 24 data bits gives
                 // 0.5, so 108 * 0.5 = 54 pixels.
-                scale = (double) MultiTurnPositionBits/(double) MultiTurnDataBits;
+                scale = (double) MultiTurnPositionBits/MultiTurnDataBits;
             }
 
             // Truncated to whole pixels before the 32..76 clamp.
@@ -512,7 +512,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         
             if (SingleTurnDataBits > 0)
             {
-                scale = (double)SingleTurnPositionBits / (double)SingleTurnDataBits;
+                scale = (double)SingleTurnPositionBits / SingleTurnDataBits;
             }
 
             SingleTurnPositionBitsWidth = (int) (SingleTurnDataBitsWidth*scale);
