@@ -128,11 +128,10 @@ namespace ProductBootstrapperUI.Views.ProductInstallation.InstallationDetails
             if (e.PropertyName == "IsActive")
             {
                 var source = sender as DetailsFeatureViewModel;
-                var activeVisibleOptional = source;
 
-                if (source != null && activeVisibleOptional.IsVisible)
+                if (source != null && source.IsVisible)
                 {
-                    OnOptionalActivityStateChanged(activeVisibleOptional);
+                    OnOptionalActivityStateChanged(source);
                 }
             }
         }
