@@ -503,8 +503,7 @@ namespace CommonNetLib.ManagedProxy.ParameterViewConnectionManager.Classes
 
         public bool GetValue(ref byte[] value)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         /// <summary>

@@ -312,8 +312,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters
 			get
 			{
 				// This is a constant; it is not queried from native code.
-				bool persistent = true;
-				return persistent;
+				return true;
 			}
 		}
 
@@ -324,8 +323,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters
 		{
 			get
 			{
-				bool debugOnly = false;
-				return debugOnly;
+				return false;
 			}
 		}
 
@@ -336,8 +334,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters
 		{
 			get
 			{
-				bool supported = true;
-				return supported;
+				return true;
 			}
 		}
 
@@ -349,8 +346,7 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters
 		public bool IsUserLevelAvailable(string userLevel)
 		{
 			// userLevel is ignored, and every level is reported as available.
-			bool variableBelongsToUserLevel = true;
-			return variableBelongsToUserLevel;
+			return true;
 		}
 
 		/// <summary>
