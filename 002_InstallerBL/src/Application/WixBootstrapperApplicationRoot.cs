@@ -631,8 +631,7 @@ namespace InstallerBL.Application
         /// <returns></returns>
         protected virtual bool IsGuiNeeded()
         {
-            var result = false;
-            return result;
+            return false;
         }
 
         /// <summary>
