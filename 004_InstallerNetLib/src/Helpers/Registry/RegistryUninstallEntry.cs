@@ -99,7 +99,7 @@ namespace InstallerNetLib.Helpers.Registry
                 {
                     string installerKeyPath = $@"{installerPath}\{installerKeyName}";
                     bool writeSuccess = this.WriteInstallerBundleInformationInProductKey(installerKeyPath, baseData, bundleCachePath);
-                    SessionLogger.Print(string.Format($"{method}  Registration done = {writeSuccess}"));
+                    SessionLogger.Print($"{method}  Registration done = {writeSuccess}");
                 }
             }
         }
