@@ -42,12 +42,12 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         private int _multiTurnPositionBits = 0;
         private int _specialBitsTrailing = 0;
 
-        private double _specialBitsLeadingWidth = 90;
-        private double _multiTurnDataBitsWidth = 108;
-        private double _multiTurnPositionBitsWidth = 32;
-        private double _singleTurnPositionBitsWidth = 32;
-        private double _singleTurnDataBitsWidth = 108;
-        private double _specialBitsTrailingWidth = 90;
+        private double _specialBitsLeadingWidth = MinSpecialBitsLeadingWidth;
+        private double _multiTurnDataBitsWidth = MinMultiTurnDataBitsWidth;
+        private double _multiTurnPositionBitsWidth = MinMultiTurnPositionBitsWidth;
+        private double _singleTurnPositionBitsWidth = MinSingleTurnPositionBitsWidth;
+        private double _singleTurnDataBitsWidth = MinSingleTurnDataBitsWidth;
+        private double _specialBitsTrailingWidth = MinSpecialBitsTrailingWidth;
 
         /// <summary>
         /// Only the single-turn counts start non-zero, so a fresh instance draws 12 single-turn
@@ -499,7 +499,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
             {
                 // Share of position bits in the field. Example: 12 position of 24 data bits gives
                 // 0.5, so 108 * 0.5 = 54 pixels.
-                scale = (double) MultiTurnPositionBits/(double) MultiTurnDataBits;
+                scale = (double) MultiTurnPositionBits/MultiTurnDataBits;
             }
 
             // Truncated to whole pixels before the 32..76 clamp.
@@ -512,7 +512,7 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Sensors.Su
         
             if (SingleTurnDataBits > 0)
             {
-                scale = (double)SingleTurnPositionBits / (double)SingleTurnDataBits;
+                scale = (double)SingleTurnPositionBits / SingleTurnDataBits;
             }
 
             SingleTurnPositionBitsWidth = (int) (SingleTurnDataBitsWidth*scale);
