@@ -126,7 +126,7 @@ namespace InstallerBL.Application.Bootstrapper.Common.Persistence.ProductStates
                     if ((productState?.UniqueId != null) && productState.UniqueId.Equals(uniqueId))
                     {
                         // use an installed product state when its version is not older than the one found so far.
-                        if (productState.Installed && ((result == null) || IsNewerVersion(productState.Version, result.Version)))
+                        if (productState.Installed && ((result == null) || IsNotOlderVersion(productState.Version, result.Version)))
                         {
                             result = productState;
                         }
@@ -168,7 +168,7 @@ namespace InstallerBL.Application.Bootstrapper.Common.Persistence.ProductStates
             return uniqueId + "_" + version;
         }
 
-        private static bool IsNewerVersion(string candidate, string current)
+        private static bool IsNotOlderVersion(string candidate, string current)
         {
             if (Version.TryParse(candidate, out var candidateVersion) && Version.TryParse(current, out var currentVersion))
             {
