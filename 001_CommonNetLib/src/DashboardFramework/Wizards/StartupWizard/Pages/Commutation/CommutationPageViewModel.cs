@@ -355,9 +355,9 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Commutatio
             ValidateMountingPosition(_x5MountingPosition, sensorIndexX5);
             ValidateMountingPosition(_x6MountingPosition, sensorIndexX6);
 
-            // When the mounting-position checks leave no sensor entry selectable, the type list is
-            // touched and the first sensor entry is selected. Selection only happens if nothing is
-            // selected yet, so the combo never stays empty.
+            // When the mounting-position checks leave no sensor entry selectable, every commutation
+            // type is set invalid and the first sensor entry is selected. Selection only happens if
+            // nothing is selected yet, so the combo never stays empty.
             if(!IsAnyCommutationSensorValid())
             {
                 SetAllCommutationTypesAsValid(false);
@@ -412,10 +412,6 @@ namespace CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Commutatio
                     if (stringValue.IsValid != valid)
                     {
                         stringValue.IsValid = valid;
-                        // Only the first item whose validity differs from the requested state is
-                        // flipped before the loop stops. One call therefore changes at most one
-                        // entry, not the whole range.
-                        break;
                     }
                 }
             }
