@@ -12,6 +12,7 @@ using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.TouchProbe.Cla
 using CommonNetLib.DialogViews.BaseClasses.Wizard.Builder;
 using CommonNetLib.DialogViews.BaseClasses.Wizard.Definitions;
 using CommonNetLib.DialogViews.BaseClasses.Wizard.Interfaces;
+using CommonNetLib.InteropFramework.Interfaces;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
 using CommonNetLib.ManagedProxy.ConfigurationFile.EddFile;
@@ -85,6 +86,28 @@ namespace CommonNetLib.Tests.Wizards
             Assert.True(dialog.CloseWizardDialog(WizardDialogResult.Finish));
             Assert.Equal("WizardFinished()", host.Calls.Last());
             Assert.False(dialog.IsInitialized(UiElementInitializeMode.Minimized));
+        }
+
+        [Fact]
+        public void WizardDialogTellsAHostThatResetItsCallbackNothing()
+        {
+            var host = new HostDouble();
+            var axis = new AxisProxy();
+            axis.InitCallbackInterface(host.Of<IAxisProxyCallback>());
+            host.On("GetAxisCount", a => 1).On("GetAxis", a => axis);
+            var controller = new ControllerProxy();
+            controller.InitCallbackInterface(host.Of<IControllerProxyCallback>());
+            Assert.True(controller.LoadControllerTopology());
+            var dialog = new WizardDialogViewModelBuilder().CreateWizardDialogViewModel();
+            Assert.True(dialog.InitCallbackInterface(host.Of<IWizardDialogViewModelCallback>()));
+            Assert.True(dialog.InitController(controller));
+            Assert.True(dialog.Show());
+
+            ((IInteropCallbackInit)dialog).ResetCallbackInterface();
+
+            Assert.False(dialog.ClosingWizardDialog(WizardDialogResult.Cancel, null));
+            Assert.False(dialog.CloseWizardDialog(WizardDialogResult.Finish));
+            Assert.DoesNotContain(host.Calls, c => c.StartsWith("Wizard"));
         }
 
         [Fact]

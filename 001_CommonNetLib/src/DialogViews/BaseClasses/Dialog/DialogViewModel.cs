@@ -169,7 +169,7 @@ namespace CommonNetLib.DialogViews.BaseClasses.Dialog
             return result;           
         }
 
-        public void ResetCallbackInterface()
+        public virtual void ResetCallbackInterface()
         {
             _viewModelCallback = null;
         }

@@ -62,6 +62,12 @@ namespace CommonNetLib.DialogViews.BaseClasses.Wizard
             return result;
         }
 
+        public override void ResetCallbackInterface()
+        {
+            base.ResetCallbackInterface();
+            _viewModelCallback = null;
+        }
+
         public override bool InitController(CommonNetLib.ManagedProxy.Controller.ControllerProxy controllerProxy)
         {
             bool result = base.InitController(controllerProxy);
