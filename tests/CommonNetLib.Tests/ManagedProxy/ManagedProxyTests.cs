@@ -6,6 +6,7 @@ using System.Threading;
 using System.Xml;
 using CommonNetLib.ManagedProxy.Axis;
 using CommonNetLib.ManagedProxy.Axis.Definitions;
+using CommonNetLib.ManagedProxy.Axis.Infos.DeviceInfos;
 using CommonNetLib.ManagedProxy.Axis.Interfaces;
 using CommonNetLib.ManagedProxy.CommandAnalyzerManager;
 using CommonNetLib.ManagedProxy.CommandAnalyzerManager.Data;
@@ -81,6 +82,18 @@ namespace CommonNetLib.Tests.ManagedProxy
             Assert.Same(axis, sender);
             Assert.Equal("Renamed", label);
             Assert.Equal(Cia402Status.Enabled, cia402Status);
+        }
+
+        [Fact]
+        public void AnEpos4AxisGivesEachSsiEncoderEntryItsOwnAddress()
+        {
+            var drive = new DeviceAxisInfo(1, "EPOS4").DcsDeviceDrive;
+            var ssi = new[] { drive.SsiCommutationOffsetValue, drive.SsiEncoderMountingPosition, drive.SsiEncoderDataRate,
+                drive.SsiEncoderNumberOfDataBits, drive.SsiEncodingType, drive.SsiEncoderTransmitWaitTime, drive.SsiEncoderTimeoutTime,
+                drive.SsiEncoderSpecialBits, drive.SsiEncoderRefreshFrequency, drive.SsiEncoderInitTime, drive.SsiEncoderNumberOfPositionBits };
+
+            Assert.Equal(ssi.Length, ssi.Select(o => o.SubIndex).Distinct().Count());
+            Assert.Equal(0x09, drive.SsiEncoderNumberOfPositionBits.SubIndex);
         }
 
         [Fact]

@@ -140,7 +140,7 @@ namespace CommonNetLib.CommunicationModel.Definitions
 
         /// <summary>
         /// The entries are not listed in subindex order: 0x0A and 0x0B come first, then 0x01 to
-        /// 0x08.
+        /// 0x09.
         /// </summary>
         void DefaultSsiEncoder()
         {
@@ -154,7 +154,7 @@ namespace CommonNetLib.CommunicationModel.Definitions
             SsiEncoderSpecialBits = new CANopenObject(0x3012, 0x06, _axisId);
             SsiEncoderRefreshFrequency = new CANopenObject(0x3012, 0x07, _axisId);
             SsiEncoderInitTime = new CANopenObject(0x3012, 0x08, _axisId);
-            SsiEncoderNumberOfPositionBits = new CANopenObject(0x3012, 0x0B, _axisId);
+            SsiEncoderNumberOfPositionBits = new CANopenObject(0x3012, 0x09, _axisId);
         }
 
         void DefaultAnalogIncrementalEncoder()
