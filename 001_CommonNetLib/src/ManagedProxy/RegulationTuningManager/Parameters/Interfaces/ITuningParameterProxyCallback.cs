@@ -36,8 +36,8 @@ namespace CommonNetLib.ManagedProxy.RegulationTuningManager.Parameters.Interface
         bool IsReadable();
 
         /// <summary>
-        /// Unlike the other getters, spinnerMode is passed by value, so no result can come back
-        /// through it.
+        /// Unlike the other getters, spinnerMode is passed without ref: it is a class, and the host
+        /// fills the fields of the caller's instance, as IParameterEntryProxyCallback does.
         /// </summary>
         bool GetSpinnerMode(ParameterSpinnerMode spinnerMode);
 
