@@ -68,5 +68,23 @@ namespace InstallerBL.Tests.Engine
                 File.Delete(target);
             }
         }
+
+        [Fact]
+        public void DownloadedInstallerGoesIntoANewFolderOfItsOwn()
+        {
+            var events = new ErrorManager(new FakeBurn()).ErrorManagerEvents;
+            var manager = new UpgradeManager(new BootstrapperMetaReader(events, null, null, null, null, null), events) { BundleVersion = "1.0" };
+            var destination = typeof(UpgradeManager).GetMethod("GetDestinationFilePath", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            var first = (string)destination.Invoke(manager, null);
+            var second = (string)destination.Invoke(manager, null);
+
+            var folder = Path.GetDirectoryName(first);
+            Assert.NotEqual(Path.GetFullPath(Path.GetTempPath()).TrimEnd(Path.DirectorySeparatorChar), folder);
+            Assert.Empty(Directory.GetFileSystemEntries(folder));
+            Assert.NotEqual(folder, Path.GetDirectoryName(second));
+            Directory.Delete(folder);
+            Directory.Delete(Path.GetDirectoryName(second));
+        }
     }
 }

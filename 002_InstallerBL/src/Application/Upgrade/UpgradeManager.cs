@@ -201,7 +201,11 @@ namespace InstallerBL.Application.Upgrade
 
             try
             {
-                result = Path.Combine(Path.GetTempPath(), Process.GetCurrentProcess().ProcessName + "_" + BundleVersion!.Replace('.', '_') + ".exe");
+                // A new folder of its own with a random name, so the file that is run is not at a
+                // path known beforehand in the shared temp folder.
+                string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+                Directory.CreateDirectory(folder);
+                result = Path.Combine(folder, Process.GetCurrentProcess().ProcessName + "_" + BundleVersion!.Replace('.', '_') + ".exe");
                 if (File.Exists(result))
                 {
                     File.Delete(result);
