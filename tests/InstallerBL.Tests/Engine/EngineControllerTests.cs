@@ -1,4 +1,7 @@
+using System.IO;
+using System.Xml.Serialization;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.Commandline.Interpreter.Commands;
+using InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.Commandline.Interpreter.Commands.Model;
 using InstallerBL.Application.Bootstrapper.ProductBootstrapper.ErrorHandling.LowLevelErrors;
 using InstallerInterfacesNetLib.WindowsInstaller;
 using InstallerNetLib.CustomActions;
@@ -93,6 +96,26 @@ namespace InstallerBL.Tests.Engine
                 Assert.Equal(installed, bundle.Product.Installed);
                 Assert.Equal(applyStatus, bundle.Burn.ExitCode);
                 Assert.DoesNotContain(DaltelixErrors.OneOrMoreInvalidArguments, bundle.Raised);
+            }
+        }
+
+        [Fact]
+        public void InstallationStateOfTheInstalledProductIsWrittenAndReadBack()
+        {
+            using (var bundle = new TestBundle(LaunchAction.Install, WixBundleUILevel.Full, "/install", "-quiet", "/ADD", "Studio"))
+            {
+                bundle.Start();
+                bundle.Manager.ParseCommandLine();
+                bundle.Manager.Process();
+                bundle.Manager.ExecuteCommandLine();
+
+                var serializer = new XmlSerializer(typeof(InstallationState));
+                var text = new StringWriter();
+                serializer.Serialize(text, new InstallationState { Products = new[] { new ProductSerializer(bundle.ErrorManager.ErrorManagerEvents, bundle.Product) } });
+                var read = (InstallationState)serializer.Deserialize(new StringReader(text.ToString()));
+
+                Assert.True(read.IsProductInstalled("Studio"));
+                Assert.True(read.IsUseCaseInstalled("UC_Base"));
             }
         }
 

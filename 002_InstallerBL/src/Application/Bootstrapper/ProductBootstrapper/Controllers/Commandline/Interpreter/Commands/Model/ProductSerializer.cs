@@ -40,6 +40,14 @@ namespace InstallerBL.Application.Bootstrapper.ProductBootstrapper.Controllers.C
         public string[] CatalogItemUniqueIds { get; set; }
 
         /// <summary>
+        /// Needed by XmlSerializer; SetState reports through the error sink of the other
+        /// constructors.
+        /// </summary>
+        public ProductSerializer()
+        {
+        }
+
+        /// <summary>
         /// The error sink is required because state application reports ambiguous or missing
         /// releases through it rather than throwing.
         /// </summary>
