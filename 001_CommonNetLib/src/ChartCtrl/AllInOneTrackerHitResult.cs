@@ -30,8 +30,7 @@ namespace CommonNetLib.ChartCtrl
             foreach (Series.Series s in Series)
             {
                 // Each line is the Y value of the point at the same index scaled by the Y axis
-                // multiplier. For example, 2.5 with multiplier 1000 shows as 2500. If fewer points
-                // than series were collected, the indexing throws.
+                // multiplier. For example, 2.5 with multiplier 1000 shows as 2500.
                 retVal += StringHelper.Format(s.ActualCulture, DefaultFormatString, Item, s.Title, DataPoints[index].Y * YAxis.Multiplier, YAxis.Unit) + "\n";
                 index++;
             }

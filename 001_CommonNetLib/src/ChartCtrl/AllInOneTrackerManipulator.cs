@@ -52,19 +52,20 @@ namespace CommonNetLib.ChartCtrl
         private static AllInOneTrackerHitResult GetNearestHit(Collection<Series.Series> s, ScreenPoint point)
         {
             // Builds one result from the nearest point of every series. Series without a hit are
-            // skipped, so indexes in DataPoints can shift against Series.
+            // left out of both Series and DataPoints, so the two stay in the same order.
             if (s == null)
             {
                 return null;
             }
 
             var areResultsAvailable = false;
-            var hitResult = new AllInOneTrackerHitResult(s, null, point, null);
+            var hitResult = new AllInOneTrackerHitResult(new Collection<Series.Series>(), null, point, null);
             foreach (var series in s)
             {
                 var hit = series.GetNearestPoint(point, false);
                 if (hit != null)
                 {
+                    hitResult.Series.Add(series);
                     hitResult.DataPoints.Add(hit.DataPoint);
                     areResultsAvailable = true;
                 }

@@ -188,6 +188,24 @@ namespace CommonNetLib.Tests.Charts
         }
 
         [Fact]
+        public void AllInOneTracker_OverASeriesWithoutPoints_PairsEachShownPointWithItsOwnSeries()
+        {
+            var model = new PlotModel();
+            var empty = new LineSeries { Title = "empty" };
+            var speed = new LineSeries { Title = "speed", Points = Ramp(11, i => 2 * i) };
+            model.Series.Add(empty);
+            model.Series.Add(speed);
+            Layout(model);
+            var control = new FakePlotControl { ActualModel = model };
+
+            new AllInOneTrackerManipulator(control).Started(new ManipulationEventArgs(speed.XAxis.Transform(4, 8, speed.YAxis)));
+
+            var hit = Assert.IsType<AllInOneTrackerHitResult>(control.ShownTracker);
+            Assert.Equal(new[] { speed }, hit.Series);
+            Assert.Equal(8, Assert.Single(hit.DataPoints).Y);
+        }
+
+        [Fact]
         public void Recorder_DrawsA1001SampleCurveAcrossThePlotThroughEverySample()
         {
             var model = new FixDivPlotModel { Padding = new OxyThickness(0), PlotMargins = new OxyThickness(0), AxisTierDistance = 0 };
