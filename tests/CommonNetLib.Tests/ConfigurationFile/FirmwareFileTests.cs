@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -62,6 +63,26 @@ namespace CommonNetLib.Tests.ConfigurationFile
             Assert.False(content.GetValue("Version", "Missing", out ushort _));
             Assert.False(content.GetValue("Other", "Name", out string _));
             Assert.False(content.GetValue("Version", "Name", out DateTime _));
+        }
+
+        [Fact]
+        public void IniContent_OnACommaDecimalLocale_ReadsPointDecimals()
+        {
+            var content = new IniFileContent();
+            Assert.True(content.Parse("[Motor]\nGain=1.5\nRatio=-0.25\n"));
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.True(content.GetValue("Motor", "Gain", out float gain));
+                Assert.Equal(1.5f, gain);
+                Assert.True(content.GetValue("Motor", "Ratio", out double ratio));
+                Assert.Equal(-0.25, ratio);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -96,9 +96,9 @@ namespace CommonNetLib.Common.Files.Ini.Elements
     {
       var result = false;
 
-      // Parses with the current culture, since the provider is null; the decimal separator follows
-      // the machine's locale.
-      if (float.TryParse(Value, NumberStyles.Float, null, out var tempValue))
+      // The file is written the same on every machine, so the decimal separator is always a
+      // point, whatever the machine's locale.
+      if (float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var tempValue))
       {
         value = (T) (object) tempValue;
         result = true;
@@ -113,7 +113,7 @@ namespace CommonNetLib.Common.Files.Ini.Elements
 
       // Like float, this allows a sign, decimal point, exponent and surrounding spaces; a group
       // separator makes the parse fail.
-      if (double.TryParse(Value, NumberStyles.Float, null, out var tempValue))
+      if (double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var tempValue))
       {
         value = (T) (object) tempValue;
         result = true;
