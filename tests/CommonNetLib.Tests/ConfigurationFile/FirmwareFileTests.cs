@@ -51,6 +51,23 @@ namespace CommonNetLib.Tests.ConfigurationFile
         }
 
         [Fact]
+        public void FirmwareFile_OnAFileThatIsNoPackage_LeavesTheFileFreeForOthers()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "[Version]\nSoftwareVersion=0x0110\n" + new string(';', 1024));
+
+            var firmwareFile = new FirmwareFile(path);
+            var infos = new List<IFirmwareInfo>();
+            Assert.True(firmwareFile.GetFirmwareInfo(null, path, ref infos));
+            Assert.Empty(infos);
+            using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
+            GC.KeepAlive(firmwareFile);
+            File.Delete(path);
+        }
+
+        [Fact]
         public void IniContent_WithCrLfLines_ReadsTypedValues()
         {
             var content = new IniFileContent();

@@ -15,11 +15,20 @@ namespace CommonNetLib.Common.Files.Compound
     
     /// <summary>
     /// The FileStream is handed over to the parser, which closes it when a new file is opened.
+    /// A file that is no compound file is closed again before the parser's exception goes on.
     /// </summary>
     public bool OpenFile(string filePath, FileMode fileMode = FileMode.Open, FileAccess fileAccess = FileAccess.Read)
     {
       Stream fileStream = new FileStream(filePath, fileMode, fileAccess);
-      return OpenMcdfParser.Init(fileStream, fileAccess);
+      try
+      {
+        return OpenMcdfParser.Init(fileStream, fileAccess);
+      }
+      catch
+      {
+        fileStream.Close();
+        throw;
+      }
     }
 
     public bool Init(Stream stream, FileAccess fileAccess)
