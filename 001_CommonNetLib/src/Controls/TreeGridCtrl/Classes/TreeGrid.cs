@@ -25,6 +25,8 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
         public TreeGrid()
         {
             CreateColumnResizer();
+            Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
         }
         #endregion
 
@@ -212,6 +214,34 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
         {
             ColumnResizer?.UpdateColumnSizes(sender as TreeGridDataColumn);
         }
+        /// <summary>
+        /// The descriptor's watch holds the column and this grid from a static table, so it is
+        /// dropped when the grid is unloaded and set again when it is loaded; a closed grid can
+        /// then be collected.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            WatchColumnWidths(true);
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            WatchColumnWidths(false);
+        }
+
+        private void WatchColumnWidths(bool watch)
+        {
+            foreach (var column in Columns.OfType<TreeGridDataColumn>())
+            {
+                // Removed first, so a second Loaded does not add the handler twice.
+                ColumnActualWidthPropertyDescriptor.RemoveValueChanged(column, OnColumnWidthChanged);
+                if (watch)
+                {
+                    ColumnActualWidthPropertyDescriptor.AddValueChanged(column, OnColumnWidthChanged);
+                }
+            }
+        }
+
         private void CreateColumnResizer()
         {
             ColumnResizer = new TreeGridDataColumnResizer(this);
@@ -312,7 +342,11 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
             };
             // The column's actual width is watched through a property descriptor, so every width
             // change, including the user dragging a column, reaches the resizer with that column.
-            ColumnActualWidthPropertyDescriptor.AddValueChanged(treeGridDataColumn, OnColumnWidthChanged);
+            // The watch is kept only while the grid is loaded (see OnLoaded).
+            if (IsLoaded)
+            {
+                ColumnActualWidthPropertyDescriptor.AddValueChanged(treeGridDataColumn, OnColumnWidthChanged);
+            }
             treeGridDataColumn.HeaderStyle.Setters.Add(
                 new Setter(Control.HorizontalContentAlignmentProperty,columnHorizontalAlignment));
 
