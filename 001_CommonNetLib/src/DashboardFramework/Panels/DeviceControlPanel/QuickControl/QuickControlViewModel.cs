@@ -64,6 +64,8 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.QuickControl
       SetAfterInitVisibility(UiElementInitializeMode.Maximized, true);
       this._axisProxy = axisProxy;
       this._statusManager = statusManager;
+      // Initialize resources here, since the labels are read in every mode
+      this.InitResources();
     }
     #endregion
 
@@ -107,8 +109,7 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.QuickControl
     {
       get
       {
-        // Labels come from the resource dictionary loaded in InitResources, which only runs when
-        // initialized in maximized mode; a missing key yields null.
+        // Labels come from the resource dictionary loaded in the constructor; a missing key yields null.
         if (this._resourceDictionary.Contains(ResourceKeys.LabelEnableKey))
         {
           return (string)this._resourceDictionary[ResourceKeys.LabelEnableKey];
@@ -359,12 +360,9 @@ namespace CommonNetLib.DashboardFramework.Panels.DeviceControlPanel.QuickControl
     {
       bool success;
 
-      // Resources and initial button state are only set up in maximized mode; the label getters
-      // assume this has happened.
+      // The help id and initial button state are only set up in maximized mode.
       if (mode == UiElementInitializeMode.Maximized)
       {
-      // Initialize resources
-      this.InitResources();
       // Set the help identifier
       this.SetHelpId(0x20, 0x02, 0x00);
       // Initialize the controls
