@@ -2427,11 +2427,11 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
                                 && !double.IsNaN(yAxisMaxValue))
                             {
                                 // Row layout is Scale:;channel;autoscale;gain;offset;min;max, with
-                                // numbers in N3. N3 adds group separators, so 1234.5 becomes
-                                // "1,234.500" under an en-US culture. Such commas can turn the row
-                                // into extra fields when it is read back. Example of a full row:
+                                // numbers in N3 of the invariant culture, which ParseCsvScaleItem
+                                // reads back whatever the culture. N3 adds group separators, so
+                                // 1234.5 becomes "1,234.500". Example of a full row:
                                 // "Scale:;0;True;1.000;0.000;-5.000;5.000".
-                                scalingSetting = string.Format("Scale:;{0};{1};{2:N3};{3:N3};{4:N3};{5:N3}", channelIndex, autoScaling,
+                                scalingSetting = string.Format(CultureInfo.InvariantCulture, "Scale:;{0};{1};{2:N3};{3:N3};{4:N3};{5:N3}", channelIndex, autoScaling,
                                                             yAxisScalingGain, yAxisScalingOffset, yAxisMinValue, yAxisMaxValue);
                             }
                             else
@@ -2479,8 +2479,8 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
         /// <summary>
         /// Applies one exported scale row to a channel. Fields are [0]="Scale:", [1]=index,
         /// [2]=autoscale, [3]=gain, [4]=offset, [5]=min and [6]=max. Rows with fewer than 7 fields
-        /// are ignored. Convert.To* parses with the current culture and throws on text it cannot
-        /// read.
+        /// are ignored. The numbers are parsed with the invariant culture that GetCsvScaleData
+        /// writes; Convert.To* throws on text it cannot read.
         /// </summary>
         private void ParseCsvScaleItem(string csvLine)
         {
@@ -2490,10 +2490,10 @@ namespace CommonNetLib.DashboardFramework.Panels.RecorderPanel
                 // Field 1 is the channel index written by GetCsvScaleData.
                 uint channelIndex = Convert.ToUInt32(parameters[1]);
                 bool autoScaling = Convert.ToBoolean(parameters[2]);
-                double yAxisScalingGain = Convert.ToDouble(parameters[3]);
-                double yAxisScalingOffset = Convert.ToDouble(parameters[4]);
-                double yAxisMinValue = Convert.ToDouble(parameters[5]);
-                double yAxisMaxValue = Convert.ToDouble(parameters[6]);
+                double yAxisScalingGain = Convert.ToDouble(parameters[3], CultureInfo.InvariantCulture);
+                double yAxisScalingOffset = Convert.ToDouble(parameters[4], CultureInfo.InvariantCulture);
+                double yAxisMinValue = Convert.ToDouble(parameters[5], CultureInfo.InvariantCulture);
+                double yAxisMaxValue = Convert.ToDouble(parameters[6], CultureInfo.InvariantCulture);
                 // Autoscale is applied first. Switching autoscale on recalculates the range, and
                 // the explicit min/max written last then overrides it.
                 SetSelectedCurveAutoscale(channelIndex, autoScaling);
