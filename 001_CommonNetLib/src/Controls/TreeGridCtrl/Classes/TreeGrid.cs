@@ -214,6 +214,7 @@ namespace CommonNetLib.Controls.TreeGridCtrl.Classes
         {
             ColumnResizer?.UpdateColumnSizes(sender as TreeGridDataColumn);
         }
+
         /// <summary>
         /// The descriptor's watch holds the column and this grid from a static table, so it is
         /// dropped when the grid is unloaded and set again when it is loaded; a closed grid can
