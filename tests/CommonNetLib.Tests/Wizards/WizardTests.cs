@@ -9,6 +9,7 @@ using CommonNetLib.DashboardFramework.Wizards.BaseClasses.Pages;
 using CommonNetLib.DashboardFramework.Wizards.CanWizard.Configuration.PdoConfiguration;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.Classes;
 using CommonNetLib.DashboardFramework.Wizards.StartupWizard.Pages.TouchProbe.Classes;
+using CommonNetLib.DialogViews.BaseClasses.Wizard;
 using CommonNetLib.DialogViews.BaseClasses.Wizard.Builder;
 using CommonNetLib.DialogViews.BaseClasses.Wizard.Definitions;
 using CommonNetLib.DialogViews.BaseClasses.Wizard.Interfaces;
@@ -68,10 +69,8 @@ namespace CommonNetLib.Tests.Wizards
             return (axis, dictionary, connections);
         }
 
-        [Fact]
-        public void WizardDialogTellsTheHostThatTheWizardFinishedWhenItCloses()
+        private static WizardDialogViewModel ShowWizardDialog(HostDouble host)
         {
-            var host = new HostDouble();
             var axis = new AxisProxy();
             axis.InitCallbackInterface(host.Of<IAxisProxyCallback>());
             host.On("GetAxisCount", a => 1).On("GetAxis", a => axis);
@@ -79,10 +78,18 @@ namespace CommonNetLib.Tests.Wizards
             controller.InitCallbackInterface(host.Of<IControllerProxyCallback>());
             Assert.True(controller.LoadControllerTopology());
             var dialog = new WizardDialogViewModelBuilder().CreateWizardDialogViewModel();
-
             Assert.True(dialog.InitCallbackInterface(host.Of<IWizardDialogViewModelCallback>()));
             Assert.True(dialog.InitController(controller));
             Assert.True(dialog.Show());
+            return dialog;
+        }
+
+        [Fact]
+        public void WizardDialogTellsTheHostThatTheWizardFinishedWhenItCloses()
+        {
+            var host = new HostDouble();
+            var dialog = ShowWizardDialog(host);
+
             Assert.True(dialog.CloseWizardDialog(WizardDialogResult.Finish));
             Assert.Equal("WizardFinished()", host.Calls.Last());
             Assert.False(dialog.IsInitialized(UiElementInitializeMode.Minimized));
@@ -92,16 +99,7 @@ namespace CommonNetLib.Tests.Wizards
         public void WizardDialogTellsAHostThatResetItsCallbackNothing()
         {
             var host = new HostDouble();
-            var axis = new AxisProxy();
-            axis.InitCallbackInterface(host.Of<IAxisProxyCallback>());
-            host.On("GetAxisCount", a => 1).On("GetAxis", a => axis);
-            var controller = new ControllerProxy();
-            controller.InitCallbackInterface(host.Of<IControllerProxyCallback>());
-            Assert.True(controller.LoadControllerTopology());
-            var dialog = new WizardDialogViewModelBuilder().CreateWizardDialogViewModel();
-            Assert.True(dialog.InitCallbackInterface(host.Of<IWizardDialogViewModelCallback>()));
-            Assert.True(dialog.InitController(controller));
-            Assert.True(dialog.Show());
+            var dialog = ShowWizardDialog(host);
 
             ((IInteropCallbackInit)dialog).ResetCallbackInterface();
 
